@@ -1,0 +1,8 @@
+namespace VALMEBEX.IceLink.CallStats
+{
+    internal enum ResultType
+    {
+        Success = 1,
+        Error = 2
+    }
+}

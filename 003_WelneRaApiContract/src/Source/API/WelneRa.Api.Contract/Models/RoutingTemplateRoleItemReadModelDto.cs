@@ -1,0 +1,13 @@
+using System;
+using WelneRa.Api.Contract.Enums;
+
+namespace WelneRa.Api.Contract.Models
+{
+    [Serializable]
+    public class RoutingTemplateRoleItemReadModelDto
+    {
+        public Guid Id { get; set; }
+
+        public string Name { get; set; }
+    }
+}

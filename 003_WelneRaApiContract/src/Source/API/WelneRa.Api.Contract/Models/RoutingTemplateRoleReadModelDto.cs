@@ -1,0 +1,17 @@
+using System;
+using WelneRa.Api.Contract.Enums;
+
+namespace WelneRa.Api.Contract.Models
+{
+    [Serializable]
+    public class RoutingTemplateRoleReadModelDto
+    {
+        public Guid RoutingTemplateId { get; set; }
+
+        public Guid RoleId { get; set; }
+
+        public string RoleName { get; set; }
+
+        public bool Disabled { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace WelneRa.Api.Contract.Models
+{
+    [Serializable]
+    public class UnitTreeViewReadModelDto
+    {
+        public IEnumerable<ClientSystemDto> ClientSystems;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+namespace WelneRa.Api.Contract.Commands
+{
+    public class AddFavoriteCommandDto : BaseCommandDto
+    {
+        public Guid UserId { get; set; }
+        public string StaffId { get; set; }
+    }
+}

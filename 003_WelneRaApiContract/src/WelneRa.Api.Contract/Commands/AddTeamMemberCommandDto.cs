@@ -1,0 +1,9 @@
+using System;
+namespace WelneRa.Api.Contract.Commands
+{
+    public class AddTeamMemberCommandDto : BaseCommandDto
+    {
+        public Guid TeamId { get; set; }
+        public Guid UserId { get; set; }
+    }
+}

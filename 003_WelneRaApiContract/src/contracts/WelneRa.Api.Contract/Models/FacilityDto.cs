@@ -1,0 +1,11 @@
+namespace WelneRa.Api.Contract.Models
+{
+    using System.Collections.Generic;
+
+    public class FacilityDto
+    {
+        public string FacilityName;
+
+        public IEnumerable<FloorDto> Floors;
+    }
+}

@@ -1,0 +1,11 @@
+namespace WelneRa.Api.Contract.Models
+{
+    using System.Collections.Generic;
+
+    public class FloorDto
+    {
+        public string FloorName;
+
+        public IEnumerable<UnitLookupReadModelDto> Units;
+    }
+}

@@ -1,0 +1,16 @@
+namespace WelneRa.Api.Contract.Models
+{
+    using WelneRa.Api.Contract.Models.Queues;
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel.DataAnnotations;
+
+    public class HealthCheckResponseDto
+    {
+        public DateTime MessageReceiptTime { get; set; }
+
+        public List<QueueStatusDto> CurrentQueueStatuses { get; set; }
+
+        public double ProcessTime { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace WelneRa.Api.Contract.Models
+{
+    using System.Collections.Generic;
+
+    public class LicenseReadModelDto
+    {
+        public List<LicenseTypeDetailDto> LicenseTypeDetails { get; set; }
+
+        public List<ChatPermissionReadModelDto> Permissions { get; set; }
+    }
+}

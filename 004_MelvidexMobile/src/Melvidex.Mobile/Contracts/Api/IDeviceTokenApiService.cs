@@ -1,0 +1,10 @@
+using Melvidex.Mobile.Models.Commands;
+
+namespace Melvidex.Mobile.Contracts
+{
+    public class DeviceTokenDetail
+    {
+        public string DeviceToken { get; set; }
+        public string UniqueDeviceId { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Melvidex.Mobile.Contracts.Http
+{
+    public interface IBaseHttpClient
+    {
+        String BaseAddress { get; }
+    }
+}

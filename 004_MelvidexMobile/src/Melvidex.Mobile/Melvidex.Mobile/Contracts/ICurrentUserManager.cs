@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+
+namespace Melvidex.Mobile.Contracts
+{
+	public interface ICurrentUserManager
+	{
+		Task<bool> GetUserInfo();
+		Task GetUserPreferences();
+	}
+}

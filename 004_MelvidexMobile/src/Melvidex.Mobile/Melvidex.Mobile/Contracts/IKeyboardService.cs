@@ -1,0 +1,12 @@
+using Melvidex.Mobile.Models.Events;
+
+namespace Melvidex.Mobile.Contracts
+{
+    public interface IKeyboardService
+    {
+        void ShowKeyboardForcedOn();
+        void ShowKeyboardForcedOff();
+        void HideKeyboard();
+        void ShowKeyboard();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Contracts
+{
+    public interface IMelvidexDisposable
+    {
+        bool IsDisposed { get; set; }
+    }
+}

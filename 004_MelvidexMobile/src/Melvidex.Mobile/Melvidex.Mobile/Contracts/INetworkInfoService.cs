@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Contracts
+{
+    public interface INetworkInfoService
+    {
+        string GetInfo();
+    }
+}

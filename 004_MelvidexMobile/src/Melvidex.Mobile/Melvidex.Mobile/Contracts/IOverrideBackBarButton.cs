@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Contracts
+{
+	public interface IOverrideBackBarButton
+	{ 
+		void OnCloseButtonPressed();
+	}
+}

@@ -1,0 +1,10 @@
+using SQLite;
+
+namespace Melvidex.Mobile.Contracts
+{
+    public interface ISQLite
+    {
+        object ConnectionLock { get; }
+        SQLiteConnection Connection { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Contracts
+{
+    public interface IUniqueDeviceId
+    {
+        string UniqueDeviceId { get; }
+    }
+}

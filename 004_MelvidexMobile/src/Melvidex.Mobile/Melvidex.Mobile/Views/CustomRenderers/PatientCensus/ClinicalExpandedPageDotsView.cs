@@ -1,0 +1,9 @@
+namespace Melvidex.Mobile.Views.CustomRenderers.PatientCensus
+{
+    public class ClinicalExpandedPageDotsView
+    {
+        public ClinicalExpandedPageDotsView()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Melvidex.Mobile.Models.Commands
+{
+    public interface ICommand
+    {
+        Guid UserId { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Melvidex.Mobile.Models.Enum
+{
+    public enum HubConnectionStatus
+    {
+        Connected,
+        Disconnected,
+        Connecting
+    }
+}

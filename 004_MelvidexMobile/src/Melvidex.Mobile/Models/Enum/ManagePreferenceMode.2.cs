@@ -1,0 +1,11 @@
+namespace Melvidex.Mobile.Models.Enum
+{
+    public enum ManagePreferenceMode
+    {
+        ViewContactMethod,
+        ChangeMessageDelegation,
+        ChangeSecondCallModality,
+        ChangeMassNotificationOrder,
+        About
+    }
+}

@@ -1,0 +1,11 @@
+namespace Melvidex.Mobile.Models.Enum
+{
+    public enum MessageType
+    {
+        None,
+        Direct,
+        Patient,
+        Alert,
+        MessageAnyone
+    }
+}

@@ -1,0 +1,9 @@
+namespace Melvidex.Mobile.Models.Enum
+{
+    public enum NetworkStatus
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaWiFiNetwork
+    }
+}

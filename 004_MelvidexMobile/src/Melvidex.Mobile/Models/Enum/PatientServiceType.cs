@@ -1,0 +1,8 @@
+namespace Melvidex.Mobile.Models.Enum
+{
+    public enum PatientServiceType
+    {
+        Inpatient,
+        Outpatinet
+    }
+}

@@ -1,0 +1,11 @@
+namespace Melvidex.Mobile.Models.Enum
+{
+    public enum StaffType
+    {
+        INVALID,
+        Tag,
+        Team,
+        User,
+        Patient
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class HubStateChangedEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "HubStateChanged";
+    }
+}

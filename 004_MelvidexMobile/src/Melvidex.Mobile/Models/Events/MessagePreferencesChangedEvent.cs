@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    internal class MessagePreferencesChangedEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "MessagePreferencesValueChanged";
+    }
+}

@@ -1,0 +1,8 @@
+namespace Melvidex.Mobile.Models.Events
+{
+
+    public class NewConversationCreatedEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "NewConversationCreatedEvent";
+    }
+}

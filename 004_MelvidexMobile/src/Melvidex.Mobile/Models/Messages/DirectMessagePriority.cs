@@ -1,0 +1,8 @@
+namespace Melvidex.Mobile.Models.Messages
+{
+    public enum DirectMessagePriority
+    {
+        Normal,
+        Priority
+    }
+}

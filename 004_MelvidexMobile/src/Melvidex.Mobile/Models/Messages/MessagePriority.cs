@@ -1,0 +1,13 @@
+namespace Melvidex.Mobile.Models.Messages
+{
+    public enum MessagePriority
+    {
+        None,
+        FYI,
+        AYC,
+        ASAP,
+        STAT,
+        OnIt,
+        Decline
+    }
+}

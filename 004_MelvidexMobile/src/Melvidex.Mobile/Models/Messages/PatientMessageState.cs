@@ -1,0 +1,8 @@
+namespace Melvidex.Mobile.Models.Messages
+{
+    public enum PatientMessageState
+    {
+        Normal,
+        Escalated
+    }
+}

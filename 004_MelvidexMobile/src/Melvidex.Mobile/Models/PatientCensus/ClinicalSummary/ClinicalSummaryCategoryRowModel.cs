@@ -1,0 +1,15 @@
+namespace Melvidex.Mobile.Models.PatientCensus.ClinicalSummary
+{
+    public enum ClinicalCellType
+    {
+        BasicCircle,
+        Graphic,
+        Graph,
+        CodeStatus,
+        OrdersSummary,
+        OrdersFull,
+        Note,
+        History,
+        NoData
+    }
+}

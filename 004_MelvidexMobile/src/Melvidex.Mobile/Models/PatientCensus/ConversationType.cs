@@ -1,0 +1,9 @@
+namespace Melvidex.Mobile.Models.PatientCensus
+{
+    public enum ConversationType
+    {
+        Direct,
+        Patient,
+        MessageAnyone
+    }
+}

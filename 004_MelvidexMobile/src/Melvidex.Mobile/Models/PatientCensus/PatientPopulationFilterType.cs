@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Melvidex.Mobile.Models.PatientCensus
+{
+    public enum PatientPopulationFilterType
+    {
+        SingleSelect,
+        List,
+        Location
+    }
+}

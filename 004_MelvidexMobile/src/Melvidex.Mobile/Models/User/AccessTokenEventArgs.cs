@@ -1,0 +1,14 @@
+using System;
+
+namespace Melvidex.Mobile.Models.User
+{
+    public class AccessTokenEventArgs : EventArgs
+    {
+        public AccessTokenEventArgs(string accessToken)
+        {
+            AccessToken = accessToken;
+        }
+
+        public string AccessToken { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Melvidex.Mobile.Models.User
+{
+    public enum PermissionCategory
+    {
+        Patient,
+        User,
+        Admin
+    }
+}

@@ -1,0 +1,10 @@
+namespace Melvidex.Mobile.Models.Wizard
+{
+    public enum UnitType
+    {
+        MedicalWard,
+        ICU,
+        Stepdown,
+        Telemetry
+    }
+}

@@ -1,0 +1,9 @@
+namespace Melvidex.Mobile.Pages
+{
+    public enum PinPageMode
+    {
+        PinEntry,
+        PinCreation,
+        PinPinCreationReentry
+    }
+}

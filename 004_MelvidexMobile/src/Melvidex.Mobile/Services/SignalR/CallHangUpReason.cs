@@ -1,0 +1,11 @@
+namespace Melvidex.Mobile.Services.SignalR
+{
+    public enum CallDeclineReason
+    {
+        InCall,
+        Decline,
+        Offline,
+        Hungup,
+        UserIsWebOnly
+    }
+}

@@ -1,0 +1,8 @@
+namespace Melvidex.Mobile.ViewModels
+{
+    public enum AddPatientCellType
+    {
+        Patient,
+        ExtraRoutingTemplate
+    }
+}

@@ -1,0 +1,9 @@
+namespace Melvidex.Mobile.ViewModels
+{
+    public enum ConversationDataResponse
+    {
+        Success,
+        Skipped,
+        Error
+    }
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace Melvidex.Mobile.ViewModels
+{
+    public interface IViewModelGetData
+    {
+        Task GetData();
+    }
+}

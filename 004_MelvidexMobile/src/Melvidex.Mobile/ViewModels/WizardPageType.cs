@@ -1,0 +1,13 @@
+namespace Melvidex.Mobile.ViewModels
+{
+    public enum WizardPageType
+    {
+        FirstPage,
+        TOSPage,
+        RolePage,
+        TagsPage,
+        ContactPage,
+        LastPage,
+        CloseWizard
+    }
+}

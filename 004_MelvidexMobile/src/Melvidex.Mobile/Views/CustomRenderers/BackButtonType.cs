@@ -1,0 +1,10 @@
+namespace Melvidex.Mobile.Views.CustomRenderers
+{
+    public enum BackButtonType
+    {
+        Back,
+        Close,
+        Cancel,
+        Online
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Views.CustomRenderers
+{
+    public interface IScrollOnReload
+    {
+        bool ScrollOnReload { get; }
+    }
+}

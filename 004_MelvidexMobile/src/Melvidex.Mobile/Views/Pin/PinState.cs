@@ -1,0 +1,8 @@
+namespace Melvidex.Mobile.Views.Pin
+{
+    public enum PinState
+    {
+        Empty,
+        Full
+    }
+}

@@ -1,0 +1,8 @@
+namespace Melvidex.Mobile.Contracts
+{
+	public interface IAudioService
+	{
+		void PlayRingtone(bool isSpeakerOn);
+		void StopRingtone();
+	}
+}

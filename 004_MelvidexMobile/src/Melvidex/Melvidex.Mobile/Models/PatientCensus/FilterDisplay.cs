@@ -1,0 +1,8 @@
+namespace Melvidex.Mobile.Models.PatientCensus
+{
+	public class FilterDisplay
+	{
+		public string Caption { get; set; }
+		public string Display { get; set; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace Melvidex.Mobile.Models.PatientCensus
+{
+	public class InpatientServiceModel : BaseServiceModel
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Melvidex.Mobile.Models.PatientCensus
+{
+	public class MyPatientCensusModel
+	{
+		public List<PatientCensusPatientModel> Patients { get; set; }
+		public Guid RoleId { get; set; }
+		public string RoleName { get; set; }
+		public Guid? SubTeamId { get; set; }
+		public string SubTeamName { get; set; }
+	}
+}

@@ -1,0 +1,26 @@
+using System;
+using Melvidex.Mobile.Services.SecureData;
+
+namespace Melvidex.Mobile.Models.Security
+{
+    public class UserPin : BaseSecureData
+    {
+        public UserPin()
+        {
+        }
+
+        public UserPin(string value, Guid userId)
+        {
+            Value = value;
+            UserId = userId;
+        }
+
+        public override string Key
+        {
+            get
+            {
+                return "UserPin";
+            }
+        }
+    }
+}

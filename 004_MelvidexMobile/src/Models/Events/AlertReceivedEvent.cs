@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class AlertReceivedEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "AlertReceivedEvent";
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class BadgeCountUpdatedEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "BadgeCountUpdatedEvent";
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class ConversationEscalationChangedEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "ConversationEscalatioChangedEvent";
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class ConversationRemovedEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "ConversationRemoved";
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class DNDStateChangedEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "DNDStateChanged";
+    }
+}

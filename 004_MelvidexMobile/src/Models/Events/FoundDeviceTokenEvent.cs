@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class FoundDeviceTokenEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "FoundDeviceTokenEvent";
+    }
+}

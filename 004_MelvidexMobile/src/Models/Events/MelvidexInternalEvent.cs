@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public abstract class MelvidexInternalEvent
+    {
+        public abstract string EventName { get; }
+    }
+}

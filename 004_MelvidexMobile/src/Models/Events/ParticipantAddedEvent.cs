@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class ParticipantAddedEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "ParticipantAddedEvent";
+    }
+}

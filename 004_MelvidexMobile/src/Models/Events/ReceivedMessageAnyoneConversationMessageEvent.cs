@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class ReceivedMessageAnyoneConversationMessageEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "ReceivedMessageAnyoneConversationMessageEvent";
+    }
+}

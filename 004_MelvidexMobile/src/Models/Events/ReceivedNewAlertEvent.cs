@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class ReceivedNewAlertEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "ReceivedNewAlertEvent";
+    }
+}

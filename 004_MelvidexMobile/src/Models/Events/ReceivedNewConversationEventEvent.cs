@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class ReceivedNewConversationEventEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "ReceivedNewConversationEventEvent";
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class ReceivedNewConversationMessageEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "ReceivedNewConversationMessageEvent";
+    }
+}

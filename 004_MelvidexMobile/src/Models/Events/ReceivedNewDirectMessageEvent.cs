@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class ReceivedNewDirectMessageEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "NewDirectMessage";
+    }
+}

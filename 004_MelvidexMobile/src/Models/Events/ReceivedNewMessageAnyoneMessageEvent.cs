@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class ReceivedNewMessageAnyoneMessageEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "NewMessageAnyoneMessage";
+    }
+}

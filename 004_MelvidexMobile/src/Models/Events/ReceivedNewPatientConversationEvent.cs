@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Events
+{
+    public class ReceivedNewPatientConversationEvent : MelvidexInternalEvent
+    {
+        public override string EventName => "NewPatientConversation";
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvidex.Mobile.Models.Messages
+{
+    public class DirectMessage : Message
+    {
+        public DirectMessagePriority Priority { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Melvidex.Mobile.Models.Messages
+{
+    public class DirectMessageConversation : ConversationBase
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Melvidex.Mobile.Models.Messages
+{
+    public class PatientMessage : Message
+    {
+        public PatientMessageState MessageState { get; set; }
+        public MessagePriority MessagePriority { get; set; }
+    }
+}

@@ -1,0 +1,124 @@
+using Melvidex.Mobile.Contracts;
+using Melvidex.Mobile.Resources;
+using Melvidex.Mobile.Views.CustomRenderers;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Melvidex.Mobile.Pages.PatientCensus
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class EditSubTeamPage : MelvidexContentPage, IOverrideBackBarButton, IChangeBackBarButtonIcon
+    {
+        private enum RightButtonBarType
+        {
+            None,
+            Save
+        }
+
+        public enum EditSubTeamSection
+        {
+            None,
+            TeamMembers,
+            Patients,
+            EditAddRole,
+            AddPatients,
+            Filter,
+            FilterDetail
+        }
+
+        private static DataTemplate LoadDataTemplate()
+        {
+            var header =
+                new DataTemplate(() =>
+                {
+                    var divider = new ContentView
+                    {
+                        BackgroundColor = ColorResources.BackgroundGrey,
+                        HorizontalOptions = LayoutOptions.FillAndExpand,
+                        VerticalOptions = LayoutOptions.FillAndExpand
+                    };
+                    divider.SetBinding(VisualElement.IsVisibleProperty, "IsHeader");
+
+                    var headerLabel = new Label
+                    {
+                        InputTransparent = true,
+                        TextColor = ColorResources.LighterGreyText,
+                        Font = FontResources.PatientCensusHeader,
+                        YAlign = TextAlignment.Center,
+                        HorizontalOptions = LayoutOptions.FillAndExpand,
+                        VerticalOptions = LayoutOptions.FillAndExpand
+                    };
+                    headerLabel.SetBinding(Label.TextProperty, "Content");
+
+                    var header1 = new ContentView
+                    {
+                        Padding = new Thickness(15, 10, 10, 10),
+                        IsClippedToBounds = true,
+                        Content = headerLabel
+                    };
+                    header1.SetBinding(VisualElement.IsVisibleProperty, "IsHeader");
+
+                    var cellLabel = new Label
+                    {
+                        InputTransparent = true,
+                        TextColor = ColorResources.DarkText,
+                        Font = FontResources.Standard,
+                        YAlign = TextAlignment.Center,
+                        HorizontalOptions = LayoutOptions.FillAndExpand,
+                        VerticalOptions = LayoutOptions.FillAndExpand
+                    };
+                    cellLabel.SetBinding(Label.TextProperty, "Content");
+
+                    var header2 = new ContentView
+                    {
+                        Padding = new Thickness(15, 5, 10, 5),
+                        IsClippedToBounds = true,
+                        Content = cellLabel
+                    };
+                    header2.SetBinding(VisualElement.IsVisibleProperty, "IsCell");
+
+                    var subCellLabel = new Label
+                    {
+                        InputTransparent = true,
+                        TextColor = ColorResources.DarkText,
+                        Font = FontResources.Standard,
+                        YAlign = TextAlignment.Center,
+                        HorizontalOptions = LayoutOptions.FillAndExpand,
+                        VerticalOptions = LayoutOptions.FillAndExpand
+                    };
+                    subCellLabel.SetBinding(Label.TextProperty, "Content");
+
+                    var header3 = new ContentView
+                    {
+                        Padding = new Thickness(25, 0, 10, 5),
+                        IsClippedToBounds = true,
+                        Content = subCellLabel
+                    };
+                    header3.SetBinding(VisualElement.IsVisibleProperty, "IsSubCell");
+
+                    var grid = new Grid
+                    {
+                        Padding = new Thickness(0, 0, 0, 0),
+                        IsClippedToBounds = true,
+                        ColumnSpacing = 0d,
+                        RowSpacing = 0d,
+                        BackgroundColor = ColorResources.White,
+                        Children =
+                        {
+                            divider,
+                            header1,
+                            header2,
+                            header3
+                        }
+                    };
+
+                    return new ViewCell
+                    {
+                        View = grid
+                    };
+                });
+
+            return header;
+        }
+    }
+}

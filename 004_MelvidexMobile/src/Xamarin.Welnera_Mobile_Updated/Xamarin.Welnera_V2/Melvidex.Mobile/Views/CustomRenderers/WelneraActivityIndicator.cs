@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Melvidex.Mobile.Views.CustomRenderers
+{
+    public class WelneraActivityIndicator : View
+    {
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Threading.Tasks;
+using Android.Content.Res;
+using Android.OS;
+using Plugin.CurrentActivity;
+using Melvidex.Mobile.Contracts;
+
+namespace Melvidex.Mobile.Android.Services
+{
+    public class Environment_Android
+    {
+        #region [ Public Methods ]
+
+        public Task<Theme> GetOperatingSystemTheme()
+        {
+            if ((int)Build.VERSION.SdkInt >= 8)
+            {
+                UiMode currentMode = CrossCurrentActivity.Current.Activity.Resources.Configuration.UiMode & UiMode.NightMask;
+                switch(currentMode)
+                {
+                    case UiMode.NightNo:
+                        return Task.FromResult(Theme.Light);
+                    case UiMode.NightYes:
+                        return Task.FromResult(Theme.Dark);
+                    default:
+                        throw new NotSupportedException($"UiMode {currentMode} not supported");
+                }
+            }
+            return Task.FromResult(Theme.Light);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,11 @@
+using Android.Content;
+
+namespace Melvidex.Mobile.Android.Views.CustomRenderers
+{
+	public class LoginEntryRenderer : BaseEntryRenderer
+	{
+		public LoginEntryRenderer(Context context) : base(context)
+		{
+		}
+	}
+}
