@@ -1,7 +1,211 @@
+using System;
 using System.ComponentModel.DataAnnotations;
+using WelneRa.Api.Contract.Attributes;
 
 namespace WelneRa.Api.Contract.Enums
 {
+    public enum AdvanceNotificationDurationDto
+    {
+        None = 0,
+        [Display(Description = "15 Minutes")]
+        FifteenMinutes = 15,
+        [Display(Description = "30 Minutes")]
+        ThirtyMinutes = 30,
+        [Display(Description = "1 Hour")]
+        OneHour = 60,
+    }
+
+    public enum ClinicalSummaryCategoryTypeDto
+    {
+        Conditions,
+        History,
+        Precautions,
+        Vitals,
+        Labs,
+        Orders,
+        Notes,
+        CodeStatus,
+        Activity,
+        [Display(Description = "Orders Summary")]
+        OrdersSummary,
+        [Display(Description = "PCP Consult")]
+        PCPConsult,
+        Demographics,
+    }
+
+    public enum CodeTypeDto
+    {
+        None = 0,
+        Blue,
+        Red,
+        Gray,
+        Black,
+        Brown,
+        Yellow,
+        Amber,
+        Pink,
+        Green,
+        Silver,
+        Other,
+        STAT,
+        Urgent,
+        Waived,
+        Suspect,
+        Caution,
+        Physician,
+        Exonerated,
+        Suspicious,
+        SepticPrecautions,
+        Neutropenic,
+        ContactPrecautions,
+        OnDuty,
+        OffDuty,
+        BloodAdmin,
+        Custom1,
+        Custom2,
+        Custom3,
+        Custom4,
+        Custom5,
+        Cancelled,
+    }
+
+    public enum ConversationEventTypeDto
+    {
+        None = 0,
+        ParticipantAddedByUser,
+        ParticipantAddedByEscalation,
+        ParticipantAddedByDelegation,
+        ParticipantRemoved,
+        SubjectChanged,
+        PatientMoved,
+        PatientConversationCreated,
+        UserFailedToRespond,
+        UserNotPartOfConversation,
+        UserOnIt,
+        UserRemovedDueToDelegation,
+        MelvidexPatientMappedToIntegrationPatient,
+        ConversationEscalationHasNoMoreSteps,
+        FailedToNotifyUser,
+        UserDeclinedResponsibility,
+        PatientDischarged,
+        UserDND,
+        ParticipantAdded = 20,
+        UserAddedToConversation,
+        UserDNDStateChanged,
+    }
+
+    public enum ConversationSummaryTypeDto
+    {
+        Direct = 1,
+        Patient = 2,
+        Alert = 3,
+        MessageAnyone = 4,
+    }
+
+    public enum ConversationTypeDto
+    {
+        PatientOriented,
+        PatientAssigned,
+        DirectMessage,
+    }
+
+    [Flags]
+    public enum LicenseTypeDto
+    {
+        None = 0,
+        DirectMessaging = 1,
+        PatientMessaging = 2,
+        Routing = 4,
+        CompleteMessaging = 3,
+        EnterpriseMessaging = 7,
+        MassNotification = 8,
+        Scheduling = 16,
+        PatientAnalytics = 32,
+        ProviderAnalytics = 64,
+        PatientHandoff = 128,
+    }
+
+    public enum MessagePriorityDto
+    {
+        None = 0,
+        FYI,
+        AYC,
+        ASAP,
+        STAT,
+        [Display(Description = "On It")]
+        OnIt,
+        Decline,
+        Priority,
+    }
+
+    public enum MessageResponsibilityDto
+    {
+        ToMeOnly = 0,
+        Copy,
+        Delegate,
+    }
+
+    public enum NotificationMethodDto
+    {
+        None = 0,
+        [NotificationMethodIcon("fa-mobile")]
+        MELVIDEX,
+        [NotificationMethodIcon("fa-comment")]
+        SMS,
+        [NotificationMethodIcon("fa-envelope")]
+        Email,
+        [NotificationMethodIcon("fa-bell")]
+        Page,
+        [NotificationMethodIcon("fa-phone")]
+        Phone,
+    }
+
+    public enum NumberTypeDto
+    {
+        Home,
+        Work,
+        Mobile,
+        Other,
+    }
+
+    public enum OnlineStatusDto
+    {
+        Offline = 0,
+        Online,
+    }
+
+    public enum ParticipantTypeDto
+    {
+        Patient,
+        ExternalUser,
+        InternalUser,
+    }
+
+    public enum PatientPopulationFilterTypeDto
+    {
+        SingleSelect,
+        List,
+        Location,
+        Time,
+        Team,
+    }
+
+    public enum PatientSeverityDto
+    {
+        None = 0,
+        Good,
+        Fair,
+        Serious,
+        Critical,
+    }
+
+    public enum PermissionCategoryDto
+    {
+        Patient,
+        User,
+        Admin,
+    }
+
     public enum PermissionLevelDto
     {
         [Display(Description = "None")]
@@ -46,6 +250,7 @@ namespace WelneRa.Api.Contract.Enums
     {
         Required = 0,
         NotRequired = 1,
+        Optional = 2,
     }
 
     public enum RaceDto

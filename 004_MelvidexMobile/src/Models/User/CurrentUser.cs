@@ -290,7 +290,7 @@ namespace Melvidex.Mobile.Models.User
 		{
             WelneRa.Api.Contract.Enums.PinRequirementOptionsDto option;
 			System.Enum.TryParse(pinRequirementRaw, out option);
-			return option == WelneRa.Api.Contract.Enums.PinRequirementOptionsDto.Pin;
+			return option == WelneRa.Api.Contract.Enums.PinRequirementOptionsDto.Required;
 		}
 
 		private void PersistSecureData<T>(string value) where T: ISecureData, new()

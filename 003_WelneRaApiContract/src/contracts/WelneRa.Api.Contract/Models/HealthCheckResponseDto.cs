@@ -1,6 +1,5 @@
 namespace WelneRa.Api.Contract.Models
 {
-    using WelneRa.Api.Contract.Models.Queues;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.DataAnnotations;

@@ -23,7 +23,7 @@ namespace Melvidex.Mobile.Bootstraper.ObjectMappers.CustomResolvers
 		{
 			switch (sourceMember)
 			{
-				case DEnum.PermissionLevelDto.AccessDeniedNotLisenced: return PermissionLevel.None;
+				case DEnum.PermissionLevelDto.None: return PermissionLevel.None;
 				case DEnum.PermissionLevelDto.Yes: return PermissionLevel.Yes;
 				case DEnum.PermissionLevelDto.No: return PermissionLevel.No;
 				case DEnum.PermissionLevelDto.CanViewOnUnit: return PermissionLevel.CanViewOnUnit;

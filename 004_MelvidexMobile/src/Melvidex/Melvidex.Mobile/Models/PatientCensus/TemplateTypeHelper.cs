@@ -9,7 +9,7 @@ namespace Melvidex.Mobile.Models.PatientCensus
         {
             switch (dto)
             {
-                case TemplateTypeDto.Default:
+                case TemplateTypeDto.None:
                     return TemplateType.None;
                 case TemplateTypeDto.InpatientAttending:
                     return TemplateType.InpatientAttending;
@@ -19,7 +19,7 @@ namespace Melvidex.Mobile.Models.PatientCensus
                     return TemplateType.SpecialistService;
                 case TemplateTypeDto.NursingService:
                     return TemplateType.NursingService;
-                case TemplateTypeDto.AuxiliaryService:
+                case TemplateTypeDto.AncillaryService:
 					return TemplateType.AuxiliaryService;
                 default:
 					throw new InvalidOperationException("TemplateTypeDto has value not found in TemplateType");
