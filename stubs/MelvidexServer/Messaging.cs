@@ -62,8 +62,8 @@ namespace MelvidexServer
 					return Json.List(context.Request, rows, r => r.Summary, (r, o) => o["hash"] = Hash(r.Summary, r.Conversation).ToLowerInvariant());
 				}
 			});
-			app.MapPut(api + "/conversations/bulkDelete", async (HttpContext context) => await SetDeleted(context, true));
-			app.MapPut(api + "/conversations/bulkUndoDelete", async (HttpContext context) => await SetDeleted(context, false));
+			app.MapPut(api + "/conversations/bulkDelete", async (HttpContext context) => { return await SetDeleted(context, true); });
+			app.MapPut(api + "/conversations/bulkUndoDelete", async (HttpContext context) => { return await SetDeleted(context, false); });
 
 			// ---- patient and direct conversations ----
 			app.MapGet(api + "/conversation/{id:guid}", (HttpContext context, Guid id) => ReadModel(context, id, false));
@@ -270,8 +270,8 @@ namespace MelvidexServer
 					});
 				}
 			});
-			app.MapPut(api + "/receipt/web", (HttpContext context) => Receipt(context));
-			app.MapPut("/massnotification/api/receipt/mobile", (HttpContext context) => Receipt(context));
+			app.MapPut(api + "/receipt/web", async (HttpContext context) => { return await Receipt(context); });
+			app.MapPut("/massnotification/api/receipt/mobile", async (HttpContext context) => { return await Receipt(context); });
 
 			// ---- the user ----
 			app.MapGet(api + "/me", (HttpContext context) =>
