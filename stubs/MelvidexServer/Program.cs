@@ -19,7 +19,10 @@ namespace MelvidexServer
 	{
 		public static Store Store;
 
-		public static void Main(string[] args)
+		public static void Main(string[] args) => Build(args).Run();
+
+		/// <summary>The configured server (tests start it on a free port: Build(new[] { "--urls", "http://127.0.0.1:0" }).StartAsync()).</summary>
+		public static WebApplication Build(string[] args)
 		{
 			var builder = WebApplication.CreateBuilder(args);
 			builder.Logging.SetMinimumLevel(LogLevel.Warning);
@@ -83,7 +86,7 @@ namespace MelvidexServer
 			Handoff.Map(app);
 			SignalR.Map(app);
 			CallStats.Map(app);
-			app.Run();
+			return app;
 		}
 	}
 
