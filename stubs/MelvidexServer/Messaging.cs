@@ -572,7 +572,8 @@ namespace MelvidexServer
 				{
 					var mine = S.Teams.SelectMany(t => t.SubTeams.Select(s => (Team: t, Sub: s))).SelectMany(x => x.Sub.Members.Where(m => m.UserId == me.Id).Select(m => new MyPatientCensusDto
 					{
-						TeamId = x.Team.Id, TeamName = x.Team.Name, SubTeamId = x.Sub.Id, SubTeamName = x.Sub.Name, RoleId = m.RoleId, RoleName = S.Role(m.RoleId)?.Name,
+						TeamId = x.Sub.NoTeam ? (Guid?)null : x.Team.Id, TeamName = x.Sub.NoTeam ? null : x.Team.Name, SubTeamId = x.Sub.NoTeam ? (Guid?)null : x.Sub.Id,
+						SubTeamName = x.Sub.NoTeam ? "No Team" : x.Sub.Name, RoleId = m.RoleId, RoleName = S.Role(m.RoleId)?.Name,
 						Patients = x.Sub.Patients.Select(p => S.Census(S.Patient(p), me.Id)).ToList()
 					})).ToList();
 					return Json.Ok(new { MyPatients = mine, PinnedPatients = S.Patients.Where(p => p.Pinned.Contains(me.Id)).Select(p => S.Census(p, me.Id)).ToList() });
@@ -695,7 +696,7 @@ namespace MelvidexServer
 				var me = Auth.Me(context);
 				lock (L)
 				{
-					return Json.Ok(S.Teams.Where(t => t.Members.Contains(me.Id)).SelectMany(t => t.SubTeams.Where(s => !s.Name.StartsWith("No Team")).Select(s => S.SubTeamDto(t, s))).ToList());
+					return Json.Ok(S.Teams.Where(t => t.Members.Contains(me.Id)).SelectMany(t => t.Shown.Select(s => S.SubTeamDto(t, s))).ToList());
 				}
 			});
 			app.MapGet(api + "/me/roles", (HttpContext context) =>
@@ -972,21 +973,21 @@ namespace MelvidexServer
 
 		static TeamReadModelDto TeamDto(Team t) => new TeamReadModelDto
 		{
-			TeamId = t.Id, Name = t.Name, SubTeams = t.SubTeams.Select(s => S.SubTeamDto(t, s)).ToList(),
+			TeamId = t.Id, Name = t.Name, SubTeams = t.Shown.Select(s => S.SubTeamDto(t, s)).ToList(),
 			Members = t.Members.Select(m => S.User(m)).Where(u => u != null).Select(u => new TeamMemberReadModelDto { UserId = u.Id, StaffId = u.StaffId, FirstName = u.FirstName, LastName = u.LastName, Title = u.Title, DND = u.Settings.DND }).ToList()
 		};
 
 		static TeamListItemReadModelDto TeamListItem(Team t) => new TeamListItemReadModelDto
 		{
-			Id = t.Id, TeamId = t.Id, Name = t.Name, MemberCount = t.Members.Count, SubTeamCount = t.SubTeams.Count, Units = new List<UnitReadModelDto>(),
-			Tags = new List<TeamTagReadModelDto>(), Members = TeamDto(t).Members.ToList(), SubTeams = t.SubTeams.Select(s => S.SubTeamDto(t, s)).ToList()
+			Id = t.Id, TeamId = t.Id, Name = t.Name, MemberCount = t.Members.Count, SubTeamCount = t.Shown.Count(), Units = new List<UnitReadModelDto>(),
+			Tags = new List<TeamTagReadModelDto>(), Members = TeamDto(t).Members.ToList(), SubTeams = t.Shown.Select(s => S.SubTeamDto(t, s)).ToList()
 		};
 
 		static PatientCensusTeamDto CensusTeam(Team t, Guid userId) => new PatientCensusTeamDto
 		{
 			TeamId = t.Id, Name = t.Name, MemberCount = t.Members.Count,
 			Team = new PatientCensusTeamInfoDto { TeamId = t.Id, Name = t.Name },
-			SubTeams = t.SubTeams.Select(s => new PatientCensusSubTeamDto { SubTeamId = s.Id, SubTeamName = s.Name, Patients = s.Patients.Select(p => S.Census(S.Patient(p), userId)).ToList() }).ToList(),
+			SubTeams = t.Shown.Select(s => new PatientCensusSubTeamDto { SubTeamId = s.Id, SubTeamName = s.Name, Patients = s.Patients.Select(p => S.Census(S.Patient(p), userId)).ToList() }).ToList(),
 			Patients = S.Patients.Where(p => p.TeamId == t.Id).Select(p => S.Census(p, userId)).ToList()
 		};
 
@@ -1009,11 +1010,10 @@ namespace MelvidexServer
 		/// <summary>The user's "No Team" sub-team for a role: the patients one follows in a role without a sub-team.</summary>
 		static SubTeam NoTeam(Team team, Guid userId, Guid roleId)
 		{
-			var name = $"No Team {userId}/{roleId}";
-			var s = team.SubTeams.FirstOrDefault(x => x.Name == name);
+			var s = team.SubTeams.FirstOrDefault(x => x.NoTeam && x.Members.Any(m => m.UserId == userId && m.RoleId == roleId));
 			if (s == null)
 			{
-				s = new SubTeam { Id = Guid.NewGuid(), Name = name, Members = { new UserRoleDto { UserId = userId, RoleId = roleId } } };
+				s = new SubTeam { Id = Guid.NewGuid(), Name = "No Team", NoTeam = true, Members = { new UserRoleDto { UserId = userId, RoleId = roleId } } };
 				team.SubTeams.Add(s);
 			}
 			return s;

@@ -70,6 +70,8 @@ namespace MelvidexServer
 		public string Name { get; set; }
 		public List<UserRoleDto> Members { get; set; } = new List<UserRoleDto>();
 		public List<Guid> Patients { get; set; } = new List<Guid>();
+		/// <summary>The patients one member follows in a role outside any sub-team ("No Team").</summary>
+		public bool NoTeam { get; set; }
 	}
 
 	public class Team
@@ -79,6 +81,7 @@ namespace MelvidexServer
 		public List<Guid> Members { get; set; } = new List<Guid>();
 		public List<Role> Roles { get; set; } = new List<Role>();
 		public List<SubTeam> SubTeams { get; set; } = new List<SubTeam>();
+		public IEnumerable<SubTeam> Shown => SubTeams.Where(s => !s.NoTeam);
 	}
 
 	public class Tag
