@@ -963,11 +963,9 @@ namespace MelvidexServer
 			lock (L)
 			{
 				var staff = S.Users.Where(u => u.Id != me.Id && !u.Disabled).Select(u => S.Staff(u, me)).ToList();
+				// Hash as the app's ConversationRecipientSearchable computes it: role names, names, title, phone.
 				return Json.List(context.Request, staff, (s, o) =>
-				{
-					o["hash"] = $"{s.Name} {s.Title} {string.Join(" ", s.Roles.Select(r => r.Name))}".ToLowerInvariant();
-					o["teams"] = new JArray(S.Teams.Where(t => t.Members.Contains(s.Id)).Select(t => Json.Token(TeamListItem(t))));
-				});
+					o["hash"] = $"{string.Join(" ", s.Roles.Select(r => r.Name))} {s.FirstName} {s.LastName} {s.Name} {s.Title} {s.Phone}".ToLowerInvariant());
 			}
 		}
 

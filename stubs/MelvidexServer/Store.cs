@@ -392,14 +392,14 @@ namespace MelvidexServer
 		public StaffDirectoryInfoReadModelDto Staff(User u, User viewer)
 		{
 			var roles = Teams.Where(t => t.Members.Contains(u.Id)).SelectMany(t => t.SubTeams).SelectMany(s => s.Members).Where(m => m.UserId == u.Id)
-				.Select(m => new RoleInfoReadModelDto { Name = Role(m.RoleId)?.Name, FirstName = u.FirstName, LastName = u.LastName, StaffId = u.StaffId, StaffType = "Staff" }).ToList();
+				.Select(m => new RoleInfoReadModelDto { Name = Role(m.RoleId)?.Name, FirstName = u.FirstName, LastName = u.LastName, StaffId = u.StaffId, StaffType = "User" }).ToList();
 			var frequent = viewer == null ? 0 : ConversationsOf(viewer.Id).Count(c => c.Participants.Contains(u.Id));
 			return new StaffDirectoryInfoReadModelDto
 			{
 				Id = u.Id, StaffId = u.StaffId, FirstName = u.FirstName, LastName = u.LastName, Name = u.Name, Title = u.Title, Email = u.Email, Phone = u.Phone,
 				OfficePhone = u.OfficePhone, Pager = u.Pager, Sex = u.Sex, IsFavorite = viewer != null && viewer.Favorites.Contains(u.StaffId),
 				IsOnline = IsOnline(u.Id), OnlineStatus = IsOnline(u.Id) ? OnlineStatusDto.Online : OnlineStatusDto.Offline, CanCommunicate = !u.Disabled,
-				StaffType = "Staff", DND = u.Settings.DND, DNDEndDate = u.Settings.DNDEndDate, Roles = roles, FrequentContactSortOrder = frequent,
+				StaffType = "User", DND = u.Settings.DND, DNDEndDate = u.Settings.DNDEndDate, Roles = roles, FrequentContactSortOrder = frequent,
 				AvatarUrl = null, SortOrder = 1
 			};
 		}
