@@ -65,19 +65,19 @@ namespace VALMEBEX.IceLink.CallStats.Data.Fabric
 		{
 			switch (type)
 			{
-				case global::VALMEBEX.IceLink.CallStats.Data.Fabric.ProtocolType.UDP:
+				case global::VALMEBEX.IceLink.ProtocolType.UDP:
 					{
 						return "udp";
 					}
-				case global::VALMEBEX.IceLink.CallStats.Data.Fabric.ProtocolType.TCP:
+				case global::VALMEBEX.IceLink.ProtocolType.TCP:
 					{
 						return "tcp";
 					}
-				case global::VALMEBEX.IceLink.CallStats.Data.Fabric.ProtocolType.TLS:
+				case global::VALMEBEX.IceLink.ProtocolType.TLS:
 					{
 						return "tls";
 					}
-				case global::VALMEBEX.IceLink.CallStats.Data.Fabric.ProtocolType.Unknown:
+				case global::VALMEBEX.IceLink.ProtocolType.Unknown:
 					{
 						return "unknown";
 					}
@@ -91,22 +91,22 @@ namespace VALMEBEX.IceLink.CallStats.Data.Fabric
 			{
 				case "udp":
 					{
-						return global::VALMEBEX.IceLink.CallStats.Data.Fabric.ProtocolType.UDP;
+						return global::VALMEBEX.IceLink.ProtocolType.UDP;
 					}
 				case "tcp":
 					{
-						return global::VALMEBEX.IceLink.CallStats.Data.Fabric.ProtocolType.TCP;
+						return global::VALMEBEX.IceLink.ProtocolType.TCP;
 					}
 				case "tls":
 					{
-						return global::VALMEBEX.IceLink.CallStats.Data.Fabric.ProtocolType.TLS;
+						return global::VALMEBEX.IceLink.ProtocolType.TLS;
 					}
 				case "unknown":
 					{
-						return global::VALMEBEX.IceLink.CallStats.Data.Fabric.ProtocolType.Unknown;
+						return global::VALMEBEX.IceLink.ProtocolType.Unknown;
 					}
 			}
-			return global::VALMEBEX.IceLink.CallStats.Data.Fabric.ProtocolType.Unknown;
+			return global::VALMEBEX.IceLink.ProtocolType.Unknown;
 		}
 
 		#endregion
