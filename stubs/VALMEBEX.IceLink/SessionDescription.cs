@@ -1,7 +1,5 @@
 // Stands in for the IceLink SDK: a session description, its SDP message and the parts of it read by Melvidex's parts.
-using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace VALMEBEX.IceLink
 {

@@ -74,7 +74,6 @@ namespace VALMEBEX.IceLink.OpenH264
 
         public int SetEncoderSpatialLayerConfig(SSpatialLayerConfig config, int index)
         {
-            if (index < 0 || index >= _SpatialLayers.Length) return 1;
             _SpatialLayers[index] = config;
             return 0;
         }
