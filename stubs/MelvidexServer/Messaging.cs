@@ -320,11 +320,8 @@ namespace MelvidexServer
 					me.Email = command.Email ?? me.Email; me.Phone = command.Phone ?? me.Phone; me.Pager = command.Pager ?? me.Pager; me.OfficePhone = command.OfficePhone ?? me.OfficePhone;
 					if (dndChanged)
 					{
-						var dnd = new { UserId = me.Id, s.DND, s.DNDEndDate, OriginatingUserId = me.Id, OriginatingUserSessionId = (string)null };
-						foreach (var userId in S.ConversationsOf(me.Id).SelectMany(c => c.Participants).Append(me.Id).Distinct())
-						{
-							SignalR.Send(userId, "ConversationHub", "userDNDEvent", dnd);
-						}
+						// The app shows it as the user's own DND state (PageNavigationViewModel), on each of the user's devices.
+						SignalR.Send(me.Id, "ConversationHub", "userDNDEvent", new { UserId = me.Id, s.DND, s.DNDEndDate, OriginatingUserId = me.Id, OriginatingUserSessionId = (string)null });
 					}
 					return Results.Ok();
 				}
