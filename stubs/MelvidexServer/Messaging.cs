@@ -340,7 +340,8 @@ namespace MelvidexServer
 			{
 				lock (L)
 				{
-					return Auth.Me(context).DeviceTokens.Remove(token) ? Results.Ok() : Missing();
+					Auth.Me(context).DeviceTokens.Remove(token);
+					return Results.Ok();
 				}
 			});
 			app.MapGet(api + "/badge", (HttpContext context) =>
@@ -428,7 +429,8 @@ namespace MelvidexServer
 			{
 				lock (L)
 				{
-					return Auth.Me(context).Favorites.Remove(staffId) ? Results.Ok() : Missing();
+					Auth.Me(context).Favorites.Remove(staffId);
+					return Results.Ok();
 				}
 			});
 

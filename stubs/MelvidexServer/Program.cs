@@ -2,7 +2,7 @@
 // (/auth/), the messaging server with its classic ASP.NET SignalR 2 hubs (/messaging/), handoff (/handoff/), mass notification
 // (/massnotification/), the internet check (/generate_204) and callstats.io (/callstats/). State is in memory, seeded from
 // seed.json; every answer is computed from that state and what the app sent.
-// Start: dotnet run --project stubs/MelvidexServer -- --urls http://127.0.0.1:5080
+// Start: dotnet run --project stubs/MelvidexServer -- --urls http://127.0.0.1:5080 [--seed other-seed.json]
 using System;
 using System.Collections.Generic;
 using System.IO;
