@@ -381,6 +381,12 @@ namespace MelvidexServer
 				{
 					case "join":
 						c.WebRtc = true;
+						// The app re-creates its connection every few seconds: a call goes on with the user's latest connection.
+						foreach (var x in Calls)
+						{
+							if (x.CallerId == me.Id && x.CallerConnection != c.Id && !Connections.ContainsKey(x.CallerConnection)) x.CallerConnection = c.Id;
+							if (x.CalleeId == me.Id && x.CalleeConnection != null && x.CalleeConnection != c.Id && !Connections.ContainsKey(x.CalleeConnection)) x.CalleeConnection = c.Id;
+						}
 						break;
 					case "calluser":
 						var callee = store.User(Guid.Parse((string)args[0]));
@@ -465,6 +471,10 @@ namespace MelvidexServer
 						break;
 					case "sendsignal":
 						var target = (string)args[1];
+						if (!Connections.ContainsKey(target ?? "") && call != null)
+						{
+							target = call.CallerConnection == c.Id ? call.CalleeConnection : call.CallerConnection;
+						}
 						if (!Connections.ContainsKey(target ?? ""))
 						{
 							throw new InvalidOperationException("The peer is gone.");
