@@ -124,9 +124,11 @@ namespace MelvidexServer
 					c = command.ThreadId.HasValue && command.ThreadId != Guid.Empty ? S.Conversation(command.ThreadId.Value) : null;
 					if (c == null)
 					{
-						var participants = (command.DirectMessageParticipants ?? new List<Guid>()).Where(p => S.User(p) != null).ToList();
+						var participants = (command.DirectMessageParticipants ?? new List<Guid>()).Where(p => S.User(p) != null && p != me.Id).Distinct().ToList();
 						if (participants.Count == 0) return Json.Ok(new { message = "No recipients" }, 400);
-						c = Create("Direct", null, me.Id, participants, null);
+						// The same people keep one direct thread.
+						c = S.ConversationsOf(me.Id).FirstOrDefault(x => x.Kind == "Direct" && x.Participants.Count == participants.Count + 1 && participants.All(x.Participants.Contains))
+							?? Create("Direct", null, me.Id, participants, null);
 					}
 				}
 				var result = Post(context, c.Id, command.Content, PriorityText(command.Priority, true));
