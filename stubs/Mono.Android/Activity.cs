@@ -375,6 +375,7 @@ namespace Android.App
 		public static Action<int, Notification> OnNotification { get; set; }
 		public static Action<string> Output { get; set; } = Console.WriteLine;
 
+		public static IReadOnlyList<Service> Services { get { lock (services) return services.Values.ToList (); } }
 		public static IReadOnlyList<Activity> Activities { get { lock (stack) return stack.ToList (); } }
 		public static Activity CurrentActivity { get { lock (stack) return stack.LastOrDefault (a => a.State != ActivityState.Destroyed); } }
 		public static IReadOnlyList<Dialog> Dialogs { get { lock (dialogs) return dialogs.ToList (); } }
