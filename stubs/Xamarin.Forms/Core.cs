@@ -288,6 +288,17 @@ namespace Xamarin.Forms
 
 		public IEnumerable<Element> LogicalChildren => OwnedChildren;
 
+		public VisualElement ParentView
+		{
+			get
+			{
+				for (var e = Parent; e != null; e = e.Parent)
+					if (e is VisualElement v)
+						return v;
+				return null;
+			}
+		}
+
 		protected virtual void OnParentSet() { }
 
 		protected virtual void OnChildAdded(Element child)

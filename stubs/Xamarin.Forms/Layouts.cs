@@ -137,6 +137,8 @@ namespace Xamarin.Forms
 
 		protected virtual void OnSizeAllocated(double width, double height) { }
 
+		public virtual SizeRequest GetSizeRequest(double widthConstraint, double heightConstraint) => Measure(widthConstraint, heightConstraint);
+
 		protected virtual void InvalidateMeasure() => MeasureInvalidated?.Invoke(this, EventArgs.Empty);
 
 		protected virtual void OnChildMeasureInvalidated() { }
@@ -242,6 +244,8 @@ namespace Xamarin.Forms
 		}
 
 		protected void UpdateChildrenLayout() => ForceLayout();
+
+		protected virtual void InvalidateLayout() => ForceLayout();
 
 		public void RaiseChild(View view)
 		{

@@ -159,6 +159,8 @@ namespace Xamarin.Forms
 		public Point Location => new Point(X, Y);
 		public Size Size => new Size(Width, Height);
 		public static readonly Rectangle Zero = new Rectangle();
+		public Rectangle Offset(double dx, double dy) => new Rectangle(X + dx, Y + dy, Width, Height);
+		public Rectangle Offset(Point dr) => Offset(dr.X, dr.Y);
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{{X={0} Y={1} Width={2} Height={3}}}", X, Y, Width, Height);
 	}
 
