@@ -7,12 +7,7 @@ using Plugin.DeviceInfo;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Melvidex.Archon.Communications.Contracts.Contacts;
-using Melvidex.Archon.Communications.Contracts.Messages;
-using Melvidex.Archon.Communications.Contracts.Patients;
-using Melvidex.Mobile.Classes;
 using Melvidex.Mobile.Contracts;
-using Melvidex.Mobile.Controllers;
 using Melvidex.Mobile.Resources;
 using Melvidex.Mobile.Views.CustomRenderers;
 

@@ -9,7 +9,6 @@ using Melvidex.Mobile.Models.Messages;
 using Melvidex.Mobile.Pages.Directory;
 using Melvidex.Mobile.Resources;
 using Melvidex.Mobile.ViewModels;
-using Melvidex.Mobile.ViewModels.Directory;
 using Melvidex.Mobile.Views;
 using Melvidex.Mobile.Views.CustomRenderers;
 using Melvidex.Mobile.Views.EventArguments;

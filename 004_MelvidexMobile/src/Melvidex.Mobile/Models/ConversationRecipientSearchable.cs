@@ -1,6 +1,4 @@
-using WelneRa.Api.Contract.Enums.Teams;
 using WelneRa.Api.Contract.Models;
-using WelneRa.Api.Contract.Models.Directory;
 using WelneRa.Api.Contract.Models.Teams;
 using System;
 using System.Collections.Generic;

@@ -7,15 +7,12 @@ using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Models.Events;
 using Melvidex.Mobile.Models.Patient;
 using Melvidex.Mobile.Models.User;
-using Melvidex.Mobile.Reporting;
 using Melvidex.Mobile.ViewModels;
 using Melvidex.Mobile.Views.CustomRenderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Melvidex.Mobile.Contracts.Platform;
 using Melvidex.Mobile.Extensions;
 using Melvidex.Mobile.Models.Enum;
-using Melvidex.Mobile.Views.CustomRenderers.BaseRenderers;
 using Melvidex.Mobile.Views.MessageSender;
 
 namespace Melvidex.Mobile.Pages
@@ -52,7 +49,7 @@ namespace Melvidex.Mobile.Pages
         private ListView _listView;
 
         private string _latestSearch;
-        private readonly bool _disposed = false;
+        private bool _disposed = false;
         
         public bool StartsWithOverride => true;
 

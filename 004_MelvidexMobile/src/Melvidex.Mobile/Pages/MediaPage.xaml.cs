@@ -3,7 +3,6 @@ using System.IO;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Melvidex.Mobile.Contracts;
-using Melvidex.Mobile.Contracts.Extenstions;
 
 namespace Melvidex.Mobile.Pages
 {

@@ -1,9 +1,6 @@
 using Melvidex.Mobile.Contracts;
 using System;
-using Melvidex.Mobile.Utilities.OfflineCache;
-using Melvidex.Mobile.Models.Census;
 using Melvidex.Mobile.Models.User;
-using Melvidex.Mobile.Models.FacilityAlert;
 using Melvidex.Mobile.Contracts.Api;
 
 namespace Melvidex.Mobile.ViewModels

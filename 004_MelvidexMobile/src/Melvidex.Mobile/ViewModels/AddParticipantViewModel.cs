@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
-using WelneRa.Api.Contract.Responses;
 using Melvidex.Mobile.ViewModels;
 using Melvidex.Mobile.Contracts.Api;
 using Melvidex.Mobile.Models.User;

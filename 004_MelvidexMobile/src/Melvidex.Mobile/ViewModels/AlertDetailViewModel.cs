@@ -1,8 +1,6 @@
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Melvidex.Mobile.Models.Alerts;
-using Melvidex.Mobile.Utilities.Pcl;
-using Melvidex.Mobile.Utilities.RetriableOperation;
 using System;
 using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Contracts.Api;

@@ -13,7 +13,6 @@ using Melvidex.Mobile.Models.Events;
 using Melvidex.Mobile.Models.Messages;
 using Melvidex.Mobile.Models.User;
 using Melvidex.Mobile.Resources;
-using Melvidex.Mobile.Views.Conversation;
 using Xamarin.Forms;
 
 namespace Melvidex.Mobile.ViewModels

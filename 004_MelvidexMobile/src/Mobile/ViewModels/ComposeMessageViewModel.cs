@@ -18,6 +18,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using ICommand = System.Windows.Input.ICommand;
 using Xamarin.Forms;
 
 namespace Melvidex.Mobile.ViewModels
@@ -186,7 +187,7 @@ namespace Melvidex.Mobile.ViewModels
             {
 
                 var userHasPermissionsToCreateListFollowup = _urlService.MessagingApiVersion < 2 ||
-                    _currentUser.Permissions.Any(a => a.Category == UserPermissionCategory.Preferences &&
+                    _currentUser.Permissions.Any(a => a.Category == PermissionCategory.Preferences &&
                         ((a.Name.ToLower() == "patients" || a.Name.ToLower() == "psych patients" || a.Name.ToLower() == "patientsincareteam" || a.Name.ToLower() == "vip patients") &&
                         (a.Levels.Any(b => b == PermissionLevel.CanViewOnUnit || b == PermissionLevel.CanViewOnCareTeam || b == PermissionLevel.CanViewAll))));
 
@@ -986,14 +987,14 @@ namespace Melvidex.Mobile.ViewModels
         private async Task<List<RecipientForConversation>> UpdateRecipientSuggestionsCorePatient(
          string enteredText, Guid patientId)
         {
-            var recipients = (await _userService.GetRecipientsForPatientConversation(enteredText, patientId)).ToList();
+            var recipients = (await _userService.GetRecipientsForPatientConversation(enteredText, patientId)).ToList<RecipientForConversation>();
             SetRolesText(recipients);
             return recipients;
         }
 
         private async Task<List<RecipientForConversation>> UpdateRecipientSuggestionsCoreDirect(string enteredText)
         {
-            var recipients = (await _userService.GetRecipientsForDirectMessagesConversation(enteredText)).ToList();
+            var recipients = (await _userService.GetRecipientsForDirectMessagesConversation(enteredText)).ToList<RecipientForConversation>();
             SetRolesText(recipients);
             return recipients;
         }

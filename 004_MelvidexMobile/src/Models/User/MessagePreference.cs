@@ -7,7 +7,8 @@ namespace Melvidex.Mobile.Models.User
         { 
             ToMeOnly = 0, 
             Copy, 
-            Delegate 
+            Delegate,
+            Org
         }
 
         ReceivingOptions _option;

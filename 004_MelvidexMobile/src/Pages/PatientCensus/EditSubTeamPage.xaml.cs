@@ -23,7 +23,8 @@ namespace Melvidex.Mobile.Pages.PatientCensus
             EditAddRole,
             AddPatients,
             Filter,
-            FilterDetail
+            FilterDetail,
+            List
         }
 
         private static DataTemplate LoadDataTemplate()

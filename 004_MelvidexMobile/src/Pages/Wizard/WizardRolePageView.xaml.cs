@@ -9,7 +9,6 @@ using Xamarin.Forms.PlatformConfiguration;
 using Melvidex.Mobile.Models.Wizard;
 using Melvidex.Mobile.Resources;
 using Melvidex.Mobile.Services;
-using Melvidex.Mobile.Utilities;
 using Melvidex.Mobile.Views.CustomRenderers;
 using Melvidex.Mobile.ViewModels;
 using Melvidex.Mobile.Contracts;

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
+using ICommand = System.Windows.Input.ICommand;
 using Melvidex.Mobile.Contracts.Api;
 using Melvidex.Mobile.Models.Commands;
 using Melvidex.Mobile.Models.Messages;
 using Xamarin.Forms;
-using Melvidex.Mobile.Utils;
 using Melvidex.Mobile.Contracts;
 
 namespace Melvidex.Mobile.ViewModels

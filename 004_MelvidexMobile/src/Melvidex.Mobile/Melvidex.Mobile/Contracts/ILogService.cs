@@ -23,7 +23,7 @@ namespace Melvidex.Mobile.Contracts
 
 		Task Track(string action);
 		Task Track(string action, Dictionary<string, string> additionalInfo);
-		IDisposable TrackTime(string action, bool logDebug, Dictionary<string, string> additionalInfo = null);
+		IDisposable TrackTime(string action, bool logDebug = false, Dictionary<string, string> additionalInfo = null);
 		void TrackTimeFinished(LogLevel level, string message, Dictionary<string, string> additonalInfo = null);
 		void LogNetworkIssue(bool melvidexServerFailiure, Exception ex);
 	}

@@ -5,7 +5,6 @@ using Melvidex.Mobile.Models.User;
 using Melvidex.Mobile.Services.Navigation;
 using Melvidex.Mobile.Services.SignalR;
 using Melvidex.Mobile.ViewModels;
-using Melvidex.Mobile.ViewModels.Pages;
 using Melvidex.Mobile.Views.CustomRenderers;
 using Xamarin.Forms;
 

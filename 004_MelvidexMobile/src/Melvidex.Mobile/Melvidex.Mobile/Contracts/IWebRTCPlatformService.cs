@@ -6,7 +6,8 @@ namespace Melvidex.Mobile.Contracts
 {
 	public enum SpeakerState
 	{
-		Receiver, Speaker, Other
+		Receiver, Speaker, Other,
+		IsSpeaker = Speaker, NotSpeaker = Receiver, Outside = Receiver
 	}
 
     public interface IWebRTCPlatformService

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Contracts.Api;
 using Melvidex.Mobile.Models.Enum;
-using Melvidex.Mobile.ViewModels.Base;
 using Xamarin.Forms;
 
 namespace Melvidex.Mobile.ViewModels

@@ -6,7 +6,6 @@ using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Contracts.Api;
 using Melvidex.Mobile.Models.Events;
 using Melvidex.Mobile.Models.User;
-using Melvidex.Mobile.ViewModels.Base;
 
 namespace Melvidex.Mobile.ViewModels
 {

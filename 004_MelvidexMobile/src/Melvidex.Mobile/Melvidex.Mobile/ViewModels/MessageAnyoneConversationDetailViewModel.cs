@@ -7,7 +7,6 @@ using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Contracts.Api;
 using Melvidex.Mobile.Models.Messages;
 using Melvidex.Mobile.Models.Patient;
-using Melvidex.Mobile.ViewModels.Base;
 using Xamarin.Forms;
 
 namespace Melvidex.Mobile.ViewModels

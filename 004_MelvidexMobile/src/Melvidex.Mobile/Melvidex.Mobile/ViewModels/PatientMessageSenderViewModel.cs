@@ -2,6 +2,7 @@ using Melvidex.Mobile.Models.Events;
 using Melvidex.Mobile.Contracts;
 using System;
 using System.Windows.Input;
+using ICommand = System.Windows.Input.ICommand;
 using Xamarin.Forms;
 using Melvidex.Mobile.Models;
 using Melvidex.Mobile.Contracts.Api;

@@ -10,6 +10,7 @@ using Melvidex.Mobile.Services;
 using Xamarin.Forms;
 using Melvidex.Mobile.Constants;
 using System.Windows.Input;
+using ICommand = System.Windows.Input.ICommand;
 using Melvidex.Mobile.Models.Commands;
 
 namespace Melvidex.Mobile.ViewModels

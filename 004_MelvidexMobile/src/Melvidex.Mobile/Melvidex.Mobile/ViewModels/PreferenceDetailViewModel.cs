@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Input;
 using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Contracts.Api;
-using Melvidex.Mobile.Localization;
 using Melvidex.Mobile.Models.User;
 using Xamarin.Forms;
 

@@ -6,7 +6,6 @@ using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Models.Enum;
 using Melvidex.Mobile.Models.Events;
 using Melvidex.Mobile.Models.User;
-using Melvidex.Mobile.Presenters;
 using Melvidex.Mobile.Services;
 using Xamarin.Forms;
 

@@ -13,6 +13,7 @@ namespace Melvidex.Mobile.Models.Enum
         Pink,
         Green,
         Silver,
-        White
+        White,
+        Default = None
     }
 }

@@ -4,7 +4,7 @@ namespace Melvidex.Mobile.Models.Enum
 {
     public static class ManagePreferenceModeConverter
     {
-        public static string GetTitle(ManagePreferenceMode mode)
+        public static string GetTitle(this ManagePreferenceMode mode)
         {
             switch (mode)
             {

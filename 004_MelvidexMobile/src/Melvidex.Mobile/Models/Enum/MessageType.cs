@@ -6,6 +6,10 @@ namespace Melvidex.Mobile.Models.Enum
         Direct,
         Patient,
         Alert,
-        MessageAnyone
+        MessageAnyone,
+        DirectMessage = Direct,
+        PatientMessage = Patient,
+        HighImportance = Alert,
+        Message = None
     }
 }

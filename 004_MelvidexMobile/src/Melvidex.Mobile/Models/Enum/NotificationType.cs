@@ -12,6 +12,17 @@ namespace Melvidex.Mobile.Models.Enum
         AddUserNotification,
         CallHangUp,
         UserDisabled,
-        NoMoreEscalationMessage
+        NoMoreEscalationMessage,
+        Alert = MassNotification,
+        MessageAnyoneMessage = MessageAnyone,
+        CallHangup = CallHangUp,
+        Custom,
+        PatientConversation,
+        DirectConversation,
+        GroupConversation,
+        CareTeamConversation,
+        Chat,
+        AddLocation,
+        MassNotificationActivity
     }
 }

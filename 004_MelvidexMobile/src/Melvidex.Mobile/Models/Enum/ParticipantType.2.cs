@@ -4,6 +4,7 @@ namespace Melvidex.Mobile.Models.Enum
     {
         Patient,
         ExternalUser,
-        InternalUser
+        InternalUser,
+        User = InternalUser
     }
 }

@@ -3,6 +3,7 @@ namespace Melvidex.Mobile.Models.Messages
     public enum DirectMessagePriority
     {
         Normal,
-        Priority
+        Priority,
+        High = Priority
     }
 }

@@ -8,6 +8,13 @@ namespace Melvidex.Mobile.Models.Messages
         ASAP,
         STAT,
         OnIt,
-        Decline
+        Decline,
+        NoPriority = None,
+        Escalated,
+        EscalatedResolved,
+        Question,
+        QuestionResolved,
+        RealTime,
+        RealtimeResolved
     }
 }

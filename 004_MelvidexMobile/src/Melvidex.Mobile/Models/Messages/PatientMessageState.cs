@@ -3,6 +3,9 @@ namespace Melvidex.Mobile.Models.Messages
     public enum PatientMessageState
     {
         Normal,
-        Escalated
+        Escalated,
+        None = Normal,
+        OnTime,
+        Expired
     }
 }

@@ -4,6 +4,7 @@ namespace Melvidex.Mobile.Models.PatientCensus
     {
         Direct,
         Patient,
-        MessageAnyone
+        MessageAnyone,
+        CareTeam
     }
 }

@@ -4,6 +4,8 @@ namespace Melvidex.Mobile.Models.User
     {
         Patient,
         User,
-        Admin
+        Admin,
+        Preferences,
+        MobilePatientProfile
     }
 }

@@ -1,4 +1,3 @@
-using Melvidex.Mobile.Interfaces;
 using Melvidex.Mobile.Views.CustomRenderers;
 using System;
 using Xamarin.Forms;

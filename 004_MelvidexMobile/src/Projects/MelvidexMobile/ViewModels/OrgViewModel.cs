@@ -5,7 +5,6 @@ using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Contracts.Api;
 using Melvidex.Mobile.Models.Org;
 using Melvidex.Mobile.Services;
-using Melvidex.Mobile.Services.StateManager;
 using Xamarin.Forms;
 
 namespace Melvidex.Mobile.ViewModels

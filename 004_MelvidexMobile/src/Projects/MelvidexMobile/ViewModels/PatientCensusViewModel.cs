@@ -3,7 +3,6 @@ using Melvidex.Mobile.Contracts.Api;
 using Melvidex.Mobile.Models.PatientCensus;
 using Melvidex.Mobile.Models.User;
 using Melvidex.Mobile.Services;
-using Melvidex.Mobile.Services.StateManager;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

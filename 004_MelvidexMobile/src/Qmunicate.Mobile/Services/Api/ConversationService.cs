@@ -357,7 +357,7 @@ namespace Melvidex.Mobile.Services.Api
         private IOrderedEnumerable<MessageBase> MapMessageAnyoneMessagesAndEvents(MessageAnyoneConversationMessageDto data)
         {
             return data.Messages.OfType<MessageAnyoneConversationItemDto>().OrderBy(a => a.DateSent)
-                .Select(a => ConversationProfile.MapMessageAnyone(a)).OrderByDescending(a => a.Timestamp);
+                .Select(a => (MessageBase)ConversationProfile.MapMessageAnyone(a)).OrderByDescending(a => a.Timestamp);
         }
 
         private async Task<IEnumerable<MessageBase>> GetMessageAnyoneMessages(Guid conversationId, int numOfMessages, DateTime latestTimestamp)

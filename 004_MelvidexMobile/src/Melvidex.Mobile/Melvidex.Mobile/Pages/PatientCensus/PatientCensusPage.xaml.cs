@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Models.Enum;
 using Melvidex.Mobile.Resources;
-using Melvidex.Mobile.Utilities;
 using Melvidex.Mobile.ViewModels;
 using Melvidex.Mobile.Views.CustomRenderers;
 

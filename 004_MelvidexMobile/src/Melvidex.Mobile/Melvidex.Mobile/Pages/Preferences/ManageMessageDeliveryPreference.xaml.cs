@@ -31,7 +31,7 @@ namespace Melvidex.Mobile.Pages.Preferences
                 ViewModel.SetSelectedDeliveryPreference(item);
                 item.IsSelected = true;
 
-                if (item.Option == DeliverySelectionOption.Org)
+                if (item.Option == Models.User.MessagePreference.ReceivingOptions.Org)
                 {
                     ViewModel.IsDelegateStaffDisabled = false;
                 }

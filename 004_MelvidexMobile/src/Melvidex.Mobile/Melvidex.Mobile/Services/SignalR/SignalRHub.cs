@@ -1,7 +1,6 @@
 #region Using Directives
 using Melvidex.Mobile.Bootstraper.ObjectMappers.Profiles;
 using Melvidex.Mobile.Bootstraper.ObjectMappers.TypeConverters;
-using Melvidex.Mobile.Business.Events;
 using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Models.Enum;
 using Melvidex.Mobile.Models.Events;

@@ -8,7 +8,6 @@ using Melvidex.Mobile.Pages.Directory;
 using Melvidex.Mobile.Pages.PatientCensus;
 using Melvidex.Mobile.Pages.Preferences;
 using Xamarin.Forms;
-using Device = Melvidex.Mobile.Models.Device;
 
 namespace Melvidex.Mobile.Views.CustomRenderers
 {

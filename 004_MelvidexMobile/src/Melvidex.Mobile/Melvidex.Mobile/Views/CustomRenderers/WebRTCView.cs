@@ -1,7 +1,6 @@
 using Melvidex.Mobile.Services;
 using Melvidex.Mobile.ViewModels;
 using Melvidex.Mobile.Resources;
-using Melvidex.Mobile.Networking;
 using Xamarin.Forms;
 
 namespace Melvidex.Mobile.Views.CustomRenderers

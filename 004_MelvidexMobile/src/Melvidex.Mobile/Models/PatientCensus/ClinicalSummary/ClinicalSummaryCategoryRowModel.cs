@@ -10,6 +10,10 @@ namespace Melvidex.Mobile.Models.PatientCensus.ClinicalSummary
         OrdersFull,
         Note,
         History,
-        NoData
+        NoData,
+        BasicCircleStacked = Graph,
+        OrderSummary = OrdersSummary,
+        OrderFull = OrdersFull,
+        RestoreAbility
     }
 }

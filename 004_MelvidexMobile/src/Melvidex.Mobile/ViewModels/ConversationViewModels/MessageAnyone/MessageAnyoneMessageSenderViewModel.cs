@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using ICommand = System.Windows.Input.ICommand;
 
 using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Contracts.Api;

@@ -39,14 +39,21 @@ namespace Melvidex.Mobile.Views.CustomRenderers.PatientCensus
 		{
 			H1,
 			H2,
-			H3
+			H3,
+			DarkHeader = H1,
+			IconBackground = H1,
+			secondary = H2,
+			Section = H3
 		}
 
         public enum PageSelected
         {
             Deselected,
             Selected,
-            Pill
+            Pill,
+            NotSelected = Deselected,
+            JustSelected = Selected,
+            CurrentScroller = Pill
         }
 
         public static Color GetSectionColor(ClinicalSummaryCategoryTypeDto type, HeaderType headerType)

@@ -1,8 +1,5 @@
 using System;
-using Melvidex.Mobile.Controls.Icons;
-using Melvidex.Mobile.Models.Census;
 using Melvidex.Mobile.Views.CustomRenderers.PatientCensus;
-using Melvidex.Mobile.Views.CustomRenderers.Timeline;
 using Xamarin.Forms;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,5 @@
 using WelneRa.Api.Contract.Models;
 using Melvidex.Mobile.Contracts;
-using Melvidex.Mobile.Core.Extensions;
-using Melvidex.Mobile.Params.ApiClient.Conversation;
 
 namespace Melvidex.Mobile.Bootstraper.ObjectMappers.CustomResolvers
 {

@@ -1,7 +1,6 @@
 using System;
 using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Models.Exceptions;
-using Melvidex.Mobile.Services.SecureData;
 
 namespace Melvidex.Mobile.Models.Security
 {

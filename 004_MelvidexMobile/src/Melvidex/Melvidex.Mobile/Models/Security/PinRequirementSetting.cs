@@ -1,6 +1,5 @@
 using System;
 using WelneRa.Api.Contract.Enums;
-using Melvidex.Mobile.Services.SecureData;
 
 namespace Melvidex.Mobile.Models.Security
 {

@@ -1,5 +1,4 @@
 using System;
-using Melvidex.Mobile.Services.SecureData;
 
 namespace Melvidex.Mobile.Models.Security
 {

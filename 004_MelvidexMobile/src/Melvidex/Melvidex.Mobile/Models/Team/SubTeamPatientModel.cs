@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Melvidex.Mobile.Models.Settings;
 using Melvidex.Mobile.Models.User;
 using Melvidex.Mobile.Services;
 

@@ -1,12 +1,4 @@
 using Melvidex.Mobile.Contracts;
-using Melvidex.Mobile.ContractsImpl;
-using Melvidex.Mobile.Entities;
-using Melvidex.Mobile.Entities.Requests;
-using Melvidex.Mobile.Entities.UserProvisioning;
-using Melvidex.Mobile.Enums;
-using Melvidex.Mobile.Models.MEAlert;
-using Melvidex.Mobile.PageModels.PatientCensus;
-using Melvidex.Mobile.Utils;
 using Melvidex.Mobile.Views.CustomRenderers;
 using System;
 using System.Linq;

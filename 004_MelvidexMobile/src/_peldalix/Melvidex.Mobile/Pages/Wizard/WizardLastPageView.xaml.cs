@@ -1,4 +1,3 @@
-using WelneRa.Api.Contract.Models.Enums;
 using Melvidex.Mobile.ViewModels;
 using System;
 using System.Linq;

@@ -316,7 +316,7 @@ namespace Melvidex.Mobile.Bootstraper.ObjectMappers.Profiles
             };
         }
 
-        public static MessageAnyoneFacility Map(FacilityDto source)
+        public static MessageAnyoneFacility Map(WelneRa.Api.Contract.Models.MessageAnyone.FacilityDto source)
         {
             if (source == null)
             {

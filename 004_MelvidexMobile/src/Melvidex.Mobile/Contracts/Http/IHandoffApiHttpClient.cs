@@ -1,0 +1,6 @@
+namespace Melvidex.Mobile.Contracts.Http
+{
+    public interface IHandoffApiHttpClient : IMelvidexHttpClient
+    {
+    }
+}

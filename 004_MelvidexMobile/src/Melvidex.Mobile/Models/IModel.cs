@@ -1,0 +1,6 @@
+namespace Melvidex.Mobile.Models
+{
+    public interface IModel
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Melvidex.Mobile.Views.CustomRenderers
+{
+    public class MelvidexViewCell : ViewCell
+    {
+        public MelvidexViewCell()
+        {
+        }
+    }
+}
