@@ -381,7 +381,7 @@ namespace Android.App
 		public static IReadOnlyList<Dialog> Dialogs { get { lock (dialogs) return dialogs.ToList (); } }
 		public static T GetService<T> () where T : Service { lock (services) return services.TryGetValue (typeof (T), out var s) ? (T) s : null; }
 
-		static PackageManager NewPackageManager () => new PackageManager (new PackageInfo { PackageName = PackageName, VersionName = VersionName, VersionCode = VersionCode }, new [] { PackageManager.FeatureCamera });
+		static PackageManager NewPackageManager () => new PackageManager (new PackageInfo { PackageName = PackageName, VersionName = VersionName, VersionCode = VersionCode }, new [] { PackageManager.FeatureCamera, PackageManager.FeatureCameraFlash, PackageManager.FeatureCameraAutofocus });
 
 		// Prepares a fresh device for the app: its data folder and package.
 		public static void Install (string dataDir, string packageName = null, string versionName = null, int versionCode = 0)

@@ -93,12 +93,16 @@ namespace Android.Content
 	{
 		public const string ActionView = "android.intent.action.VIEW";
 		public const string ActionMain = "android.intent.action.MAIN";
+		public const string ActionScreenOn = "android.intent.action.SCREEN_ON";
+		public const string ActionScreenOff = "android.intent.action.SCREEN_OFF";
+		public const string ActionUserPresent = "android.intent.action.USER_PRESENT";
 		readonly Bundle extras = new Bundle ();
 
 		public Intent () { }
 		public Intent (string action) { Action = action; }
 		public Intent (string action, Android.Net.Uri uri) { Action = action; Data = uri; }
 		public Intent (Context packageContext, Type type) { Component = new ComponentName (packageContext, type); }
+		public Intent (Context packageContext, Java.Lang.Class cls) : this (packageContext, cls.Type) { }
 		public Intent (Intent o) { Action = o.Action; Component = o.Component; Flags = o.Flags; Data = o.Data; extras.PutAll (o.extras); }
 
 		public string Action { get; set; }
@@ -247,6 +251,8 @@ namespace Android.Content.PM
 	public class PackageManager : Java.Lang.Object
 	{
 		public const string FeatureCamera = "android.hardware.camera";
+		public const string FeatureCameraFlash = "android.hardware.camera.flash";
+		public const string FeatureCameraAutofocus = "android.hardware.camera.autofocus";
 		readonly PackageInfo info;
 		readonly HashSet<string> features;
 		internal PackageManager (PackageInfo info, IEnumerable<string> features) { this.info = info; this.features = new HashSet<string> (features); }

@@ -440,6 +440,7 @@ namespace Android.Graphics.Drawables
 		public virtual void SetColorFilter (ColorFilter filter) { }
 		public virtual void ClearColorFilter () { }
 		public virtual bool SetState (int [] stateSet) => false;
+		public virtual bool GetPadding (Rect padding) { padding.Set (0, 0, 0, 0); return false; }
 		public virtual Drawable Mutate () => this;
 		public virtual int Opacity => -3;
 		public virtual void SetTint (int tint) { }

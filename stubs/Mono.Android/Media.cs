@@ -240,6 +240,7 @@ namespace Android.Hardware
 			public IList<string> SupportedFlashModes { get; } = new List<string> { FlashModeOff, FlashModeOn, FlashModeAuto };
 			public IList<Size> SupportedPreviewSizes { get; } = new List<Size> { new Size (1280, 720), new Size (640, 480) };
 			public IList<Size> SupportedPictureSizes { get; } = new List<Size> { new Size (1280, 720), new Size (640, 480) };
+			public IList<Java.Lang.Integer> SupportedPictureFormats { get; } = new List<Java.Lang.Integer> { new Java.Lang.Integer ((int) ImageFormatType.Jpeg) };
 			public IList<Area> MeteringAreas { get; set; }
 			public IList<Area> FocusAreas { get; set; }
 			public int MaxNumMeteringAreas => 1;

@@ -363,7 +363,20 @@ namespace Java.Lang
 		public Integer (int value) { Value = value; }
 		public int Value { get; }
 		public int IntValue () => Value;
+		public static Integer ValueOf (int i) => new Integer (i);
 		public override string ToString () => Value.ToString ();
+		public override bool Equals (object obj) => obj is Integer i && i.Value == Value;
+		public override int GetHashCode () => Value;
+	}
+
+	public sealed class Float : Object
+	{
+		public Float (float value) { Value = value; }
+		public float Value { get; }
+		public static Float ValueOf (float f) => new Float (f);
+		public int IntValue () => (int) Value;
+		public float FloatValue () => Value;
+		public override string ToString () => Value.ToString (System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public sealed class Boolean : Object

@@ -19,7 +19,7 @@ namespace Android.Views
 	public enum Keycode { Back = 4, Enter = 66, Del = 67, VolumeUp = 24, VolumeDown = 25, Menu = 82 }
 	public enum KeyEventActions { Down = 0, Up = 1, Multiple = 2 }
 	[Flags] public enum WindowManagerFlags { KeepScreenOn = 128, Fullscreen = 1024, Secure = 8192, ShowWhenLocked = 524288, TurnScreenOn = 2097152, DismissKeyguard = 4194304, LayoutNoLimits = 512, TranslucentStatus = 67108864, DrawsSystemBarBackgrounds = -2147483648 }
-	public enum SoftInput { AdjustResize = 16, AdjustPan = 32, StateHidden = 2, StateAlwaysHidden = 3 }
+	[Flags] public enum SoftInput { AdjustResize = 16, AdjustPan = 32, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, StateAlwaysVisible = 5 }
 	public enum FocusSearchDirection { Backward = 1, Forward = 2, Left = 17, Up = 33, Right = 66, Down = 130 }
 	public enum LayoutDirection { Ltr = 0, Rtl = 1, Inherit = 2, Locale = 3 }
 	public enum ScrollbarPosition { Default = 0, Left = 1, Right = 2 }
@@ -44,6 +44,7 @@ namespace Android.Views
 		public View (Context context) { this.context = context; }
 		public View (Context context, IAttributeSet attrs) : this (context) { ApplyAttributes (attrs); }
 		public View (Context context, IAttributeSet attrs, int defStyleAttr) : this (context, attrs) { }
+		public View (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this (context, attrs) { }
 		protected View (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
 		internal void AttachContext (Context c) => context ??= c;
@@ -114,7 +115,7 @@ namespace Android.Views
 		public virtual Android.Content.Res.Resources Resources => context?.Resources ?? Android.Content.Res.Resources.System;
 		public View RootView { get { View v = this; while (v.Parent is View p) v = p; return v; } }
 		public ViewTreeObserver ViewTreeObserver { get; } = new ViewTreeObserver ();
-		public IWindowToken WindowToken => null;
+		public IBinder WindowToken => null;
 		public Android.Views.LayoutDirection LayoutDirection { get; set; }
 		public ImportantForAccessibility ImportantForAccessibility { get; set; }
 		public TextAlignment TextAlignment { get; set; }
@@ -201,7 +202,7 @@ namespace Android.Views
 		public void SetPaddingRelative (int start, int top, int end, int bottom) => SetPadding (start, top, end, bottom);
 		public virtual void SetBackgroundColor (Color color) => Background = new ColorDrawable (color);
 		public void SetBackgroundResource (int resid) => Background = Resources.GetDrawable (resid);
-		public void SetBackgroundDrawable (Drawable d) => Background = d;
+		public virtual void SetBackgroundDrawable (Drawable d) => Background = d;
 		public void SetBackground (Drawable d) => Background = d;
 		public void SetMinimumHeight (int h) => MinimumHeight = h;
 		public void SetMinimumWidth (int w) => MinimumWidth = w;
@@ -228,6 +229,20 @@ namespace Android.Views
 			case MeasureSpecMode.Exactly: return size;
 			case MeasureSpecMode.AtMost: return want > 0 ? Math.Min (want.Value, size) : size;
 			default: return want > 0 ? want.Value : 0;
+			}
+		}
+
+		protected int SuggestedMinimumWidth => Math.Max (MinimumWidth, Background?.IntrinsicWidth ?? 0);
+		protected int SuggestedMinimumHeight => Math.Max (MinimumHeight, Background?.IntrinsicHeight ?? 0);
+		public Matrix Matrix => new Matrix ();
+
+		public static int ResolveSize (int size, int measureSpec)
+		{
+			var specSize = MeasureSpec.GetSize (measureSpec);
+			switch (MeasureSpec.GetMode (measureSpec)) {
+			case MeasureSpecMode.AtMost: return Math.Min (size, specSize);
+			case MeasureSpecMode.Exactly: return specSize;
+			default: return size;
 			}
 		}
 
@@ -318,6 +333,13 @@ namespace Android.Views
 			public int OldLeft { get; } public int OldTop { get; } public int OldRight { get; } public int OldBottom { get; }
 		}
 
+		public class ScrollChangeEventArgs : EventArgs
+		{
+			public ScrollChangeEventArgs (View v, int x, int y, int ox, int oy) { V = v; ScrollX = x; ScrollY = y; OldScrollX = ox; OldScrollY = oy; }
+			public View V { get; }
+			public int ScrollX { get; } public int ScrollY { get; } public int OldScrollX { get; } public int OldScrollY { get; }
+		}
+
 		public class BaseSavedState : AbsSavedState
 		{
 			public BaseSavedState (IParcelable superState) { }
@@ -334,7 +356,6 @@ namespace Android.Views
 	public enum OverScrollMode { Always = 0, IfContentScrolls = 1, Never = 2 }
 	public enum LayerType { None = 0, Software = 1, Hardware = 2 }
 	public enum FeedbackConstants { LongPress = 0, VirtualKey = 1, KeyboardTap = 3 }
-	public interface IWindowToken { }
 
 	public interface IViewParent : IJavaObject
 	{
@@ -383,6 +404,7 @@ namespace Android.Views
 		public ViewGroup (Context context) : base (context) { }
 		public ViewGroup (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public ViewGroup (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs) { }
+		public ViewGroup (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs) { }
 		protected ViewGroup (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
 		public int ChildCount => children.Count;
@@ -796,13 +818,11 @@ namespace Android.Views.InputMethods
 	{
 		public bool IsAcceptingText { get; private set; }
 		public bool IsActive () => IsAcceptingText;
-		public bool HideSoftInputFromWindow (IBinderToken windowToken, HideSoftInputFlags flags) { IsAcceptingText = false; return true; }
-		public bool HideSoftInputFromWindow (IntPtr windowToken, HideSoftInputFlags flags) { IsAcceptingText = false; return true; }
+		public bool HideSoftInputFromWindow (Android.OS.IBinder windowToken, HideSoftInputFlags flags) { IsAcceptingText = false; return true; }
 		public bool ShowSoftInput (View view, ShowFlags flags) { IsAcceptingText = true; return true; }
 		public void ToggleSoftInput (ShowFlags showFlags, HideSoftInputFlags hideFlags) => IsAcceptingText = !IsAcceptingText;
 	}
 
-	public interface IBinderToken { }
 
 	public interface IInputConnection : IJavaObject { }
 

@@ -194,6 +194,8 @@ namespace Android.Widget
 		public void SetText (string value) => SetText (value, BufferType.Normal);
 		public void SetText (Java.Lang.ICharSequence value, BufferType type) => SetText (value?.ToString (), type);
 		public void SetText (int resid) => SetText (Resources.GetString (resid));
+		public void SetHint (int resid) => Hint = Resources.GetString (resid);
+		public void SetHint (string hint) => Hint = hint;
 		// Typing: the text changes and the watchers hear of it, as on a device.
 		public void SetText (string value, BufferType type)
 		{
@@ -292,6 +294,7 @@ namespace Android.Widget
 		public int Threshold { get; set; } = 2;
 		public IListAdapter Adapter { get; private set; }
 		public void SetAdapter<T> (T adapter) where T : IListAdapter, IFilterable => Adapter = adapter;
+		public virtual void PerformCompletion () { }
 		public void DismissDropDown () { }
 		public void ShowDropDown () { }
 		public bool EnoughToFilter () => (Text?.Length ?? 0) >= Threshold;
@@ -448,6 +451,7 @@ namespace Android.Widget
 		public RelativeLayout (Context context) : base (context) { }
 		public RelativeLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public RelativeLayout (Context context, IAttributeSet attrs, int defStyle) : base (context, attrs) { }
+		public RelativeLayout (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs) { }
 		protected RelativeLayout (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 		public GravityFlags Gravity { get; set; }
 		public void SetGravity (GravityFlags gravity) => Gravity = gravity;
@@ -487,7 +491,7 @@ namespace Android.Widget
 		protected ScrollView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 		public bool FillViewport { get; set; }
 		public bool SmoothScrollingEnabled { get; set; } = true;
-		public event EventHandler<ScrollChangeEventArgs> ScrollChange;
+		public event EventHandler<View.ScrollChangeEventArgs> ScrollChange;
 		public void SmoothScrollTo (int x, int y) => ScrollTo (x, y);
 		public void SmoothScrollBy (int dx, int dy) => ScrollBy (dx, dy);
 		public bool FullScroll (FocusSearchDirection direction) { ScrollTo (0, direction == FocusSearchDirection.Down ? int.MaxValue / 2 : 0); return true; }
@@ -496,7 +500,7 @@ namespace Android.Widget
 			int ox = ScrollX, oy = ScrollY;
 			base.ScrollTo (x, y);
 			OnScrollChanged (x, y, ox, oy);
-			ScrollChange?.Invoke (this, new ScrollChangeEventArgs (this, x, y, ox, oy));
+			ScrollChange?.Invoke (this, new View.ScrollChangeEventArgs (this, x, y, ox, oy));
 		}
 		protected virtual void OnScrollChanged (int l, int t, int oldl, int oldt) { }
 	}
@@ -507,12 +511,6 @@ namespace Android.Widget
 		public HorizontalScrollView (Context context, IAttributeSet attrs) : base (context, attrs) { }
 	}
 
-	public class ScrollChangeEventArgs : EventArgs
-	{
-		public ScrollChangeEventArgs (View v, int x, int y, int ox, int oy) { V = v; ScrollX = x; ScrollY = y; OldScrollX = ox; OldScrollY = oy; }
-		public View V { get; }
-		public int ScrollX { get; } public int ScrollY { get; } public int OldScrollX { get; } public int OldScrollY { get; }
-	}
 
 	public interface IAdapter : IJavaObject
 	{

@@ -256,6 +256,19 @@ namespace Xamarin.Forms.Platform.Android
 			if ((self.FontAttributes & FontAttributes.Italic) != 0) style |= TypefaceStyle.Italic;
 			return Typeface.Create (self.FontFamily, style);
 		}
+
+		// The size in sp of a Forms font; named sizes as Forms on Android sizes them.
+		public static float ToScaledPixel (this Font self)
+		{
+			if (self.IsDefault) return 14;
+			if (!self.UseNamedSize) return (float) self.FontSize;
+			switch (self.NamedSize) {
+			case NamedSize.Micro: return 10;
+			case NamedSize.Small: return 12;
+			case NamedSize.Large: return 22;
+			default: return 14;
+			}
+		}
 	}
 
 	public static class ContextExtensions

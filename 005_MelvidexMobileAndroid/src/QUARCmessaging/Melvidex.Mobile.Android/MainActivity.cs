@@ -24,7 +24,6 @@ using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Models;
 using Melvidex.Mobile.Models.Enum;
 using Melvidex.Mobile.Models.Events;
-using Melvidex.Mobile.Models.Queue;
 using Melvidex.Mobile.Models.User;
 using Melvidex.Mobile.Pages;
 using Melvidex.Mobile.Pages.Preferences;

@@ -7,11 +7,11 @@ using Melvidex.Mobile.Contracts;
 
 namespace Melvidex.Mobile.Android.Services
 {
-    public class Environment_Android
+    public class Environment_Android : IEnvironment
     {
         #region [ Public Methods ]
 
-        public Task<Theme> GetOperatingSystemTheme()
+        public Theme GetOperatingSystemTheme()
         {
             if ((int)Build.VERSION.SdkInt >= 8)
             {
@@ -19,14 +19,14 @@ namespace Melvidex.Mobile.Android.Services
                 switch(currentMode)
                 {
                     case UiMode.NightNo:
-                        return Task.FromResult(Theme.Light);
+                        return Theme.Light;
                     case UiMode.NightYes:
-                        return Task.FromResult(Theme.Dark);
+                        return Theme.Dark;
                     default:
                         throw new NotSupportedException($"UiMode {currentMode} not supported");
                 }
             }
-            return Task.FromResult(Theme.Light);
+            return Theme.Light;
         }
         #endregion
     }

@@ -4,8 +4,6 @@ using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
-using FM;
-using Java.Util;
 using Melvidex.Mobile.Contracts;
 using Xamarin.Forms;
 

@@ -7,7 +7,6 @@ using VALMEBEX.IceLink.Sdp.Ice;
 using Java.Lang;
 using Melvidex.Infrastructure.WebRTC.Contracts;
 using Melvidex.Mobile.Android;
-using Melvidex.Mobile.Android.Droid.Services;
 using Melvidex.Mobile.Android.Services;
 using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Services;

@@ -82,7 +82,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
             UpdateImageViewDrawables(Control, _drawable, _hoverDrawable, hilight);
         }
 
-        public static void UpdateImageViewDrawables(ImageView button, Drawable drawable, Drawable hoverDrawable, global::Android.Graphics.Color? backgroundHilight)
+        public static void UpdateImageViewDrawables(ImageView button, Drawable drawable, Drawable hoverDrawable = null, global::Android.Graphics.Color? backgroundHilight = null)
         {
             var sld = new StateListDrawable();
             if (hoverDrawable != null)

@@ -1,6 +1,3 @@
-using Melvidex.Infrastructure.Models.RequestModels;
-using Melvidex.Infrastructure.Models.Enums;
-using Melvidex.Infrastructure.Models.ResponseModels;
 
 using Plugin.CurrentActivity;
 using Android.Content;

@@ -117,7 +117,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 
                     if (_cameraPreview.HasFlash)
                     {
-                        _flashButton = new ImageButton(Context);
+                        _flashButton = new global::Android.Widget.ImageButton(Context);
 
                         var paramsF = new RelativeLayout.LayoutParams(AndroidConverters.ConvertDPToPixels(90), AndroidConverters.ConvertDPToPixels(75));
                         paramsF.AddRule(LayoutRules.CenterVertical);
@@ -172,7 +172,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 
             if (flashMode == "AUTO")
             {
-                ImageButtonRenderer.UpdateImageViewDrawables(_flashButton, Resources.GetDrawable(Resource.Drawable.ic_auto_flash), backgroundColor: ColorResources.AndroidTopBarButtonBackgroundPressed.ToAndroid());
+                ImageButtonRenderer.UpdateImageViewDrawables(_flashButton, Resources.GetDrawable(Resource.Drawable.ic_auto_flash), backgroundHilight: ColorResources.AndroidTopBarButtonBackgroundPressed.ToAndroid());
                 ((RelativeLayout.LayoutParams)_flashTextView.LayoutParameters).SetMargins(0, 0, 5, 0);
                 _flashTextView.Text = "auto";
                 _flashTextView.SetTextColor(ColorResources.YellowText.ToAndroid());
@@ -180,7 +180,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 
             if (flashMode == "ON")
             {
-                ImageButtonRenderer.UpdateImageViewDrawables(_flashButton, Resources.GetDrawable(Resource.Drawable.ic_auto_flash), backgroundColor: ColorResources.AndroidTopBarButtonBackgroundPressed.ToAndroid());
+                ImageButtonRenderer.UpdateImageViewDrawables(_flashButton, Resources.GetDrawable(Resource.Drawable.ic_auto_flash), backgroundHilight: ColorResources.AndroidTopBarButtonBackgroundPressed.ToAndroid());
                 ((RelativeLayout.LayoutParams)_flashTextView.LayoutParameters).SetMargins(0, 0, 5, 0);
                 _flashTextView.Text = "on";
                 _flashTextView.SetTextColor(ColorResources.YellowText.ToAndroid());
@@ -188,7 +188,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 
             if (flashMode == "OFF")
             {
-                ImageButtonRenderer.UpdateImageViewDrawables(_flashButton, Resources.GetDrawable(Resource.Drawable.ic_flash), backgroundColor: ColorResources.AndroidTopBarButtonBackgroundPressed.ToAndroid());
+                ImageButtonRenderer.UpdateImageViewDrawables(_flashButton, Resources.GetDrawable(Resource.Drawable.ic_flash), backgroundHilight: ColorResources.AndroidTopBarButtonBackgroundPressed.ToAndroid());
                 ((RelativeLayout.LayoutParams)_flashTextView.LayoutParameters).SetMargins(0, 0, 5, 0);
                 _flashTextView.Text = "off";
                 _flashTextView.SetTextColor(ColorResources.WhiteText.ToAndroid());
