@@ -160,10 +160,10 @@ namespace Melvidex.Mobile.Pages
                 view.ItemDeleted += ViewCell_DeleteOptionSelected;
                 return view;
             });
-            cell.SetBinding(MessageSummaryCell.ConversationIdStringProperty, "ConversationIdString");
-            cell.SetBinding(MessageSummaryCell.UnreadProperty, "Unread");
-            cell.SetBinding(MessageSummaryCell.IsEditModeProperty, "IsEditMode");
-            cell.SetBinding(MessageSummaryCell.IsSelectedForEditProperty, "IsSelectedForEdit");
+            cell.SetBinding(MessageSummaryCell.ConversationIdStringProperty, new Binding("ConversationIdString"));
+            cell.SetBinding(MessageSummaryCell.UnreadProperty, new Binding("Unread"));
+            cell.SetBinding(MessageSummaryCell.IsEditModeProperty, new Binding("IsEditMode"));
+            cell.SetBinding(MessageSummaryCell.IsSelectedForEditProperty, new Binding("IsSelectedForEdit"));
             messageListView.ItemTemplate = cell;
             messageListView.RowHeight = 82;
         }
@@ -392,7 +392,7 @@ namespace Melvidex.Mobile.Pages
             var msg = ViewModel.MessageOverviews.FirstOrDefault(s => s.ConversationId == conversationId);
             if (msg == null)
             {
-                await ViewModel.GetData(_searchEntry.Text, 0, reset: false); // refresh
+                await ViewModel.GetData(_searchEntry.Text, 0, onlyDataToBeChecked: false); // refresh
                 msg = ViewModel.MessageOverviews.FirstOrDefault(s => s.ConversationId == conversationId);
             }
 

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Melvidex.Mobile.Models.Alerts;
+using Melvidex.Mobile.Models.Enum;
 using System;
 using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Contracts.Api;

@@ -42,7 +42,7 @@ namespace Melvidex.Mobile.Pages.Directory
             _eventPublisher = eventPublisher;
             _navigationService = navigationService;
 
-            SetBinding(TitleProperty, nameof(ViewModels.PersonViewModel.Name));
+            this.SetBinding(TitleProperty, nameof(ViewModels.PersonViewModel.Name));
 
             _logger = logger;
 

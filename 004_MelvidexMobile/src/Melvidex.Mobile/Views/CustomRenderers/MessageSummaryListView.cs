@@ -43,7 +43,7 @@ namespace Melvidex.Mobile.Views.CustomRenderers
                 typeof(ICommand),
                 typeof(MessageSummaryListView),
                 null,
-                mode: BindingMode.TwoWay);
+                defaultBindingMode: BindingMode.TwoWay);
 
         #region Bindable Props
 

@@ -33,7 +33,7 @@ namespace Melvidex.Mobile.Views.CustomRenderers
             typeof(ICommand),
             typeof(PatientCensusListView),
             null,
-            mode: BindingMode.TwoWay);
+            defaultBindingMode: BindingMode.TwoWay);
 
         #region Bindable Props
 

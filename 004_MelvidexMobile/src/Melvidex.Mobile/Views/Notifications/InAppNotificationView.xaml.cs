@@ -57,7 +57,7 @@ namespace Melvidex.Mobile.Views.Notifications
             {
                 _background.ImageSource = ImageSource.FromFile("new_direct_msg_bg");
                 _background.HoverImageSource = ImageSource.FromFile("new_direct_msg_pressed_bg");
-                _icon.Source = ImageSource.FromFile(directMessage.Priority == MessagePriority.Normal ? "msg_list_direct_normal.png" : "msg_list_direct_priority.png");
+                _icon.Source = ImageSource.FromFile(directMessage.Priority == DirectMessagePriority.Normal ? "msg_list_direct_normal.png" : "msg_list_direct_priority.png");
                 _titleLabel.Text = directMessage.Title;
                 _summaryLabel.Text = directMessage.Summary;
                 _timeLabel.Text = "Now";

@@ -10,7 +10,6 @@ using Melvidex.Mobile.Views.CustomRenderers;
 
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace Melvidex.Mobile.Pages.PatientCensus

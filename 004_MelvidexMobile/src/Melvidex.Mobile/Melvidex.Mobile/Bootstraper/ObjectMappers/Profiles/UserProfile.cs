@@ -1,5 +1,6 @@
 using WelneRa.Api.Contract.Commands;
 using WelneRa.Api.Contract.Models;
+using WelneRa.Api.Contract.Enums;
 using Melvidex.Mobile.Bootstraper.ObjectMappers.CustomResolvers;
 using Melvidex.Mobile.Models;
 using Melvidex.Mobile.Models.Commands;
