@@ -77,7 +77,6 @@ namespace Xamarin.Forms
 		readonly Dictionary<BindableProperty, Slot> slots = new Dictionary<BindableProperty, Slot>();
 		object inheritedContext;
 		bool bindingContextSet;
-		internal bool ApplyingBinding;
 
 		public event PropertyChangedEventHandler PropertyChanged;
 		public event PropertyChangingEventHandler PropertyChanging;
@@ -186,8 +185,6 @@ namespace Xamarin.Forms
 			s.Binding = null;
 		}
 
-		internal BindingBase GetBinding(BindableProperty property) => GetSlot(property, false)?.Binding;
-
 		public static void SetInheritedBindingContext(BindableObject bindable, object value)
 		{
 			if (bindable.bindingContextSet)
@@ -227,12 +224,6 @@ namespace Xamarin.Forms
 		{
 			PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
 		}
-
-		protected void ApplyBindings()
-		{
-			foreach (var s in slots.Values.ToList())
-				s.Expression?.Apply(s.Binding.SourceObject ?? BindingContext);
-		}
 	}
 
 	public sealed class BindablePropertyKey
@@ -241,7 +232,7 @@ namespace Xamarin.Forms
 		public BindableProperty BindableProperty { get; }
 	}
 
-	public abstract class Element : BindableObject, IElementController
+	public abstract class Element : BindableObject
 	{
 		Element parent;
 		internal readonly List<Element> OwnedChildren = new List<Element>();
@@ -344,32 +335,7 @@ namespace Xamarin.Forms
 		}
 
 		public object FindByName(string name) => FindNameScope()?.FindByName(name);
-
-		internal IEnumerable<Element> Descendants()
-		{
-			foreach (var c in OwnedChildren)
-			{
-				yield return c;
-				foreach (var d in c.Descendants())
-					yield return d;
-			}
-		}
-
-		internal virtual object LookupResource(string key)
-		{
-			for (Element e = this; e != null; e = e.Parent)
-			{
-				var res = (e as VisualElement)?.ResourcesIfAny ?? (e as Application)?.ResourcesIfAny;
-				if (res != null && res.TryGetValue(key, out var v))
-					return v;
-			}
-			if (Application.Current?.ResourcesIfAny != null && Application.Current.ResourcesIfAny.TryGetValue(key, out var av))
-				return av;
-			return null;
-		}
 	}
-
-	public interface IElementController { }
 
 	public class ElementEventArgs : EventArgs
 	{

@@ -134,7 +134,7 @@ namespace Xamarin.Forms.Xaml
 			if (name == "OnPlatform" && el.Name.NamespaceName == FormsNs)
 				return OnPlatform(el, ctx);
 			var type = ResolveType(el.Name.Namespace, name, el);
-			if (type == typeof(string) || type.IsPrimitive || type == typeof(decimal) || type == typeof(TimeSpan) || type == typeof(DateTime) || type == typeof(Uri))
+			if (!el.HasElements && !string.IsNullOrWhiteSpace(el.Value) && ContentPropertyName(type) == null || type == typeof(string))
 				return TypeConversion.FromString(el.Value.Trim(), type);
 			object obj;
 			var args = el.Elements(X + "Arguments").FirstOrDefault();
