@@ -29,10 +29,6 @@ namespace Xamarin.Forms
 
 		public static Application Current { get => current; set => current = value; }
 
-		public IDictionary<string, object> Properties { get; } = new Dictionary<string, object>();
-
-		public Task SavePropertiesAsync() => Task.CompletedTask;
-
 		public ResourceDictionary Resources { get => resources ?? (resources = new ResourceDictionary()); set => resources = value; }
 		internal ResourceDictionary ResourcesIfAny => resources;
 
@@ -62,12 +58,6 @@ namespace Xamarin.Forms
 			}
 		}
 
-		public event EventHandler<ModalPushedEventArgs> ModalPushed;
-		public event EventHandler<ModalPoppedEventArgs> ModalPopped;
-
-		internal void RaiseModalPushed(Page page) => ModalPushed?.Invoke(this, new ModalPushedEventArgs(page));
-		internal void RaiseModalPopped(Page page) => ModalPopped?.Invoke(this, new ModalPoppedEventArgs(page));
-
 		protected virtual void OnStart() { }
 		protected virtual void OnSleep() { }
 		protected virtual void OnResume() { }
@@ -87,38 +77,18 @@ namespace Xamarin.Forms
 		}
 	}
 
-	public class ModalPushedEventArgs : EventArgs
-	{
-		public ModalPushedEventArgs(Page modal) { Modal = modal; }
-		public Page Modal { get; }
-	}
-
-	public class ModalPoppedEventArgs : EventArgs
-	{
-		public ModalPoppedEventArgs(Page modal) { Modal = modal; }
-		public Page Modal { get; }
-	}
-
 	public static class Device
 	{
 		public const string iOS = "iOS";
 		public const string Android = "Android";
 		public const string UWP = "UWP";
 
-		static readonly HashSet<string> flags = new HashSet<string>();
+		static readonly List<string> flags = new List<string>();
 
 		public static TargetPlatform OS => TargetPlatform.Android;
 		public static string RuntimePlatform => Android;
 		public static TargetIdiom Idiom { get; set; } = TargetIdiom.Phone;
-		public static IReadOnlyList<string> Flags => flags.ToList();
-
-		public static bool IsInvokeRequired => !MainThread.IsMainThread;
-
-		public static void SetFlags(IReadOnlyList<string> flagNames)
-		{
-			foreach (var f in flagNames)
-				flags.Add(f);
-		}
+		public static void SetFlags(IReadOnlyList<string> flagNames) => flags.AddRange(flagNames);
 
 		public static T OnPlatform<T>(T iOS, T Android, T WinPhone) => Android;
 

@@ -340,48 +340,11 @@ namespace Xamarin.Forms
 		public string Url { get => (string)GetValue(UrlProperty); set => SetValue(UrlProperty, value); }
 	}
 
-	public class HtmlWebViewSource : WebViewSource
-	{
-		public static readonly BindableProperty HtmlProperty = BindableProperty.Create("Html", typeof(string), typeof(HtmlWebViewSource), null);
-		public static readonly BindableProperty BaseUrlProperty = BindableProperty.Create("BaseUrl", typeof(string), typeof(HtmlWebViewSource), null);
-		public string Html { get => (string)GetValue(HtmlProperty); set => SetValue(HtmlProperty, value); }
-		public string BaseUrl { get => (string)GetValue(BaseUrlProperty); set => SetValue(BaseUrlProperty, value); }
-	}
-
-	public enum WebNavigationEvent { Back = 1, Forward, NewPage, Refresh }
-	public enum WebNavigationResult { Success = 1, Cancel, Timeout, Failure }
-
-	public class WebNavigatingEventArgs : EventArgs
-	{
-		public WebNavigatingEventArgs(WebNavigationEvent navigationEvent, WebViewSource source, string url) { NavigationEvent = navigationEvent; Source = source; Url = url; }
-		public WebNavigationEvent NavigationEvent { get; }
-		public WebViewSource Source { get; }
-		public string Url { get; }
-		public bool Cancel { get; set; }
-	}
-
-	public class WebNavigatedEventArgs : EventArgs
-	{
-		public WebNavigatedEventArgs(WebNavigationEvent navigationEvent, WebViewSource source, string url, WebNavigationResult result) { NavigationEvent = navigationEvent; Source = source; Url = url; Result = result; }
-		public WebNavigationEvent NavigationEvent { get; }
-		public WebViewSource Source { get; }
-		public string Url { get; }
-		public WebNavigationResult Result { get; }
-	}
-
 	public class WebView : View
 	{
 		public static readonly BindableProperty SourceProperty = BindableProperty.Create("Source", typeof(WebViewSource), typeof(WebView), null);
 
 		public WebViewSource Source { get => (WebViewSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
-
-		public event EventHandler<WebNavigatingEventArgs> Navigating;
-		public event EventHandler<WebNavigatedEventArgs> Navigated;
-
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		public void SendNavigating(WebNavigatingEventArgs args) => Navigating?.Invoke(this, args);
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		public void SendNavigated(WebNavigatedEventArgs args) => Navigated?.Invoke(this, args);
 	}
 
 	public class MenuItem : Element

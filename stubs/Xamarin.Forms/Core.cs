@@ -356,14 +356,7 @@ namespace Xamarin.Forms
 
 		protected Effect() { }
 
-		public static Effect Resolve(string name)
-		{
-			if (EffectRegistry.TryGetValue(name, out var t))
-				return (Effect)Activator.CreateInstance(t);
-			return new Effect { ResolveId = name };
-		}
-
-		public static readonly Dictionary<string, Type> EffectRegistry = new Dictionary<string, Type>();
+		public static Effect Resolve(string name) => new Effect { ResolveId = name };
 	}
 
 	public class ResourceDictionary : IDictionary<string, object>

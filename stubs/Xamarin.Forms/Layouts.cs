@@ -71,8 +71,7 @@ namespace Xamarin.Forms
 		public ResourceDictionary Resources { get => resources ?? (resources = new ResourceDictionary()); set => resources = value; }
 		internal ResourceDictionary ResourcesIfAny => resources;
 
-		public IList<Behavior> Behaviors { get; } = new List<Behavior>();
-		public IList<TriggerBase> Triggers { get; } = new List<TriggerBase>();
+		public IList<Behavior> Behaviors { get; }
 
 		public INavigation Navigation => NavigationProxy.For(this);
 
@@ -83,6 +82,16 @@ namespace Xamarin.Forms
 
 		public VisualElement()
 		{
+			var behaviors = new ObservableCollection<Behavior>();
+			behaviors.CollectionChanged += (s, e) => {
+				if (e.OldItems != null)
+					foreach (Behavior b in e.OldItems)
+						b.DetachFrom(this);
+				if (e.NewItems != null)
+					foreach (Behavior b in e.NewItems)
+						b.AttachTo(this);
+			};
+			Behaviors = behaviors;
 			if (this is View || this is Page)
 				WidthRequestChangedHook();
 		}
@@ -211,17 +220,29 @@ namespace Xamarin.Forms
 
 	public abstract class Behavior : BindableObject
 	{
+		internal void AttachTo(BindableObject bindable) => OnAttachedTo(bindable);
+		internal void DetachFrom(BindableObject bindable) => OnDetachingFrom(bindable);
 		protected virtual void OnAttachedTo(BindableObject bindable) { }
 		protected virtual void OnDetachingFrom(BindableObject bindable) { }
 	}
 
 	public abstract class Behavior<T> : Behavior where T : BindableObject
 	{
+		protected override void OnAttachedTo(BindableObject bindable)
+		{
+			base.OnAttachedTo(bindable);
+			OnAttachedTo((T)bindable);
+		}
+
+		protected override void OnDetachingFrom(BindableObject bindable)
+		{
+			OnDetachingFrom((T)bindable);
+			base.OnDetachingFrom(bindable);
+		}
+
 		protected virtual void OnAttachedTo(T bindable) { }
 		protected virtual void OnDetachingFrom(T bindable) { }
 	}
-
-	public abstract class TriggerBase : BindableObject { }
 
 	public abstract class Layout : View
 	{
@@ -490,13 +511,6 @@ namespace Xamarin.Forms
 		public float CornerRadius { get => (float)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
 	}
 
-	public class ScrolledEventArgs : EventArgs
-	{
-		public ScrolledEventArgs(double x, double y) { ScrollX = x; ScrollY = y; }
-		public double ScrollX { get; }
-		public double ScrollY { get; }
-	}
-
 	[ContentProperty("Content")]
 	public class ScrollView : Layout
 	{
@@ -510,20 +524,6 @@ namespace Xamarin.Forms
 
 		public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
 		public ScrollOrientation Orientation { get => (ScrollOrientation)GetValue(OrientationProperty); set => SetValue(OrientationProperty, value); }
-		public double ScrollX { get; private set; }
-		public double ScrollY { get; private set; }
-
-		public event EventHandler<ScrolledEventArgs> Scrolled;
-
-		public Task ScrollToAsync(double x, double y, bool animated)
-		{
-			ScrollX = x;
-			ScrollY = y;
-			Scrolled?.Invoke(this, new ScrolledEventArgs(x, y));
-			return Task.CompletedTask;
-		}
-
-		public Task ScrollToAsync(Element element, ScrollToPosition position, bool animated) => ScrollToAsync(0, (element as VisualElement)?.Y ?? 0, animated);
 	}
 
 	public static class ViewExtensions
@@ -533,20 +533,5 @@ namespace Xamarin.Forms
 			view.Layout(bounds);
 			return Task.FromResult(true);
 		}
-
-		public static Task<bool> FadeTo(this VisualElement view, double opacity, uint length = 250, Easing easing = null)
-		{
-			view.Opacity = opacity;
-			return Task.FromResult(true);
-		}
-
-		public static Task<bool> TranslateTo(this VisualElement view, double x, double y, uint length = 250, Easing easing = null)
-		{
-			view.TranslationX = x;
-			view.TranslationY = y;
-			return Task.FromResult(true);
-		}
-
-		public static void CancelAnimations(VisualElement view) { }
 	}
 }

@@ -152,8 +152,6 @@ namespace Xamarin.Forms
 	{
 		public static readonly BindableProperty HasNavigationBarProperty = BindableProperty.CreateAttached("HasNavigationBar", typeof(bool), typeof(NavigationPage), true);
 		public static readonly BindableProperty HasBackButtonProperty = BindableProperty.CreateAttached("HasBackButton", typeof(bool), typeof(NavigationPage), true);
-		public static readonly BindableProperty BackButtonTitleProperty = BindableProperty.CreateAttached("BackButtonTitle", typeof(string), typeof(NavigationPage), null);
-		public static readonly BindableProperty TitleIconProperty = BindableProperty.CreateAttached("TitleIcon", typeof(FileImageSource), typeof(NavigationPage), null);
 		public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create("BarBackgroundColor", typeof(Color), typeof(NavigationPage), Color.Default);
 		public static readonly BindableProperty BarTextColorProperty = BindableProperty.Create("BarTextColor", typeof(Color), typeof(NavigationPage), Color.Default);
 		public static readonly BindableProperty CurrentPageProperty = BindableProperty.Create("CurrentPage", typeof(Page), typeof(NavigationPage), null);
@@ -182,10 +180,6 @@ namespace Xamarin.Forms
 		public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
 		public static bool GetHasBackButton(Page page) => (bool)page.GetValue(HasBackButtonProperty);
 		public static void SetHasBackButton(Page page, bool value) => page.SetValue(HasBackButtonProperty, value);
-		public static string GetBackButtonTitle(BindableObject page) => (string)page.GetValue(BackButtonTitleProperty);
-		public static void SetBackButtonTitle(BindableObject page, string value) => page.SetValue(BackButtonTitleProperty, value);
-		public static FileImageSource GetTitleIcon(BindableObject bindable) => (FileImageSource)bindable.GetValue(TitleIconProperty);
-		public static void SetTitleIcon(BindableObject bindable, FileImageSource value) => bindable.SetValue(TitleIconProperty, value);
 
 		void Push(Page page)
 		{
@@ -331,7 +325,6 @@ namespace Xamarin.Forms
 			page.Parent = app;
 			hidden?.SendDisappearing();
 			page.SendAppearing();
-			app.RaiseModalPushed(page);
 			return Task.CompletedTask;
 		}
 
@@ -345,7 +338,6 @@ namespace Xamarin.Forms
 			page.SendDisappearing();
 			page.Parent = null;
 			Top(app)?.SendAppearing();
-			app.RaiseModalPopped(page);
 			return Task.FromResult(page);
 		}
 	}
