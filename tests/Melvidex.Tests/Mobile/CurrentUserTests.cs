@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using Melvidex.Mobile.Contracts;
+using Melvidex.Mobile.Contracts.Http;
+using Melvidex.Mobile.Models.Enum;
+using Melvidex.Mobile.Models.Security;
+using Melvidex.Mobile.Models.User;
+using Melvidex.Mobile.Services;
+using SQLite;
+using Xunit;
+
+namespace Melvidex.Tests.Mobile
+{
+    public class CurrentUserTests
+    {
+        static readonly SQLiteConnection Connection = new SQLiteConnection(":memory:");
+        readonly ISQLite _sqlite = Fake<ISQLite>.Create()
+            .On("get_Connection", args => Connection)
+            .On("get_ConnectionLock", args => Connection).Object;
+        readonly Dictionary<string, string> _secureValues = new Dictionary<string, string>();
+
+        CurrentUser NewCurrentUser()
+        {
+            var secureStorage = Fake<ISecureStorage>.Create()
+                .On("StoreKey", a => { _secureValues[a[0] + "/" + a[1]] = (string)a[2]; return true; })
+                .On("GetValue", a => _secureValues.TryGetValue(a[0] + "/" + a[1], out var v) ? v : null).Object;
+            var secureData = new SecureDataProvider(secureStorage);
+            return new CurrentUser(secureData, secureData, new StorageService(_sqlite),
+                Fake<IAuthenticationApiHttpClient>.Create().Object, Fake<IMessagingApiHttpClient>.Create().Object,
+                Fake<IMassNotificationApiHttpClient>.Create().Object, Fake<IHandoffApiHttpClient>.Create().Object,
+                Fake<ILogService>.Create().Object, Fake<IEventPublisher>.Create().Object, new DeviceInfoProvider(), Fake<IUrlService>.Create().Object);
+        }
+
+        [Fact]
+        public void LicencesGrantTheirPartsAndOutliveARestart()
+        {
+            NewCurrentUser().SetLicenses(new List<LicenseType> { LicenseType.CompleteMessaging });
+
+            var restarted = NewCurrentUser();
+
+            Assert.True(restarted.HasLicense(LicenseType.DirectMessaging));
+            Assert.True(restarted.HasLicense(LicenseType.PatientMessaging));
+            Assert.False(restarted.HasLicense(LicenseType.MassNotification));
+            Assert.False(restarted.HasLicense(LicenseType.PatientHandoff));
+        }
+
+        [Theory]
+        [InlineData("Required", true)]
+        [InlineData("NotRequired", false)]
+        [InlineData("Optional", false)]
+        public void PinIsRequiredOnlyWhenTheLogInSaysSo(string pinRequirement, bool required)
+        {
+            var user = NewCurrentUser();
+
+            user.SetAuthorizationInfo(new LoginModel
+            {
+                UserId = Guid.NewGuid(),
+                access_token = "token",
+                expires_in = "3600",
+                refresh_token = "refresh",
+                PinRequirement = pinRequirement,
+                MessagingUrl = "http://127.0.0.1/messaging",
+                HandoffUrl = "http://127.0.0.1/handoff"
+            });
+
+            Assert.Equal(required, user.IsPinRequired);
+            Assert.Equal("http://127.0.0.1/messaging/", user.MessagingApiUrl);
+        }
+    }
+}
