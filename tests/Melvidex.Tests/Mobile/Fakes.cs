@@ -72,3 +72,18 @@ namespace Melvidex.Tests.Mobile
         }
     }
 }
+
+namespace Melvidex.Tests.Mobile
+{
+    /// <summary>The app's key-value storage (StorageService) over a fresh in-memory SQLite database.</summary>
+    public static class TestStorage
+    {
+        public static Melvidex.Mobile.Services.StorageService New()
+        {
+            var connection = new SQLite.SQLiteConnection(":memory:");
+            return new Melvidex.Mobile.Services.StorageService(Fake<ISQLite>.Create()
+                .On("get_Connection", args => connection)
+                .On("get_ConnectionLock", args => connection).Object);
+        }
+    }
+}
