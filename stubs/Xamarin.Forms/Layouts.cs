@@ -62,8 +62,8 @@ namespace Xamarin.Forms
 		public double Scale { get => (double)GetValue(ScaleProperty); set => SetValue(ScaleProperty, value); }
 		public double Rotation { get => (double)GetValue(RotationProperty); set => SetValue(RotationProperty, value); }
 		public bool IsFocused => (bool)GetValue(IsFocusedProperty);
-		public double Width => (double)GetValue(WidthProperty);
-		public double Height => (double)GetValue(HeightProperty);
+		public double Width => IsSet(WidthProperty) ? (double)GetValue(WidthProperty) : WidthRequest;
+		public double Height => IsSet(HeightProperty) ? (double)GetValue(HeightProperty) : HeightRequest;
 		public double X => (double)GetValue(XProperty);
 		public double Y => (double)GetValue(YProperty);
 		public Rectangle Bounds => new Rectangle(X, Y, Width, Height);
@@ -92,21 +92,6 @@ namespace Xamarin.Forms
 						b.AttachTo(this);
 			};
 			Behaviors = behaviors;
-			if (this is View || this is Page)
-				WidthRequestChangedHook();
-		}
-
-		void WidthRequestChangedHook()
-		{
-			PropertyChanged += (s, e) => {
-				if (e.PropertyName == "WidthRequest" || e.PropertyName == "HeightRequest")
-				{
-					var w = WidthRequest >= 0 ? WidthRequest : Width;
-					var h = HeightRequest >= 0 ? HeightRequest : Height;
-					if (w != Width || h != Height)
-						Layout(new Rectangle(X, Y, w, h));
-				}
-			};
 		}
 
 		public bool Focus()
@@ -128,7 +113,7 @@ namespace Xamarin.Forms
 		}
 
 		public virtual SizeRequest Measure(double widthConstraint, double heightConstraint, MeasureFlags flags = MeasureFlags.None) =>
-			new SizeRequest(new Size(WidthRequest >= 0 ? WidthRequest : Math.Max(0, Width), HeightRequest >= 0 ? HeightRequest : Math.Max(0, Height)));
+			new SizeRequest(new Size(Math.Max(0, WidthRequest >= 0 ? WidthRequest : Width), Math.Max(0, HeightRequest >= 0 ? HeightRequest : Height)));
 
 		public void Layout(Rectangle bounds)
 		{
