@@ -192,31 +192,13 @@ namespace Xamarin.Forms
 	public sealed class Command : ICommand
 	{
 		readonly Action<object> execute;
-		readonly Func<object, bool> canExecute;
 
 		public Command(Action<object> execute) { this.execute = execute ?? throw new ArgumentNullException(nameof(execute)); }
 		public Command(Action execute) : this(o => execute()) { if (execute == null) throw new ArgumentNullException(nameof(execute)); }
-		public Command(Action<object> execute, Func<object, bool> canExecute) : this(execute) { this.canExecute = canExecute; }
-		public Command(Action execute, Func<bool> canExecute) : this(execute) { this.canExecute = o => canExecute(); }
 
 		public event EventHandler CanExecuteChanged;
-		public bool CanExecute(object parameter) => canExecute == null || canExecute(parameter);
+		public bool CanExecute(object parameter) => true;
 		public void Execute(object parameter) => execute(parameter);
-		public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
-	}
-
-	public sealed class Command<T> : ICommand
-	{
-		readonly Action<T> execute;
-		readonly Func<T, bool> canExecute;
-
-		public Command(Action<T> execute) { this.execute = execute ?? throw new ArgumentNullException(nameof(execute)); }
-		public Command(Action<T> execute, Func<T, bool> canExecute) : this(execute) { this.canExecute = canExecute; }
-
-		public event EventHandler CanExecuteChanged;
-		public bool CanExecute(object parameter) => canExecute == null || canExecute((T)parameter);
-		public void Execute(object parameter) => execute((T)parameter);
-		public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 	}
 
 	public class OnPlatform<T>

@@ -46,8 +46,7 @@ namespace Xamarin.Forms
 			ValidateValueDelegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
 			CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
 		{
-			if (defaultValue == null && returnType.IsValueType)
-				defaultValue = Activator.CreateInstance(returnType);
+			defaultValue = Converters.ConvertTo(defaultValue, returnType);
 			return new BindableProperty {
 				PropertyName = propertyName, ReturnType = returnType, DeclaringType = declaringType, DefaultValue = defaultValue,
 				DefaultBindingMode = defaultBindingMode == BindingMode.Default ? BindingMode.OneWay : defaultBindingMode,
@@ -114,8 +113,6 @@ namespace Xamarin.Forms
 
 		public void SetValue(BindableProperty property, object value) => SetValueCore(property, value, false);
 
-		public void SetValue(BindablePropertyKey propertyKey, object value) => SetValueCore(propertyKey.BindableProperty, value, false);
-
 		internal void SetValueCore(BindableProperty property, object value, bool fromBinding)
 		{
 			value = Converters.ConvertTo(value, property.ReturnType);
@@ -163,8 +160,6 @@ namespace Xamarin.Forms
 			if (!Equals(old, now))
 				property.Changed?.Invoke(this, old, now);
 		}
-
-		public void ClearValue(BindablePropertyKey propertyKey) => ClearValue(propertyKey.BindableProperty);
 
 		public void SetBinding(BindableProperty targetProperty, BindingBase binding)
 		{
@@ -226,12 +221,6 @@ namespace Xamarin.Forms
 		}
 	}
 
-	public sealed class BindablePropertyKey
-	{
-		internal BindablePropertyKey(BindableProperty property) { BindableProperty = property; }
-		public BindableProperty BindableProperty { get; }
-	}
-
 	public abstract class Element : BindableObject
 	{
 		Element parent;
@@ -239,16 +228,11 @@ namespace Xamarin.Forms
 		internal INameScope NameScope;
 
 		public static readonly BindableProperty AutomationIdProperty = BindableProperty.Create("AutomationId", typeof(string), typeof(Element), null);
-		public static readonly BindableProperty ClassIdProperty = BindableProperty.Create("ClassId", typeof(string), typeof(Element), null);
 
 		public string AutomationId { get => (string)GetValue(AutomationIdProperty); set => SetValue(AutomationIdProperty, value); }
-		public string ClassId { get => (string)GetValue(ClassIdProperty); set => SetValue(ClassIdProperty, value); }
 		public string StyleId { get; set; }
 		public Guid Id { get; } = Guid.NewGuid();
 		public IList<Effect> Effects { get; }
-
-		public event EventHandler<ElementEventArgs> ChildAdded;
-		public event EventHandler<ElementEventArgs> ChildRemoved;
 
 		protected Element()
 		{
@@ -292,17 +276,9 @@ namespace Xamarin.Forms
 
 		protected virtual void OnParentSet() { }
 
-		protected virtual void OnChildAdded(Element child)
-		{
-			child.Parent = this;
-			ChildAdded?.Invoke(this, new ElementEventArgs(child));
-		}
+		protected virtual void OnChildAdded(Element child) => child.Parent = this;
 
-		protected virtual void OnChildRemoved(Element child)
-		{
-			child.Parent = null;
-			ChildRemoved?.Invoke(this, new ElementEventArgs(child));
-		}
+		protected virtual void OnChildRemoved(Element child) => child.Parent = null;
 
 		internal void AddOwned(Element child)
 		{
@@ -337,12 +313,6 @@ namespace Xamarin.Forms
 		public object FindByName(string name) => FindNameScope()?.FindByName(name);
 	}
 
-	public class ElementEventArgs : EventArgs
-	{
-		public ElementEventArgs(Element element) { Element = element; }
-		public Element Element { get; }
-	}
-
 	public static class NameScopeExtensions
 	{
 		public static T FindByName<T>(this Element element, string name) => (T)element.FindByName(name);
@@ -352,7 +322,6 @@ namespace Xamarin.Forms
 	{
 		public Element Element { get; internal set; }
 		public string ResolveId { get; protected set; }
-		public bool IsAttached { get; internal set; }
 
 		protected Effect() { }
 

@@ -77,8 +77,6 @@ namespace Xamarin.Forms
 
 		public event EventHandler<FocusEventArgs> Focused;
 		public event EventHandler<FocusEventArgs> Unfocused;
-		public event EventHandler SizeChanged;
-		public event EventHandler MeasureInvalidated;
 
 		public VisualElement()
 		{
@@ -125,7 +123,6 @@ namespace Xamarin.Forms
 			if (sizeChanged)
 			{
 				OnSizeAllocated(bounds.Width, bounds.Height);
-				SizeChanged?.Invoke(this, EventArgs.Empty);
 			}
 		}
 
@@ -133,12 +130,7 @@ namespace Xamarin.Forms
 
 		public virtual SizeRequest GetSizeRequest(double widthConstraint, double heightConstraint) => Measure(widthConstraint, heightConstraint);
 
-		protected virtual void InvalidateMeasure() => MeasureInvalidated?.Invoke(this, EventArgs.Empty);
-
-		protected virtual void OnChildMeasureInvalidated() { }
-
-		public void BatchBegin() { }
-		public void BatchCommit() { }
+		protected virtual void InvalidateMeasure() { }
 	}
 
 	[Flags]
@@ -237,11 +229,9 @@ namespace Xamarin.Forms
 		public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
 		public bool IsClippedToBounds { get => (bool)GetValue(IsClippedToBoundsProperty); set => SetValue(IsClippedToBoundsProperty, value); }
 
-		public event EventHandler LayoutChanged;
-
 		public void ForceLayout() => LayoutChildren(X, Y, Width, Height);
 
-		protected virtual void LayoutChildren(double x, double y, double width, double height) => LayoutChanged?.Invoke(this, EventArgs.Empty);
+		protected virtual void LayoutChildren(double x, double y, double width, double height) { }
 
 		protected override void OnSizeAllocated(double width, double height)
 		{
@@ -252,18 +242,6 @@ namespace Xamarin.Forms
 		protected void UpdateChildrenLayout() => ForceLayout();
 
 		protected virtual void InvalidateLayout() => ForceLayout();
-
-		public void RaiseChild(View view)
-		{
-			if (OwnedChildren.Remove(view))
-				OwnedChildren.Add(view);
-		}
-
-		public void LowerChild(View view)
-		{
-			if (OwnedChildren.Remove(view))
-				OwnedChildren.Insert(0, view);
-		}
 	}
 
 	[ContentProperty("Children")]
@@ -277,12 +255,6 @@ namespace Xamarin.Forms
 		}
 
 		public IList<T> Children => children;
-
-		protected virtual void OnAdded(T view) { }
-		protected virtual void OnRemoved(T view) { }
-
-		internal void Added(T view) => OnAdded(view);
-		internal void Removed(T view) => OnRemoved(view);
 	}
 
 	class ElementCollection<T> : ObservableCollection<T> where T : View
@@ -295,7 +267,6 @@ namespace Xamarin.Forms
 		{
 			base.InsertItem(index, item);
 			owner.AddOwned(item);
-			owner.Added(item);
 		}
 
 		protected override void SetItem(int index, T item)
@@ -309,7 +280,6 @@ namespace Xamarin.Forms
 			var item = this[index];
 			base.RemoveItem(index);
 			owner.RemoveOwned(item);
-			owner.Removed(item);
 		}
 
 		protected override void ClearItems()

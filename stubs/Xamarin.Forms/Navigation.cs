@@ -73,8 +73,6 @@ namespace Xamarin.Forms
 
 		internal virtual Page VisiblePage => this;
 
-		public event EventHandler LayoutChanged;
-
 		public void ForceLayout() => UpdateChildrenLayout();
 
 		protected void UpdateChildrenLayout() => LayoutChildren(X, Y, Width, Height);
@@ -84,7 +82,6 @@ namespace Xamarin.Forms
 			foreach (var child in LogicalChildren.OfType<VisualElement>())
 				if (!(child is Page))
 					child.Layout(new Rectangle(x + Padding.Left, y + Padding.Top, Math.Max(0, width - Padding.HorizontalThickness), Math.Max(0, height - Padding.VerticalThickness)));
-			LayoutChanged?.Invoke(this, EventArgs.Empty);
 		}
 
 		protected override void OnSizeAllocated(double width, double height)
