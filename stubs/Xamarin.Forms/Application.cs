@@ -81,7 +81,6 @@ namespace Xamarin.Forms
 	{
 		public const string iOS = "iOS";
 		public const string Android = "Android";
-		public const string UWP = "UWP";
 
 		static readonly List<string> flags = new List<string>();
 

@@ -68,21 +68,17 @@ namespace Xamarin.Forms
 		}
 
 		public IList<MenuItem> ContextActions { get; }
-		public bool HasContextActions => ContextActions.Count > 0;
 		public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
 		public double Height { get => height; set { height = value; OnPropertyChanged(); } }
-		public double RenderHeight => height > 0 ? height : (Parent as ListView)?.RowHeight ?? -1;
 
 		public event EventHandler Appearing;
 		public event EventHandler Disappearing;
 		public event EventHandler Tapped;
-		public event EventHandler ForceUpdateSizeRequested;
 
 		protected virtual void OnAppearing() => Appearing?.Invoke(this, EventArgs.Empty);
 		protected virtual void OnDisappearing() => Disappearing?.Invoke(this, EventArgs.Empty);
 		protected internal virtual void OnTapped() => Tapped?.Invoke(this, EventArgs.Empty);
 
-		public void ForceUpdateSize() => ForceUpdateSizeRequested?.Invoke(this, EventArgs.Empty);
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void SendAppearing() => OnAppearing();
@@ -225,7 +221,6 @@ namespace Xamarin.Forms
 		public event EventHandler<ItemTappedEventArgs> ItemTapped;
 		public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
 		public event EventHandler<ItemVisibilityEventArgs> ItemAppearing;
-		public event EventHandler<ItemVisibilityEventArgs> ItemDisappearing;
 		public event EventHandler Refreshing;
 
 		void SwapOwned(object old, object now)
@@ -321,15 +316,6 @@ namespace Xamarin.Forms
 			cell.SendAppearing();
 			if (i >= 0 && rowItems[i] != null)
 				ItemAppearing?.Invoke(this, new ItemVisibilityEventArgs(rowItems[i]));
-		}
-
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		public void SendCellDisappearing(Cell cell)
-		{
-			int i = templatedItems.IndexOf(cell);
-			cell.SendDisappearing();
-			if (i >= 0 && rowItems[i] != null)
-				ItemDisappearing?.Invoke(this, new ItemVisibilityEventArgs(rowItems[i]));
 		}
 	}
 }

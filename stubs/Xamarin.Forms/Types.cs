@@ -42,8 +42,6 @@ namespace Xamarin.Forms
 
 		public static Color FromRgb(int r, int g, int b) => FromRgba(r, g, b, 255);
 		public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
-		public static Color FromRgb(double r, double g, double b) => new Color(r, g, b);
-		public static Color FromRgba(double r, double g, double b, double a) => new Color(r, g, b, a);
 
 		public static Color FromHex(string hex)
 		{
@@ -62,7 +60,6 @@ namespace Xamarin.Forms
 			return FromRgba((int)(v >> 16) & 0xff, (int)(v >> 8) & 0xff, (int)v & 0xff, a);
 		}
 
-		public Color MultiplyAlpha(double alpha) => new Color(R, G, B, A * alpha);
 
 		public override bool Equals(object obj) => obj is Color c && c.isSet == isSet && c.R == R && c.G == G && c.B == B && c.A == A;
 		public override int GetHashCode() => (R, G, B, A, isSet).GetHashCode();
@@ -181,11 +178,7 @@ namespace Xamarin.Forms
 		public static Font Default => default(Font);
 		public static Font OfSize(string name, double size) => new Font { FontFamily = name, FontSize = size };
 		public static Font OfSize(string name, NamedSize size) => new Font { FontFamily = name, NamedSize = size };
-		public static Font SystemFontOfSize(double size) => new Font { FontSize = size };
-		public static Font SystemFontOfSize(NamedSize size) => new Font { NamedSize = size };
-		public static Font SystemFontOfSize(double size, FontAttributes attributes) => new Font { FontSize = size, FontAttributes = attributes };
 
-		public Font WithSize(double size) => new Font { FontFamily = FontFamily, FontSize = size, FontAttributes = FontAttributes };
 		public Font WithAttributes(FontAttributes fontAttributes) => new Font { FontFamily = FontFamily, FontSize = FontSize, NamedSize = NamedSize, FontAttributes = fontAttributes };
 	}
 
@@ -212,12 +205,7 @@ namespace Xamarin.Forms
 
 		public static Keyboard Default { get; } = new Keyboard("Default");
 		public static Keyboard Chat { get; } = new Keyboard("Chat");
-		public static Keyboard Email { get; } = new Keyboard("Email");
-		public static Keyboard Numeric { get; } = new Keyboard("Numeric");
-		public static Keyboard Telephone { get; } = new Keyboard("Telephone");
 		public static Keyboard Text { get; } = new Keyboard("Text");
-		public static Keyboard Url { get; } = new Keyboard("Url");
-		public static Keyboard Plain { get; } = new Keyboard("Plain");
 
 		public static Keyboard Create(KeyboardFlags flags) => new Keyboard("Custom") { Flags = flags };
 		public override string ToString() => name;
@@ -235,8 +223,6 @@ namespace Xamarin.Forms
 	{
 		public static ImageSource FromFile(string file) => new FileImageSource { File = file };
 		public static ImageSource FromUri(Uri uri) => uri.IsAbsoluteUri ? new UriImageSource { Uri = uri } : null;
-		public static ImageSource FromStream(Func<Stream> stream) => new StreamImageSource { Stream = t => Task.FromResult(stream()) };
-		public static ImageSource FromResource(string resource) => new FileImageSource { File = resource };
 
 		public virtual bool IsEmpty => false;
 
