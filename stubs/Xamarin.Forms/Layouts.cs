@@ -33,13 +33,9 @@ namespace Xamarin.Forms
 		public static readonly BindableProperty BackgroundColorProperty = BindableProperty.Create("BackgroundColor", typeof(Color), typeof(VisualElement), Color.Default);
 		public static readonly BindableProperty WidthRequestProperty = BindableProperty.Create("WidthRequest", typeof(double), typeof(VisualElement), -1d);
 		public static readonly BindableProperty HeightRequestProperty = BindableProperty.Create("HeightRequest", typeof(double), typeof(VisualElement), -1d);
-		public static readonly BindableProperty MinimumWidthRequestProperty = BindableProperty.Create("MinimumWidthRequest", typeof(double), typeof(VisualElement), -1d);
-		public static readonly BindableProperty MinimumHeightRequestProperty = BindableProperty.Create("MinimumHeightRequest", typeof(double), typeof(VisualElement), -1d);
 		public static readonly BindableProperty InputTransparentProperty = BindableProperty.Create("InputTransparent", typeof(bool), typeof(VisualElement), false);
 		public static readonly BindableProperty TranslationXProperty = BindableProperty.Create("TranslationX", typeof(double), typeof(VisualElement), 0d);
-		public static readonly BindableProperty TranslationYProperty = BindableProperty.Create("TranslationY", typeof(double), typeof(VisualElement), 0d);
 		public static readonly BindableProperty ScaleProperty = BindableProperty.Create("Scale", typeof(double), typeof(VisualElement), 1d);
-		public static readonly BindableProperty RotationProperty = BindableProperty.Create("Rotation", typeof(double), typeof(VisualElement), 0d);
 		public static readonly BindableProperty IsFocusedProperty = BindableProperty.Create("IsFocused", typeof(bool), typeof(VisualElement), false);
 		public static readonly BindableProperty WidthProperty = BindableProperty.Create("Width", typeof(double), typeof(VisualElement), -1d);
 		public static readonly BindableProperty HeightProperty = BindableProperty.Create("Height", typeof(double), typeof(VisualElement), -1d);
@@ -54,16 +50,12 @@ namespace Xamarin.Forms
 		public Color BackgroundColor { get => (Color)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
 		public double WidthRequest { get => (double)GetValue(WidthRequestProperty); set => SetValue(WidthRequestProperty, value); }
 		public double HeightRequest { get => (double)GetValue(HeightRequestProperty); set => SetValue(HeightRequestProperty, value); }
-		public double MinimumWidthRequest { get => (double)GetValue(MinimumWidthRequestProperty); set => SetValue(MinimumWidthRequestProperty, value); }
-		public double MinimumHeightRequest { get => (double)GetValue(MinimumHeightRequestProperty); set => SetValue(MinimumHeightRequestProperty, value); }
 		public bool InputTransparent { get => (bool)GetValue(InputTransparentProperty); set => SetValue(InputTransparentProperty, value); }
 		public double TranslationX { get => (double)GetValue(TranslationXProperty); set => SetValue(TranslationXProperty, value); }
-		public double TranslationY { get => (double)GetValue(TranslationYProperty); set => SetValue(TranslationYProperty, value); }
 		public double Scale { get => (double)GetValue(ScaleProperty); set => SetValue(ScaleProperty, value); }
-		public double Rotation { get => (double)GetValue(RotationProperty); set => SetValue(RotationProperty, value); }
 		public bool IsFocused => (bool)GetValue(IsFocusedProperty);
-		public double Width => (double)GetValue(WidthProperty);
-		public double Height => (double)GetValue(HeightProperty);
+		public double Width => IsSet(WidthProperty) ? (double)GetValue(WidthProperty) : WidthRequest;
+		public double Height => IsSet(HeightProperty) ? (double)GetValue(HeightProperty) : HeightRequest;
 		public double X => (double)GetValue(XProperty);
 		public double Y => (double)GetValue(YProperty);
 		public Rectangle Bounds => new Rectangle(X, Y, Width, Height);
@@ -77,8 +69,6 @@ namespace Xamarin.Forms
 
 		public event EventHandler<FocusEventArgs> Focused;
 		public event EventHandler<FocusEventArgs> Unfocused;
-		public event EventHandler SizeChanged;
-		public event EventHandler MeasureInvalidated;
 
 		public VisualElement()
 		{
@@ -92,21 +82,6 @@ namespace Xamarin.Forms
 						b.AttachTo(this);
 			};
 			Behaviors = behaviors;
-			if (this is View || this is Page)
-				WidthRequestChangedHook();
-		}
-
-		void WidthRequestChangedHook()
-		{
-			PropertyChanged += (s, e) => {
-				if (e.PropertyName == "WidthRequest" || e.PropertyName == "HeightRequest")
-				{
-					var w = WidthRequest >= 0 ? WidthRequest : Width;
-					var h = HeightRequest >= 0 ? HeightRequest : Height;
-					if (w != Width || h != Height)
-						Layout(new Rectangle(X, Y, w, h));
-				}
-			};
 		}
 
 		public bool Focus()
@@ -128,7 +103,7 @@ namespace Xamarin.Forms
 		}
 
 		public virtual SizeRequest Measure(double widthConstraint, double heightConstraint, MeasureFlags flags = MeasureFlags.None) =>
-			new SizeRequest(new Size(WidthRequest >= 0 ? WidthRequest : Math.Max(0, Width), HeightRequest >= 0 ? HeightRequest : Math.Max(0, Height)));
+			new SizeRequest(new Size(Math.Max(0, WidthRequest >= 0 ? WidthRequest : Width), Math.Max(0, HeightRequest >= 0 ? HeightRequest : Height)));
 
 		public void Layout(Rectangle bounds)
 		{
@@ -140,7 +115,6 @@ namespace Xamarin.Forms
 			if (sizeChanged)
 			{
 				OnSizeAllocated(bounds.Width, bounds.Height);
-				SizeChanged?.Invoke(this, EventArgs.Empty);
 			}
 		}
 
@@ -148,12 +122,7 @@ namespace Xamarin.Forms
 
 		public virtual SizeRequest GetSizeRequest(double widthConstraint, double heightConstraint) => Measure(widthConstraint, heightConstraint);
 
-		protected virtual void InvalidateMeasure() => MeasureInvalidated?.Invoke(this, EventArgs.Empty);
-
-		protected virtual void OnChildMeasureInvalidated() { }
-
-		public void BatchBegin() { }
-		public void BatchCommit() { }
+		protected virtual void InvalidateMeasure() { }
 	}
 
 	[Flags]
@@ -252,11 +221,9 @@ namespace Xamarin.Forms
 		public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
 		public bool IsClippedToBounds { get => (bool)GetValue(IsClippedToBoundsProperty); set => SetValue(IsClippedToBoundsProperty, value); }
 
-		public event EventHandler LayoutChanged;
-
 		public void ForceLayout() => LayoutChildren(X, Y, Width, Height);
 
-		protected virtual void LayoutChildren(double x, double y, double width, double height) => LayoutChanged?.Invoke(this, EventArgs.Empty);
+		protected virtual void LayoutChildren(double x, double y, double width, double height) { }
 
 		protected override void OnSizeAllocated(double width, double height)
 		{
@@ -267,18 +234,6 @@ namespace Xamarin.Forms
 		protected void UpdateChildrenLayout() => ForceLayout();
 
 		protected virtual void InvalidateLayout() => ForceLayout();
-
-		public void RaiseChild(View view)
-		{
-			if (OwnedChildren.Remove(view))
-				OwnedChildren.Add(view);
-		}
-
-		public void LowerChild(View view)
-		{
-			if (OwnedChildren.Remove(view))
-				OwnedChildren.Insert(0, view);
-		}
 	}
 
 	[ContentProperty("Children")]
@@ -292,12 +247,6 @@ namespace Xamarin.Forms
 		}
 
 		public IList<T> Children => children;
-
-		protected virtual void OnAdded(T view) { }
-		protected virtual void OnRemoved(T view) { }
-
-		internal void Added(T view) => OnAdded(view);
-		internal void Removed(T view) => OnRemoved(view);
 	}
 
 	class ElementCollection<T> : ObservableCollection<T> where T : View
@@ -310,7 +259,6 @@ namespace Xamarin.Forms
 		{
 			base.InsertItem(index, item);
 			owner.AddOwned(item);
-			owner.Added(item);
 		}
 
 		protected override void SetItem(int index, T item)
@@ -324,7 +272,6 @@ namespace Xamarin.Forms
 			var item = this[index];
 			base.RemoveItem(index);
 			owner.RemoveOwned(item);
-			owner.Removed(item);
 		}
 
 		protected override void ClearItems()
@@ -443,7 +390,6 @@ namespace Xamarin.Forms
 
 		public static Constraint Constant(double size) => new Constraint(p => size);
 		public static Constraint RelativeToParent(Func<RelativeLayout, double> measure) => new Constraint(measure);
-		public static Constraint RelativeToView(View view, Func<RelativeLayout, View, double> measure) => new Constraint(p => measure(p, view));
 
 		internal double Compute(RelativeLayout parent) => measure(parent);
 	}
