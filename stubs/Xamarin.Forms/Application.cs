@@ -58,6 +58,12 @@ namespace Xamarin.Forms
 			}
 		}
 
+		public event EventHandler<ModalPushedEventArgs> ModalPushed;
+		public event EventHandler<ModalPoppedEventArgs> ModalPopped;
+
+		internal void RaiseModalPushed(Page page) => ModalPushed?.Invoke(this, new ModalPushedEventArgs(page));
+		internal void RaiseModalPopped(Page page) => ModalPopped?.Invoke(this, new ModalPoppedEventArgs(page));
+
 		protected virtual void OnStart() { }
 		protected virtual void OnSleep() { }
 		protected virtual void OnResume() { }
@@ -75,6 +81,18 @@ namespace Xamarin.Forms
 				platformConfigs[typeof(T)] = c = new PlatformConfigurationRegistry<T, Application>(this);
 			return (IPlatformElementConfiguration<T, Application>)c;
 		}
+	}
+
+	public class ModalPushedEventArgs : EventArgs
+	{
+		public ModalPushedEventArgs(Page modal) { Modal = modal; }
+		public Page Modal { get; }
+	}
+
+	public class ModalPoppedEventArgs : EventArgs
+	{
+		public ModalPoppedEventArgs(Page modal) { Modal = modal; }
+		public Page Modal { get; }
 	}
 
 	public static class Device

@@ -234,6 +234,9 @@ namespace Xamarin.Forms
 		public Guid Id { get; } = Guid.NewGuid();
 		public IList<Effect> Effects { get; }
 
+		public event EventHandler<ElementEventArgs> ChildAdded;
+		public event EventHandler<ElementEventArgs> ChildRemoved;
+
 		protected Element()
 		{
 			var effects = new System.Collections.ObjectModel.ObservableCollection<Effect>();
@@ -276,9 +279,17 @@ namespace Xamarin.Forms
 
 		protected virtual void OnParentSet() { }
 
-		protected virtual void OnChildAdded(Element child) => child.Parent = this;
+		protected virtual void OnChildAdded(Element child)
+		{
+			child.Parent = this;
+			ChildAdded?.Invoke(this, new ElementEventArgs(child));
+		}
 
-		protected virtual void OnChildRemoved(Element child) => child.Parent = null;
+		protected virtual void OnChildRemoved(Element child)
+		{
+			child.Parent = null;
+			ChildRemoved?.Invoke(this, new ElementEventArgs(child));
+		}
 
 		internal void AddOwned(Element child)
 		{
@@ -311,6 +322,12 @@ namespace Xamarin.Forms
 		}
 
 		public object FindByName(string name) => FindNameScope()?.FindByName(name);
+	}
+
+	public class ElementEventArgs : EventArgs
+	{
+		public ElementEventArgs(Element element) { Element = element; }
+		public Element Element { get; }
 	}
 
 	public static class NameScopeExtensions

@@ -318,6 +318,7 @@ namespace Xamarin.Forms
 			page.Parent = app;
 			hidden?.SendDisappearing();
 			page.SendAppearing();
+			app.RaiseModalPushed(page);
 			return Task.CompletedTask;
 		}
 
@@ -331,6 +332,7 @@ namespace Xamarin.Forms
 			page.SendDisappearing();
 			page.Parent = null;
 			Top(app)?.SendAppearing();
+			app.RaiseModalPopped(page);
 			return Task.FromResult(page);
 		}
 	}
