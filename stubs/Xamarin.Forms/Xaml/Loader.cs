@@ -339,7 +339,8 @@ namespace Xamarin.Forms.Xaml
 		{
 			for (var t = type; t != null; t = t.BaseType)
 			{
-				var m = t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name);
+				var m = t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly)
+					.Where(x => x.Name == name).OrderBy(x => x.GetParameters().Length == 2 ? 0 : 1).FirstOrDefault();
 				if (m != null)
 					return m;
 			}
