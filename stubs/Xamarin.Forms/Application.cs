@@ -29,10 +29,6 @@ namespace Xamarin.Forms
 
 		public static Application Current { get => current; set => current = value; }
 
-		public IDictionary<string, object> Properties { get; } = new Dictionary<string, object>();
-
-		public Task SavePropertiesAsync() => Task.CompletedTask;
-
 		public ResourceDictionary Resources { get => resources ?? (resources = new ResourceDictionary()); set => resources = value; }
 		internal ResourceDictionary ResourcesIfAny => resources;
 
@@ -103,22 +99,13 @@ namespace Xamarin.Forms
 	{
 		public const string iOS = "iOS";
 		public const string Android = "Android";
-		public const string UWP = "UWP";
 
-		static readonly HashSet<string> flags = new HashSet<string>();
+		static readonly List<string> flags = new List<string>();
 
 		public static TargetPlatform OS => TargetPlatform.Android;
 		public static string RuntimePlatform => Android;
 		public static TargetIdiom Idiom { get; set; } = TargetIdiom.Phone;
-		public static IReadOnlyList<string> Flags => flags.ToList();
-
-		public static bool IsInvokeRequired => !MainThread.IsMainThread;
-
-		public static void SetFlags(IReadOnlyList<string> flagNames)
-		{
-			foreach (var f in flagNames)
-				flags.Add(f);
-		}
+		public static void SetFlags(IReadOnlyList<string> flagNames) => flags.AddRange(flagNames);
 
 		public static T OnPlatform<T>(T iOS, T Android, T WinPhone) => Android;
 
@@ -222,31 +209,13 @@ namespace Xamarin.Forms
 	public sealed class Command : ICommand
 	{
 		readonly Action<object> execute;
-		readonly Func<object, bool> canExecute;
 
 		public Command(Action<object> execute) { this.execute = execute ?? throw new ArgumentNullException(nameof(execute)); }
 		public Command(Action execute) : this(o => execute()) { if (execute == null) throw new ArgumentNullException(nameof(execute)); }
-		public Command(Action<object> execute, Func<object, bool> canExecute) : this(execute) { this.canExecute = canExecute; }
-		public Command(Action execute, Func<bool> canExecute) : this(execute) { this.canExecute = o => canExecute(); }
 
 		public event EventHandler CanExecuteChanged;
-		public bool CanExecute(object parameter) => canExecute == null || canExecute(parameter);
+		public bool CanExecute(object parameter) => true;
 		public void Execute(object parameter) => execute(parameter);
-		public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
-	}
-
-	public sealed class Command<T> : ICommand
-	{
-		readonly Action<T> execute;
-		readonly Func<T, bool> canExecute;
-
-		public Command(Action<T> execute) { this.execute = execute ?? throw new ArgumentNullException(nameof(execute)); }
-		public Command(Action<T> execute, Func<T, bool> canExecute) : this(execute) { this.canExecute = canExecute; }
-
-		public event EventHandler CanExecuteChanged;
-		public bool CanExecute(object parameter) => canExecute == null || canExecute((T)parameter);
-		public void Execute(object parameter) => execute((T)parameter);
-		public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 	}
 
 	public class OnPlatform<T>

@@ -46,8 +46,7 @@ namespace Xamarin.Forms
 			ValidateValueDelegate validateValue = null, BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
 			CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
 		{
-			if (defaultValue == null && returnType.IsValueType)
-				defaultValue = Activator.CreateInstance(returnType);
+			defaultValue = Converters.ConvertTo(defaultValue, returnType);
 			return new BindableProperty {
 				PropertyName = propertyName, ReturnType = returnType, DeclaringType = declaringType, DefaultValue = defaultValue,
 				DefaultBindingMode = defaultBindingMode == BindingMode.Default ? BindingMode.OneWay : defaultBindingMode,
@@ -77,7 +76,6 @@ namespace Xamarin.Forms
 		readonly Dictionary<BindableProperty, Slot> slots = new Dictionary<BindableProperty, Slot>();
 		object inheritedContext;
 		bool bindingContextSet;
-		internal bool ApplyingBinding;
 
 		public event PropertyChangedEventHandler PropertyChanged;
 		public event PropertyChangingEventHandler PropertyChanging;
@@ -114,8 +112,6 @@ namespace Xamarin.Forms
 		public bool IsSet(BindableProperty property) => GetSlot(property, false)?.IsSet == true;
 
 		public void SetValue(BindableProperty property, object value) => SetValueCore(property, value, false);
-
-		public void SetValue(BindablePropertyKey propertyKey, object value) => SetValueCore(propertyKey.BindableProperty, value, false);
 
 		internal void SetValueCore(BindableProperty property, object value, bool fromBinding)
 		{
@@ -165,8 +161,6 @@ namespace Xamarin.Forms
 				property.Changed?.Invoke(this, old, now);
 		}
 
-		public void ClearValue(BindablePropertyKey propertyKey) => ClearValue(propertyKey.BindableProperty);
-
 		public void SetBinding(BindableProperty targetProperty, BindingBase binding)
 		{
 			RemoveBinding(targetProperty);
@@ -185,8 +179,6 @@ namespace Xamarin.Forms
 			s.Expression = null;
 			s.Binding = null;
 		}
-
-		internal BindingBase GetBinding(BindableProperty property) => GetSlot(property, false)?.Binding;
 
 		public static void SetInheritedBindingContext(BindableObject bindable, object value)
 		{
@@ -227,31 +219,17 @@ namespace Xamarin.Forms
 		{
 			PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
 		}
-
-		protected void ApplyBindings()
-		{
-			foreach (var s in slots.Values.ToList())
-				s.Expression?.Apply(s.Binding.SourceObject ?? BindingContext);
-		}
 	}
 
-	public sealed class BindablePropertyKey
-	{
-		internal BindablePropertyKey(BindableProperty property) { BindableProperty = property; }
-		public BindableProperty BindableProperty { get; }
-	}
-
-	public abstract class Element : BindableObject, IElementController
+	public abstract class Element : BindableObject
 	{
 		Element parent;
 		internal readonly List<Element> OwnedChildren = new List<Element>();
 		internal INameScope NameScope;
 
 		public static readonly BindableProperty AutomationIdProperty = BindableProperty.Create("AutomationId", typeof(string), typeof(Element), null);
-		public static readonly BindableProperty ClassIdProperty = BindableProperty.Create("ClassId", typeof(string), typeof(Element), null);
 
 		public string AutomationId { get => (string)GetValue(AutomationIdProperty); set => SetValue(AutomationIdProperty, value); }
-		public string ClassId { get => (string)GetValue(ClassIdProperty); set => SetValue(ClassIdProperty, value); }
 		public string StyleId { get; set; }
 		public Guid Id { get; } = Guid.NewGuid();
 		public IList<Effect> Effects { get; }
@@ -344,32 +322,7 @@ namespace Xamarin.Forms
 		}
 
 		public object FindByName(string name) => FindNameScope()?.FindByName(name);
-
-		internal IEnumerable<Element> Descendants()
-		{
-			foreach (var c in OwnedChildren)
-			{
-				yield return c;
-				foreach (var d in c.Descendants())
-					yield return d;
-			}
-		}
-
-		internal virtual object LookupResource(string key)
-		{
-			for (Element e = this; e != null; e = e.Parent)
-			{
-				var res = (e as VisualElement)?.ResourcesIfAny ?? (e as Application)?.ResourcesIfAny;
-				if (res != null && res.TryGetValue(key, out var v))
-					return v;
-			}
-			if (Application.Current?.ResourcesIfAny != null && Application.Current.ResourcesIfAny.TryGetValue(key, out var av))
-				return av;
-			return null;
-		}
 	}
-
-	public interface IElementController { }
 
 	public class ElementEventArgs : EventArgs
 	{
@@ -386,18 +339,10 @@ namespace Xamarin.Forms
 	{
 		public Element Element { get; internal set; }
 		public string ResolveId { get; protected set; }
-		public bool IsAttached { get; internal set; }
 
 		protected Effect() { }
 
-		public static Effect Resolve(string name)
-		{
-			if (EffectRegistry.TryGetValue(name, out var t))
-				return (Effect)Activator.CreateInstance(t);
-			return new Effect { ResolveId = name };
-		}
-
-		public static readonly Dictionary<string, Type> EffectRegistry = new Dictionary<string, Type>();
+		public static Effect Resolve(string name) => new Effect { ResolveId = name };
 	}
 
 	public class ResourceDictionary : IDictionary<string, object>

@@ -37,9 +37,7 @@ namespace Xamarin.Forms
 	{
 		public static readonly BindableProperty TitleProperty = BindableProperty.Create("Title", typeof(string), typeof(Page), null);
 		public static readonly BindableProperty IconProperty = BindableProperty.Create("Icon", typeof(FileImageSource), typeof(Page), null);
-		public static readonly BindableProperty IsBusyProperty = BindableProperty.Create("IsBusy", typeof(bool), typeof(Page), false);
 		public static readonly BindableProperty PaddingProperty = BindableProperty.Create("Padding", typeof(Thickness), typeof(Page), default(Thickness));
-		public static readonly BindableProperty BackgroundImageProperty = BindableProperty.Create("BackgroundImage", typeof(string), typeof(Page), null);
 
 		bool hasAppeared;
 
@@ -59,9 +57,7 @@ namespace Xamarin.Forms
 
 		public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
 		public FileImageSource Icon { get => (FileImageSource)GetValue(IconProperty); set => SetValue(IconProperty, value); }
-		public bool IsBusy { get => (bool)GetValue(IsBusyProperty); set => SetValue(IsBusyProperty, value); }
 		public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-		public string BackgroundImage { get => (string)GetValue(BackgroundImageProperty); set => SetValue(BackgroundImageProperty, value); }
 		public IList<ToolbarItem> ToolbarItems { get; }
 
 		public event EventHandler Appearing;
@@ -73,8 +69,6 @@ namespace Xamarin.Forms
 
 		internal virtual Page VisiblePage => this;
 
-		public event EventHandler LayoutChanged;
-
 		public void ForceLayout() => UpdateChildrenLayout();
 
 		protected void UpdateChildrenLayout() => LayoutChildren(X, Y, Width, Height);
@@ -84,7 +78,6 @@ namespace Xamarin.Forms
 			foreach (var child in LogicalChildren.OfType<VisualElement>())
 				if (!(child is Page))
 					child.Layout(new Rectangle(x + Padding.Left, y + Padding.Top, Math.Max(0, width - Padding.HorizontalThickness), Math.Max(0, height - Padding.VerticalThickness)));
-			LayoutChanged?.Invoke(this, EventArgs.Empty);
 		}
 
 		protected override void OnSizeAllocated(double width, double height)
@@ -152,8 +145,6 @@ namespace Xamarin.Forms
 	{
 		public static readonly BindableProperty HasNavigationBarProperty = BindableProperty.CreateAttached("HasNavigationBar", typeof(bool), typeof(NavigationPage), true);
 		public static readonly BindableProperty HasBackButtonProperty = BindableProperty.CreateAttached("HasBackButton", typeof(bool), typeof(NavigationPage), true);
-		public static readonly BindableProperty BackButtonTitleProperty = BindableProperty.CreateAttached("BackButtonTitle", typeof(string), typeof(NavigationPage), null);
-		public static readonly BindableProperty TitleIconProperty = BindableProperty.CreateAttached("TitleIcon", typeof(FileImageSource), typeof(NavigationPage), null);
 		public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create("BarBackgroundColor", typeof(Color), typeof(NavigationPage), Color.Default);
 		public static readonly BindableProperty BarTextColorProperty = BindableProperty.Create("BarTextColor", typeof(Color), typeof(NavigationPage), Color.Default);
 		public static readonly BindableProperty CurrentPageProperty = BindableProperty.Create("CurrentPage", typeof(Page), typeof(NavigationPage), null);
@@ -182,10 +173,6 @@ namespace Xamarin.Forms
 		public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
 		public static bool GetHasBackButton(Page page) => (bool)page.GetValue(HasBackButtonProperty);
 		public static void SetHasBackButton(Page page, bool value) => page.SetValue(HasBackButtonProperty, value);
-		public static string GetBackButtonTitle(BindableObject page) => (string)page.GetValue(BackButtonTitleProperty);
-		public static void SetBackButtonTitle(BindableObject page, string value) => page.SetValue(BackButtonTitleProperty, value);
-		public static FileImageSource GetTitleIcon(BindableObject bindable) => (FileImageSource)bindable.GetValue(TitleIconProperty);
-		public static void SetTitleIcon(BindableObject bindable, FileImageSource value) => bindable.SetValue(TitleIconProperty, value);
 
 		void Push(Page page)
 		{

@@ -134,7 +134,7 @@ namespace Xamarin.Forms.Xaml
 			if (name == "OnPlatform" && el.Name.NamespaceName == FormsNs)
 				return OnPlatform(el, ctx);
 			var type = ResolveType(el.Name.Namespace, name, el);
-			if (type == typeof(string) || type.IsPrimitive || type == typeof(decimal) || type == typeof(TimeSpan) || type == typeof(DateTime) || type == typeof(Uri))
+			if (!el.HasElements && !string.IsNullOrWhiteSpace(el.Value) && ContentPropertyName(type) == null || type == typeof(string))
 				return TypeConversion.FromString(el.Value.Trim(), type);
 			object obj;
 			var args = el.Elements(X + "Arguments").FirstOrDefault();
@@ -339,7 +339,8 @@ namespace Xamarin.Forms.Xaml
 		{
 			for (var t = type; t != null; t = t.BaseType)
 			{
-				var m = t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name);
+				var m = t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly)
+					.Where(x => x.Name == name).OrderBy(x => x.GetParameters().Length == 2 ? 0 : 1).FirstOrDefault();
 				if (m != null)
 					return m;
 			}
