@@ -1,0 +1,327 @@
+// Stand-in for the Android device (with Program.cs): it installs the app, launches its MainLauncher activity through the
+// Mono.Android stand-in, runs the main thread, shows the page on screen as text and takes the user's taps, typing, back key,
+// push messages and home/return. The device program and the job tests drive the app through this class.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Android.App;
+using Melvidex.Mobile.Services;
+using Newtonsoft.Json;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Application = Xamarin.Forms.Application;
+
+namespace DeviceStandIn
+{
+	public sealed class Driver
+	{
+		static Thread mainThread;
+		static readonly List<AlertArguments> alerts = new List<AlertArguments>();
+
+		// Installs the app afresh (in dataDir, or a new folder), points it at the server and launches it.
+		public static Driver Launch(string server, string dataDir = null)
+		{
+			if (!server.EndsWith("/"))
+				server += "/";
+			if (mainThread == null)
+			{
+				using (var attached = new ManualResetEventSlim())
+				{
+					mainThread = new Thread(() => { MainThread.Attach(); attached.Set(); Pump(); }) { IsBackground = true, Name = "main" };
+					mainThread.Start();
+					attached.Wait();
+				}
+				DeviceHost.MainThread = MainThread.Post;
+				AlertArguments.Requested = (page, alert) => { lock (alerts) alerts.Add(alert); };
+			}
+			lock (alerts) alerts.Clear();
+			var driver = new Driver();
+			driver.OnMain(() => {
+				UrlService.WelneRaLicenseApiUrl = server + "licensing/";
+				UrlService.GoogleInternetCheckUrl = server + "generate_204";
+				DeviceHost.Install(dataDir ?? Path.Combine(Path.GetTempPath(), "melvidex-device-" + Guid.NewGuid().ToString("N")));
+				DeviceHost.HasDeviceLock = false; // no screen lock on this device: the app keeps its own PIN
+				DeviceHost.Launch(typeof(Melvidex.Mobile.Android.SplashActivity).Assembly);
+			});
+			return driver;
+		}
+
+		// The main thread: runs whatever the app posts to it, for as long as the process lives.
+		static void Pump()
+		{
+			while (true)
+			{
+				try
+				{
+					MainThread.WaitAndRunPending(TimeSpan.FromSeconds(1));
+				}
+				catch (Exception ex)
+				{
+					Console.Error.WriteLine("E/AndroidRuntime: " + ex);
+				}
+			}
+		}
+
+		T OnMain<T>(Func<T> work)
+		{
+			T result = default;
+			Exception error = null;
+			using (var done = new ManualResetEventSlim())
+			{
+				MainThread.Post(() => { try { result = work(); } catch (Exception ex) { error = ex; } finally { done.Set(); } });
+				done.Wait();
+			}
+			if (error != null)
+				throw new InvalidOperationException(error.Message, error);
+			return result;
+		}
+
+		void OnMain(Action work) => OnMain(() => { work(); return 0; });
+
+		// The screen as text: the page shown, its title, labels, entries, buttons and list rows, then any dialog.
+		public string Screen() => OnMain(() => {
+			var sb = new StringBuilder();
+			var page = Shown();
+			if (page != null)
+			{
+				sb.AppendLine("== " + (page.Title ?? page.GetType().Name) + " ==");
+				foreach (var item in page.ToolbarItems)
+					sb.AppendLine("<" + item.Text + ">");
+				Write(page, sb);
+			}
+			lock (alerts)
+				foreach (var a in alerts)
+					sb.AppendLine($"[alert] {a.Title}: {a.Message} " + string.Join(" ", new[] { a.Accept, a.Cancel }.Where(b => b != null).Select(b => "<" + b + ">")));
+			foreach (var d in DeviceHost.Dialogs)
+				sb.AppendLine("[dialog] " + d);
+			return sb.ToString();
+		});
+
+		// Waits until the screen has stayed the same for a while (the app has settled) and returns it.
+		public string Settle(int quietMs = 500, int timeoutMs = 20000)
+		{
+			var screen = Screen();
+			var since = DateTime.UtcNow;
+			var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+			while (DateTime.UtcNow < end && (DateTime.UtcNow - since).TotalMilliseconds < quietMs)
+			{
+				Thread.Sleep(50);
+				var now = Screen();
+				if (now != screen)
+				{
+					screen = now;
+					since = DateTime.UtcNow;
+				}
+			}
+			return screen;
+		}
+
+		// Waits until the screen shows the text; returns the screen (the last one seen when the time runs out).
+		public string WaitFor(string text, int timeoutMs = 20000)
+		{
+			var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+			var screen = Screen();
+			while (!screen.Contains(text) && DateTime.UtcNow < end)
+			{
+				Thread.Sleep(50);
+				screen = Screen();
+			}
+			return screen;
+		}
+
+		static Page Shown()
+		{
+			var main = Application.Current?.MainPage;
+			if (main == null)
+				return null;
+			var modals = main.Navigation.ModalStack;
+			var page = modals.Count > 0 ? modals[modals.Count - 1] : main;
+			while (page is NavigationPage nav && nav.CurrentPage != null)
+				page = nav.CurrentPage;
+			return page;
+		}
+
+		static IEnumerable<Element> Visible(Element e)
+		{
+			if (e is VisualElement v && !v.IsVisible)
+				yield break;
+			yield return e;
+			if (e is ListView)
+				yield break;
+			foreach (var child in e.LogicalChildren.ToList())
+				foreach (var x in Visible(child))
+					yield return x;
+		}
+
+		static string TextOf(Element e)
+		{
+			switch (e)
+			{
+				case Label l: return l.Text ?? l.FormattedText?.ToString();
+				case Entry en: return $"[{en.Placeholder}] " + (en.IsPassword ? new string('*', en.Text?.Length ?? 0) : en.Text);
+				case Editor ed: return "[" + ed.Text + "]";
+				case Button b when !string.IsNullOrEmpty(b.Text): return "<" + b.Text + ">";
+				case Button b: return Image(e) is string img ? "<" + img + ">" : null;
+				case TextCell c: return string.Join(" | ", new[] { c.Text, c.Detail }.Where(t => !string.IsNullOrEmpty(t)));
+				default: return null;
+			}
+		}
+
+		static string Image(Element e) => e.GetType().GetProperty("ImageSource")?.GetValue(e) is FileImageSource f ? Path.GetFileNameWithoutExtension(f.File) : null;
+
+		static void Write(Element root, StringBuilder sb)
+		{
+			foreach (var e in Visible(root))
+			{
+				if (e is ListView list)
+				{
+					foreach (var row in list.TemplatedItems)
+						sb.AppendLine("* " + RowText(row));
+					continue;
+				}
+				var text = TextOf(e);
+				if (!string.IsNullOrWhiteSpace(text))
+					sb.AppendLine(text);
+			}
+		}
+
+		static string RowText(Cell row) => string.Join(" | ", Visible(row).Select(TextOf).Where(t => !string.IsNullOrWhiteSpace(t)));
+
+		static bool Same(string a, string b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
+
+		// The user taps what shows this text: a dialog button, a button or toolbar item, a tappable label or image, a list row.
+		public void Tap(string text) => OnMain(() => {
+			AlertArguments alert;
+			lock (alerts) alert = alerts.FirstOrDefault(a => Same(a.Accept, text) || Same(a.Cancel, text));
+			if (alert != null)
+			{
+				lock (alerts) alerts.Remove(alert);
+				alert.SetResult(Same(alert.Accept, text));
+				return;
+			}
+			foreach (var d in DeviceHost.Dialogs.OfType<AlertDialog>())
+				if (d.Press(text))
+					return;
+			var page = Shown() ?? throw new InvalidOperationException("nothing on screen");
+			var item = page.ToolbarItems.FirstOrDefault(t => Same(t.Text, text));
+			if (item != null)
+			{
+				item.Activate();
+				return;
+			}
+			var all = Visible(page).ToList();
+			var target = all.FirstOrDefault(e => e is Button b && (Same(b.Text, text) || Words(Image(b)).Contains(text.Trim().ToLowerInvariant())))
+				?? all.FirstOrDefault(e => e is Label l && Same(TextOf(l), text) && Tappable(l) != null);
+			if (target is Button button)
+			{
+				Click(button);
+				return;
+			}
+			if (target != null)
+			{
+				var owner = Tappable(target);
+				foreach (var g in owner.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+					g.SendTapped(owner);
+				return;
+			}
+			foreach (var list in all.OfType<ListView>())
+			{
+				var rows = list.TemplatedItems.ToList();
+				var i = rows.FindIndex(r => Visible(r).Any(e => Same(TextOf(e), text)));
+				if (i < 0)
+					i = rows.FindIndex(r => RowText(r).IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0);
+				if (i >= 0)
+				{
+					list.NotifyRowTapped(i, rows[i]);
+					return;
+				}
+			}
+			throw new InvalidOperationException($"no '{text}' on screen");
+		});
+
+		static string[] Words(string name) => name?.ToLowerInvariant().Split('_', '-', ' ') ?? new string[0];
+
+		static View Tappable(Element e)
+		{
+			for (; e != null && !(e is Page); e = e.Parent)
+				if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+					return v;
+			return null;
+		}
+
+		// A click as the button's renderer sends it: through the most derived SendClicked (custom buttons hide the base one).
+		static void Click(Button button)
+		{
+			for (var t = button.GetType(); t != null; t = t.BaseType)
+			{
+				var m = t.GetMethod("SendClicked", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
+				if (m != null)
+				{
+					m.Invoke(button, null);
+					return;
+				}
+			}
+		}
+
+		// The user types into the entry with this placeholder or x:Name; the field may be several words (longest match wins).
+		public void Type(string fieldAndText) => OnMain(() => {
+			var page = Shown() ?? throw new InvalidOperationException("nothing on screen");
+			var inputs = Visible(page).OfType<InputView>().ToList();
+			var words = fieldAndText.Split(' ');
+			for (int n = words.Length - 1; n >= 1; n--)
+			{
+				var field = string.Join(" ", words.Take(n));
+				var input = inputs.FirstOrDefault(i => (i is Entry en && Same(en.Placeholder, field)) || i.FindByName(field) == i);
+				if (input != null)
+				{
+					input.Text = string.Join(" ", words.Skip(n));
+					return;
+				}
+			}
+			throw new InvalidOperationException($"no field '{words[0]}' on screen");
+		});
+
+		public void Type(string field, string text) => Type(field + " " + text);
+
+		public void Back() => DeviceHost.Back();
+
+		// A Firebase message arrives (its data as a JSON object of strings).
+		public void Push(string json)
+		{
+			var data = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
+			OnMain(() => Firebase.Messaging.FirebaseMessaging.Deliver(data));
+		}
+
+		// Home button, then back to the app.
+		public void Stop() => DeviceHost.Background();
+
+		public void Start() => DeviceHost.Foreground();
+
+		// Runs one command line of the device; returns false on quit.
+		public bool Execute(string line)
+		{
+			line = line.Trim();
+			var space = line.IndexOf(' ');
+			var command = space < 0 ? line : line.Substring(0, space);
+			var rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+			switch (command)
+			{
+				case "tap": Tap(rest); break;
+				case "type": Type(rest); break;
+				case "back": Back(); break;
+				case "push": Push(rest); break;
+				case "stop": Stop(); break;
+				case "start": Start(); break;
+				case "wait": Thread.Sleep(int.Parse(rest)); break;
+				case "quit": DeviceHost.Shutdown(); return false;
+				case "": break;
+				default: throw new InvalidOperationException("commands: tap <text>, type <field> <text>, back, push <json>, stop, start, wait <ms>, quit");
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,53 @@
+// Stand-in for the Android device: runs the app against the stand-in server, prints each page shown as text and reads the
+// user's input from stdin (see Driver.cs and the README's "Start" section).
+// Start: dotnet run --project stubs/Device -- --server http://127.0.0.1:5080/ [--data DIR]
+using System;
+using System.Threading;
+
+namespace DeviceStandIn
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			string server = "http://127.0.0.1:5080/", data = null;
+			for (int i = 0; i + 1 < args.Length; i += 2)
+			{
+				if (args[i] == "--server") server = args[i + 1];
+				else if (args[i] == "--data") data = args[i + 1];
+			}
+			var device = Driver.Launch(server, data);
+			string shown = null;
+			// Prints the screen whenever it has changed and settled, also while the user types nothing.
+			new Thread(() => {
+				while (true)
+				{
+					var screen = device.Settle();
+					lock (device)
+						if (screen != shown)
+							Console.WriteLine(shown = screen);
+					Thread.Sleep(100);
+				}
+			}) { IsBackground = true }.Start();
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				var screen = device.Settle();
+				lock (device)
+					if (screen != shown)
+						Console.WriteLine(shown = screen);
+				try
+				{
+					if (!device.Execute(line))
+						break;
+				}
+				catch (Exception ex)
+				{
+					Console.WriteLine("! " + (ex.InnerException ?? ex).Message);
+				}
+			}
+			Thread.Sleep(300);
+			return 0;
+		}
+	}
+}
