@@ -246,6 +246,8 @@ namespace Android.App
 			public Builder SetSound (Android.Net.Uri sound, Android.Media.Stream streamType) { n.Sound = sound; return this; }
 			public Builder SetDefaults (NotificationDefaults defaults) { n.Defaults = defaults; return this; }
 			public Builder SetPriority (int priority) => this;
+			public Builder SetColor (int argb) => this;
+			public Builder SetLights (int argb, int onMs, int offMs) => this;
 			public Builder SetStyle (Style style) => this;
 			public Builder SetVibrate (long [] pattern) => this;
 			public Builder SetChannelId (string channelId) { n.ChannelId = channelId; return this; }

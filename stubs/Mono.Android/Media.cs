@@ -323,7 +323,10 @@ namespace Android.Webkit
 namespace Android.Transitions
 {
 	public abstract class Transition : Java.Lang.Object { }
-	public class AutoTransition : Transition { }
+	public class AutoTransition : Transition
+	{
+		public Transition ExcludeChildren (Android.Views.View target, bool exclude) => this;
+	}
 	public static class TransitionManager
 	{
 		public static void BeginDelayedTransition (ViewGroup sceneRoot) { }

@@ -17,10 +17,23 @@ namespace Android.Support.V4.App
 		public const int PriorityMax = 2;
 		public const int PriorityDefault = 0;
 
-		public class Builder : Notification.Builder
+		public class Builder : Java.Lang.Object
 		{
-			public Builder (Context context) : base (context) { }
-			public Builder (Context context, string channelId) : base (context, channelId) { }
+			readonly Notification.Builder builder;
+			public Builder (Context context) { builder = new Notification.Builder (context); }
+			public Builder (Context context, string channelId) { builder = new Notification.Builder (context, channelId); }
+			public Builder SetContentTitle (string title) { builder.SetContentTitle (title); return this; }
+			public Builder SetContentText (string text) { builder.SetContentText (text); return this; }
+			public Builder SetSmallIcon (int icon) { builder.SetSmallIcon (icon); return this; }
+			public Builder SetAutoCancel (bool autoCancel) { builder.SetAutoCancel (autoCancel); return this; }
+			public Builder SetContentIntent (PendingIntent intent) { builder.SetContentIntent (intent); return this; }
+			public Builder SetSound (Android.Net.Uri sound) { builder.SetSound (sound); return this; }
+			public Builder SetDefaults (int defaults) { builder.SetDefaults ((NotificationDefaults) defaults); return this; }
+			public Builder SetPriority (int priority) => this;
+			public Builder SetColor (int argb) => this;
+			public Builder SetLights (int argb, int onMs, int offMs) => this;
+			public Builder SetVibrate (long [] pattern) => this;
+			public Notification Build () => builder.Build ();
 		}
 
 		public class BigTextStyle : Notification.BigTextStyle { }

@@ -109,6 +109,7 @@ namespace Android.Views
 		public bool VerticalScrollBarEnabled { get; set; } = true;
 		public bool HorizontalScrollBarEnabled { get; set; } = true;
 		public bool HapticFeedbackEnabled { get; set; }
+		public bool NestedScrollingEnabled { get; set; }
 		public bool SoundEffectsEnabled { get; set; }
 		public bool DrawingCacheEnabled { get; set; }
 		public bool Focused => IsFocused;

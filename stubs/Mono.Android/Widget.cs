@@ -615,6 +615,7 @@ namespace Android.Widget
 		public int FirstVisiblePosition => 0;
 		public int LastVisiblePosition => ChildCount - 1;
 		public View EmptyView { get; set; }
+		public int Count => (this as AbsListView)?.Adapter?.Count ?? 0;
 		internal abstract void Refill ();
 
 		public bool PerformItemClick (View view, int position, long id)
@@ -684,6 +685,8 @@ namespace Android.Widget
 		public void SmoothScrollToPositionFromTop (int position, int offset) => SetSelection (position);
 		public virtual void SetSelection (int position) => SelectedItemPosition = position;
 		public void SetItemChecked (int position, bool value) { }
+		public void ClearChoices () { }
+		public void SetSelectionFromTop (int position, int y) => SetSelection (position);
 		public void InvalidateViews () => Refill ();
 
 		internal override void Refill ()

@@ -624,7 +624,7 @@ namespace Melvidex.Mobile.Android.Services
                     {
                         try
                         {
-                            await navigationService.ShowCustomNotification(title: contentTitle, msg: contentText, conversationId: conversationId, priority: priority, tone: sound);
+                            await navigationService.ShowCustomNotification(title: contentTitle, message: contentText, conversationId: conversationId, priority: priority, tone: sound);
                             _isShowAlertSuccess = true;
                         }
                         catch (UriFormatException)

@@ -175,7 +175,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.Messages
 					holder.BubbleBackground.SetBackgroundResource(Resource.Drawable.digest_my_message_cell);
 
 					string urlUserAvatar = UrlService.GetUserAvatar(message.SenderId, AndroidConverters.ConvertDPToPixels(30));
-                    ImageLoaderService.LoadAvatarAsync(urlUserAvatar, holder.MyAvatarImageView, useFallback: false);
+                    ImageLoaderService.LoadAvatarAsync(urlUserAvatar, holder.MyAvatarImageView, smallAvatar: false);
                 }
                 else
                 {
@@ -193,7 +193,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.Messages
                     {
                         holder.TheirAvatarImageView.SetImageResource(Resource.Drawable.headshot_grey);
 						string urlUserAvatar = UrlService.GetUserAvatar(message.SenderId, AndroidConverters.ConvertDPToPixels(30));
-					    ImageLoaderService.LoadAvatarAsync(urlUserAvatar, holder.TheirAvatarImageView, useFallback: false);
+					    ImageLoaderService.LoadAvatarAsync(urlUserAvatar, holder.TheirAvatarImageView, smallAvatar: false);
                     }
                     holder.TheirAvatarImageView.Visibility = ViewStates.Visible;
 
