@@ -243,8 +243,8 @@ namespace Xamarin.Forms
 
 namespace Xamarin.Forms.Internals
 {
-	// The main-thread dispatcher. The host marks its main thread with Attach() and pumps it with RunPending()/WaitAndRunPending().
-	// Until a thread is attached, posted work runs at once on the caller's thread.
+	// The main-thread dispatcher. The host marks its main thread with Attach() and pumps it with RunPending()/WaitAndRunPending();
+	// Detach() lets it go. While no thread is attached, posted work runs at once on the caller's thread.
 	public static class MainThread
 	{
 		static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
@@ -256,6 +256,12 @@ namespace Xamarin.Forms.Internals
 		{
 			main = Thread.CurrentThread;
 			SynchronizationContext.SetSynchronizationContext(new MainThreadSynchronizationContext());
+		}
+
+		public static void Detach()
+		{
+			main = null;
+			SynchronizationContext.SetSynchronizationContext(null);
 		}
 
 		public static void Post(Action action)
@@ -277,11 +283,8 @@ namespace Xamarin.Forms.Internals
 		public static int RunPending()
 		{
 			int n = 0;
-			while (queue.TryTake(out var action))
-			{
+			for (int count = queue.Count; n < count && queue.TryTake(out var action); n++)
 				action();
-				n++;
-			}
 			return n;
 		}
 
