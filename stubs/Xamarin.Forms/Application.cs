@@ -142,6 +142,7 @@ namespace Xamarin.Forms
 		public static void OpenUri(Uri uri) => Console.WriteLine("Device.OpenUri: " + uri);
 	}
 
+	[AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
 	public sealed class DependencyAttribute : Attribute
 	{
 		public DependencyAttribute(Type implementorType) { Implementor = implementorType; }
