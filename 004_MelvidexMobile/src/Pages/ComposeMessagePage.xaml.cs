@@ -32,6 +32,11 @@ namespace Melvidex.Mobile.Pages
             Message
         }
 
+        private sealed partial class PatientCellTemplate
+        {
+            internal ComposeMessagePage root;
+        }
+
         private ViewCell CreateIssueCell()
         {
             var content = new ContentView

@@ -220,6 +220,10 @@ namespace Melvidex.Mobile.Pages
             ViewModel.PropertyChanged += HandleViewModelPropertyChanged;
 
             InitializeComponent();
+            Resources["patientListDataTemplate"] = new DataTemplate(() => new PatientCellTemplate { root = this }.LoadDataTemplate());
+            Resources["issueListDataTemplate"] = new DataTemplate(CreateIssueCell);
+            Resources["recipientAddListDataTemplate"] = new DataTemplate(CreateContactCell);
+            Resources["recipientListDataTemplate"] = new DataTemplate(CreateRecipientCell);
             
 
             AddLoadingView();
