@@ -94,6 +94,7 @@ namespace Melvidex.Tests.Mobile
         [Fact]
         public void DoNotDisturbEventNamesTheEndDateInTheUsersTimeZone()
         {
+            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             TestContainer.Use();
             TestContainer.Instances[typeof(ICurrentUser)] = Fake<ICurrentUser>.Create().On("get_CurrentTimeZone", args => "EST").Object;
             var userId = Guid.NewGuid();
