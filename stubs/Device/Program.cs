@@ -16,6 +16,9 @@ namespace DeviceStandIn
 				if (args[i] == "--server") server = args[i + 1];
 				else if (args[i] == "--data") data = args[i + 1];
 			}
+			// The screen goes to stdout; whatever the app writes to the console (analytics stand-ins) goes with its log to stderr.
+			var screenOut = Console.Out;
+			Console.SetOut(Console.Error);
 			var device = Driver.Launch(server, data);
 			string shown = null;
 			// Prints the screen whenever it has changed and settled, also while the user types nothing.
@@ -25,7 +28,7 @@ namespace DeviceStandIn
 					var screen = device.Settle();
 					lock (device)
 						if (screen != shown)
-							Console.WriteLine(shown = screen);
+							screenOut.WriteLine(shown = screen);
 					Thread.Sleep(100);
 				}
 			}) { IsBackground = true }.Start();
@@ -35,7 +38,7 @@ namespace DeviceStandIn
 				var screen = device.Settle();
 				lock (device)
 					if (screen != shown)
-						Console.WriteLine(shown = screen);
+						screenOut.WriteLine(shown = screen);
 				try
 				{
 					if (!device.Execute(line))
@@ -43,7 +46,7 @@ namespace DeviceStandIn
 				}
 				catch (Exception ex)
 				{
-					Console.WriteLine("! " + (ex.InnerException ?? ex).Message);
+					screenOut.WriteLine("! " + (ex.InnerException ?? ex).Message);
 				}
 			}
 			Thread.Sleep(300);
