@@ -38,9 +38,12 @@ namespace DeviceStandIn
 				DeviceHost.MainThread = MainThread.Post;
 				AlertArguments.Requested = (page, alert) => { lock (alerts) alerts.Add(alert); };
 			}
-			lock (alerts) alerts.Clear();
 			var driver = new Driver();
+			// A device runs one app: the one launched before is closed first.
+			driver.OnMain(DeviceHost.Shutdown);
 			driver.OnMain(() => {
+				Application.Current = null;
+				lock (alerts) alerts.Clear();
 				UrlService.WelneRaLicenseApiUrl = server + "licensing/";
 				UrlService.GoogleInternetCheckUrl = server + "generate_204";
 				DeviceHost.Install(dataDir ?? Path.Combine(Path.GetTempPath(), "melvidex-device-" + Guid.NewGuid().ToString("N")));
@@ -88,7 +91,7 @@ namespace DeviceStandIn
 			var page = Shown();
 			if (page != null)
 			{
-				sb.AppendLine("== " + (page.Title ?? page.GetType().Name) + " ==");
+				sb.AppendLine("== " + (page.Title?.Trim() ?? page.GetType().Name) + " ==");
 				foreach (var item in page.ToolbarItems)
 					sb.AppendLine("<" + item.Text + ">");
 				Write(page, sb);
