@@ -163,14 +163,9 @@ namespace Xamarin.Forms
 				return;
 			var parts = Parts;
 			object value = root;
-			bool ok = root != null || parts.Length == 0;
+			bool ok = root != null;
 			for (int i = 0; ok && i < parts.Length; i++)
-			{
-				if (value == null || !TryStep(value, parts[i], out value))
-					ok = false;
-			}
-			if (root == null)
-				ok = false;
+				ok = value != null && TryStep(value, parts[i], out value);
 			if (!ok)
 			{
 				value = binding.FallbackValue ?? property.DefaultValue;

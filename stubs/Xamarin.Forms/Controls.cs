@@ -1,12 +1,10 @@
 // Stands in for Xamarin.Forms (controls: Label, Span, Button, Entry, Editor, Image, BoxView, Switch, pickers, WebView, menu and toolbar items).
 // A small working replacement: controls hold their values and raise their events; they draw nothing.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
-using System.Threading.Tasks;
 using System.Windows.Input;
 
 namespace Xamarin.Forms

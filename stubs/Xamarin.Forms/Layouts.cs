@@ -1,10 +1,8 @@
 // Stands in for Xamarin.Forms (VisualElement, View, layouts, gestures, animations as completed no-ops).
 // A small working replacement: it keeps the tree and the requested sizes; it measures nothing and draws nothing.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
