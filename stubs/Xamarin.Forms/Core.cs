@@ -140,10 +140,10 @@ namespace Xamarin.Forms
 			s.IsSet = true;
 			if (same)
 				return;
-			OnPropertyChanged(property.PropertyName);
-			property.Changed?.Invoke(this, old, value);
 			if (!fromBinding)
 				s.Expression?.TargetChanged();
+			OnPropertyChanged(property.PropertyName);
+			property.Changed?.Invoke(this, old, value);
 		}
 
 		public void ClearValue(BindableProperty property)
