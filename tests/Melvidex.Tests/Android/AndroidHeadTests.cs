@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Android.App;
+using Melvidex.Mobile.Android.Services;
+using Melvidex.Mobile.Bootstraper;
+using Melvidex.Mobile.Contracts;
+using Melvidex.Mobile.Views.CustomRenderers;
+using Melvidex.Mobile.Services;
+using Melvidex.Tests.Mobile;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Melvidex.Tests.Android
+{
+	// The device (its data folder) and DependencyService are shared by the whole process.
+	[Collection("Mobile container")]
+	public class AndroidHeadTests : IDisposable
+	{
+		readonly string _dataDir = Path.Combine(Path.GetTempPath(), "melvidex-android-" + Guid.NewGuid().ToString("N"));
+
+		public AndroidHeadTests()
+		{
+			DeviceHost.Install(_dataDir);
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(_dataDir, true);
+		}
+
+		[Fact]
+		public void SecureStorage_keeps_a_value_per_user_and_deletes_it()
+		{
+			Guid alice = Guid.NewGuid(), bob = Guid.NewGuid();
+			var storage = new SecureStorage();
+			Assert.True(storage.StoreKey("RefreshToken", alice, "alice-token"));
+			storage.StoreKey("RefreshToken", bob, "bob-token");
+
+			Assert.Equal("alice-token", new SecureStorage().GetValue("RefreshToken", alice));
+			storage.Delete("RefreshToken", alice);
+			Assert.Null(new SecureStorage().GetValue("RefreshToken", alice));
+			Assert.Equal("bob-token", storage.GetValue("RefreshToken", bob));
+		}
+
+		[Fact]
+		public void SQLite_Android_store_survives_a_new_connection()
+		{
+			new StorageService(new SQLite_Android()).Save("NavigationStack", "[\"MessageListPage\"]");
+
+			string value;
+			Assert.True(new StorageService(new SQLite_Android()).TryGet("NavigationStack", out value));
+			Assert.Equal("[\"MessageListPage\"]", value);
+		}
+
+		[Fact]
+		public void Container_builds_pages_with_named_arguments_and_has_one_NavigationService()
+		{
+			Container.Configure(c =>
+			{
+				c.Register<ISecureStorage, SecureStorage>();
+				c.Register<ISQLite, SQLite_Android>();
+				c.Register<ILogService, LogService>();
+				c.Register<IWebRTCPlatformService>(Fake<IWebRTCPlatformService>.Create().Object);
+				c.Register<IPlatformDialogService>(Fake<IPlatformDialogService>.Create().Object);
+				c.Register<IAudioPlatformService>(Fake<IAudioPlatformService>.Create().Object);
+			}, message => { });
+			var container = DependencyService.Get<IContainer>();
+
+			var page = container.Resolve<BlankPage>(new List<Tuple<string, object>> { Tuple.Create("loadingMessage", (object)"Resuming App...") });
+
+			Assert.Equal("Resuming App...", page.LoadingMessage);
+			Assert.Same(container.Resolve<INavigationService>(), DependencyService.Get<IContainer>().Resolve<INavigationService>());
+		}
+	}
+}
