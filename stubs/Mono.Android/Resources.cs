@@ -173,11 +173,27 @@ namespace Android.Content.Res
 			return null;
 		}
 
+		// A drawable: a colour, an XML drawable (animation-list, selector, shape) or an image.
 		public static Drawable Drawable (int id)
 		{
+			Load ();
+			if (names.TryGetValue (id, out var n) && n.type == "color")
+				return new ColorDrawable (Color.ParseColor (Value ("color", id))) { ResourceId = id };
 			using var s = OpenFile ("drawable", id);
 			if (s == null) throw new Resources.NotFoundException ("Resource ID #0x" + id.ToString ("x"));
-			return new BitmapDrawable (BitmapFactory.DecodeStream (s)) { ResourceId = id };
+			if (s.ReadByte () != '<') {
+				s.Position = 0;
+				return new BitmapDrawable (BitmapFactory.DecodeStream (s)) { ResourceId = id };
+			}
+			s.Position = 0;
+			Drawable d = XDocument.Load (s).Root.Name.LocalName switch {
+				"animation-list" => new AnimationDrawable (),
+				"selector" => new StateListDrawable (),
+				"shape" => new GradientDrawable (),
+				var other => throw new Resources.NotFoundException ("Drawable " + other),
+			};
+			d.ResourceId = id;
+			return d;
 		}
 
 		static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
