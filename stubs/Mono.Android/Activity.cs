@@ -279,18 +279,20 @@ namespace Android.App
 	// The status bar: notifications are kept and shown by the device host.
 	public class NotificationManager : Java.Lang.Object
 	{
-		internal readonly ConcurrentDictionary<int, Notification> Active = new ConcurrentDictionary<int, Notification> ();
+		readonly ConcurrentDictionary<int, Notification> active = new ConcurrentDictionary<int, Notification> ();
+		// What the status bar shows now (the device host reads it; a tap is ContentIntent.Send ()).
+		public IReadOnlyDictionary<int, Notification> Active => active;
 		readonly ConcurrentDictionary<string, NotificationChannel> channels = new ConcurrentDictionary<string, NotificationChannel> ();
 		public void CreateNotificationChannel (NotificationChannel channel) => channels [channel.Id] = channel;
 		public NotificationChannel GetNotificationChannel (string id) => channels.TryGetValue (id, out var c) ? c : null;
 		public void Notify (int id, Notification notification)
 		{
-			Active [id] = notification;
+			active [id] = notification;
 			Android.Util.Log.Info ("Notification", $"#{id} {notification.ContentTitle}: {notification.ContentText}");
 			DeviceHost.OnNotification?.Invoke (id, notification);
 		}
-		public void Cancel (int id) => Active.TryRemove (id, out _);
-		public void CancelAll () => Active.Clear ();
+		public void Cancel (int id) => active.TryRemove (id, out _);
+		public void CancelAll () => active.Clear ();
 	}
 
 	public class Dialog : Java.Lang.Object, IDialogInterface

@@ -63,12 +63,12 @@ namespace Melvidex.Mobile.Bootstraper
 			builder.RegisterType<DeviceInfoProvider>().As<IDeviceInfoProvider>().SingleInstance();
 			builder.RegisterGeneric(typeof(Repository<>)).As(typeof(IRepository<>));
 
-			// The HTTP clients of each server and the API services over them.
-			builder.RegisterType<AuthenticationApiHttpClient>().As<IAuthenticationApiHttpClient>();
-			builder.RegisterType<MessagingApiHttpClient>().As<IMessagingApiHttpClient>();
-			builder.RegisterType<HandoffApiHttpClient>().As<IHandoffApiHttpClient>();
-			builder.RegisterType<MassNotificationApiHttpClient>().As<IMassNotificationApiHttpClient>();
-			builder.RegisterType<LicenseApiHttpClient>().As<ILicenseApiHttpClient>();
+			// The HTTP client of each server (it keeps the server's URL, set by CurrentUser) and the API services over them.
+			builder.RegisterType<AuthenticationApiHttpClient>().As<IAuthenticationApiHttpClient>().SingleInstance();
+			builder.RegisterType<MessagingApiHttpClient>().As<IMessagingApiHttpClient>().SingleInstance();
+			builder.RegisterType<HandoffApiHttpClient>().As<IHandoffApiHttpClient>().SingleInstance();
+			builder.RegisterType<MassNotificationApiHttpClient>().As<IMassNotificationApiHttpClient>().SingleInstance();
+			builder.RegisterType<LicenseApiHttpClient>().As<ILicenseApiHttpClient>().SingleInstance();
 			builder.RegisterType<AlertService>().As<IAlertService>();
 			builder.RegisterType<ArchiveService>().As<IArchiveService>();
 			builder.RegisterType<AuthenticationService>().As<IAuthenticationService>();
