@@ -63,7 +63,7 @@ namespace Melvidex.Mobile.Bootstraper
 			builder.RegisterType<DeviceInfoProvider>().As<IDeviceInfoProvider>().SingleInstance();
 			builder.RegisterGeneric(typeof(Repository<>)).As(typeof(IRepository<>));
 
-			// The HTTP clients of each server and the API services over them.
+			// The HTTP client of each server (it keeps the server's URL, set by CurrentUser) and the API services over them.
 			builder.RegisterType<AuthenticationApiHttpClient>().As<IAuthenticationApiHttpClient>().SingleInstance();
 			builder.RegisterType<MessagingApiHttpClient>().As<IMessagingApiHttpClient>().SingleInstance();
 			builder.RegisterType<HandoffApiHttpClient>().As<IHandoffApiHttpClient>().SingleInstance();
