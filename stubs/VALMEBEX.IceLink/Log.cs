@@ -33,6 +33,11 @@ namespace VALMEBEX.IceLink
 			Write("ERROR", "IceLink", message, null);
 		}
 
+		public static void Error(string message, Exception exception)
+		{
+			Write("ERROR", "IceLink", message, exception);
+		}
+
 		static void Write(string level, string tag, string message, Exception exception)
 		{
 			if (level == "ERROR")

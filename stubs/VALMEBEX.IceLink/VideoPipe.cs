@@ -81,6 +81,14 @@ namespace VALMEBEX.IceLink
 			SendKeyFrameRequest(reason);
 		}
 
+		/// <summary>
+		/// Negotiates the element's format against an m= section of a session description.
+		/// </summary>
+		public Error ProcessSdpMediaDescription(Sdp.MediaDescription mediaDescription, bool isOffer, bool isLocalDescription)
+		{
+			return DoProcessSdpMediaDescription(mediaDescription, isOffer, isLocalDescription);
+		}
+
 		protected virtual Error DoProcessSdpMediaDescription(Sdp.MediaDescription mediaDescription, bool isOffer, bool isLocalDescription)
 		{
 			return null;

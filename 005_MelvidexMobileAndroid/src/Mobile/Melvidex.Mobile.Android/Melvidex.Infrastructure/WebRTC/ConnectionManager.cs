@@ -1,0 +1,98 @@
+using Android.Content;
+using Android.Views;
+using Melvidex.Infrastructure.WebRTC.Contracts;
+using VALMEBEX.IceLink;
+using Xamarin.Forms;
+
+namespace Melvidex.Infrastructure.WebRTC
+{
+    /// <summary>
+    /// Holds the local camera media, makes a connection with its remote media for each peer, and the DTLS certificate they share.
+    /// </summary>
+    public class ConnectionManager : IConnectionManager
+    {
+        private static Certificate _certificate;
+
+        private Context _context;
+
+        public LocalCameraMedia LocalCameraMedia { get; set; }
+        public RemoteMediaCollection RemoteMedias { get; set; } = new RemoteMediaCollection();
+        public string SessionId { get; set; }
+        public string Name { get; set; }
+        public bool EnableDataChannel { get; set; }
+        public bool EnableAudioSend { get; set; }
+        public bool EnableAudioReceive { get; set; }
+        public bool EnableVideoSend { get; set; }
+        public bool EnableVideoReceive { get; set; }
+        public bool IsRemoteVideoEnabled { get; set; }
+        public bool IsVideoToBeMutedDuringInit { get; set; }
+        public bool IsAudioToBeMutedDuringInit { get; set; }
+
+        public static void GenerateCertificate()
+        {
+            if (_certificate == null)
+            {
+                _certificate = Certificate.GenerateCertificate();
+            }
+        }
+
+        public Connection CreateConnection(string _currentPeerId)
+        {
+            var remoteMedia = new RemoteMedia(_context, !EnableVideoReceive);
+            remoteMedia.VideoMuted = !IsRemoteVideoEnabled;
+            remoteMedia.View.Visibility = IsRemoteVideoEnabled ? ViewStates.Visible : ViewStates.Invisible;
+
+            var videoStream = new VideoStream(EnableVideoSend ? LocalCameraMedia : null, remoteMedia.VideoDecoder);
+            var connection = new Connection(videoStream)
+            {
+                ExternalId = _currentPeerId,
+                LocalDtlsCertificate = _certificate
+            };
+            RemoteMedias.Add(connection.Id, remoteMedia);
+            connection.OnStateChange += c =>
+            {
+                if (c.State == ConnectionState.Closed || c.State == ConnectionState.Failed)
+                {
+                    RemoteMedias.Remove(c.Id);
+                    remoteMedia.Destroy();
+                }
+            };
+            return connection;
+        }
+
+        public void SetVideo(Context context, AbsoluteLayout container, bool isVideoMuted)
+        {
+            _context = context;
+            if (LocalCameraMedia != null)
+            {
+                LocalCameraMedia.VideoMuted = isVideoMuted;
+                LocalCameraMedia.View.Visibility = isVideoMuted ? ViewStates.Invisible : ViewStates.Visible;
+            }
+        }
+
+        public Future<LocalMedia> StartLocalMedia(Context context, AbsoluteLayout container)
+        {
+            if (LocalCameraMedia != null)
+            {
+                LocalCameraMedia.Stop();
+            }
+            LocalCameraMedia = new LocalCameraMedia(context, !EnableAudioSend, !EnableVideoSend);
+            LocalCameraMedia.AudioMuted = IsAudioToBeMutedDuringInit;
+            SetVideo(context, container, IsVideoToBeMutedDuringInit);
+            return LocalCameraMedia.Start();
+        }
+
+        public Future<LocalMedia> StopLocalMedia()
+        {
+            var localMedia = LocalCameraMedia;
+            LocalCameraMedia = null;
+            if (localMedia == null)
+            {
+                var promise = new Promise<LocalMedia>();
+                promise.Resolve(null);
+                return promise;
+            }
+            return localMedia.Stop();
+        }
+    }
+}
