@@ -118,10 +118,7 @@ namespace VALMEBEX.IceLink
 
 		Future<SessionDescription> CreateDescription(SessionDescriptionType type, SessionDescription offer)
 		{
-			if (State == ConnectionState.New)
-			{
-				State = ConnectionState.Initializing;
-			}
+			Advance(ConnectionState.Initializing);
 			var certificate = LocalDtlsCertificate ?? (LocalDtlsCertificate = Certificate.GenerateCertificate());
 			var message = new Sdp.Message { Origin = "- " + BitConverter.ToUInt32(RandomNumberGenerator.GetBytes(4), 0) + " 2 IN IP4 127.0.0.1" };
 			message.Attributes.Add("ice-ufrag:" + _IceUfrag);
@@ -217,14 +214,11 @@ namespace VALMEBEX.IceLink
 					}
 				}
 			}
-			if (State == ConnectionState.New)
-			{
-				State = ConnectionState.Initializing;
-			}
+			Advance(ConnectionState.Initializing);
 			SignallingState = description.IsOffer ? SignallingState.HaveRemoteOffer : SignallingState.Stable;
-			if (!description.IsOffer && State < ConnectionState.Connecting)
+			if (!description.IsOffer)
 			{
-				State = ConnectionState.Connecting;
+				Advance(ConnectionState.Connecting);
 			}
 			StartChecks();
 			return Promise<SessionDescription>.Resolved(description);
@@ -260,7 +254,7 @@ namespace VALMEBEX.IceLink
 					return;
 				}
 			}
-			State = ConnectionState.Closing;
+			Advance(ConnectionState.Closing);
 			Send(Goodbye, new byte[0]);
 			Finish(ConnectionState.Closed);
 		}
@@ -324,7 +318,7 @@ namespace VALMEBEX.IceLink
 			var check = Encoding.UTF8.GetBytes(username + " " + Integrity(remote.GetAttributeValue("ice-pwd"), username));
 			new ManagedThread(thread =>
 			{
-				State = ConnectionState.Connecting;
+				Advance(ConnectionState.Connecting);
 				IceConnectionState = IceConnectionState.Checking;
 				foreach (var candidate in candidates)
 				{
@@ -414,7 +408,7 @@ namespace VALMEBEX.IceLink
 				_Link = client;
 			}
 			IceConnectionState = IceConnectionState.Connected;
-			State = ConnectionState.Connected;
+			Advance(ConnectionState.Connected);
 			return true;
 		}
 
@@ -451,6 +445,22 @@ namespace VALMEBEX.IceLink
 				Log.Debug("Link to the peer ended: " + exception.Message);
 			}
 			Finish(end);
+		}
+
+		/// <summary>
+		/// Moves the state on, never back (threads of the link and of signalling both move it).
+		/// </summary>
+		void Advance(ConnectionState state)
+		{
+			lock (_Lock)
+			{
+				if (_State >= state || _Finished)
+				{
+					return;
+				}
+				_State = state;
+			}
+			Raise(OnStateChange);
 		}
 
 		void Finish(ConnectionState state)
