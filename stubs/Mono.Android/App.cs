@@ -278,6 +278,12 @@ namespace Android.OS
 		public static string Brand => "Melvidex";
 		public static string Device => "standin";
 		public static string Serial => "unknown";
+		public static string CpuAbi => System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture switch {
+			System.Runtime.InteropServices.Architecture.Arm64 => "arm64-v8a",
+			System.Runtime.InteropServices.Architecture.Arm => "armeabi-v7a",
+			System.Runtime.InteropServices.Architecture.X64 => "x86_64",
+			_ => "x86",
+		};
 
 		public static class VERSION
 		{

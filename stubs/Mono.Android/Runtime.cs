@@ -460,6 +460,8 @@ namespace Java.Lang
 	{
 		public static long CurrentTimeMillis () => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds ();
 		public static void Gc () => GC.Collect ();
+		// System.loadLibrary: loads lib<name>.so; a library the device lacks throws (UnsatisfiedLinkError on Android).
+		public static void LoadLibrary (string libname) => System.Runtime.InteropServices.NativeLibrary.Load ("lib" + libname + ".so");
 	}
 
 	public sealed class Thread : Object

@@ -1,0 +1,122 @@
+using System;
+using System.Linq;
+using DeviceStandIn;
+using Microsoft.AspNetCore.Builder;
+using Xunit;
+
+namespace Melvidex.Tests.Jobs
+{
+	// The stand-in server on a free port, shared by the jobs that start the app as the device does.
+	public sealed class ServerFixture : IDisposable
+	{
+		readonly WebApplication server;
+
+		public ServerFixture()
+		{
+			server = MelvidexServer.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+			server.StartAsync().GetAwaiter().GetResult();
+			Url = server.Urls.First() + "/";
+		}
+
+		public string Url { get; }
+
+		public void Dispose() => server.StopAsync().GetAwaiter().GetResult();
+	}
+
+	// The app is one per process (Application.Current, the main thread): these run alone, after the other tests.
+	[CollectionDefinition("Device", DisableParallelization = true)]
+	public class DeviceCollection : ICollectionFixture<ServerFixture> { }
+
+	// J1 organisation, J2 log in, J3 PIN: each starts the app from SplashActivity on a fresh device.
+	[Collection("Device")]
+	public class StartJobsTests
+	{
+		readonly string server;
+
+		public StartJobsTests(ServerFixture fixture) { server = fixture.Url; }
+
+		static void Shows(Driver device, string text) => Assert.Contains(text, device.WaitFor(text));
+
+		Driver AtLogin()
+		{
+			var device = Driver.Launch(server);
+			Shows(device, "<Connect>");
+			device.Type("6-Digit Code", "RVG123");
+			device.Tap("Connect");
+			Shows(device, "<Log in>");
+			return device;
+		}
+
+		Driver LoggedIn()
+		{
+			var device = AtLogin();
+			device.Type("Username", "alice");
+			device.Type("Password", "alice123");
+			device.Tap("Log in");
+			Shows(device, "Create PIN");
+			EnterPin(device, "1234");
+			Shows(device, "Re-Enter PIN");
+			EnterPin(device, "1234");
+			Shows(device, "B. Nguyen");
+			return device;
+		}
+
+		static void EnterPin(Driver device, string pin)
+		{
+			foreach (var digit in pin)
+				device.Tap(digit.ToString());
+		}
+
+		[Fact]
+		public void ChooseOrganisation()
+		{
+			var device = Driver.Launch(server);
+			Shows(device, "Please enter your 6-digit organization code.");
+			device.Type("6-Digit Code", "ZZZ999");
+			device.Tap("Connect");
+			Shows(device, "That organization code could not be found.");
+			device.Tap("OK");
+			device.Type("6-Digit Code", "RVG123");
+			device.Tap("Connect");
+			Shows(device, "[Username]");
+		}
+
+		[Fact]
+		public void LogIn()
+		{
+			var device = AtLogin();
+			device.Type("Username", "alice");
+			device.Type("Password", "wrong");
+			device.Tap("Log in");
+			Shows(device, "Invalid username or password.");
+			device.Type("Password", "alice123");
+			device.Tap("Log in");
+			Shows(device, "Create PIN");
+		}
+
+		[Fact]
+		public void PinAskedAgainAfterStopStart()
+		{
+			var device = LoggedIn();
+			device.Stop();
+			device.Start();
+			Shows(device, "Enter PIN");
+			EnterPin(device, "1234");
+			Shows(device, "B. Nguyen");
+		}
+
+		[Fact]
+		public void ThreeWrongPinsLogOut()
+		{
+			var device = LoggedIn();
+			device.Stop();
+			device.Start();
+			Shows(device, "Enter PIN");
+			EnterPin(device, "1111");
+			Shows(device, "Incorrect PIN");
+			EnterPin(device, "2222");
+			EnterPin(device, "3333");
+			Shows(device, "<Log in>");
+		}
+	}
+}
