@@ -21,6 +21,7 @@ namespace DeviceStandIn
 	{
 		static Thread mainThread;
 		static readonly List<AlertArguments> alerts = new List<AlertArguments>();
+		static readonly List<Notification> notifications = new List<Notification>();
 
 		// Installs the app afresh (in dataDir, or a new folder), points it at the server and launches it.
 		public static Driver Launch(string server, string dataDir = null)
@@ -37,6 +38,7 @@ namespace DeviceStandIn
 				}
 				DeviceHost.MainThread = MainThread.Post;
 				AlertArguments.Requested = (page, alert) => { lock (alerts) alerts.Add(alert); };
+				DeviceHost.OnNotification = (id, n) => { lock (notifications) notifications.Add(n); };
 			}
 			var driver = new Driver();
 			// A device runs one app: the one launched before is closed first.
@@ -44,6 +46,7 @@ namespace DeviceStandIn
 			driver.OnMain(() => {
 				Application.Current = null;
 				lock (alerts) alerts.Clear();
+				lock (notifications) notifications.Clear();
 				UrlService.WelneRaLicenseApiUrl = server + "licensing/";
 				UrlService.GoogleInternetCheckUrl = server + "generate_204";
 				DeviceHost.Install(dataDir ?? Path.Combine(Path.GetTempPath(), "melvidex-device-" + Guid.NewGuid().ToString("N")));
@@ -101,6 +104,9 @@ namespace DeviceStandIn
 					sb.AppendLine($"[alert] {a.Title}: {a.Message} " + string.Join(" ", new[] { a.Accept, a.Cancel }.Where(b => b != null).Select(b => "<" + b + ">")));
 			foreach (var d in DeviceHost.Dialogs)
 				sb.AppendLine("[dialog] " + d);
+			lock (notifications)
+				foreach (var n in notifications)
+					sb.AppendLine($"[notification] {n.ContentTitle}: {n.ContentText}");
 			return sb.ToString();
 		});
 
@@ -196,7 +202,7 @@ namespace DeviceStandIn
 
 		static bool Same(string a, string b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
 
-		// The user taps what shows this text: a dialog button, a button or toolbar item, a tappable label or image, a list row.
+		// The user taps what shows this text: a dialog button, a notification, a button or toolbar item, a tappable label or image, a list row.
 		public void Tap(string text) => OnMain(() => {
 			AlertArguments alert;
 			lock (alerts) alert = alerts.FirstOrDefault(a => Same(a.Accept, text) || Same(a.Cancel, text));
@@ -209,6 +215,15 @@ namespace DeviceStandIn
 			foreach (var d in DeviceHost.Dialogs.OfType<AlertDialog>())
 				if (d.Press(text))
 					return;
+			Notification notification;
+			lock (notifications) notification = notifications.FirstOrDefault(n => Same(n.ContentTitle, text) || Same(n.ContentText, text));
+			if (notification != null)
+			{
+				lock (notifications) notifications.Remove(notification);
+				notification.ContentIntent?.Send();
+				DeviceHost.Foreground(); // the app comes to the front with what the notification opens
+				return;
+			}
 			var page = Shown() ?? throw new InvalidOperationException("nothing on screen");
 			var item = page.ToolbarItems.FirstOrDefault(t => Same(t.Text, text));
 			if (item != null)
@@ -304,8 +319,22 @@ namespace DeviceStandIn
 
 		public void Start() => DeviceHost.Foreground();
 
-		// Runs one command line of the device; returns false on quit.
+		// Runs one command line of the device; returns false on quit. A tap or typing waits (up to 10 s) for its target to show.
 		public bool Execute(string line)
+		{
+			for (var end = DateTime.UtcNow.AddSeconds(10); ; Thread.Sleep(100))
+			{
+				try
+				{
+					return Run(line);
+				}
+				catch (InvalidOperationException ex) when (ex.Message.Contains("on screen") && DateTime.UtcNow < end)
+				{
+				}
+			}
+		}
+
+		bool Run(string line)
 		{
 			line = line.Trim();
 			var space = line.IndexOf(' ');
