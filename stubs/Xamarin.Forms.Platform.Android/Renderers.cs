@@ -134,7 +134,7 @@ namespace Xamarin.Forms.Platform.Android
 			if (e.NewElement == null) return;
 			if (Control == null) {
 				var text = new FormsEditText (Context);
-				text.TextChanged += (s, a) => { if (Element != null && Element.Text != text.Text) Element.Text = text.Text; };
+				text.TextChanged += (s, a) => { if (Element != null && (Element.Text ?? "") != text.Text) Element.Text = text.Text; };
 				SetNativeControl (text);
 			}
 			Control.Text = e.NewElement.Text;
@@ -158,7 +158,7 @@ namespace Xamarin.Forms.Platform.Android
 			if (e.NewElement == null) return;
 			if (Control == null) {
 				var text = new FormsEditText (Context);
-				text.TextChanged += (s, a) => { if (Element != null && Element.Text != text.Text) Element.Text = text.Text; };
+				text.TextChanged += (s, a) => { if (Element != null && (Element.Text ?? "") != text.Text) Element.Text = text.Text; };
 				SetNativeControl (text);
 			}
 			Control.Text = e.NewElement.Text;
