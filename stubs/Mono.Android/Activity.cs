@@ -416,7 +416,7 @@ namespace Android.App
 		internal static void StartActivity (Context from, Intent intent)
 		{
 			var type = intent.Component?.Type ?? throw new ActivityNotFoundException (intent.Action);
-			RunOnMainThread (() => {
+			RunOnMainThread (() => Transition (() => {
 				var top = CurrentActivity;
 				var existing = Activities.LastOrDefault (a => a.GetType () == type && a.State != ActivityState.Destroyed);
 				if (existing != null && (intent.Flags & (ActivityFlags.SingleTop | ActivityFlags.ClearTop | ActivityFlags.ReorderToFront)) != 0) {
@@ -443,7 +443,27 @@ namespace Android.App
 					if (top.GetType ().GetCustomAttribute<ActivityAttribute> ()?.NoHistory == true)
 						Destroy (top);
 				}
-			});
+			}));
+		}
+
+		static int transitions;
+		static readonly Queue<Action> pending = new Queue<Action> ();
+
+		// An activity started from a lifecycle callback starts once the running transition is over, as on Android.
+		static void Transition (Action transition)
+		{
+			if (transitions > 0) {
+				pending.Enqueue (transition);
+				return;
+			}
+			transitions++;
+			try {
+				transition ();
+			} finally {
+				transitions--;
+			}
+			if (pending.Count > 0)
+				Transition (pending.Dequeue ());
 		}
 
 		internal static void Finish (Activity activity)
