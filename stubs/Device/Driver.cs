@@ -21,7 +21,6 @@ namespace DeviceStandIn
 	{
 		static Thread mainThread;
 		static readonly List<AlertArguments> alerts = new List<AlertArguments>();
-		static readonly List<Notification> notifications = new List<Notification>();
 
 		// Installs the app afresh (in dataDir, or a new folder), points it at the server and launches it.
 		public static Driver Launch(string server, string dataDir = null)
@@ -38,7 +37,6 @@ namespace DeviceStandIn
 				}
 				DeviceHost.MainThread = MainThread.Post;
 				AlertArguments.Requested = (page, alert) => { lock (alerts) alerts.Add(alert); };
-				DeviceHost.OnNotification = (id, n) => { lock (notifications) notifications.Add(n); };
 			}
 			var driver = new Driver();
 			// A device runs one app: the one launched before is closed first.
@@ -46,7 +44,6 @@ namespace DeviceStandIn
 			driver.OnMain(() => {
 				Application.Current = null;
 				lock (alerts) alerts.Clear();
-				lock (notifications) notifications.Clear();
 				UrlService.WelneRaLicenseApiUrl = server + "licensing/";
 				UrlService.GoogleInternetCheckUrl = server + "generate_204";
 				DeviceHost.Install(dataDir ?? Path.Combine(Path.GetTempPath(), "melvidex-device-" + Guid.NewGuid().ToString("N")));
@@ -104,9 +101,8 @@ namespace DeviceStandIn
 					sb.AppendLine($"[alert] {a.Title}: {a.Message} " + string.Join(" ", new[] { a.Accept, a.Cancel }.Where(b => b != null).Select(b => "<" + b + ">")));
 			foreach (var d in DeviceHost.Dialogs)
 				sb.AppendLine("[dialog] " + d);
-			lock (notifications)
-				foreach (var n in notifications)
-					sb.AppendLine($"[notification] {n.ContentTitle}: {n.ContentText}");
+			foreach (var n in DeviceHost.Notifications.Active.Values)
+				sb.AppendLine($"[notification] {n.ContentTitle}: {n.ContentText}");
 			return sb.ToString();
 		});
 
@@ -215,12 +211,12 @@ namespace DeviceStandIn
 			foreach (var d in DeviceHost.Dialogs.OfType<AlertDialog>())
 				if (d.Press(text))
 					return;
-			Notification notification;
-			lock (notifications) notification = notifications.FirstOrDefault(n => Same(n.ContentTitle, text) || Same(n.ContentText, text));
-			if (notification != null)
+			var notification = DeviceHost.Notifications.Active.FirstOrDefault(n => Same(n.Value.ContentTitle, text) || Same(n.Value.ContentText, text));
+			if (notification.Value != null)
 			{
-				lock (notifications) notifications.Remove(notification);
-				notification.ContentIntent?.Send();
+				if (notification.Value.AutoCancel)
+					DeviceHost.Notifications.Cancel(notification.Key);
+				notification.Value.ContentIntent?.Send();
 				DeviceHost.Foreground(); // the app comes to the front with what the notification opens
 				return;
 			}
