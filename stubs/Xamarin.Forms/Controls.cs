@@ -159,6 +159,7 @@ namespace Xamarin.Forms
 		public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
 		public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
 		public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
+		public bool IsEnabled { get; set; } = true;
 
 		public event EventHandler Clicked;
 
@@ -344,12 +345,15 @@ namespace Xamarin.Forms
 		public bool IsDestructive { get => (bool)GetValue(IsDestructiveProperty); set => SetValue(IsDestructiveProperty, value); }
 		public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
 		public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
+		public bool IsEnabled { get; set; } = true;
 
 		public event EventHandler Clicked;
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void Activate()
 		{
+			if (!IsEnabled)
+				return;
 			var cmd = Command;
 			if (cmd != null && cmd.CanExecute(CommandParameter))
 				cmd.Execute(CommandParameter);
