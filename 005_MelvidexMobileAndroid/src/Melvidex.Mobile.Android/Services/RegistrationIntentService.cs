@@ -290,9 +290,9 @@ namespace Melvidex.Mobile.Android.Services
                         uiIntent.PutExtra("conversationId", conversationId);
 
                         MessageType messageType = notificationType == NotificationType.DirectMessage
-                            ? MessageType.PatientMessage
-                            : notificationType == NotificationType.PatientMessage
                             ? MessageType.DirectMessage
+                            : notificationType == NotificationType.PatientMessage
+                            ? MessageType.PatientMessage
                             : MessageType.MessageAnyone;
 
                         if (notificationType == NotificationType.DirectMessage && priority.Trim().ToLower().Equals("important"))
