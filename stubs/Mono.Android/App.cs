@@ -278,6 +278,7 @@ namespace Android.OS
 		public static string Brand => "Melvidex";
 		public static string Device => "standin";
 		public static string Serial => "unknown";
+		public static string CpuAbi => System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture == System.Runtime.InteropServices.Architecture.Arm64 ? "arm64-v8a" : "x86_64";
 
 		public static class VERSION
 		{

@@ -460,6 +460,17 @@ namespace Java.Lang
 	{
 		public static long CurrentTimeMillis () => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds ();
 		public static void Gc () => GC.Collect ();
+		// Loads lib<name>.so from the device's libraries, as System.loadLibrary does.
+		public static void LoadLibrary (string libname)
+		{
+			if (!System.Runtime.InteropServices.NativeLibrary.TryLoad ("lib" + libname + ".so", out _))
+				throw new UnsatisfiedLinkError ("couldn't find \"lib" + libname + ".so\"");
+		}
+	}
+
+	public class UnsatisfiedLinkError : Throwable
+	{
+		public UnsatisfiedLinkError (string message) : base (message) { }
 	}
 
 	public sealed class Thread : Object

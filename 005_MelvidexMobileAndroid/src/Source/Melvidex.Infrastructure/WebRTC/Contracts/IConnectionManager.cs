@@ -3,8 +3,6 @@ using Plugin.CurrentActivity;
 using Android.Content;
 
 using VALMEBEX.IceLink;
-using VALMEBEX.IceLink.WebRTC;
-using VALMEBEX.IceLink.Android;
 
 using Xamarin.Forms;
 
