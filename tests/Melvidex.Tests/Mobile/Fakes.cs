@@ -66,10 +66,31 @@ namespace Melvidex.Tests.Mobile
             return result != null;
         }
 
-        public static void Use()
+        /// <summary>Makes this the app container until the returned object is disposed, then gives back the one there was.</summary>
+        public static IDisposable Use()
         {
+            var previous = Xamarin.Forms.DependencyService.Get<IContainer>()?.GetType();
             Xamarin.Forms.DependencyService.Register<IContainer, TestContainer>();
+            return new Restore(previous);
         }
+
+        sealed class Restore : IDisposable
+        {
+            readonly Type _previous;
+            public Restore(Type previous) { _previous = previous; }
+            public void Dispose()
+            {
+                if (_previous != null && _previous != typeof(TestContainer))
+                    typeof(Xamarin.Forms.DependencyService).GetMethods().Single(m => m.Name == "Register" && m.GetGenericArguments().Length == 2)
+                        .MakeGenericMethod(typeof(IContainer), _previous).Invoke(null, null);
+            }
+        }
+    }
+
+    /// <summary>Tests that swap the app container run alone.</summary>
+    [Xunit.CollectionDefinition("Mobile container", DisableParallelization = true)]
+    public class MobileContainerCollection
+    {
     }
 }
 

@@ -95,12 +95,15 @@ namespace Melvidex.Tests.Mobile
         public void DoNotDisturbEventNamesTheEndDateInTheUsersTimeZone()
         {
             System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-            TestContainer.Use();
             TestContainer.Instances[typeof(ICurrentUser)] = Fake<ICurrentUser>.Create().On("get_CurrentTimeZone", args => "EST").Object;
             var userId = Guid.NewGuid();
 
-            var dnd = DNDMessageResolver.Resolve("Ann is on DND until #~date~#.", "{\"DND\":true,\"UserId\":\"" + userId + "\",\"DNDEndDate\":\"2026-12-10T17:30:00\"}");
-            var added = DNDMessageResolver.ResolveAddedParticpantEvent("Ann was added, DND until #~date~#.", "{\"participantUser\":{\"dnd\":true,\"userId\":\"" + userId + "\",\"dndEndDate\":\"2026-12-10T17:30:00\"}}");
+            ConversationEvent dnd, added;
+            using (TestContainer.Use())
+            {
+                dnd = DNDMessageResolver.Resolve("Ann is on DND until #~date~#.", "{\"DND\":true,\"UserId\":\"" + userId + "\",\"DNDEndDate\":\"2026-12-10T17:30:00\"}");
+                added = DNDMessageResolver.ResolveAddedParticpantEvent("Ann was added, DND until #~date~#.", "{\"participantUser\":{\"dnd\":true,\"userId\":\"" + userId + "\",\"dndEndDate\":\"2026-12-10T17:30:00\"}}");
+            }
 
             Assert.True(dnd.DND);
             Assert.Equal(userId, dnd.UserId);
