@@ -20,8 +20,9 @@ namespace Melvidex.Mobile.Android
             if (!string.IsNullOrEmpty(typenum))
             {
                 var notificationType = (Melvidex.Mobile.Models.Enum.NotificationType) System.Enum.Parse(typeof(Melvidex.Mobile.Models.Enum.NotificationType), typenum);
-                if (notificationType == Melvidex.Mobile.Models.Enum.NotificationType.Chat ||
-                    notificationType == Melvidex.Mobile.Models.Enum.NotificationType.AddLocation)
+                if (notificationType == Melvidex.Mobile.Models.Enum.NotificationType.PatientConversation ||
+                    notificationType == Melvidex.Mobile.Models.Enum.NotificationType.DirectConversation ||
+                    notificationType == Melvidex.Mobile.Models.Enum.NotificationType.GroupConversation)
                 {
                     var conversationId = Intent.GetStringExtra("conversationId");
                     var priority = Intent.GetStringExtra("messageType");

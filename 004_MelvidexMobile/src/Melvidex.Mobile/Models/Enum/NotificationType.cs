@@ -21,8 +21,6 @@ namespace Melvidex.Mobile.Models.Enum
         DirectConversation = DirectMessage,
         GroupConversation = MessageAnyone,
         CareTeamConversation = Custom + 1,
-        Chat,
-        AddLocation,
-        MassNotificationActivity
+        MassNotificationActivity = MassNotification
     }
 }
