@@ -7,14 +7,14 @@ using VALMEBEX.IceLink.OpenH264;
 namespace Melvidex.Infrastructure.WebRTC
 {
     /// <summary>
-    /// The device camera and microphone, and the view of the camera's preview. Camera frames are encoded to H.264 by OpenH264.
+    /// The device camera and microphone, and the surface view of the camera's preview. Camera frames are encoded to H.264 by OpenH264.
     /// </summary>
     public class LocalCameraMedia : LocalMedia
     {
         public LocalCameraMedia(Context context, bool disableAudio, bool disableVideo)
             : base(disableAudio, disableVideo)
         {
-            View = new View(context);
+            View = new SurfaceView(context);
         }
 
         public View View { get; private set; }
