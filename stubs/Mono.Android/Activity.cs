@@ -569,10 +569,16 @@ namespace Android.App
 		internal static void RegisterReceiver (BroadcastReceiver r, IntentFilter f) { lock (receivers) receivers.Add ((r, f)); }
 		internal static void UnregisterReceiver (BroadcastReceiver r) { lock (receivers) receivers.RemoveAll (x => x.receiver == r); }
 
+		// To the receivers registered at run time and to those the app declares ([BroadcastReceiver] with an [IntentFilter]).
 		internal static void SendBroadcast (Context from, Intent intent)
 		{
 			List<BroadcastReceiver> targets;
 			lock (receivers) targets = receivers.Where (x => x.filter.HasAction (intent.Action)).Select (x => x.receiver).ToList ();
+			targets.AddRange (AppDomain.CurrentDomain.GetAssemblies ().Where (a => !a.IsDynamic)
+				.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException) { return new Type [0]; } })
+				.Where (t => typeof (BroadcastReceiver).IsAssignableFrom (t) && !t.IsAbstract && t.IsDefined (typeof (BroadcastReceiverAttribute), false)
+					&& t.GetCustomAttributes<IntentFilterAttribute> ().Any (f => f.Actions.Contains (intent.Action)))
+				.Select (t => (BroadcastReceiver) Activator.CreateInstance (t)));
 			foreach (var r in targets)
 				RunOnMainThread (() => r.OnReceive (from, intent));
 		}
