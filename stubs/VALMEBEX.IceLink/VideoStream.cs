@@ -40,14 +40,6 @@ namespace VALMEBEX.IceLink
 			}
 		}
 
-		/// <summary>
-		/// The SDP direction of the stream.
-		/// </summary>
-		public string Direction
-		{
-			get { return LocalMedia != null ? (RemoteDecoder != null ? "sendrecv" : "sendonly") : (RemoteDecoder != null ? "recvonly" : "inactive"); }
-		}
-
 		void Send(VideoFrame frame)
 		{
 			var connection = Connection;
