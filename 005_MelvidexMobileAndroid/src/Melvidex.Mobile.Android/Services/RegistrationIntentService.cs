@@ -290,9 +290,9 @@ namespace Melvidex.Mobile.Android.Services
                         uiIntent.PutExtra("conversationId", conversationId);
 
                         MessageType messageType = notificationType == NotificationType.DirectMessage
-                            ? MessageType.PatientMessage
-                            : notificationType == NotificationType.PatientMessage
                             ? MessageType.DirectMessage
+                            : notificationType == NotificationType.PatientMessage
+                            ? MessageType.PatientMessage
                             : MessageType.MessageAnyone;
 
                         if (notificationType == NotificationType.DirectMessage && priority.Trim().ToLower().Equals("important"))
@@ -624,7 +624,7 @@ namespace Melvidex.Mobile.Android.Services
                     {
                         try
                         {
-                            await navigationService.ShowCustomNotification(title: contentTitle, msg: contentText, conversationId: conversationId, priority: priority, tone: sound);
+                            await navigationService.ShowCustomNotification(title: contentTitle, message: contentText, conversationId: conversationId, priority: priority, tone: sound);
                             _isShowAlertSuccess = true;
                         }
                         catch (UriFormatException)

@@ -12,6 +12,15 @@ namespace Melvidex.Mobile.Models.Enum
         AddUserNotification,
         CallHangUp,
         UserDisabled,
-        NoMoreEscalationMessage
+        NoMoreEscalationMessage,
+        Alert = MassNotification,
+        MessageAnyoneMessage = MessageAnyone,
+        CallHangup = CallHangUp,
+        Custom = NoMoreEscalationMessage + 1,
+        PatientConversation = PatientMessage,
+        DirectConversation = DirectMessage,
+        GroupConversation = MessageAnyone,
+        CareTeamConversation = Custom + 1,
+        MassNotificationActivity = MassNotification
     }
 }

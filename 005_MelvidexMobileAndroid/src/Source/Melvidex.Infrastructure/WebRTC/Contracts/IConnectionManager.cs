@@ -1,12 +1,8 @@
-using Melvidex.Infrastructure.Models.RequestModels;
-using Melvidex.Infrastructure.Models.Enums;
-using Melvidex.Infrastructure.Models.ResponseModels;
 
 using Plugin.CurrentActivity;
 using Android.Content;
 
 using VALMEBEX.IceLink;
-using VALMEBEX.IceLink.WebRTC;
 using VALMEBEX.IceLink.Android;
 
 using Xamarin.Forms;
