@@ -16,13 +16,11 @@ namespace Melvidex.Mobile.Models.Enum
         Alert = MassNotification,
         MessageAnyoneMessage = MessageAnyone,
         CallHangup = CallHangUp,
-        Custom,
-        PatientConversation,
-        DirectConversation,
-        GroupConversation,
-        CareTeamConversation,
-        Chat,
-        AddLocation,
-        MassNotificationActivity
+        Custom = NoMoreEscalationMessage + 1,
+        PatientConversation = PatientMessage,
+        DirectConversation = DirectMessage,
+        GroupConversation = MessageAnyone,
+        CareTeamConversation = Custom + 1,
+        MassNotificationActivity = MassNotification
     }
 }

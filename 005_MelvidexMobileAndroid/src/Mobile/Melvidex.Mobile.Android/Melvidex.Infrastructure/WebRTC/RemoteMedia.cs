@@ -1,5 +1,5 @@
 using Android.Content;
-using Android.Views;
+using Android.Widget;
 using VALMEBEX.IceLink;
 using VALMEBEX.IceLink.OpenH264;
 
@@ -12,14 +12,14 @@ namespace Melvidex.Infrastructure.WebRTC
     {
         public RemoteMedia(Context context, bool disableVideo)
         {
-            View = new View(context);
+            View = new FrameLayout(context);
             if (!disableVideo)
             {
                 VideoDecoder = new Decoder();
             }
         }
 
-        public View View { get; private set; }
+        public FrameLayout View { get; private set; }
 
         public bool VideoMuted { get; set; }
 
