@@ -315,22 +315,8 @@ namespace DeviceStandIn
 
 		public void Start() => DeviceHost.Foreground();
 
-		// Runs one command line of the device; returns false on quit. A tap or typing waits (up to 10 s) for its target to show.
+		// Runs one command line of the device; returns false on quit.
 		public bool Execute(string line)
-		{
-			for (var end = DateTime.UtcNow.AddSeconds(10); ; Thread.Sleep(100))
-			{
-				try
-				{
-					return Run(line);
-				}
-				catch (InvalidOperationException ex) when (ex.Message.Contains("on screen") && DateTime.UtcNow < end)
-				{
-				}
-			}
-		}
-
-		bool Run(string line)
 		{
 			line = line.Trim();
 			var space = line.IndexOf(' ');

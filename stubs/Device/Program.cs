@@ -21,35 +21,41 @@ namespace DeviceStandIn
 			Console.SetOut(Console.Error);
 			var device = Driver.Launch(server, data);
 			string shown = null;
-			// Prints the screen whenever it has changed and settled, also while the user types nothing.
-			new Thread(() => {
-				while (true)
-				{
-					var screen = device.Settle();
-					lock (device)
-						if (screen != shown)
-							screenOut.WriteLine(shown = screen);
-					Thread.Sleep(100);
-				}
-			}) { IsBackground = true }.Start();
-			string line;
-			while ((line = Console.ReadLine()) != null)
+			// Prints the screen once it has settled, when it has changed; also while the user types nothing.
+			void ShowSettled()
 			{
 				var screen = device.Settle();
 				lock (device)
 					if (screen != shown)
 						screenOut.WriteLine(shown = screen);
-				try
+			}
+			new Thread(() => { for (;; Thread.Sleep(100)) ShowSettled(); }) { IsBackground = true }.Start();
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				// A tap or typing waits (up to 10 s) for its target to show, as the user waits to see it.
+				for (var end = DateTime.UtcNow.AddSeconds(10); ; Thread.Sleep(100))
 				{
-					if (!device.Execute(line))
+					ShowSettled();
+					try
+					{
+						if (!device.Execute(line))
+						{
+							Thread.Sleep(300);
+							return 0;
+						}
 						break;
-				}
-				catch (Exception ex)
-				{
-					screenOut.WriteLine("! " + (ex.InnerException ?? ex).Message);
+					}
+					catch (Exception ex)
+					{
+						var error = (ex.InnerException ?? ex).Message;
+						if (error.Contains("on screen") && DateTime.UtcNow < end)
+							continue;
+						screenOut.WriteLine("! " + error);
+						break;
+					}
 				}
 			}
-			Thread.Sleep(300);
 			return 0;
 		}
 	}
