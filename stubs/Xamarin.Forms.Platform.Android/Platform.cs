@@ -105,6 +105,8 @@ namespace Xamarin.Forms.Platform.Android
 			app = application;
 			app.PropertyChanged += (s, e) => { if (e.PropertyName == nameof (Application.MainPage)) Show (app.MainPage); };
 			app.ModalPushed += (s, e) => Show (e.Modal);
+			app.ModalPopped += (s, e) => Forget (e.Modal);
+			app.ChildRemoved += (s, e) => Forget (e.Element);
 			Show (app.MainPage);
 		}
 
@@ -140,6 +142,7 @@ namespace Xamarin.Forms.Platform.Android
 
 		static void Forget (Element element)
 		{
+			if (element == null) return;
 			IVisualElementRenderer r = null;
 			lock (renderers)
 				if (element is VisualElement ve && renderers.TryGetValue (ve, out r))
