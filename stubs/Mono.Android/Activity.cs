@@ -370,7 +370,20 @@ namespace Android.App
 		public static string PackageName { get; set; } = "welnera.melvidex.messaging.android";
 		public static string VersionName { get; set; } = "1.0";
 		public static int VersionCode { get; set; } = 1;
-		public static string AndroidId { get; set; } = "0123456789abcdef";
+		// Settings.Secure.ANDROID_ID: 64 random bits, made once per device (kept in its data folder) unless the host sets one.
+		public static string AndroidId {
+			get {
+				if (android_id != null) return android_id;
+				var file = Path.Combine (DataDir, "android_id");
+				if (!File.Exists (file)) {
+					Directory.CreateDirectory (DataDir);
+					File.WriteAllText (file, Convert.ToHexString (System.Security.Cryptography.RandomNumberGenerator.GetBytes (8)).ToLowerInvariant ());
+				}
+				return File.ReadAllText (file);
+			}
+			set => android_id = value;
+		}
+		static string android_id;
 		public static bool HasDeviceLock { get; set; } = true;
 		public static bool GrantPermissions { get; set; } = true;
 		public static PackageManager PackageManager { get; private set; } = NewPackageManager ();
