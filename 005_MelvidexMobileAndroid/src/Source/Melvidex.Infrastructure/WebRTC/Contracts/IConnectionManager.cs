@@ -3,6 +3,7 @@ using Plugin.CurrentActivity;
 using Android.Content;
 
 using VALMEBEX.IceLink;
+using VALMEBEX.IceLink.Android;
 
 using Xamarin.Forms;
 
