@@ -103,9 +103,7 @@ namespace Firebase.Messaging
 
 		internal static int StartServices<T> (Action<T> deliver) where T : Service
 		{
-			var types = AppDomain.CurrentDomain.GetAssemblies ()
-				.Where (a => !a.IsDynamic)
-				.SelectMany (a => { try { return a.GetTypes (); } catch { return new Type [0]; } })
+			var types = DeviceHost.AppTypes
 				.Where (t => typeof (T).IsAssignableFrom (t) && !t.IsAbstract && t.IsDefined (typeof (ServiceAttribute), false))
 				.ToList ();
 			foreach (var type in types) {

@@ -400,10 +400,20 @@ namespace Android.App
 
 		static PackageManager NewPackageManager () => new PackageManager (new PackageInfo { PackageName = PackageName, VersionName = VersionName, VersionCode = VersionCode }, new [] { PackageManager.FeatureCamera, PackageManager.FeatureCameraFlash, PackageManager.FeatureCameraAutofocus });
 
-		// Prepares a fresh device for the app: its data folder and package.
-		public static void Install (string dataDir, string packageName = null, string versionName = null, int versionCode = 0)
+		// The installed app (its manifest: activities, services, receivers, resources).
+		public static Assembly App { get; private set; }
+
+		// All the app's types, or every loaded type when no app was installed.
+		public static IEnumerable<Type> AppTypes => (App != null ? new [] { App } : AppDomain.CurrentDomain.GetAssemblies ().Where (a => !a.IsDynamic))
+			.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException) { return new Type [0]; } });
+
+		// Prepares a fresh device with the app installed: its data folder and package.
+		public static void Install (string dataDir, Assembly app = null, string packageName = null, string versionName = null, int versionCode = 0)
 		{
 			DataDir = dataDir;
+			App = app ?? App;
+			android_id = null;
+			Android.Content.Res.LayoutLoader.Reset ();
 			Directory.CreateDirectory (dataDir);
 			if (packageName != null) PackageName = packageName;
 			if (versionName != null) VersionName = versionName;
@@ -419,6 +429,7 @@ namespace Android.App
 		// Launches the activity marked MainLauncher in the app's assembly, as the launcher does.
 		public static Activity Launch (Assembly app, Intent intent = null)
 		{
+			App = app;
 			var type = app.GetTypes ().First (t => t.GetCustomAttribute<ActivityAttribute> ()?.MainLauncher == true);
 			intent ??= new Intent (Application.Context, type);
 			intent.Component = new ComponentName (Application.Context, type);
@@ -587,8 +598,7 @@ namespace Android.App
 		{
 			List<BroadcastReceiver> targets;
 			lock (receivers) targets = receivers.Where (x => x.filter.HasAction (intent.Action)).Select (x => x.receiver).ToList ();
-			targets.AddRange (AppDomain.CurrentDomain.GetAssemblies ().Where (a => !a.IsDynamic)
-				.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException) { return new Type [0]; } })
+			targets.AddRange (AppTypes
 				.Where (t => typeof (BroadcastReceiver).IsAssignableFrom (t) && !t.IsAbstract && t.IsDefined (typeof (BroadcastReceiverAttribute), false)
 					&& t.GetCustomAttributes<IntentFilterAttribute> ().Any (f => f.Actions.Contains (intent.Action)))
 				.Select (t => (BroadcastReceiver) Activator.CreateInstance (t)));

@@ -116,7 +116,7 @@ namespace Android.Content.Res
 				return;
 			var n = new Dictionary<int, (string, string)> ();
 			var i = new Dictionary<(string, string), int> ();
-			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies ()) {
+			foreach (var asm in Android.App.DeviceHost.App != null ? new [] { Android.App.DeviceHost.App } : AppDomain.CurrentDomain.GetAssemblies ()) {
 				var designer = asm.GetCustomAttribute<ResourceDesignerAttribute> ();
 				if (designer == null || !designer.IsApplication)
 					continue;
@@ -133,6 +133,8 @@ namespace Android.Content.Res
 			ids = i;
 			names = n;
 		}
+
+		internal static void Reset () { names = null; ids = null; app = null; }
 
 		public static int Id (string type, string name) { Load (); return ids.TryGetValue ((type, name.ToLowerInvariant ()), out var id) ? id : 0; }
 		public static string Name (int id) { Load (); return names.TryGetValue (id, out var n) ? n.name : null; }

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Android.App;
 using Melvidex.Mobile.Android.Services;
 using Melvidex.Mobile.Bootstraper;
 using Melvidex.Mobile.Contracts;
+using Melvidex.Mobile.Models.Enum;
 using Melvidex.Mobile.Views.CustomRenderers;
 using Melvidex.Mobile.Services;
 using Melvidex.Tests.Mobile;
@@ -21,12 +23,34 @@ namespace Melvidex.Tests.Android
 
 		public AndroidHeadTests()
 		{
-			DeviceHost.Install(_dataDir);
+			DeviceHost.Install(_dataDir, typeof(Melvidex.Mobile.Android.SplashActivity).Assembly);
 		}
 
 		public void Dispose()
 		{
+			DeviceHost.Shutdown();
 			Directory.Delete(_dataDir, true);
+		}
+
+		[Fact]
+		public void A_push_while_the_app_is_not_running_opens_the_app_with_its_conversation_when_tapped()
+		{
+			var conversationId = Guid.NewGuid();
+			var services = Firebase.Messaging.FirebaseMessaging.Deliver(new Dictionary<string, string>
+			{
+				["type"] = "directmessage", ["msg"] = "Can you call me?", ["conversationId"] = conversationId.ToString(), ["priority"] = "normal", ["tone"] = ""
+			});
+			System.Threading.SpinWait.SpinUntil(() => DeviceHost.Notifications.Active.Count > 0, TimeSpan.FromSeconds(10));
+			var notification = DeviceHost.Notifications.Active.Values.Single();
+			Assert.Equal(1, services);
+			Assert.Equal("Can you call me?", notification.ContentText);
+
+			notification.ContentIntent.Send();
+
+			Assert.Equal("MainActivity", DeviceHost.CurrentActivity.GetType().Name);
+			var currentUser = DependencyService.Get<IContainer>().Resolve<ICurrentUser>();
+			Assert.Equal(conversationId, currentUser.ConversationIdFromPushNotification);
+			Assert.Equal(MessageType.Direct, currentUser.MessageTypeFromPushNotification);
 		}
 
 		[Fact]
