@@ -9,12 +9,12 @@ namespace Melvidex.Mobile.Models.Messages
         STAT,
         OnIt,
         Decline,
-        NoPriority = None,
         Escalated,
         EscalatedResolved,
         Question,
         QuestionResolved,
         RealTime,
-        RealtimeResolved
+        RealtimeResolved,
+        NoPriority = None
     }
 }

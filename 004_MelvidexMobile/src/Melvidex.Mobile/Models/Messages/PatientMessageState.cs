@@ -4,8 +4,8 @@ namespace Melvidex.Mobile.Models.Messages
     {
         Normal,
         Escalated,
-        None = Normal,
         OnTime,
-        Expired
+        Expired,
+        None = Normal
     }
 }
