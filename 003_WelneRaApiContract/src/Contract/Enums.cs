@@ -204,6 +204,8 @@ namespace WelneRa.Api.Contract.Enums
         Patient,
         User,
         Admin,
+        Preferences,
+        MobilePatientProfile,
     }
 
     public enum PermissionLevelDto

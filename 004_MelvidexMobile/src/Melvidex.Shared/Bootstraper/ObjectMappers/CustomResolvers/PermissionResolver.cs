@@ -13,6 +13,8 @@ namespace Melvidex.Mobile.Bootstraper.ObjectMappers.CustomResolvers
 				case DEnum.PermissionCategoryDto.Admin: return PermissionCategory.Admin;
 				case DEnum.PermissionCategoryDto.Patient: return PermissionCategory.Patient;
 				case DEnum.PermissionCategoryDto.User: return PermissionCategory.User;
+				case DEnum.PermissionCategoryDto.Preferences: return PermissionCategory.Preferences;
+				case DEnum.PermissionCategoryDto.MobilePatientProfile: return PermissionCategory.MobilePatientProfile;
 
 				default: throw new NotImplementedException("PermissionCategoryDto enum bad value");
 			}
