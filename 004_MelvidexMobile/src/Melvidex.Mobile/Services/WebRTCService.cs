@@ -59,7 +59,7 @@ namespace Melvidex.Mobile.Services
             var sdp = JsonConvert.SerializeObject(melvidexSdpMessage.sdp);
             var sdpObject = new Dictionary<string, object>()
             {
-                { "type", "offer" }, { "sdp", e.SDP }
+                { "type", melvidexSdpMessage.sdp.type }, { "sdp", e.SDP }
             };
             var message = JsonConvert.SerializeObject(new Dictionary<string, object>() { { "sdp", sdpObject } });
             SendWebRTCSignal(message, e.PeerId);
