@@ -17,7 +17,7 @@ using Application = Xamarin.Forms.Application;
 
 namespace DeviceStandIn
 {
-	public sealed class Driver
+	public sealed class Driver : IDisposable
 	{
 		static Thread mainThread;
 		static readonly List<AlertArguments> alerts = new List<AlertArguments>();
@@ -35,9 +35,9 @@ namespace DeviceStandIn
 					mainThread.Start();
 					attached.Wait();
 				}
-				DeviceHost.MainThread = MainThread.Post;
-				AlertArguments.Requested = (page, alert) => { lock (alerts) alerts.Add(alert); };
 			}
+			DeviceHost.MainThread = MainThread.Post;
+			AlertArguments.Requested = (page, alert) => { lock (alerts) alerts.Add(alert); };
 			var driver = new Driver();
 			// A device runs one app: the one launched before is closed first.
 			driver.OnMain(DeviceHost.Shutdown);
@@ -46,9 +46,10 @@ namespace DeviceStandIn
 				lock (alerts) alerts.Clear();
 				UrlService.WelneRaLicenseApiUrl = server + "licensing/";
 				UrlService.GoogleInternetCheckUrl = server + "generate_204";
-				DeviceHost.Install(dataDir ?? Path.Combine(Path.GetTempPath(), "melvidex-device-" + Guid.NewGuid().ToString("N")));
+				var app = typeof(Melvidex.Mobile.Android.SplashActivity).Assembly;
+				DeviceHost.Install(dataDir ?? Path.Combine(Path.GetTempPath(), "melvidex-device-" + Guid.NewGuid().ToString("N")), app);
 				DeviceHost.HasDeviceLock = false; // no screen lock on this device: the app keeps its own PIN
-				DeviceHost.Launch(typeof(Melvidex.Mobile.Android.SplashActivity).Assembly);
+				DeviceHost.Launch(app);
 			});
 			return driver;
 		}
@@ -84,6 +85,19 @@ namespace DeviceStandIn
 		}
 
 		void OnMain(Action work) => OnMain(() => { work(); return 0; });
+
+		// The app is closed and its process ends (Forms is no longer initialized); the device's lifecycle work runs on its
+		// caller again, as before Launch.
+		public void Dispose()
+		{
+			OnMain(DeviceHost.Shutdown);
+			OnMain(() => {
+				Application.Current = null;
+				typeof(Forms).GetProperty(nameof(Forms.IsInitialized)).SetValue(null, false);
+			});
+			DeviceHost.MainThread = work => work();
+			AlertArguments.Requested = null;
+		}
 
 		// The screen as text: the page shown, its title, labels, entries, buttons and list rows, then any dialog.
 		public string Screen() => OnMain(() => {

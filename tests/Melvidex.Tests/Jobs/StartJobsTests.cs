@@ -70,7 +70,7 @@ namespace Melvidex.Tests.Jobs
 		[Fact]
 		public void ChooseOrganisation()
 		{
-			var device = Driver.Launch(server);
+			using var device = Driver.Launch(server);
 			Shows(device, "Please enter your 6-digit organization code.");
 			device.Type("6-Digit Code", "ZZZ999");
 			device.Tap("Connect");
@@ -84,7 +84,7 @@ namespace Melvidex.Tests.Jobs
 		[Fact]
 		public void LogIn()
 		{
-			var device = AtLogin();
+			using var device = AtLogin();
 			device.Type("Username", "alice");
 			device.Type("Password", "wrong");
 			device.Tap("Log in");
@@ -97,7 +97,7 @@ namespace Melvidex.Tests.Jobs
 		[Fact]
 		public void PinAskedAgainAfterStopStart()
 		{
-			var device = LoggedIn();
+			using var device = LoggedIn();
 			device.Stop();
 			device.Start();
 			Shows(device, "Enter PIN");
@@ -108,7 +108,7 @@ namespace Melvidex.Tests.Jobs
 		[Fact]
 		public void ThreeWrongPinsLogOut()
 		{
-			var device = LoggedIn();
+			using var device = LoggedIn();
 			device.Stop();
 			device.Start();
 			Shows(device, "Enter PIN");
