@@ -68,7 +68,6 @@ namespace Firebase.Messaging
 		public IDictionary<string, string> Data { get; }
 		public string MessageId { get; }
 		public string From { get; set; }
-		public Notification GetNotification () => null;
 		public override string ToString () => "RemoteMessage{" + string.Join (", ", Data.Select (kv => kv.Key + "=" + kv.Value)) + "}";
 
 		public sealed class Notification : Java.Lang.Object
@@ -88,7 +87,6 @@ namespace Firebase.Messaging
 	public abstract class FirebaseMessagingService : Service
 	{
 		public virtual void OnMessageReceived (RemoteMessage message) { }
-		public virtual void OnNewToken (string token) { }
 		public override IBinder OnBind (Intent intent) => null;
 	}
 

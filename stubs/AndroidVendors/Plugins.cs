@@ -37,14 +37,12 @@ namespace Plugin.Iconize
 	public static class Iconize
 	{
 		static readonly List<IIconModule> modules = new List<IIconModule> ();
-		public static IReadOnlyList<IIconModule> Modules => modules;
 		public static Type With (IIconModule module)
 		{
 			if (!modules.Exists (m => m.GetType () == module.GetType ()))
 				modules.Add (module);
 			return typeof (Iconize);
 		}
-		public static IIconModule FindModuleOf (string key) => modules.Find (m => m.HasIcon (key));
 	}
 }
 

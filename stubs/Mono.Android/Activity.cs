@@ -27,7 +27,6 @@ namespace Android.App
 		public ConfigChanges ConfigurationChanges { get; set; }
 		public bool ExcludeFromRecents { get; set; }
 		public LaunchMode LaunchMode { get; set; }
-		public SoftInput WindowSoftInputMode { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Class)]
@@ -49,7 +48,6 @@ namespace Android.App
 	{
 		public IntentFilterAttribute (string [] actions) { Actions = actions; }
 		public string [] Actions { get; }
-		public string [] Categories { get; set; }
 		public int Priority { get; set; }
 	}
 
@@ -80,9 +78,6 @@ namespace Android.App
 		public virtual StartCommandResult OnStartCommand (Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
 		public abstract IBinder OnBind (Intent intent);
 		public virtual void OnDestroy () { }
-		public void StopSelf () => DeviceHost.StopService (new Intent (this, GetType ()));
-		public void StartForeground (int id, Notification notification) { }
-		public void StopForeground (bool removeNotification) { }
 	}
 
 	public abstract class IntentService : Service
@@ -113,15 +108,11 @@ namespace Android.App
 		public virtual Window Window => window ??= new Window (this);
 		public override Context ApplicationContext => Application.Context;
 		public virtual bool IsFinishing { get; private set; }
-		public bool IsDestroyed => State == ActivityState.Destroyed;
 		public Android.Media.Stream VolumeControlStream { get; set; }
-		public ScreenOrientation RequestedOrientation { get; set; }
 		public virtual LayoutInflater LayoutInflater => new LayoutInflater (this);
-		public virtual IWindowManager WindowManager => new WindowManagerImpl ();
 		public virtual View CurrentFocus => Window.DecorView.FindFocus ();
 		public FragmentManager FragmentManager => new FragmentManager ();
 		public ActionBar ActionBar => null;
-		public object LastNonConfigurationInstance => null;
 
 		protected virtual void OnCreate (Bundle savedInstanceState) => State = ActivityState.Created;
 		protected virtual void OnStart () => State = ActivityState.Started;
@@ -136,16 +127,10 @@ namespace Android.App
 		protected virtual void OnActivityResult (int requestCode, Result resultCode, Intent data) { }
 		public virtual void OnBackPressed () => Finish ();
 		public virtual void OnActionModeStarted (ActionMode mode) { }
-		public virtual void OnActionModeFinished (ActionMode mode) { }
 		public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
-		public virtual bool OnCreateOptionsMenu (IMenu menu) => true;
 		public virtual bool OnKeyDown (Keycode keyCode, KeyEvent e) => false;
-		public virtual bool OnKeyUp (Keycode keyCode, KeyEvent e) => false;
 		public virtual bool DispatchTouchEvent (MotionEvent ev) => Window.DecorView.DispatchTouchEvent (ev);
-		public virtual void OnConfigurationChanged (Android.Content.Res.Configuration newConfig) { }
 		public virtual void OnRequestPermissionsResult (int requestCode, string [] permissions, Permission [] grantResults) { }
-		public virtual void OnWindowFocusChanged (bool hasFocus) { }
-		public virtual void OnCreateContextMenu (IContextMenu menu, View v, IContextMenuContextMenuInfo menuInfo) { }
 
 		public virtual void SetContentView (View view) => Window.SetContentView (view);
 		public virtual void SetContentView (int layoutResId) => Window.SetContentView (LayoutInflater.Inflate (layoutResId, null));
@@ -154,9 +139,6 @@ namespace Android.App
 		public void RunOnUiThread (Action action) => DeviceHost.RunOnMainThread (action);
 		public virtual void Finish () { IsFinishing = true; DeviceHost.Finish (this); }
 		public void RequestPermissions (string [] permissions, int requestCode) => DeviceHost.RequestPermissions (this, permissions, requestCode);
-		public void StartActivityForResult (Intent intent, int requestCode) => StartActivity (intent);
-		public void SetResult (Result resultCode) { }
-		public bool MoveTaskToBack (bool nonRoot) { DeviceHost.Background (); return true; }
 
 		internal void PerformCreate (Bundle b) => OnCreate (b);
 		internal void PerformStart () => OnStart ();
@@ -185,8 +167,6 @@ namespace Android.App
 	public class KeyguardManager : Java.Lang.Object
 	{
 		public bool IsKeyguardSecure => DeviceHost.HasDeviceLock;
-		public bool IsDeviceSecure => DeviceHost.HasDeviceLock;
-		public bool IsKeyguardLocked => false;
 	}
 
 	[Flags] public enum PendingIntentFlags { OneShot = 0x40000000, NoCreate = 0x20000000, CancelCurrent = 0x10000000, UpdateCurrent = 0x08000000, Immutable = 0x04000000 }
@@ -199,7 +179,6 @@ namespace Android.App
 		internal bool IsService { get; }
 		public static PendingIntent GetActivity (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (context, intent, false);
 		public static PendingIntent GetService (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (context, intent, true);
-		public static PendingIntent GetBroadcast (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (context, intent, true);
 		// What the device does when the user taps the notification.
 		public void Send ()
 		{
@@ -251,12 +230,6 @@ namespace Android.App
 			public Builder SetStyle (Style style) => this;
 			public Builder SetVibrate (long [] pattern) => this;
 			public Builder SetChannelId (string channelId) { n.ChannelId = channelId; return this; }
-			public Builder SetVisibility (NotificationVisibility visibility) => this;
-			public Builder SetCategory (string category) => this;
-			public Builder SetOngoing (bool ongoing) => this;
-			public Builder SetWhen (long when) => this;
-			public Builder SetShowWhen (bool show) => this;
-			public Builder SetFullScreenIntent (PendingIntent intent, bool highPriority) => this;
 			public Notification Build () => n;
 		}
 	}
@@ -271,9 +244,6 @@ namespace Android.App
 		public Android.Net.Uri Sound { get; private set; }
 		public void SetSound (Android.Net.Uri sound, Android.Media.AudioAttributes attributes) => Sound = sound;
 		public void EnableVibration (bool vibration) { }
-		public void EnableLights (bool lights) { }
-		public void SetVibrationPattern (long [] pattern) { }
-		public NotificationVisibility LockscreenVisibility { get; set; }
 	}
 
 	// The status bar: notifications are kept and shown by the device host.
@@ -284,7 +254,6 @@ namespace Android.App
 		public IReadOnlyDictionary<int, Notification> Active => active;
 		readonly ConcurrentDictionary<string, NotificationChannel> channels = new ConcurrentDictionary<string, NotificationChannel> ();
 		public void CreateNotificationChannel (NotificationChannel channel) => channels [channel.Id] = channel;
-		public NotificationChannel GetNotificationChannel (string id) => channels.TryGetValue (id, out var c) ? c : null;
 		public void Notify (int id, Notification notification)
 		{
 			active [id] = notification;
@@ -292,7 +261,6 @@ namespace Android.App
 			DeviceHost.OnNotification?.Invoke (id, notification);
 		}
 		public void Cancel (int id) => active.TryRemove (id, out _);
-		public void CancelAll () => active.Clear ();
 	}
 
 	public class Dialog : Java.Lang.Object, IDialogInterface
@@ -342,7 +310,6 @@ namespace Android.App
 			public Builder SetCancelable (bool cancelable) => this;
 			public Builder SetPositiveButton (string text, EventHandler<DialogClickEventArgs> handler) { d.Buttons.Add ((text, handler)); return this; }
 			public Builder SetNegativeButton (string text, EventHandler<DialogClickEventArgs> handler) { d.Buttons.Add ((text, handler)); return this; }
-			public Builder SetNeutralButton (string text, EventHandler<DialogClickEventArgs> handler) { d.Buttons.Add ((text, handler)); return this; }
 			public AlertDialog Create () => d;
 			public AlertDialog Show () { d.Show (); return d; }
 		}

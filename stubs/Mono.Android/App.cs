@@ -27,8 +27,6 @@ namespace Android.Content
 		public const string VibratorService = "vibrator";
 		public const string PowerService = "power";
 		public const string LayoutInflaterService = "layout_inflater";
-		public const string ActivityService = "activity";
-		public const string TelephonyService = "phone";
 
 		protected Context () { }
 		protected Context (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
@@ -39,10 +37,8 @@ namespace Android.Content
 		public virtual Res.Resources Resources => Res.Resources.System;
 		public virtual ContentResolver ContentResolver => ContentResolver.Instance;
 		public virtual Java.IO.File FilesDir => Dir ("files");
-		public virtual Java.IO.File CacheDir => Dir ("cache");
 		public virtual Res.AssetManager Assets => Res.AssetManager.Instance;
 		public virtual Res.Resources.Theme Theme => null;
-		public virtual Java.IO.File GetDir (string name, FileCreationMode mode) => Dir ("app_" + name);
 		public virtual Java.IO.File GetExternalFilesDir (string type) => Dir ("external" + (type == null ? "" : "/" + type));
 
 		static Java.IO.File Dir (string name)
@@ -63,7 +59,6 @@ namespace Android.Content
 		public virtual Intent RegisterReceiver (BroadcastReceiver receiver, IntentFilter filter) { DeviceHost.RegisterReceiver (receiver, filter); return null; }
 		public virtual void UnregisterReceiver (BroadcastReceiver receiver) => DeviceHost.UnregisterReceiver (receiver);
 		public virtual Permission CheckSelfPermission (string permission) => DeviceHost.CheckPermission (permission);
-		public virtual ISharedPreferences GetSharedPreferences (string name, FileCreationMode mode) => SharedPreferences.Get (name);
 	}
 
 	public class ContextWrapper : Context
@@ -72,7 +67,6 @@ namespace Android.Content
 		public ContextWrapper () { }
 		public ContextWrapper (Context @base) { base_context = @base; }
 		protected ContextWrapper (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
-		public Context BaseContext => base_context;
 		protected virtual void AttachBaseContext (Context @base) { base_context = @base; }
 	}
 
@@ -92,7 +86,6 @@ namespace Android.Content
 	public class Intent : Java.Lang.Object, Java.IO.ISerializable
 	{
 		public const string ActionView = "android.intent.action.VIEW";
-		public const string ActionMain = "android.intent.action.MAIN";
 		public const string ActionScreenOn = "android.intent.action.SCREEN_ON";
 		public const string ActionScreenOff = "android.intent.action.SCREEN_OFF";
 		public const string ActionUserPresent = "android.intent.action.USER_PRESENT";
@@ -109,22 +102,14 @@ namespace Android.Content
 		public ComponentName Component { get; set; }
 		public ActivityFlags Flags { get; set; }
 		public Android.Net.Uri Data { get; set; }
-		public Bundle Extras => extras.IsEmpty ? null : extras;
 
-		public Intent SetAction (string action) { Action = action; return this; }
-		public Intent SetClass (Context context, Type type) { Component = new ComponentName (context, type); return this; }
 		public Intent AddFlags (ActivityFlags flags) { Flags |= flags; return this; }
 		public Intent SetFlags (ActivityFlags flags) { Flags = flags; return this; }
 		public Intent PutExtra (string name, string value) { extras.PutString (name, value); return this; }
 		public Intent PutExtra (string name, bool value) { extras.PutBoolean (name, value); return this; }
 		public Intent PutExtra (string name, int value) { extras.PutInt (name, value); return this; }
 		public Intent PutExtra (string name, long value) { extras.PutLong (name, value); return this; }
-		public Intent PutExtras (Bundle b) { extras.PutAll (b); return this; }
 		public string GetStringExtra (string name) => extras.GetString (name);
-		public bool GetBooleanExtra (string name, bool defaultValue) => extras.GetBoolean (name, defaultValue);
-		public int GetIntExtra (string name, int defaultValue) => extras.GetInt (name, defaultValue);
-		public long GetLongExtra (string name, long defaultValue) => extras.GetLong (name, defaultValue);
-		public bool HasExtra (string name) => extras.ContainsKey (name);
 		public void RemoveExtra (string name) => extras.Remove (name);
 	}
 
@@ -134,7 +119,6 @@ namespace Android.Content
 		public IntentFilter () { }
 		public IntentFilter (string action) { actions.Add (action); }
 		public int Priority { get; set; }
-		public void AddAction (string action) => actions.Add (action);
 		public bool HasAction (string action) => actions.Contains (action);
 	}
 
@@ -273,11 +257,8 @@ namespace Android.OS
 
 	public static class Build
 	{
-		public static string Manufacturer => "Melvidex";
 		public static string Model => "Stand-in device";
-		public static string Brand => "Melvidex";
 		public static string Device => "standin";
-		public static string Serial => "unknown";
 		public static string CpuAbi => System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture == System.Runtime.InteropServices.Architecture.Arm64 ? "arm64-v8a" : "x86_64";
 
 		public static class VERSION
@@ -293,7 +274,6 @@ namespace Android.OS
 		readonly Dictionary<string, object> values = new Dictionary<string, object> ();
 		public Bundle () { }
 		public bool IsEmpty { get { lock (values) return values.Count == 0; } }
-		public ICollection<string> KeySet () { lock (values) return values.Keys.ToList (); }
 		public bool ContainsKey (string key) { lock (values) return values.ContainsKey (key); }
 		public void Remove (string key) { lock (values) values.Remove (key); }
 		public void PutAll (Bundle b) { if (b == null) return; lock (b.values) lock (values) foreach (var kv in b.values) values [kv.Key] = kv.Value; }
@@ -303,7 +283,6 @@ namespace Android.OS
 		public void PutBoolean (string key, bool value) => Put (key, value);
 		public void PutInt (string key, int value) => Put (key, value);
 		public void PutLong (string key, long value) => Put (key, value);
-		public void PutParcelable (string key, IParcelable value) => Put (key, value);
 		public string GetString (string key) => Get<string> (key, null);
 		public string GetString (string key, string defaultValue) => Get (key, defaultValue);
 		public bool GetBoolean (string key, bool defaultValue = false) => Get (key, defaultValue);
@@ -324,19 +303,15 @@ namespace Android.OS
 		public Handler (Looper looper) { }
 		public bool Post (Action action) => DeviceHost.Post (action);
 		public bool PostDelayed (Action action, long delayMillis) => DeviceHost.PostDelayed (action, delayMillis);
-		public void RemoveCallbacksAndMessages (Java.Lang.Object token) { }
 	}
 
 	public sealed class Looper : Java.Lang.Object
 	{
 		static readonly Looper main = new Looper ();
-		public static Looper MainLooper => main;
-		public static Looper MyLooper () => main;
 	}
 
 	public class Vibrator : Java.Lang.Object
 	{
-		public bool HasVibrator => true;
 		public void Vibrate (long milliseconds) => Android.Util.Log.Debug ("Vibrator", $"vibrate {milliseconds} ms");
 		public void Vibrate (long [] pattern, int repeat) => Android.Util.Log.Debug ("Vibrator", $"vibrate {string.Join (",", pattern)}");
 		public void Cancel () { }
@@ -344,14 +319,11 @@ namespace Android.OS
 
 	public class PowerManager : Java.Lang.Object
 	{
-		public bool IsInteractive => true;
 	}
 
 	public static class Environment
 	{
 		public static string DirectoryDownloads => "Download";
-		public static Java.IO.File ExternalStorageDirectory => new Java.IO.File (Path.Combine (DeviceHost.DataDir, "sdcard"));
-		public static Java.IO.File GetExternalStoragePublicDirectory (string type) => new Java.IO.File (Path.Combine (DeviceHost.DataDir, "sdcard", type));
 	}
 }
 
@@ -375,8 +347,6 @@ namespace Android
 		{
 			public const string Camera = "android.permission.CAMERA";
 			public const string RecordAudio = "android.permission.RECORD_AUDIO";
-			public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
-			public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
 		}
 	}
 }

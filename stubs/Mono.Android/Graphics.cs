@@ -20,12 +20,6 @@ namespace Android.Graphics
 		public byte B => (byte) argb;
 		public int ToArgb () => argb;
 		public static implicit operator int (Color c) => c.argb;
-		public static Color Argb (int a, int r, int g, int b) => new Color (r, g, b, a);
-		public static Color Rgb (int r, int g, int b) => new Color (r, g, b);
-		public static int GetAlphaComponent (int color) => (color >> 24) & 255;
-		public static int GetRedComponent (int color) => (color >> 16) & 255;
-		public static int GetGreenComponent (int color) => (color >> 8) & 255;
-		public static int GetBlueComponent (int color) => color & 255;
 		public static Color ParseColor (string s)
 		{
 			s = s.TrimStart ('#');
@@ -40,7 +34,6 @@ namespace Android.Graphics
 		public static Color Green => new Color (unchecked((int) 0xFF008000));
 		public static Color Blue => new Color (unchecked((int) 0xFF0000FF));
 		public static Color Gray => new Color (unchecked((int) 0xFF808080));
-		public static Color LightGray => new Color (unchecked((int) 0xFFD3D3D3));
 		public static Color DarkGray => new Color (unchecked((int) 0xFFA9A9A9));
 		public static Color LightBlue => new Color (unchecked((int) 0xFFADD8E6));
 		public static Color Orange => new Color (unchecked((int) 0xFFFFA500));
@@ -133,10 +126,6 @@ namespace Android.Graphics
 		public bool PreScale (float sx, float sy) { Pre (sx, 0, 0, sy, 0, 0); return true; }
 		public bool PostScale (float sx, float sy) { Post (sx, 0, 0, sy, 0, 0); return true; }
 		public bool PostScale (float sx, float sy, float px, float py) { Post (sx, 0, 0, sy, px - sx * px, py - sy * py); return true; }
-		public bool PreTranslate (float dx, float dy) { Pre (1, 0, 0, 1, dx, dy); return true; }
-		public bool PostTranslate (float dx, float dy) { Post (1, 0, 0, 1, dx, dy); return true; }
-		public void SetScale (float sx, float sy) { Reset (); PreScale (sx, sy); }
-		public void SetRotate (float degrees) { Reset (); PreRotate (degrees); }
 		public void MapPoints (float [] pts)
 		{
 			for (int i = 0; i + 1 < pts.Length; i += 2) {
@@ -160,8 +149,6 @@ namespace Android.Graphics
 		public void LineTo (float x, float y) { }
 		public void Close () { }
 		public void Reset () { }
-		public void AddRoundRect (RectF rect, float rx, float ry, Direction dir) { }
-		public void AddCircle (float x, float y, float radius, Direction dir) { }
 		public enum Direction { Cw = 0, Ccw = 1 }
 	}
 
@@ -170,15 +157,9 @@ namespace Android.Graphics
 		Typeface (string family, TypefaceStyle style) { Family = family; Style = style; }
 		public string Family { get; }
 		public TypefaceStyle Style { get; }
-		public bool IsBold => (Style & TypefaceStyle.Bold) != 0;
-		public bool IsItalic => (Style & TypefaceStyle.Italic) != 0;
 		public static readonly Typeface Default = new Typeface ("sans-serif", TypefaceStyle.Normal);
-		public static readonly Typeface DefaultBold = new Typeface ("sans-serif", TypefaceStyle.Bold);
-		public static readonly Typeface SansSerif = Default;
-		public static readonly Typeface Monospace = new Typeface ("monospace", TypefaceStyle.Normal);
 		public static Typeface Create (string familyName, TypefaceStyle style) => new Typeface (familyName, style);
 		public static Typeface Create (Typeface family, TypefaceStyle style) => new Typeface (family?.Family ?? "sans-serif", style);
-		public static Typeface CreateFromAsset (Android.Content.Res.AssetManager mgr, string path) => new Typeface (path, TypefaceStyle.Normal);
 	}
 
 	public partial class Paint : Java.Lang.Object
@@ -194,20 +175,15 @@ namespace Android.Graphics
 		public Style CurrentStyle { get; private set; } = Style.Fill;
 		public void SetStyle (Style style) => CurrentStyle = style;
 		public void SetTypeface (Typeface typeface) => Typeface = typeface;
-		public Typeface SetTypefaceAndReturn (Typeface t) => Typeface = t;
-		public void SetARGB (int a, int r, int g, int b) => Color = new Color (r, g, b, a);
 		public void SetShadowLayer (float radius, float dx, float dy, Color color) { }
-		public void SetXfermode (Java.Lang.Object xfermode) { }
 		// A character is about half as wide as the text is high.
 		public float MeasureText (string text) => (text?.Length ?? 0) * TextSize * 0.5f;
-		public void GetTextBounds (string text, int start, int end, Rect bounds) => bounds.Set (0, (int) -TextSize, (int) MeasureText (text.Substring (start, end - start)), 0);
 
 		public sealed class Style : Java.Lang.Object
 		{
 			Style () { }
 			public static readonly Style Fill = new Style ();
 			public static readonly Style Stroke = new Style ();
-			public static readonly Style FillAndStroke = new Style ();
 		}
 	}
 
@@ -220,14 +196,11 @@ namespace Android.Graphics
 		Bitmap Bitmap { get; }
 		public int Width => Bitmap?.Width ?? 0;
 		public int Height => Bitmap?.Height ?? 0;
-		public void DrawColor (Color color) { }
 		public void DrawRect (Rect r, Paint p) { }
 		public void DrawRect (RectF r, Paint p) { }
 		public void DrawRect (float l, float t, float r, float b, Paint p) { }
-		public void DrawRoundRect (RectF r, float rx, float ry, Paint p) { }
 		public void DrawCircle (float cx, float cy, float radius, Paint p) { }
 		public void DrawPath (Path path, Paint p) { }
-		public void DrawLine (float x0, float y0, float x1, float y1, Paint p) { }
 		public void DrawText (string text, float x, float y, Paint p) { }
 		public void DrawBitmap (Bitmap bitmap, float left, float top, Paint p) { }
 		public void DrawBitmap (Bitmap bitmap, Rect src, Rect dst, Paint p) { }
@@ -235,11 +208,7 @@ namespace Android.Graphics
 		public void DrawBitmap (Bitmap bitmap, Matrix m, Paint p) { }
 		public int Save () => 0;
 		public void Restore () { }
-		public void Translate (float dx, float dy) { }
-		public void Rotate (float degrees) { }
 		public void Scale (float sx, float sy) { }
-		public bool ClipRect (Rect r) => true;
-		public bool ClipPath (Path p) => true;
 	}
 
 	// A bitmap: its size, and its encoded bytes when it was decoded from some.
@@ -251,7 +220,6 @@ namespace Android.Graphics
 		public int Height { get; }
 		public Config GetConfig { get; }
 		public bool IsRecycled { get; private set; }
-		public int ByteCount => Width * Height * 4;
 		public void Recycle () => IsRecycled = true;
 		public static Bitmap CreateBitmap (int width, int height, Config config) => new Bitmap (width, height, config);
 		public static Bitmap CreateBitmap (Bitmap source) => new Bitmap (source.Width, source.Height, source.GetConfig) { Encoded = source.Encoded };
@@ -262,22 +230,18 @@ namespace Android.Graphics
 			m?.MapRect (r);
 			return new Bitmap ((int) Math.Round (r.Width ()), (int) Math.Round (r.Height ()), source.GetConfig);
 		}
-		public static Bitmap CreateScaledBitmap (Bitmap src, int dstWidth, int dstHeight, bool filter) => new Bitmap (dstWidth, dstHeight, src.GetConfig);
 		public bool Compress (CompressFormat format, int quality, Stream stream)
 		{
 			var bytes = Encoded ?? BitmapFactory.EncodeBlank (Width, Height);
 			stream.Write (bytes, 0, bytes.Length);
 			return true;
 		}
-		public int GetPixel (int x, int y) => 0;
-		public byte [] GetNinePatchChunk () => null;
 
 		public sealed class Config : Java.Lang.Object
 		{
 			Config () { }
 			public static readonly Config Argb8888 = new Config ();
 			public static readonly Config Rgb565 = new Config ();
-			public static readonly Config Alpha8 = new Config ();
 		}
 
 		public sealed class CompressFormat : Java.Lang.Object
@@ -285,7 +249,6 @@ namespace Android.Graphics
 			CompressFormat () { }
 			public static readonly CompressFormat Jpeg = new CompressFormat ();
 			public static readonly CompressFormat Png = new CompressFormat ();
-			public static readonly CompressFormat Webp = new CompressFormat ();
 		}
 	}
 
@@ -298,10 +261,6 @@ namespace Android.Graphics
 			public int InSampleSize { get; set; } = 1;
 			public int OutWidth { get; set; }
 			public int OutHeight { get; set; }
-			public Bitmap.Config InPreferredConfig { get; set; }
-			public bool InPurgeable { get; set; }
-			public bool InScaled { get; set; }
-			public bool InMutable { get; set; }
 			public string OutMimeType { get; set; }
 		}
 
@@ -412,7 +371,6 @@ namespace Android.Graphics
 
 	public class NinePatch : Java.Lang.Object
 	{
-		public static bool IsNinePatchChunk (byte [] chunk) => chunk != null;
 	}
 }
 
@@ -433,18 +391,12 @@ namespace Android.Graphics.Drawables
 		public virtual int IntrinsicHeight => -1;
 		public virtual int Alpha { get; set; } = 255;
 		public int ResourceId { get; internal set; }
-		public void SetBounds (int left, int top, int right, int bottom) => Bounds = new Rect (left, top, right, bottom);
 		public virtual void Draw (Canvas canvas) { }
-		public virtual void SetAlpha (int alpha) => Alpha = alpha;
 		public virtual void SetColorFilter (Color color, PorterDuff.Mode mode) { }
 		public virtual void SetColorFilter (ColorFilter filter) { }
 		public virtual void ClearColorFilter () { }
-		public virtual bool SetState (int [] stateSet) => false;
 		public virtual bool GetPadding (Rect padding) { padding.Set (0, 0, 0, 0); return false; }
-		public virtual Drawable Mutate () => this;
 		public virtual int Opacity => -3;
-		public virtual void SetTint (int tint) { }
-		public virtual void InvalidateSelf () { }
 	}
 
 	public class ColorDrawable : Drawable
@@ -467,7 +419,6 @@ namespace Android.Graphics.Drawables
 	{
 		readonly System.Collections.Generic.List<(int [] states, Drawable drawable)> states = new System.Collections.Generic.List<(int [], Drawable)> ();
 		public void AddState (int [] stateSet, Drawable drawable) => states.Add ((stateSet, drawable));
-		public int StateCount => states.Count;
 	}
 
 	public class InsetDrawable : Drawable
@@ -481,9 +432,7 @@ namespace Android.Graphics.Drawables
 	{
 		public LayerDrawable (Drawable [] layers) { Layers = layers; }
 		public Drawable [] Layers { get; }
-		public int NumberOfLayers => Layers.Length;
 		public Drawable GetDrawable (int index) => Layers [index];
-		public void SetLayerInset (int index, int l, int t, int r, int b) { }
 	}
 
 	public class NinePatchDrawable : Drawable
@@ -495,9 +444,6 @@ namespace Android.Graphics.Drawables
 	public class GradientDrawable : Drawable
 	{
 		public void SetColor (int argb) { }
-		public void SetCornerRadius (float radius) { }
-		public void SetStroke (int width, Color color) { }
-		public void SetShape (ShapeType shape) { }
 		public enum ShapeType { Rectangle = 0, Oval = 1 }
 	}
 
@@ -506,7 +452,6 @@ namespace Android.Graphics.Drawables
 		readonly System.Collections.Generic.List<(Drawable frame, int duration)> frames = new System.Collections.Generic.List<(Drawable, int)> ();
 		public bool OneShot { get; set; }
 		public bool IsRunning { get; private set; }
-		public int NumberOfFrames => frames.Count;
 		public void AddFrame (Drawable frame, int duration) => frames.Add ((frame, duration));
 		public void Start () => IsRunning = true;
 		public void Stop () => IsRunning = false;
@@ -519,8 +464,6 @@ namespace Android.Graphics.Drawables
 		public Shapes.Shape Shape { get; set; }
 		public Paint Paint { get; } = new Paint ();
 		public int IntrinsicHeightValue { get; set; }
-		public void SetIntrinsicHeight (int height) => IntrinsicHeightValue = height;
-		public void SetIntrinsicWidth (int width) { }
 	}
 }
 

@@ -30,16 +30,10 @@ namespace Android.Media
 		public Mode Mode { get; set; }
 		public RingerMode RingerMode { get; set; } = RingerMode.Normal;
 		public bool SpeakerphoneOn { get; set; }
-		public bool MicrophoneMute { get; set; }
-		public bool BluetoothScoOn { get; set; }
-		public bool IsWiredHeadsetOn => false;
-		public bool IsMusicActive => false;
 		public int GetStreamVolume (Stream stream) => volumes.TryGetValue (stream, out var v) ? v : 7;
 		public int GetStreamMaxVolume (Stream stream) => 15;
 		public void SetStreamVolume (Stream stream, int index, VolumeNotificationFlags flags) => volumes [stream] = Math.Clamp (index, 0, 15);
 		public void AdjustStreamVolume (Stream stream, Adjust direction, VolumeNotificationFlags flags) => SetStreamVolume (stream, GetStreamVolume (stream) + (int) direction, flags);
-		public AudioFocusRequest RequestAudioFocus (IOnAudioFocusChangeListener l, Stream stream, AudioFocus durationHint) => AudioFocusRequest.Granted;
-		public AudioFocusRequest AbandonAudioFocus (IOnAudioFocusChangeListener l) => AudioFocusRequest.Granted;
 		public interface IOnAudioFocusChangeListener : IJavaObject { void OnAudioFocusChange (AudioFocus focusChange); }
 	}
 
@@ -52,7 +46,6 @@ namespace Android.Media
 			readonly AudioAttributes a = new AudioAttributes ();
 			public Builder SetUsage (AudioUsageKind usage) { a.Usage = usage; return this; }
 			public Builder SetContentType (AudioContentType type) { a.ContentType = type; return this; }
-			public Builder SetLegacyStreamType (Stream stream) => this;
 			public AudioAttributes Build () => a;
 		}
 	}
@@ -100,11 +93,6 @@ namespace Android.Media
 
 		public void SetDataSource (string path) { source = path; duration_ms = File.Exists (path) ? WavDuration (File.OpenRead (path)) : 1000; }
 		public void SetDataSource (Context context, Android.Net.Uri uri) { source = uri?.ToString (); duration_ms = 1000; }
-		public void SetAudioStreamType (Stream streamtype) { }
-		public void SetAudioAttributes (AudioAttributes attributes) { }
-		public void SetVolume (float left, float right) { }
-		public void Prepare () { }
-		public void PrepareAsync () => Prepared?.Invoke (this, EventArgs.Empty);
 
 		public void Start ()
 		{
@@ -119,10 +107,8 @@ namespace Android.Media
 		}
 
 		public void Stop () { playing?.Cancel (); playing = null; }
-		public void Pause () => Stop ();
 		public void Reset () => Stop ();
 		public void Release () => Stop ();
-		public void SeekTo (int msec) { }
 
 		static int WavDuration (System.IO.Stream s)
 		{
@@ -149,7 +135,6 @@ namespace Android.Hardware
 	{
 		internal Sensor (SensorType type) { Type = type; }
 		public SensorType Type { get; }
-		public float MaximumRange => 5;
 	}
 
 	public class SensorEvent : Java.Lang.Object
@@ -189,7 +174,6 @@ namespace Android.Hardware
 		Camera () { }
 		public static Camera Open () => new Camera ();
 		public static Camera Open (int cameraId) => new Camera ();
-		public static int NumberOfCameras => 1;
 		public Parameters GetParameters () => parameters;
 		public void SetParameters (Parameters p) { }
 		public void SetDisplayOrientation (int degrees) { }
@@ -239,20 +223,14 @@ namespace Android.Hardware
 			public IList<string> SupportedFocusModes { get; } = new List<string> { FocusModeAuto, FocusModeContinuousPicture };
 			public IList<string> SupportedFlashModes { get; } = new List<string> { FlashModeOff, FlashModeOn, FlashModeAuto };
 			public IList<Size> SupportedPreviewSizes { get; } = new List<Size> { new Size (1280, 720), new Size (640, 480) };
-			public IList<Size> SupportedPictureSizes { get; } = new List<Size> { new Size (1280, 720), new Size (640, 480) };
 			public IList<Java.Lang.Integer> SupportedPictureFormats { get; } = new List<Java.Lang.Integer> { new Java.Lang.Integer ((int) ImageFormatType.Jpeg) };
 			public IList<Area> MeteringAreas { get; set; }
-			public IList<Area> FocusAreas { get; set; }
 			public int MaxNumMeteringAreas => 1;
-			public int MaxNumFocusAreas => 1;
 			public Size PreviewSize { get; private set; } = new Size (1280, 720);
 			public Size PictureSize { get; private set; } = new Size (1280, 720);
 			public ImageFormatType PictureFormat { get; set; } = ImageFormatType.Jpeg;
-			public int JpegQuality { get; set; } = 90;
 			public int Rotation { get; private set; }
 			public void SetPreviewSize (int width, int height) => PreviewSize = new Size (width, height);
-			public void SetPictureSize (int width, int height) => PictureSize = new Size (width, height);
-			public void SetRotation (int rotation) => Rotation = rotation;
 			public void Set (string key, string value) { }
 		}
 	}
@@ -274,47 +252,29 @@ namespace Android.Webkit
 		public string Url { get; private set; }
 		public WebViewClient Client { get; private set; }
 		public WebChromeClient ChromeClient { get; private set; }
-		public void SetWebViewClient (WebViewClient client) => Client = client;
-		public void SetWebChromeClient (WebChromeClient client) => ChromeClient = client;
 		public void LoadUrl (string url)
 		{
 			Url = url;
 			Client?.OnPageStarted (this, url, null);
 			Client?.OnPageFinished (this, url);
 		}
-		public void LoadData (string data, string mimeType, string encoding) => LoadUrl ("data:" + mimeType);
-		public void LoadDataWithBaseURL (string baseUrl, string data, string mimeType, string encoding, string historyUrl) => LoadUrl (baseUrl);
-		public bool CanGoBack () => false;
-		public void GoBack () { }
 		public void Reload () => LoadUrl (Url);
-		public void StopLoading () { }
-		public void ZoomBy (float zoomFactor) { }
-		public bool ZoomIn () => true;
-		public bool ZoomOut () => true;
-		public void SetInitialScale (int scaleInPercent) { }
-		public void EvaluateJavascript (string script, IValueCallback resultCallback) { }
 	}
 
 	public interface IValueCallback : IJavaObject { void OnReceiveValue (Java.Lang.Object value); }
 
 	public class WebSettings : Java.Lang.Object
 	{
-		public bool JavaScriptEnabled { get; set; }
-		public bool DomStorageEnabled { get; set; }
 		public bool LoadWithOverviewMode { get; set; }
 		public bool UseWideViewPort { get; set; }
 		public bool BuiltInZoomControls { get; set; }
-		public bool DisplayZoomControls { get; set; }
 		public int TextZoom { get; set; } = 100;
-		public bool AllowFileAccess { get; set; }
-		public void SetSupportZoom (bool support) { }
 	}
 
 	public class WebViewClient : Java.Lang.Object
 	{
 		public virtual void OnPageStarted (WebView view, string url, Bitmap favicon) { }
 		public virtual void OnPageFinished (WebView view, string url) { }
-		public virtual bool ShouldOverrideUrlLoading (WebView view, string url) => false;
 	}
 
 	public class WebChromeClient : Java.Lang.Object { }

@@ -35,11 +35,6 @@ namespace Android
 		}
 		public static class Attribute
 		{
-			public const int StatePressed = 16842919;
-			public const int StateEnabled = 16842910;
-			public const int StateSelected = 16842913;
-			public const int StateFocused = 16842908;
-			public const int StateChecked = 16842912;
 		}
 	}
 }
@@ -53,9 +48,6 @@ namespace Android.Content.Res
 	{
 		public Orientation Orientation { get; set; } = Orientation.Portrait;
 		public UiMode UiMode { get; set; } = UiMode.TypeNormal | UiMode.NightNo;
-		public float FontScale { get; set; } = 1;
-		public int ScreenWidthDp { get; set; } = 360;
-		public int ScreenHeightDp { get; set; } = 640;
 	}
 
 	public class ColorStateList : Java.Lang.Object
@@ -315,6 +307,5 @@ namespace Android.Util
 		public static int Wtf (string tag, string msg) => Write ("A", tag, msg);
 		public static int Wtf (string tag, string format, params object [] args) => Write ("A", tag, string.Format (format, args));
 		public static int WriteLine (LogPriority priority, string tag, string msg) => Write (priority.ToString ().Substring (0, 1), tag, msg);
-		public static bool IsLoggable (string tag, LogPriority level) => Enabled;
 	}
 }

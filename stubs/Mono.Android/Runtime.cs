@@ -23,7 +23,6 @@ namespace Android.Runtime
 		public string Signature { get; set; }
 		public string Connector { get; set; }
 		public bool DoNotGenerateAcw { get; set; }
-		public int ApiSince { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Parameter | AttributeTargets.ReturnValue | AttributeTargets.Property | AttributeTargets.Field)]
@@ -32,7 +31,6 @@ namespace Android.Runtime
 	[AttributeUsage (AttributeTargets.Class)]
 	public sealed class PreserveAttribute : Attribute
 	{
-		public bool AllMembers { get; set; }
 	}
 
 	public struct JValue
@@ -136,7 +134,6 @@ namespace Android.Runtime
 		public static bool CallBooleanMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => false;
 		public static bool CallNonvirtualBooleanMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, params JValue [] args) => false;
 		public static int CallIntMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => 0;
-		public static int CallNonvirtualIntMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, params JValue [] args) => 0;
 		public static float CallFloatMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => 0;
 		public static float CallNonvirtualFloatMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, params JValue [] args) => 0;
 		public static IntPtr CallObjectMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => IntPtr.Zero;
@@ -375,7 +372,6 @@ namespace Java.Lang
 		public float Value { get; }
 		public static Float ValueOf (float f) => new Float (f);
 		public int IntValue () => (int) Value;
-		public float FloatValue () => Value;
 		public override string ToString () => Value.ToString (System.Globalization.CultureInfo.InvariantCulture);
 	}
 
@@ -383,7 +379,6 @@ namespace Java.Lang
 	{
 		public Boolean (bool value) { Value = value; }
 		public bool Value { get; }
-		public bool BooleanValue () => Value;
 		public override string ToString () => Value ? "true" : "false";
 	}
 
@@ -392,8 +387,6 @@ namespace Java.Lang
 		internal Class (Type type) { Type = type; }
 		public Type Type { get; }
 		public string Name => Type.FullName;
-		public string SimpleName => Type.Name;
-		public static Class FromType (Type type) => new Class (type);
 		public override bool Equals (object obj) => obj is Class c && c.Type == Type;
 		public override int GetHashCode () => Type.GetHashCode ();
 	}
@@ -427,9 +420,7 @@ namespace Java.Lang
 		public Throwable (string message) : base (message) { }
 		public Throwable (string message, System.Exception inner) : base (message, inner) { }
 		public IntPtr Handle => IntPtr.Zero;
-		public virtual string LocalizedMessage => Message;
 		public void Dispose () { }
-		public static Throwable FromException (System.Exception e) => e as Throwable ?? new Throwable (e.Message, e);
 	}
 
 	public class Exception : Throwable
@@ -458,7 +449,6 @@ namespace Java.Lang
 
 	public static class JavaSystem
 	{
-		public static long CurrentTimeMillis () => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds ();
 		public static void Gc () => GC.Collect ();
 		// Loads lib<name>.so from the device's libraries, as System.loadLibrary does.
 		public static void LoadLibrary (string libname)
@@ -481,10 +471,8 @@ namespace Java.Lang
 	public sealed class Runtime : Object
 	{
 		static readonly Runtime runtime = new Runtime ();
-		public static Runtime GetRuntime () => runtime;
 		public long MaxMemory () => GC.GetGCMemoryInfo ().TotalAvailableMemoryBytes;
 		public long TotalMemory () => GC.GetTotalMemory (false);
-		public long FreeMemory () => Math.Max (0, MaxMemory () - TotalMemory ());
 		public void Gc () => GC.Collect ();
 	}
 }

@@ -13,9 +13,6 @@ namespace Android.Support.V4.App
 {
 	public class NotificationCompat
 	{
-		public const int PriorityHigh = 1;
-		public const int PriorityMax = 2;
-		public const int PriorityDefault = 0;
 
 		public class Builder : Java.Lang.Object
 		{
@@ -99,9 +96,6 @@ namespace Android.Support.V4.View
 		public abstract bool IsViewFromObject (Android.Views.View view, Java.Lang.Object @object);
 		public virtual Java.Lang.Object InstantiateItem (ViewGroup container, int position) => null;
 		public virtual void DestroyItem (ViewGroup container, int position, Java.Lang.Object @object) { }
-		public virtual Java.Lang.ICharSequence GetPageTitleFormatted (int position) => null;
-		public virtual int GetItemPosition (Java.Lang.Object @object) => -1;
-		public virtual float GetPageWidth (int position) => 1;
 		public virtual void NotifyDataSetChanged () => Pager?.Populate ();
 	}
 
@@ -116,8 +110,6 @@ namespace Android.Support.V4.View
 		public event EventHandler<PageSelectedEventArgs> PageSelected;
 		public event EventHandler<PageScrolledEventArgs> PageScrolled;
 		public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
-		public int OffscreenPageLimit { get; set; } = 1;
-		public int PageMargin { get; set; }
 		public PagerAdapter Adapter {
 			get => adapter;
 			set { if (adapter != null) adapter.Pager = null; adapter = value; if (value != null) value.Pager = this; Populate (); }
@@ -156,8 +148,6 @@ namespace Android.Support.V4.Widget
 		public bool Refreshing { get; set; }
 		public event EventHandler Refresh;
 		public void SetOnRefreshListener (IOnRefreshListener l) => listener = l;
-		public void SetColorSchemeColors (params int [] colors) { }
-		public void SetColorSchemeResources (params int [] colorResIds) { }
 		// The user pulls the list down.
 		public void PullToRefresh ()
 		{

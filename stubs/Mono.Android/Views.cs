@@ -67,23 +67,15 @@ namespace Android.Views
 		public virtual bool Clickable { get; set; }
 		public virtual bool LongClickable { get; set; }
 		public virtual bool Focusable { get; set; }
-		public bool FocusableInTouchMode { get; set; }
 		public virtual bool Selected { get; set; }
-		public virtual bool Activated { get; set; }
-		public bool Pressed { get; set; }
 		public bool IsFocused { get; private set; }
 		public bool HasFocus => IsFocused;
-		public bool IsShown => Visibility == ViewStates.Visible;
-		public bool IsAttachedToWindow => Parent != null;
 		public virtual float Alpha { get; set; } = 1;
 		public float TranslationX { get; set; }
 		public float TranslationY { get; set; }
 		public float ScaleX { get; set; } = 1;
 		public float ScaleY { get; set; } = 1;
 		public float Rotation { get; set; }
-		public float Elevation { get; set; }
-		public float PivotX { get; set; }
-		public float PivotY { get; set; }
 		public float GetX () => Left + TranslationX;
 		public float GetY () => Top + TranslationY;
 		public void SetX (float x) => TranslationX = x - Left;
@@ -108,26 +100,20 @@ namespace Android.Views
 		public int MinimumWidth { get; private set; }
 		public bool VerticalScrollBarEnabled { get; set; } = true;
 		public bool HorizontalScrollBarEnabled { get; set; } = true;
-		public bool HapticFeedbackEnabled { get; set; }
 		public bool NestedScrollingEnabled { get; set; }
-		public bool SoundEffectsEnabled { get; set; }
 		public bool DrawingCacheEnabled { get; set; }
 		public bool Focused => IsFocused;
 		public virtual Android.Content.Res.Resources Resources => context?.Resources ?? Android.Content.Res.Resources.System;
-		public View RootView { get { View v = this; while (v.Parent is View p) v = p; return v; } }
 		public ViewTreeObserver ViewTreeObserver { get; } = new ViewTreeObserver ();
 		public IBinder WindowToken => null;
 		public Android.Views.LayoutDirection LayoutDirection { get; set; }
 		public ImportantForAccessibility ImportantForAccessibility { get; set; }
 		public TextAlignment TextAlignment { get; set; }
-		public SystemUiFlags SystemUiVisibility { get; set; }
 		public OverScrollMode OverScrollMode { get; set; }
-		public ScrollbarPosition VerticalScrollbarPosition { get; set; }
 
 		public static int GenerateViewId () => System.Threading.Interlocked.Increment (ref next_generated_id);
 		public static readonly int [] EmptyStateSet = new int [0];
 		public static readonly int [] PressedEnabledStateSet = { 16842919, 16842910 };
-		public static readonly int [] EnabledStateSet = { 16842910 };
 
 		public event EventHandler Click;
 		public event EventHandler<LongClickEventArgs> LongClick;
@@ -141,7 +127,6 @@ namespace Android.Views
 		IOnClickListener click_listener;
 		IOnLongClickListener long_click_listener;
 		IOnTouchListener touch_listener;
-		public void SetOnClickListener (IOnClickListener l) { click_listener = l; Clickable = true; }
 		public void SetOnLongClickListener (IOnLongClickListener l) { long_click_listener = l; LongClickable = true; }
 		public void SetOnTouchListener (IOnTouchListener l) => touch_listener = l;
 
@@ -178,7 +163,6 @@ namespace Android.Views
 
 		public virtual bool OnInterceptTouchEvent (MotionEvent ev) => false;
 		public virtual bool OnKeyDown (Keycode keyCode, KeyEvent e) => false;
-		public virtual bool OnKeyPreIme (Keycode keyCode, KeyEvent e) => false;
 		public virtual bool DispatchKeyEvent (KeyEvent e)
 		{
 			if (KeyPress != null) { var a = new KeyEventArgs (true, e.KeyCode, e); KeyPress (this, a); if (a.Handled) return true; }
@@ -200,22 +184,13 @@ namespace Android.Views
 		public virtual View FindFocus () => IsFocused ? this : null;
 
 		public void SetPadding (int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
-		public void SetPaddingRelative (int start, int top, int end, int bottom) => SetPadding (start, top, end, bottom);
 		public virtual void SetBackgroundColor (Color color) => Background = new ColorDrawable (color);
 		public void SetBackgroundResource (int resid) => Background = Resources.GetDrawable (resid);
 		public virtual void SetBackgroundDrawable (Drawable d) => Background = d;
-		public void SetBackground (Drawable d) => Background = d;
-		public void SetMinimumHeight (int h) => MinimumHeight = h;
-		public void SetMinimumWidth (int w) => MinimumWidth = w;
-		public void SetLayerType (LayerType type, Paint paint) { }
-		public void SetWillNotDraw (bool willNotDraw) { }
-		public void SetClipToOutline (bool clip) { }
-		public void BringToFront () { if (Parent is ViewGroup g) { g.RemoveView (this); g.AddView (this); } }
 
 		public T FindViewById<T> (int id) where T : View => FindViewById (id) as T;
 		public View FindViewById (int id) => FindViewTraversal (id);
 		internal virtual View FindViewTraversal (int id) => Id == id ? this : null;
-		public View FindViewWithTag (Java.Lang.Object tag) => FindViewWithTagTraversal (tag);
 		internal virtual View FindViewWithTagTraversal (Java.Lang.Object tag) => Equals (Tag, tag) ? this : null;
 
 		public void Measure (int widthMeasureSpec, int heightMeasureSpec) => OnMeasure (widthMeasureSpec, heightMeasureSpec);
@@ -271,26 +246,14 @@ namespace Android.Views
 		public virtual void Draw (Canvas canvas) => OnDraw (canvas);
 		protected virtual void DispatchDraw (Canvas canvas) { }
 		public virtual void Invalidate () { }
-		public void PostInvalidate () { }
 		public virtual void RequestLayout () { }
 		public void ForceLayout () { }
 		public bool Post (Action action) => DeviceHostPost (action);
 		public bool PostDelayed (Action action, long delayMillis) => new Handler ().PostDelayed (action, delayMillis);
 		static bool DeviceHostPost (Action action) => new Handler ().Post (action);
 		public void GetLocationOnScreen (int [] location) { location [0] = Left; location [1] = Top; }
-		public void GetLocationInWindow (int [] location) => GetLocationOnScreen (location);
-		public bool GetGlobalVisibleRect (Rect r) { r.Set (Left, Top, Right, Bottom); return true; }
-		public void GetHitRect (Rect r) => r.Set (Left, Top, Right, Bottom);
-		public void GetDrawingRect (Rect r) => r.Set (ScrollX, ScrollY, ScrollX + Width, ScrollY + Height);
 		public virtual void ScrollTo (int x, int y) { ScrollX = x; ScrollY = y; }
 		public void ScrollBy (int x, int y) => ScrollTo (ScrollX + x, ScrollY + y);
-		public ViewPropertyAnimator Animate () => new ViewPropertyAnimator (this);
-		public void StartAnimation (Android.Views.Animations.Animation animation) { }
-		public void ClearAnimation () { }
-		public bool PerformHapticFeedback (FeedbackConstants feedbackConstant) => true;
-		public void SetOnCreateContextMenuListener (IOnCreateContextMenuListener l) { }
-		public ActionMode StartActionMode (ActionMode.ICallback callback) => null;
-		public int [] GetDrawableState () => EmptyStateSet;
 
 		public interface IOnClickListener : IJavaObject { void OnClick (View v); }
 		public interface IOnLongClickListener : IJavaObject { bool OnLongClick (View v); }
@@ -371,8 +334,6 @@ namespace Android.Views
 		public event EventHandler GlobalLayout;
 		public event EventHandler<PreDrawEventArgs> PreDraw;
 		public event EventHandler<ScrollChangedEventArgs> ScrollChanged;
-		public bool IsAlive => true;
-		public void DispatchOnGlobalLayout () => GlobalLayout?.Invoke (this, EventArgs.Empty);
 		public class PreDrawEventArgs : EventArgs { public bool Handled { get; set; } = true; }
 		public class ScrollChangedEventArgs : EventArgs { }
 	}
@@ -390,10 +351,6 @@ namespace Android.Views
 		public ViewPropertyAnimator ScaleX (float value) { view.ScaleX = value; return this; }
 		public ViewPropertyAnimator ScaleY (float value) { view.ScaleY = value; return this; }
 		public ViewPropertyAnimator Rotation (float value) { view.Rotation = value; return this; }
-		public ViewPropertyAnimator SetDuration (long duration) => this;
-		public ViewPropertyAnimator SetStartDelay (long delay) => this;
-		public ViewPropertyAnimator SetInterpolator (Java.Lang.Object interpolator) => this;
-		public ViewPropertyAnimator WithEndAction (Java.Lang.IRunnable runnable) { runnable?.Run (); return this; }
 		public void Start () { }
 		public void Cancel () { }
 	}
@@ -410,14 +367,11 @@ namespace Android.Views
 
 		public int ChildCount => children.Count;
 		public View GetChildAt (int index) => index >= 0 && index < children.Count ? children [index] : null;
-		public int IndexOfChild (View child) => children.IndexOf (child);
 		public bool ClipChildren { get; set; } = true;
 		public bool ClipToPadding { get; set; } = true;
-		public FocusablesFlags DescendantFocusability { get; set; }
 		public Android.Animation.LayoutTransition LayoutTransition { get; set; }
 		IViewParent IViewParent.Parent => Parent;
 		public virtual void RequestDisallowInterceptTouchEvent (bool disallowIntercept) { }
-		public void SetClipChildren (bool clip) => ClipChildren = clip;
 		public void SetClipToPadding (bool clip) => ClipToPadding = clip;
 
 		public virtual void AddView (View child) => AddView (child, -1, child.LayoutParameters ?? GenerateDefaultLayoutParams ());
@@ -447,7 +401,6 @@ namespace Android.Views
 
 		public virtual void RemoveViewAt (int index) => RemoveView (GetChildAt (index));
 		public virtual void RemoveAllViews () { foreach (var c in children.ToList ()) RemoveView (c); }
-		public void RemoveAllViewsInLayout () => RemoveAllViews ();
 		public virtual void OnViewAdded (View child) { }
 		public virtual void OnViewRemoved (View child) { }
 
@@ -517,7 +470,6 @@ namespace Android.Views
 		public class LayoutParams : Java.Lang.Object
 		{
 			public const int MatchParent = -1;
-			public const int FillParent = -1;
 			public const int WrapContent = -2;
 			public LayoutParams (int width, int height) { Width = width; Height = height; }
 			public LayoutParams (LayoutParams source) { Width = source.Width; Height = source.Height; }
@@ -558,8 +510,6 @@ namespace Android.Views
 			public int TopMargin { get; set; }
 			public int RightMargin { get; set; }
 			public int BottomMargin { get; set; }
-			public int MarginStart { get => LeftMargin; set => LeftMargin = value; }
-			public int MarginEnd { get => RightMargin; set => RightMargin = value; }
 			public void SetMargins (int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
 		}
 	}
@@ -574,13 +524,10 @@ namespace Android.Views
 		public MotionEventActions ActionMasked => Action & MotionEventActions.Mask;
 		public long EventTime { get; private set; }
 		public long DownTime { get; private set; }
-		public int PointerCount => 1;
 		public float GetX () => x;
 		public float GetY () => y;
 		public float GetX (int pointerIndex) => x;
 		public float GetY (int pointerIndex) => y;
-		public float RawX => x;
-		public float RawY => y;
 		public void Recycle () { }
 		internal MotionEvent Offset (float dx, float dy) => new MotionEvent (Action, x + dx, y + dy, EventTime) { DownTime = DownTime };
 	}
@@ -636,7 +583,6 @@ namespace Android.Views
 			public virtual void OnShowPress (MotionEvent e) { }
 			public virtual bool OnSingleTapUp (MotionEvent e) => false;
 			public virtual bool OnSingleTapConfirmed (MotionEvent e) => false;
-			public virtual bool OnDoubleTap (MotionEvent e) => false;
 		}
 	}
 
@@ -683,7 +629,6 @@ namespace Android.Views
 		public void ClearFlags (WindowManagerFlags flags) => Flags &= ~flags;
 		public void SetFlags (WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
 		public void SetSoftInputMode (SoftInput mode) => SoftInputMode = mode;
-		public void SetStatusBarColor (Color color) => StatusBarColor = color;
 		public void SetContentView (View view)
 		{
 			var decor = (ViewGroup) DecorView;
@@ -701,7 +646,6 @@ namespace Android.Views
 	public class WindowManagerLayoutParams : ViewGroup.LayoutParams
 	{
 		public WindowManagerLayoutParams () : base (MatchParent, MatchParent) { }
-		public float ScreenBrightness { get; set; } = -1;
 		public WindowManagerFlags Flags { get; set; }
 	}
 
@@ -713,7 +657,6 @@ namespace Android.Views
 	public class Display : Java.Lang.Object
 	{
 		public SurfaceOrientation Rotation => SurfaceOrientation.Rotation0;
-		public void GetMetrics (DisplayMetrics outMetrics) => outMetrics.CopyFrom (Android.Content.Res.Resources.System.DisplayMetrics);
 		public void GetSize (Point size) { var m = Android.Content.Res.Resources.System.DisplayMetrics; size.X = m.WidthPixels; size.Y = m.HeightPixels; }
 	}
 
@@ -749,7 +692,6 @@ namespace Android.Views
 		public bool Enabled { get; private set; }
 		public virtual void Enable () => Enabled = true;
 		public virtual void Disable () => Enabled = false;
-		public bool CanDetectOrientation () => true;
 		public abstract void OnOrientationChanged (int orientation);
 	}
 
@@ -818,7 +760,6 @@ namespace Android.Views.InputMethods
 	public class InputMethodManager : Java.Lang.Object
 	{
 		public bool IsAcceptingText { get; private set; }
-		public bool IsActive () => IsAcceptingText;
 		public bool HideSoftInputFromWindow (Android.OS.IBinder windowToken, HideSoftInputFlags flags) { IsAcceptingText = false; return true; }
 		public bool ShowSoftInput (View view, ShowFlags flags) { IsAcceptingText = true; return true; }
 		public void ToggleSoftInput (ShowFlags showFlags, HideSoftInputFlags hideFlags) => IsAcceptingText = !IsAcceptingText;

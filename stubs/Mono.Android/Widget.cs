@@ -44,7 +44,6 @@ namespace Android.Text
 		public override string ToString () => text.ToString ();
 		public IEnumerator<char> GetEnumerator () => text.ToString ().GetEnumerator ();
 		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();
-		public void SetSpan (Java.Lang.Object what, int start, int end, SpanTypes flags) { }
 	}
 
 	public class SpannableString : SpannableStringBuilder
@@ -69,7 +68,6 @@ namespace Android.Text
 
 	public static class Html
 	{
-		public static ISpanned FromHtml (string source) => new SpannableStringBuilder (System.Text.RegularExpressions.Regex.Replace (source ?? "", "<[^>]+>", ""));
 	}
 
 	public static class TextUtils
@@ -122,8 +120,6 @@ namespace Android.Graphics
 	{
 		public class FontMetricsInt : Java.Lang.Object
 		{
-			public int Ascent { get; set; }
-			public int Descent { get; set; }
 			public int Top { get; set; }
 			public int Bottom { get; set; }
 		}
@@ -158,8 +154,6 @@ namespace Android.Widget
 		}
 
 		public virtual string Text { get => text.Value; set => SetText (value); }
-		public Java.Lang.ICharSequence TextFormatted { get => new SpannableStringBuilder (text.Value); set => SetText (value?.ToString ()); }
-		public IEditable EditableText => new SpannableStringBuilder (text.Value);
 		public string Hint { get; set; }
 		public float TextSize { get; set; } = 14;
 		public Typeface Typeface { get; set; }
@@ -172,18 +166,12 @@ namespace Android.Widget
 		public int MaxLines { get; set; } = int.MaxValue;
 		public int MinLines { get; set; }
 		public int LineCount => string.IsNullOrEmpty (text.Value) ? 0 : text.Value.Split ('\n').Length;
-		public int LineHeight => (int) (TextSize * 1.2f);
-		public TextUtils.TruncateAt Ellipsize { get; set; }
 		public bool HorizontallyScrolling { get; set; }
 		public int SelectionStart { get; private set; }
 		public int SelectionEnd { get; private set; }
-		public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
-		public bool LinksClickable { get; set; }
-		public bool TextIsSelectable { get; set; }
 		public Android.Views.ActionMode.ICallback CustomSelectionActionModeCallback { get; set; }
 		public Android.Views.ActionMode.ICallback CustomInsertionActionModeCallback { get; set; }
 		public IInputFilter [] GetFilters () => new IInputFilter [0];
-		public void SetFilters (IInputFilter [] filters) { }
 		public Paint Paint { get; } = new Paint ();
 
 		public event EventHandler<TextChangedEventArgs> TextChanged;
@@ -217,8 +205,6 @@ namespace Android.Widget
 
 		protected virtual void OnTextChanged (Java.Lang.ICharSequence text, int start, int lengthBefore, int lengthAfter) { }
 		public void Append (string value) => SetText ((text.Value ?? "") + value);
-		public void AddTextChangedListener (ITextWatcher watcher) => watchers.Add (watcher);
-		public void RemoveTextChangedListener (ITextWatcher watcher) => watchers.Remove (watcher);
 		public void SetTextColor (Color color) => CurrentTextColor = color;
 		public void SetTextColor (Android.Content.Res.ColorStateList colors) => CurrentTextColor = new Color (colors.DefaultColor);
 		public void SetHintTextColor (Color color) => CurrentHintTextColor = color;
@@ -229,21 +215,11 @@ namespace Android.Widget
 		public void SetTypeface (Typeface tf) => Typeface = tf;
 		public void SetSingleLine (bool singleLine) => MaxLines = singleLine ? 1 : int.MaxValue;
 		public void SetSingleLine () => MaxLines = 1;
-		public void SetLines (int lines) => MaxLines = MinLines = lines;
-		public void SetMaxLines (int maxLines) => MaxLines = maxLines;
-		public void SetMinLines (int minLines) => MinLines = minLines;
-		public void SetHorizontallyScrolling (bool whether) => HorizontallyScrolling = whether;
-		public void SetIncludeFontPadding (bool includepad) { }
-		public void SetLineSpacing (float add, float mult) { }
 		public void SetCompoundDrawablesWithIntrinsicBounds (int left, int top, int right, int bottom) { }
 		public void SetCompoundDrawablesWithIntrinsicBounds (Drawable left, Drawable top, Drawable right, Drawable bottom) { }
-		public void SetCursorVisible (bool visible) { }
-		public void SetRawInputType (InputTypes type) => InputType = type;
-		public void SetImeActionLabel (string label, Android.Views.InputMethods.ImeAction actionId) { }
 		public void SetShadowLayer (float radius, float dx, float dy, Color color) { }
 		public void SetSelection (int index) { SelectionStart = SelectionEnd = index; }
 		public void SetSelection (int start, int stop) { SelectionStart = start; SelectionEnd = stop; }
-		public void SetPaintFlags (PaintFlags flags) { }
 
 		// The keyboard's action key (Done, Next…).
 		public virtual bool OnEditorAction (Android.Views.InputMethods.ImeAction actionCode)
@@ -283,7 +259,6 @@ namespace Android.Widget
 		public EditText (Context context, IAttributeSet attrs) : base (context, attrs) { Focusable = true; }
 		public EditText (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs) { Focusable = true; }
 		protected EditText (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
-		public void SelectAll () => SetSelection (0, Text?.Length ?? 0);
 	}
 
 	public class AutoCompleteTextView : EditText
@@ -295,11 +270,6 @@ namespace Android.Widget
 		public IListAdapter Adapter { get; private set; }
 		public void SetAdapter<T> (T adapter) where T : IListAdapter, IFilterable => Adapter = adapter;
 		public virtual void PerformCompletion () { }
-		public void DismissDropDown () { }
-		public void ShowDropDown () { }
-		public bool EnoughToFilter () => (Text?.Length ?? 0) >= Threshold;
-		public Drawable DropDownBackground { get; set; }
-		public void SetDropDownBackgroundResource (int id) { }
 	}
 
 	public class MultiAutoCompleteTextView : AutoCompleteTextView
@@ -307,7 +277,6 @@ namespace Android.Widget
 		public MultiAutoCompleteTextView (Context context) : base (context) { }
 		public MultiAutoCompleteTextView (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		protected MultiAutoCompleteTextView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
-		public void SetTokenizer (ITokenizer t) { }
 		public interface ITokenizer : IJavaObject
 		{
 			int FindTokenEnd (Java.Lang.ICharSequence text, int cursor);
@@ -332,18 +301,15 @@ namespace Android.Widget
 		public Drawable Drawable { get; private set; }
 		public int ImageResource { get; private set; }
 		public bool AdjustViewBounds { get; set; }
-		public ScaleType GetScaleType () => scale_type;
 		ScaleType scale_type = ScaleType.FitCenter;
 		public void SetScaleType (ScaleType scaleType) => scale_type = scaleType;
 		public virtual void SetImageResource (int resId) { ImageResource = resId; Drawable = resId == 0 ? null : Resources.GetDrawable (resId); }
 		public virtual void SetImageDrawable (Drawable drawable) { Drawable = drawable; ImageResource = drawable?.ResourceId ?? 0; }
 		public virtual void SetImageBitmap (Bitmap bm) => SetImageDrawable (bm == null ? null : new BitmapDrawable (bm));
-		public void SetImageURI (Android.Net.Uri uri) { }
 		public void SetColorFilter (Color color) { }
 		public void SetColorFilter (Color color, PorterDuff.Mode mode) { }
 		public void ClearColorFilter () { }
 		public void SetAdjustViewBounds (bool adjust) => AdjustViewBounds = adjust;
-		public Matrix ImageMatrix { get; set; } = new Matrix ();
 
 		public sealed class ScaleType : Java.Lang.Object
 		{
@@ -351,12 +317,8 @@ namespace Android.Widget
 			ScaleType (string name) { this.name = name; }
 			public override string ToString () => name;
 			public static readonly ScaleType Center = new ScaleType ("CENTER");
-			public static readonly ScaleType CenterCrop = new ScaleType ("CENTER_CROP");
-			public static readonly ScaleType CenterInside = new ScaleType ("CENTER_INSIDE");
 			public static readonly ScaleType FitCenter = new ScaleType ("FIT_CENTER");
 			public static readonly ScaleType FitXy = new ScaleType ("FIT_XY");
-			public static readonly ScaleType FitStart = new ScaleType ("FIT_START");
-			public static readonly ScaleType FitEnd = new ScaleType ("FIT_END");
 			public static readonly ScaleType Matrix = new ScaleType ("MATRIX");
 		}
 	}
@@ -372,10 +334,7 @@ namespace Android.Widget
 		public ProgressBar (Context context) : base (context) { }
 		public ProgressBar (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public ProgressBar (Context context, IAttributeSet attrs, int defStyle) : base (context, attrs) { }
-		public bool Indeterminate { get; set; }
-		public int Progress { get; set; }
 		public int Max { get; set; } = 100;
-		public Drawable IndeterminateDrawable { get; set; }
 	}
 
 	public class FrameLayout : ViewGroup
@@ -408,10 +367,7 @@ namespace Android.Widget
 		protected LinearLayout (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 		public Orientation Orientation { get; set; }
 		public GravityFlags Gravity { get; set; }
-		public float WeightSum { get; set; }
 		public void SetGravity (GravityFlags gravity) => Gravity = gravity;
-		public void SetHorizontalGravity (GravityFlags gravity) => Gravity = gravity;
-		public void SetVerticalGravity (GravityFlags gravity) => Gravity = gravity;
 		public override ViewGroup.LayoutParams GenerateLayoutParams (IAttributeSet attrs) => new LayoutParams (Context, attrs);
 
 		protected override void OnLayout (bool changed, int l, int t, int r, int b)
@@ -465,9 +421,6 @@ namespace Android.Widget
 			public LayoutParams (Context c, IAttributeSet attrs) : base (c, attrs) { }
 			public void AddRule (LayoutRules verb) => rules [verb] = -1;
 			public void AddRule (LayoutRules verb, int anchor) => rules [verb] = anchor;
-			public void RemoveRule (LayoutRules verb) => rules.Remove (verb);
-			public int [] GetRules () => Enumerable.Range (0, 22).Select (i => rules.TryGetValue ((LayoutRules) i, out var v) ? v : 0).ToArray ();
-			public bool AlignWithParent { get; set; }
 		}
 	}
 
@@ -489,12 +442,8 @@ namespace Android.Widget
 		public ScrollView (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public ScrollView (Context context, IAttributeSet attrs, int defStyle) : base (context, attrs) { }
 		protected ScrollView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
-		public bool FillViewport { get; set; }
-		public bool SmoothScrollingEnabled { get; set; } = true;
 		public event EventHandler<View.ScrollChangeEventArgs> ScrollChange;
 		public void SmoothScrollTo (int x, int y) => ScrollTo (x, y);
-		public void SmoothScrollBy (int dx, int dy) => ScrollBy (dx, dy);
-		public bool FullScroll (FocusSearchDirection direction) { ScrollTo (0, direction == FocusSearchDirection.Down ? int.MaxValue / 2 : 0); return true; }
 		public override void ScrollTo (int x, int y)
 		{
 			int ox = ScrollX, oy = ScrollY;
@@ -555,7 +504,6 @@ namespace Android.Widget
 		internal void Observe (AdapterView view) { if (!observers.Contains (view)) observers.Add (view); }
 		internal void Unobserve (AdapterView view) => observers.Remove (view);
 		public virtual void NotifyDataSetChanged () { foreach (var v in observers.ToList ()) v.Refill (); }
-		public virtual void NotifyDataSetInvalidated () => NotifyDataSetChanged ();
 	}
 
 	public abstract class BaseAdapter<T> : BaseAdapter
@@ -613,8 +561,6 @@ namespace Android.Widget
 		public event EventHandler<ItemSelectedEventArgs> ItemSelected;
 		public int SelectedItemPosition { get; protected set; } = -1;
 		public int FirstVisiblePosition => 0;
-		public int LastVisiblePosition => ChildCount - 1;
-		public View EmptyView { get; set; }
 		public int Count => (this as AbsListView)?.Adapter?.Count ?? 0;
 		internal abstract void Refill ();
 
@@ -670,24 +616,16 @@ namespace Android.Widget
 
 		public TranscriptMode TranscriptMode { get; set; }
 		public bool StackFromBottom { get; set; }
-		public bool FastScrollEnabled { get; set; }
-		public bool SmoothScrollbarEnabled { get; set; }
 		public ChoiceMode ChoiceMode { get; set; }
-		public bool ScrollingCacheEnabled { get; set; }
 		public Drawable Selector { get; set; }
-		public Color CacheColorHint { get; set; }
 		public event EventHandler<ScrollEventArgs> Scroll;
 		public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
 		public void SetSelector (int resId) { }
 		public void SetSelector (Drawable d) => Selector = d;
-		public void SetOnScrollListener (IOnScrollListener l) { }
 		public void SmoothScrollToPosition (int position) => SetSelection (position);
-		public void SmoothScrollToPositionFromTop (int position, int offset) => SetSelection (position);
 		public virtual void SetSelection (int position) => SelectedItemPosition = position;
-		public void SetItemChecked (int position, bool value) { }
 		public void ClearChoices () { }
 		public void SetSelectionFromTop (int position, int y) => SetSelection (position);
-		public void InvalidateViews () => Refill ();
 
 		internal override void Refill ()
 		{
@@ -744,22 +682,12 @@ namespace Android.Widget
 		protected ListView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 		public Drawable Divider { get; set; }
 		public int DividerHeight { get; set; }
-		public int HeaderViewsCount => headers.Count;
-		public int FooterViewsCount => footers.Count;
-		public bool ItemsCanFocus { get; set; }
-		public void AddHeaderView (View v) => headers.Add (v);
-		public void AddFooterView (View v) => footers.Add (v);
-		public bool RemoveHeaderView (View v) => headers.Remove (v);
-		public bool RemoveFooterView (View v) => footers.Remove (v);
-		public void SetFooterDividersEnabled (bool enabled) { }
-		public void SetHeaderDividersEnabled (bool enabled) { }
 	}
 
 	public class Toast : Java.Lang.Object
 	{
 		readonly string text;
 		Toast (string text) { this.text = text; }
-		public static Toast MakeText (Context context, string text, ToastLength duration) => new Toast (text);
 		public void Show () => Android.App.DeviceHost.Output?.Invoke ("[toast] " + text);
 		public void SetGravity (GravityFlags gravity, int x, int y) { }
 	}

@@ -244,7 +244,6 @@ namespace Xamarin.Forms.Platform.Android
 		public static AColor ToAndroid (this Color self)
 			=> new AColor ((byte) (byte.MaxValue * self.R), (byte) (byte.MaxValue * self.G), (byte) (byte.MaxValue * self.B), (byte) (byte.MaxValue * self.A));
 		public static AColor ToAndroid (this Color self, Color defaultColor) => self.IsDefault ? defaultColor.ToAndroid () : self.ToAndroid ();
-		public static Color ToColor (this AColor color) => Color.FromRgba (color.R, color.G, color.B, color.A);
 	}
 
 	public static class FontExtensions
@@ -273,7 +272,5 @@ namespace Xamarin.Forms.Platform.Android
 
 	public static class ContextExtensions
 	{
-		public static float ToPixels (this Context self, double dp) => (float) Math.Round (dp * self.Resources.DisplayMetrics.Density);
-		public static double FromPixels (this Context self, double pixels) => pixels / self.Resources.DisplayMetrics.Density;
 	}
 }
