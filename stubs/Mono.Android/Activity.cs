@@ -51,12 +51,6 @@ namespace Android.App
 		public int Priority { get; set; }
 	}
 
-	[AttributeUsage (AttributeTargets.Class)]
-	public sealed class ApplicationAttribute : Attribute
-	{
-		public string Label { get; set; }
-		public string Icon { get; set; }
-	}
 
 	public class Application : ContextWrapper
 	{
@@ -188,9 +182,7 @@ namespace Android.App
 	}
 
 	[Flags] public enum NotificationDefaults { Sound = 1, Vibrate = 2, Lights = 4, All = -1 }
-	public enum NotificationPriority { Min = -2, Low = -1, Default = 0, High = 1, Max = 2 }
 	public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
-	public enum NotificationVisibility { Secret = -1, Private = 0, Public = 1 }
 
 	public class Notification : Java.Lang.Object
 	{

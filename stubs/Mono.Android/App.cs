@@ -70,7 +70,6 @@ namespace Android.Content
 		protected virtual void AttachBaseContext (Context @base) { base_context = @base; }
 	}
 
-	public enum FileCreationMode { Private = 0, Append = 32768 }
 
 	public sealed class ComponentName : Java.Lang.Object
 	{
@@ -295,7 +294,6 @@ namespace Android.OS
 	public interface IParcelableCreator : IJavaObject { }
 	public interface IBinder : IJavaObject { }
 
-	public class Binder : Java.Lang.Object, IBinder { }
 
 	public class Handler : Java.Lang.Object
 	{

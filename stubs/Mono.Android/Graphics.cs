@@ -43,7 +43,6 @@ namespace Android.Graphics
 	public enum Format { Rgb565 = 4, Rgba8888 = 1, Opaque = -1, Transparent = -2, Translucent = -3 }
 	public enum ImageFormatType { Jpeg = 256, Nv21 = 17, Yv12 = 842094169 }
 	public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
-	public enum PorterDuffMode { Clear, Src, Dst, SrcOver, DstOver, SrcIn, DstIn, SrcOut, DstOut, SrcAtop, DstAtop, Xor, Multiply, Screen }
 
 	public class Point : Java.Lang.Object
 	{
@@ -149,7 +148,6 @@ namespace Android.Graphics
 		public void LineTo (float x, float y) { }
 		public void Close () { }
 		public void Reset () { }
-		public enum Direction { Cw = 0, Ccw = 1 }
 	}
 
 	public class Typeface : Java.Lang.Object
@@ -444,7 +442,6 @@ namespace Android.Graphics.Drawables
 	public class GradientDrawable : Drawable
 	{
 		public void SetColor (int argb) { }
-		public enum ShapeType { Rectangle = 0, Oval = 1 }
 	}
 
 	public class AnimationDrawable : Drawable
@@ -471,7 +468,6 @@ namespace Android.Graphics.Drawables.Shapes
 {
 	public abstract class Shape : Java.Lang.Object { }
 	public class RectShape : Shape { }
-	public class OvalShape : Shape { }
 	public class RoundRectShape : Shape
 	{
 		public RoundRectShape (float [] outerRadii, RectF inset, float [] innerRadii) { }

@@ -20,8 +20,6 @@ namespace Android.Media
 	[Flags] public enum RingtoneType { Ringtone = 1, Notification = 2, Alarm = 4, All = 7 }
 	public enum AudioUsageKind { Unknown = 0, Media = 1, VoiceCommunication = 2, Alarm = 4, Notification = 5, NotificationRingtone = 6 }
 	public enum AudioContentType { Unknown = 0, Speech = 1, Music = 2, Movie = 3, Sonification = 4 }
-	public enum AudioFocus { Gain = 1, GainTransient = 2, GainTransientMayDuck = 3, Loss = -1 }
-	public enum AudioFocusRequest { Failed = 0, Granted = 1 }
 
 	// The device's audio: volumes, mode and speaker are kept; what plays is logged.
 	public class AudioManager : Java.Lang.Object
@@ -34,7 +32,6 @@ namespace Android.Media
 		public int GetStreamMaxVolume (Stream stream) => 15;
 		public void SetStreamVolume (Stream stream, int index, VolumeNotificationFlags flags) => volumes [stream] = Math.Clamp (index, 0, 15);
 		public void AdjustStreamVolume (Stream stream, Adjust direction, VolumeNotificationFlags flags) => SetStreamVolume (stream, GetStreamVolume (stream) + (int) direction, flags);
-		public interface IOnAudioFocusChangeListener : IJavaObject { void OnAudioFocusChange (AudioFocus focusChange); }
 	}
 
 	public class AudioAttributes : Java.Lang.Object
@@ -122,7 +119,6 @@ namespace Android.Media
 		public class ErrorEventArgs : EventArgs { public bool Handled { get; set; } }
 	}
 
-	public class SoundPool : Java.Lang.Object { }
 }
 
 namespace Android.Hardware
@@ -238,7 +234,6 @@ namespace Android.Hardware
 
 namespace Android.Content.PM
 {
-	public partial class PackageManagerFeatures { }
 }
 
 namespace Android.Webkit
@@ -261,7 +256,6 @@ namespace Android.Webkit
 		public void Reload () => LoadUrl (Url);
 	}
 
-	public interface IValueCallback : IJavaObject { void OnReceiveValue (Java.Lang.Object value); }
 
 	public class WebSettings : Java.Lang.Object
 	{

@@ -28,10 +28,6 @@ namespace Android.Runtime
 	[AttributeUsage (AttributeTargets.Parameter | AttributeTargets.ReturnValue | AttributeTargets.Property | AttributeTargets.Field)]
 	public sealed class GeneratedEnumAttribute : Attribute { }
 
-	[AttributeUsage (AttributeTargets.Class)]
-	public sealed class PreserveAttribute : Attribute
-	{
-	}
 
 	public struct JValue
 	{
@@ -328,18 +324,12 @@ namespace Java.Lang
 		string ToString ();
 	}
 
-	public interface IRunnable : IJavaObject
-	{
-		void Run ();
-	}
 
 	public interface IComparable : IJavaObject
 	{
 		int CompareTo (Object o);
 	}
 
-	public interface ICloneable : IJavaObject { }
-	public interface IIterable : IJavaObject { }
 
 	public sealed class String : Object, ICharSequence
 	{
@@ -482,7 +472,6 @@ namespace Java.IO
 	using Android.Runtime;
 
 	public interface ISerializable : IJavaObject { }
-	public interface ICloseable : IJavaObject { void Close (); }
 
 	public class IOException : Java.Lang.Exception
 	{

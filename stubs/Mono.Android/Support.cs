@@ -55,20 +55,10 @@ namespace Android.Support.V4.App
 		}
 	}
 
-	public static class ActivityCompat
-	{
-		public static void RequestPermissions (Activity activity, string [] permissions, int requestCode) => activity.RequestPermissions (permissions, requestCode);
-	}
 }
 
 namespace Android.Support.V4.Content
 {
-	public static class ContextCompat
-	{
-		public static Android.Graphics.Color GetColor (Context context, int id) => context.Resources.GetColor (id);
-		public static Drawable GetDrawable (Context context, int id) => context.Resources.GetDrawable (id);
-		public static Android.Content.PM.Permission CheckSelfPermission (Context context, string permission) => context.CheckSelfPermission (permission);
-	}
 }
 
 namespace Android.Support.V4.Content.Res

@@ -22,9 +22,7 @@ namespace Android.Views
 	[Flags] public enum SoftInput { AdjustResize = 16, AdjustPan = 32, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, StateAlwaysVisible = 5 }
 	public enum FocusSearchDirection { Backward = 1, Forward = 2, Left = 17, Up = 33, Right = 66, Down = 130 }
 	public enum LayoutDirection { Ltr = 0, Rtl = 1, Inherit = 2, Locale = 3 }
-	public enum ScrollbarPosition { Default = 0, Left = 1, Right = 2 }
 	public enum ImportantForAccessibility { Auto = 0, Yes = 1, No = 2 }
-	public enum SystemUiFlags { Visible = 0, LowProfile = 1, HideNavigation = 2, Fullscreen = 4, LayoutStable = 256, LayoutFullscreen = 1024 }
 
 	public static class MeasureSpec
 	{
@@ -258,9 +256,6 @@ namespace Android.Views
 		public interface IOnClickListener : IJavaObject { void OnClick (View v); }
 		public interface IOnLongClickListener : IJavaObject { bool OnLongClick (View v); }
 		public interface IOnTouchListener : IJavaObject { bool OnTouch (View v, MotionEvent e); }
-		public interface IOnFocusChangeListener : IJavaObject { void OnFocusChange (View v, bool hasFocus); }
-		public interface IOnCreateContextMenuListener : IJavaObject { }
-		public interface IOnLayoutChangeListener : IJavaObject { }
 
 		public class LongClickEventArgs : EventArgs
 		{
@@ -318,8 +313,6 @@ namespace Android.Views
 	}
 
 	public enum OverScrollMode { Always = 0, IfContentScrolls = 1, Never = 2 }
-	public enum LayerType { None = 0, Software = 1, Hardware = 2 }
-	public enum FeedbackConstants { LongPress = 0, VirtualKey = 1, KeyboardTap = 3 }
 
 	public interface IViewParent : IJavaObject
 	{
@@ -465,7 +458,6 @@ namespace Android.Views
 			}
 		}
 
-		public enum FocusablesFlags { BeforeDescendants = 131072, AfterDescendants = 262144, BlockDescendants = 393216 }
 
 		public class LayoutParams : Java.Lang.Object
 		{
@@ -598,8 +590,6 @@ namespace Android.Views
 		int ItemId { get; }
 	}
 
-	public interface IContextMenu : IMenu { }
-	public interface IContextMenuContextMenuInfo : IJavaObject { }
 
 	public abstract class ActionMode : Java.Lang.Object
 	{
@@ -774,10 +764,6 @@ namespace Android.Views.InputMethods
 		protected InputConnectionWrapper (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 	}
 
-	public class EditorInfo : Java.Lang.Object
-	{
-		public ImeAction ImeOptions { get; set; }
-	}
 }
 
 namespace Android.Views.Animations

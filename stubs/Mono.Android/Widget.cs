@@ -14,7 +14,6 @@ using Android.Views;
 namespace Android.Text
 {
 	public enum InputTypes { ClassText = 1, TextFlagCapSentences = 16384, TextFlagNoSuggestions = 524288, TextVariationPassword = 128, ClassNumber = 2, TextFlagMultiLine = 131072, TextVariationEmailAddress = 32, TextVariationVisiblePassword = 144, TextFlagAutoCorrect = 32768, TextFlagCapWords = 8192, TextVariationWebEditText = 160 }
-	public enum TextUtilsTruncateAt { End, Middle, Start, Marquee }
 	[Flags] public enum SpanTypes { ExclusiveExclusive = 33, InclusiveExclusive = 17, ExclusiveInclusive = 34, InclusiveInclusive = 18 }
 
 	public interface ISpanned : Java.Lang.ICharSequence { }
@@ -23,7 +22,6 @@ namespace Android.Text
 	public interface INoCopySpan : IJavaObject { }
 	public interface ISpanWatcher : INoCopySpan { }
 	public interface IInputFilter : IJavaObject { }
-	public interface IInputType : IJavaObject { }
 
 	public interface ITextWatcher : INoCopySpan
 	{
@@ -66,22 +64,7 @@ namespace Android.Text
 		public IEditable Editable { get; }
 	}
 
-	public static class Html
-	{
-	}
 
-	public static class TextUtils
-	{
-		public static bool IsEmpty (string s) => string.IsNullOrEmpty (s);
-		public sealed class TruncateAt : Java.Lang.Object
-		{
-			TruncateAt () { }
-			public static readonly TruncateAt End = new TruncateAt ();
-			public static readonly TruncateAt Middle = new TruncateAt ();
-			public static readonly TruncateAt Start = new TruncateAt ();
-			public static readonly TruncateAt Marquee = new TruncateAt ();
-		}
-	}
 
 }
 
@@ -130,7 +113,6 @@ namespace Android.Widget
 {
 	public enum TranscriptMode { Disabled = 0, Normal = 1, AlwaysScroll = 2 }
 	public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
-	public enum ToastLength { Short = 0, Long = 1 }
 	public enum LayoutRules { LeftOf = 0, RightOf = 1, Above = 2, Below = 3, AlignBaseline = 4, AlignLeft = 5, AlignTop = 6, AlignRight = 7, AlignBottom = 8, AlignParentLeft = 9, AlignParentTop = 10, AlignParentRight = 11, AlignParentBottom = 12, CenterInParent = 13, CenterHorizontal = 14, CenterVertical = 15, StartOf = 16, EndOf = 17, AlignStart = 18, AlignEnd = 19, AlignParentStart = 20, AlignParentEnd = 21 }
 	public enum Orientation { Horizontal = 0, Vertical = 1 }
 	public enum ScrollState { Idle = 0, TouchScroll = 1, Fling = 2 }
@@ -648,11 +630,6 @@ namespace Android.Widget
 			return PerformItemClick (v, position, adapter?.GetItemId (position) ?? position);
 		}
 
-		public interface IOnScrollListener : IJavaObject
-		{
-			void OnScroll (AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount);
-			void OnScrollStateChanged (AbsListView view, ScrollState scrollState);
-		}
 
 		public class ScrollEventArgs : EventArgs
 		{
@@ -700,5 +677,4 @@ namespace Android.Text.Method
 	{
 		public static IMovementMethod Instance { get; } = new LinkMovementMethod ();
 	}
-	public class ScrollingMovementMethod : Java.Lang.Object, IMovementMethod { }
 }

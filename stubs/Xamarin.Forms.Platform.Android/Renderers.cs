@@ -270,7 +270,4 @@ namespace Xamarin.Forms.Platform.Android
 		}
 	}
 
-	public static class ContextExtensions
-	{
-	}
 }
