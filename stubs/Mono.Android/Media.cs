@@ -20,8 +20,6 @@ namespace Android.Media
 	[Flags] public enum RingtoneType { Ringtone = 1, Notification = 2, Alarm = 4, All = 7 }
 	public enum AudioUsageKind { Unknown = 0, Media = 1, VoiceCommunication = 2, Alarm = 4, Notification = 5, NotificationRingtone = 6 }
 	public enum AudioContentType { Unknown = 0, Speech = 1, Music = 2, Movie = 3, Sonification = 4 }
-	public enum AudioFocus { Gain = 1, GainTransient = 2, GainTransientMayDuck = 3, Loss = -1 }
-	public enum AudioFocusRequest { Failed = 0, Granted = 1 }
 
 	// The device's audio: volumes, mode and speaker are kept; what plays is logged.
 	public class AudioManager : Java.Lang.Object
@@ -30,17 +28,10 @@ namespace Android.Media
 		public Mode Mode { get; set; }
 		public RingerMode RingerMode { get; set; } = RingerMode.Normal;
 		public bool SpeakerphoneOn { get; set; }
-		public bool MicrophoneMute { get; set; }
-		public bool BluetoothScoOn { get; set; }
-		public bool IsWiredHeadsetOn => false;
-		public bool IsMusicActive => false;
 		public int GetStreamVolume (Stream stream) => volumes.TryGetValue (stream, out var v) ? v : 7;
 		public int GetStreamMaxVolume (Stream stream) => 15;
 		public void SetStreamVolume (Stream stream, int index, VolumeNotificationFlags flags) => volumes [stream] = Math.Clamp (index, 0, 15);
 		public void AdjustStreamVolume (Stream stream, Adjust direction, VolumeNotificationFlags flags) => SetStreamVolume (stream, GetStreamVolume (stream) + (int) direction, flags);
-		public AudioFocusRequest RequestAudioFocus (IOnAudioFocusChangeListener l, Stream stream, AudioFocus durationHint) => AudioFocusRequest.Granted;
-		public AudioFocusRequest AbandonAudioFocus (IOnAudioFocusChangeListener l) => AudioFocusRequest.Granted;
-		public interface IOnAudioFocusChangeListener : IJavaObject { void OnAudioFocusChange (AudioFocus focusChange); }
 	}
 
 	public class AudioAttributes : Java.Lang.Object
@@ -52,7 +43,6 @@ namespace Android.Media
 			readonly AudioAttributes a = new AudioAttributes ();
 			public Builder SetUsage (AudioUsageKind usage) { a.Usage = usage; return this; }
 			public Builder SetContentType (AudioContentType type) { a.ContentType = type; return this; }
-			public Builder SetLegacyStreamType (Stream stream) => this;
 			public AudioAttributes Build () => a;
 		}
 	}
@@ -100,11 +90,6 @@ namespace Android.Media
 
 		public void SetDataSource (string path) { source = path; duration_ms = File.Exists (path) ? WavDuration (File.OpenRead (path)) : 1000; }
 		public void SetDataSource (Context context, Android.Net.Uri uri) { source = uri?.ToString (); duration_ms = 1000; }
-		public void SetAudioStreamType (Stream streamtype) { }
-		public void SetAudioAttributes (AudioAttributes attributes) { }
-		public void SetVolume (float left, float right) { }
-		public void Prepare () { }
-		public void PrepareAsync () => Prepared?.Invoke (this, EventArgs.Empty);
 
 		public void Start ()
 		{
@@ -119,10 +104,8 @@ namespace Android.Media
 		}
 
 		public void Stop () { playing?.Cancel (); playing = null; }
-		public void Pause () => Stop ();
 		public void Reset () => Stop ();
 		public void Release () => Stop ();
-		public void SeekTo (int msec) { }
 
 		static int WavDuration (System.IO.Stream s)
 		{
@@ -136,7 +119,6 @@ namespace Android.Media
 		public class ErrorEventArgs : EventArgs { public bool Handled { get; set; } }
 	}
 
-	public class SoundPool : Java.Lang.Object { }
 }
 
 namespace Android.Hardware
@@ -149,7 +131,6 @@ namespace Android.Hardware
 	{
 		internal Sensor (SensorType type) { Type = type; }
 		public SensorType Type { get; }
-		public float MaximumRange => 5;
 	}
 
 	public class SensorEvent : Java.Lang.Object
@@ -189,7 +170,6 @@ namespace Android.Hardware
 		Camera () { }
 		public static Camera Open () => new Camera ();
 		public static Camera Open (int cameraId) => new Camera ();
-		public static int NumberOfCameras => 1;
 		public Parameters GetParameters () => parameters;
 		public void SetParameters (Parameters p) { }
 		public void SetDisplayOrientation (int degrees) { }
@@ -239,20 +219,14 @@ namespace Android.Hardware
 			public IList<string> SupportedFocusModes { get; } = new List<string> { FocusModeAuto, FocusModeContinuousPicture };
 			public IList<string> SupportedFlashModes { get; } = new List<string> { FlashModeOff, FlashModeOn, FlashModeAuto };
 			public IList<Size> SupportedPreviewSizes { get; } = new List<Size> { new Size (1280, 720), new Size (640, 480) };
-			public IList<Size> SupportedPictureSizes { get; } = new List<Size> { new Size (1280, 720), new Size (640, 480) };
 			public IList<Java.Lang.Integer> SupportedPictureFormats { get; } = new List<Java.Lang.Integer> { new Java.Lang.Integer ((int) ImageFormatType.Jpeg) };
 			public IList<Area> MeteringAreas { get; set; }
-			public IList<Area> FocusAreas { get; set; }
 			public int MaxNumMeteringAreas => 1;
-			public int MaxNumFocusAreas => 1;
 			public Size PreviewSize { get; private set; } = new Size (1280, 720);
 			public Size PictureSize { get; private set; } = new Size (1280, 720);
 			public ImageFormatType PictureFormat { get; set; } = ImageFormatType.Jpeg;
-			public int JpegQuality { get; set; } = 90;
 			public int Rotation { get; private set; }
 			public void SetPreviewSize (int width, int height) => PreviewSize = new Size (width, height);
-			public void SetPictureSize (int width, int height) => PictureSize = new Size (width, height);
-			public void SetRotation (int rotation) => Rotation = rotation;
 			public void Set (string key, string value) { }
 		}
 	}
@@ -260,7 +234,6 @@ namespace Android.Hardware
 
 namespace Android.Content.PM
 {
-	public partial class PackageManagerFeatures { }
 }
 
 namespace Android.Webkit
@@ -274,47 +247,28 @@ namespace Android.Webkit
 		public string Url { get; private set; }
 		public WebViewClient Client { get; private set; }
 		public WebChromeClient ChromeClient { get; private set; }
-		public void SetWebViewClient (WebViewClient client) => Client = client;
-		public void SetWebChromeClient (WebChromeClient client) => ChromeClient = client;
 		public void LoadUrl (string url)
 		{
 			Url = url;
 			Client?.OnPageStarted (this, url, null);
 			Client?.OnPageFinished (this, url);
 		}
-		public void LoadData (string data, string mimeType, string encoding) => LoadUrl ("data:" + mimeType);
-		public void LoadDataWithBaseURL (string baseUrl, string data, string mimeType, string encoding, string historyUrl) => LoadUrl (baseUrl);
-		public bool CanGoBack () => false;
-		public void GoBack () { }
 		public void Reload () => LoadUrl (Url);
-		public void StopLoading () { }
-		public void ZoomBy (float zoomFactor) { }
-		public bool ZoomIn () => true;
-		public bool ZoomOut () => true;
-		public void SetInitialScale (int scaleInPercent) { }
-		public void EvaluateJavascript (string script, IValueCallback resultCallback) { }
 	}
 
-	public interface IValueCallback : IJavaObject { void OnReceiveValue (Java.Lang.Object value); }
 
 	public class WebSettings : Java.Lang.Object
 	{
-		public bool JavaScriptEnabled { get; set; }
-		public bool DomStorageEnabled { get; set; }
 		public bool LoadWithOverviewMode { get; set; }
 		public bool UseWideViewPort { get; set; }
 		public bool BuiltInZoomControls { get; set; }
-		public bool DisplayZoomControls { get; set; }
 		public int TextZoom { get; set; } = 100;
-		public bool AllowFileAccess { get; set; }
-		public void SetSupportZoom (bool support) { }
 	}
 
 	public class WebViewClient : Java.Lang.Object
 	{
 		public virtual void OnPageStarted (WebView view, string url, Bitmap favicon) { }
 		public virtual void OnPageFinished (WebView view, string url) { }
-		public virtual bool ShouldOverrideUrlLoading (WebView view, string url) => false;
 	}
 
 	public class WebChromeClient : Java.Lang.Object { }

@@ -23,17 +23,11 @@ namespace Android.Runtime
 		public string Signature { get; set; }
 		public string Connector { get; set; }
 		public bool DoNotGenerateAcw { get; set; }
-		public int ApiSince { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Parameter | AttributeTargets.ReturnValue | AttributeTargets.Property | AttributeTargets.Field)]
 	public sealed class GeneratedEnumAttribute : Attribute { }
 
-	[AttributeUsage (AttributeTargets.Class)]
-	public sealed class PreserveAttribute : Attribute
-	{
-		public bool AllMembers { get; set; }
-	}
 
 	public struct JValue
 	{
@@ -136,7 +130,6 @@ namespace Android.Runtime
 		public static bool CallBooleanMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => false;
 		public static bool CallNonvirtualBooleanMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, params JValue [] args) => false;
 		public static int CallIntMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => 0;
-		public static int CallNonvirtualIntMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, params JValue [] args) => 0;
 		public static float CallFloatMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => 0;
 		public static float CallNonvirtualFloatMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, params JValue [] args) => 0;
 		public static IntPtr CallObjectMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => IntPtr.Zero;
@@ -331,18 +324,12 @@ namespace Java.Lang
 		string ToString ();
 	}
 
-	public interface IRunnable : IJavaObject
-	{
-		void Run ();
-	}
 
 	public interface IComparable : IJavaObject
 	{
 		int CompareTo (Object o);
 	}
 
-	public interface ICloneable : IJavaObject { }
-	public interface IIterable : IJavaObject { }
 
 	public sealed class String : Object, ICharSequence
 	{
@@ -375,7 +362,6 @@ namespace Java.Lang
 		public float Value { get; }
 		public static Float ValueOf (float f) => new Float (f);
 		public int IntValue () => (int) Value;
-		public float FloatValue () => Value;
 		public override string ToString () => Value.ToString (System.Globalization.CultureInfo.InvariantCulture);
 	}
 
@@ -383,7 +369,6 @@ namespace Java.Lang
 	{
 		public Boolean (bool value) { Value = value; }
 		public bool Value { get; }
-		public bool BooleanValue () => Value;
 		public override string ToString () => Value ? "true" : "false";
 	}
 
@@ -392,8 +377,6 @@ namespace Java.Lang
 		internal Class (Type type) { Type = type; }
 		public Type Type { get; }
 		public string Name => Type.FullName;
-		public string SimpleName => Type.Name;
-		public static Class FromType (Type type) => new Class (type);
 		public override bool Equals (object obj) => obj is Class c && c.Type == Type;
 		public override int GetHashCode () => Type.GetHashCode ();
 	}
@@ -427,9 +410,7 @@ namespace Java.Lang
 		public Throwable (string message) : base (message) { }
 		public Throwable (string message, System.Exception inner) : base (message, inner) { }
 		public IntPtr Handle => IntPtr.Zero;
-		public virtual string LocalizedMessage => Message;
 		public void Dispose () { }
-		public static Throwable FromException (System.Exception e) => e as Throwable ?? new Throwable (e.Message, e);
 	}
 
 	public class Exception : Throwable
@@ -458,7 +439,6 @@ namespace Java.Lang
 
 	public static class JavaSystem
 	{
-		public static long CurrentTimeMillis () => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds ();
 		public static void Gc () => GC.Collect ();
 		// Loads lib<name>.so from the device's libraries, as System.loadLibrary does.
 		public static void LoadLibrary (string libname)
@@ -481,10 +461,8 @@ namespace Java.Lang
 	public sealed class Runtime : Object
 	{
 		static readonly Runtime runtime = new Runtime ();
-		public static Runtime GetRuntime () => runtime;
 		public long MaxMemory () => GC.GetGCMemoryInfo ().TotalAvailableMemoryBytes;
 		public long TotalMemory () => GC.GetTotalMemory (false);
-		public long FreeMemory () => Math.Max (0, MaxMemory () - TotalMemory ());
 		public void Gc () => GC.Collect ();
 	}
 }
@@ -494,7 +472,6 @@ namespace Java.IO
 	using Android.Runtime;
 
 	public interface ISerializable : IJavaObject { }
-	public interface ICloseable : IJavaObject { void Close (); }
 
 	public class IOException : Java.Lang.Exception
 	{
