@@ -242,7 +242,7 @@ namespace DeviceStandIn
 				return;
 			}
 			var all = Visible(page).ToList();
-			var target = all.FirstOrDefault(e => e is Button b && (Same(b.Text, text) || Words(Image(b)).Contains(text.Trim().ToLowerInvariant())))
+			var target = all.FirstOrDefault(e => e is Button b && (Same(b.Text, text) || Same(Image(b), text) || Words(Image(b)).Contains(text.Trim().ToLowerInvariant())))
 				?? all.FirstOrDefault(e => e is Label l && Same(TextOf(l), text) && Tappable(l) != null);
 			if (target is Button button)
 			{
