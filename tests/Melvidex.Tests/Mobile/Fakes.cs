@@ -27,9 +27,7 @@ namespace Melvidex.Tests.Mobile
 
         protected override object Invoke(MethodInfo method, object[] args)
         {
-            if (_answers.TryGetValue(method.Name, out var answer))
-                return Wrap(method.ReturnType, answer(args));
-            return Wrap(method.ReturnType, Default(method.ReturnType));
+            return Wrap(method.ReturnType, _answers.TryGetValue(method.Name, out var answer) ? answer(args) : Default(method.ReturnType));
         }
 
         static object Wrap(Type type, object value)
@@ -44,8 +42,6 @@ namespace Melvidex.Tests.Mobile
         static object Default(Type type)
         {
             if (type == typeof(void))
-                return null;
-            if (type == typeof(string))
                 return null;
             return type.IsValueType ? Activator.CreateInstance(type) : null;
         }
