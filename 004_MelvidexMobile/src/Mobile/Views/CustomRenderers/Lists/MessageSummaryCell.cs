@@ -15,13 +15,13 @@ namespace Melvidex.Mobile.Views.CustomRenderers
             BindableProperty.Create(nameof(ConversationIdString), typeof(string), typeof(MessageSummaryCell), null);
 
         public static readonly BindableProperty UnreadProperty =
-            BindableProperty.Create(nameof(Unread), typeof(bool), typeof(MessageSummaryCell), false, propertyChanged: (b, o, n) => ((MessageSummaryCell)b).UpdateState());
+            BindableProperty.Create(nameof(Unread), typeof(bool), typeof(MessageSummaryCell), false, propertyChanged: OnStateChanged);
 
         public static readonly BindableProperty IsEditModeProperty =
-            BindableProperty.Create(nameof(IsEditMode), typeof(bool), typeof(MessageSummaryCell), false, propertyChanged: (b, o, n) => ((MessageSummaryCell)b).UpdateState());
+            BindableProperty.Create(nameof(IsEditMode), typeof(bool), typeof(MessageSummaryCell), false, propertyChanged: OnStateChanged);
 
         public static readonly BindableProperty IsSelectedForEditProperty =
-            BindableProperty.Create(nameof(IsSelectedForEdit), typeof(bool), typeof(MessageSummaryCell), false, propertyChanged: (b, o, n) => ((MessageSummaryCell)b).UpdateState());
+            BindableProperty.Create(nameof(IsSelectedForEdit), typeof(bool), typeof(MessageSummaryCell), false, propertyChanged: OnStateChanged);
 
         public event EventHandler<ItemDeletedEventArgs> ItemDeleted;
 
@@ -70,6 +70,11 @@ namespace Melvidex.Mobile.Views.CustomRenderers
             var deleteAction = new MenuItem { Text = "Delete", IsDestructive = true };
             deleteAction.Clicked += (sender, e) => ItemDeleted?.Invoke(this, new ItemDeletedEventArgs(Guid.Parse(ConversationIdString)));
             ContextActions.Add(deleteAction);
+        }
+
+        private static void OnStateChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ((MessageSummaryCell)bindable).UpdateState();
         }
 
         private void UpdateState()
