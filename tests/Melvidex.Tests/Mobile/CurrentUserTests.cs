@@ -6,17 +6,13 @@ using Melvidex.Mobile.Models.Enum;
 using Melvidex.Mobile.Models.Security;
 using Melvidex.Mobile.Models.User;
 using Melvidex.Mobile.Services;
-using SQLite;
 using Xunit;
 
 namespace Melvidex.Tests.Mobile
 {
     public class CurrentUserTests
     {
-        static readonly SQLiteConnection Connection = new SQLiteConnection(":memory:");
-        readonly ISQLite _sqlite = Fake<ISQLite>.Create()
-            .On("get_Connection", args => Connection)
-            .On("get_ConnectionLock", args => Connection).Object;
+        readonly StorageService _storage = TestStorage.New();
         readonly Dictionary<string, string> _secureValues = new Dictionary<string, string>();
 
         CurrentUser NewCurrentUser()
@@ -25,7 +21,7 @@ namespace Melvidex.Tests.Mobile
                 .On("StoreKey", a => { _secureValues[a[0] + "/" + a[1]] = (string)a[2]; return true; })
                 .On("GetValue", a => _secureValues.TryGetValue(a[0] + "/" + a[1], out var v) ? v : null).Object;
             var secureData = new SecureDataProvider(secureStorage);
-            return new CurrentUser(secureData, secureData, new StorageService(_sqlite),
+            return new CurrentUser(secureData, secureData, _storage,
                 Fake<IAuthenticationApiHttpClient>.Create().Object, Fake<IMessagingApiHttpClient>.Create().Object,
                 Fake<IMassNotificationApiHttpClient>.Create().Object, Fake<IHandoffApiHttpClient>.Create().Object,
                 Fake<ILogService>.Create().Object, Fake<IEventPublisher>.Create().Object, new DeviceInfoProvider(), Fake<IUrlService>.Create().Object);
