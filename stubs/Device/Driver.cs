@@ -242,7 +242,7 @@ namespace DeviceStandIn
 				return;
 			}
 			var all = Visible(page).ToList();
-			var target = all.FirstOrDefault(e => e is Button b && (Same(b.Text, text) || Same(Image(b), text) || Words(Image(b)).Contains(text.Trim().ToLowerInvariant())))
+			var target = all.FirstOrDefault(e => e is Button b && (Same(b.Text, text) || Image(b) is string img && (Same(img, text) || Words(img).Contains(text.Trim().ToLowerInvariant()))))
 				?? all.FirstOrDefault(e => e is Label l && Same(TextOf(l), text) && Tappable(l) != null);
 			if (target is Button button)
 			{
@@ -271,7 +271,7 @@ namespace DeviceStandIn
 			throw new InvalidOperationException($"no '{text}' on screen");
 		});
 
-		static string[] Words(string name) => name?.ToLowerInvariant().Split('_', '-', ' ') ?? new string[0];
+		static string[] Words(string name) => name.ToLowerInvariant().Split('_', '-', ' ');
 
 		static View Tappable(Element e)
 		{
