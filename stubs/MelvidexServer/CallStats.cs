@@ -2,6 +2,7 @@
 // the JWT authentication (an ES256 token checked against the public key of the seed's callStats.keys), then user join
 // (answering a ucID), alive, left, fabric, ssrcmap and stats events, recorded per conference.
 using System;
+using System.Buffers.Text;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -21,14 +22,6 @@ namespace MelvidexServer
 		static readonly object Gate = new object();
 		/// <summary>Events received, per "appId/confId/ucID".</summary>
 		public static readonly Dictionary<string, List<JObject>> Conferences = new Dictionary<string, List<JObject>>();
-
-		static string B64(byte[] bytes) => Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
-
-		static byte[] UnB64(string s)
-		{
-			s = s.Replace('-', '+').Replace('_', '/');
-			return Convert.FromBase64String(s.PadRight(s.Length + (4 - s.Length % 4) % 4, '='));
-		}
 
 		public static void Map(WebApplication app)
 		{
@@ -94,8 +87,8 @@ namespace MelvidexServer
 			JObject header, claims;
 			try
 			{
-				header = JObject.Parse(Encoding.UTF8.GetString(UnB64(parts[0])));
-				claims = JObject.Parse(Encoding.UTF8.GetString(UnB64(parts[1])));
+				header = JObject.Parse(Encoding.UTF8.GetString(Base64Url.DecodeFromChars(parts[0])));
+				claims = JObject.Parse(Encoding.UTF8.GetString(Base64Url.DecodeFromChars(parts[1])));
 			}
 			catch (Exception)
 			{
@@ -113,15 +106,15 @@ namespace MelvidexServer
 			using (var key = ECDsa.Create())
 			{
 				key.ImportFromPem(pem);
-				if (!key.VerifyData(Encoding.ASCII.GetBytes(parts[0] + "." + parts[1]), UnB64(parts[2]), HashAlgorithmName.SHA256, DSASignatureFormat.IeeeP1363FixedFieldConcatenation))
+				if (!key.VerifyData(Encoding.ASCII.GetBytes(parts[0] + "." + parts[1]), Base64Url.DecodeFromChars(parts[2]), HashAlgorithmName.SHA256, DSASignatureFormat.IeeeP1363FixedFieldConcatenation))
 				{
 					return Results.Json(new { error = "invalid_grant", error_description = "Bad signature" }, statusCode: 400);
 				}
 			}
 			const int lifetime = 3600;
 			var access = new JObject { ["userID"] = claims["userID"], ["appID"] = claims["appID"], ["exp"] = now + lifetime, ["iat"] = now };
-			var signed = B64(Encoding.UTF8.GetBytes("{\"alg\":\"HS256\",\"typ\":\"JWT\"}")) + "." + B64(Encoding.UTF8.GetBytes(access.ToString(Formatting.None)));
-			signed += "." + B64(HMACSHA256.HashData(Secret, Encoding.ASCII.GetBytes(signed)));
+			var signed = Base64Url.EncodeToString(Encoding.UTF8.GetBytes("{\"alg\":\"HS256\",\"typ\":\"JWT\"}")) + "." + Base64Url.EncodeToString(Encoding.UTF8.GetBytes(access.ToString(Formatting.None)));
+			signed += "." + Base64Url.EncodeToString(HMACSHA256.HashData(Secret, Encoding.ASCII.GetBytes(signed)));
 			return Results.Json(new { access_token = signed, token_type = "Bearer", expires_in = lifetime });
 		}
 
@@ -133,11 +126,11 @@ namespace MelvidexServer
 				return null;
 			}
 			var parts = header.Substring(7).Trim().Split('.');
-			if (parts.Length != 3 || B64(HMACSHA256.HashData(Secret, Encoding.ASCII.GetBytes(parts[0] + "." + parts[1]))) != parts[2])
+			if (parts.Length != 3 || Base64Url.EncodeToString(HMACSHA256.HashData(Secret, Encoding.ASCII.GetBytes(parts[0] + "." + parts[1]))) != parts[2])
 			{
 				return null;
 			}
-			var claims = JObject.Parse(Encoding.UTF8.GetString(UnB64(parts[1])));
+			var claims = JObject.Parse(Encoding.UTF8.GetString(Base64Url.DecodeFromChars(parts[1])));
 			return (long)claims["exp"] > DateTimeOffset.UtcNow.ToUnixTimeSeconds() ? claims : null;
 		}
 	}

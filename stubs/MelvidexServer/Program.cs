@@ -103,7 +103,7 @@ namespace MelvidexServer
 
 		public static string Prefix(HttpRequest request, string service) => $"{request.Scheme}://{request.Host}/{service}/";
 
-		static string NewToken() => Convert.ToBase64String(RandomNumberGenerator.GetBytes(32)).Replace('+', '-').Replace('/', '_').TrimEnd('=');
+		static string NewToken() => System.Buffers.Text.Base64Url.EncodeToString(RandomNumberGenerator.GetBytes(32));
 
 		/// <summary>POST api/login: the form body (sent as text/plain) with grant_type password or refresh_token.</summary>
 		public static async System.Threading.Tasks.Task<IResult> Login(HttpRequest request)
