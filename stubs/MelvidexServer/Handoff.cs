@@ -1,6 +1,7 @@
 // Stand-in for the Melvidex handoff server (/handoff/api/handoff/...): the patient's current encounter, its clinical summary
 // categories from the seed, and the circle and chart images of a factor, drawn as PNG from the factor's values.
 using System;
+using System.Buffers.Binary;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -102,7 +103,7 @@ namespace MelvidexServer
 			var png = new MemoryStream();
 			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
 			var header = new byte[13];
-			BigEndian(header, 0, width); BigEndian(header, 4, height);
+			BinaryPrimitives.WriteInt32BigEndian(header, width); BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
 			header[8] = 8; header[9] = 2;
 			Chunk(png, "IHDR", header);
 			Chunk(png, "IDAT", packed.ToArray());
@@ -110,20 +111,15 @@ namespace MelvidexServer
 			return png.ToArray();
 		}
 
-		static void BigEndian(byte[] b, int at, int v)
-		{
-			b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v;
-		}
-
 		static void Chunk(Stream s, string type, byte[] data)
 		{
 			var head = new byte[8];
-			BigEndian(head, 0, data.Length);
+			BinaryPrimitives.WriteInt32BigEndian(head, data.Length);
 			System.Text.Encoding.ASCII.GetBytes(type, 0, 4, head, 4);
 			s.Write(head);
 			s.Write(data);
 			var crc = new byte[4];
-			BigEndian(crc, 0, (int)Crc32(head.Skip(4).Concat(data)));
+			BinaryPrimitives.WriteUInt32BigEndian(crc, Crc32(head.Skip(4).Concat(data)));
 			s.Write(crc);
 		}
 
