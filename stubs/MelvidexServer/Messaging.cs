@@ -44,6 +44,9 @@ namespace MelvidexServer
 			}
 		}
 
+		/// <summary>The MessagePriorityDto a priority string names; FYI when it names none.</summary>
+		static MessagePriorityDto PriorityOf(string text) => Enum.TryParse<MessagePriorityDto>(text, true, out var priority) ? priority : MessagePriorityDto.FYI;
+
 		static IResult Missing() => Results.NotFound();
 
 		public static void Map(WebApplication app)
@@ -459,7 +462,7 @@ namespace MelvidexServer
 					return Json.Ok(p.Issues.Select(i => new PatientIssueItemReadModelDto
 					{
 						PatientId = p.Id, IssueId = i.Id, Name = i.Name, RoutingTemplateId = i.RoutingTemplateId, DefaultMessage = i.DefaultMessage,
-						DefaultPriority = Enum.TryParse<MessagePriorityDto>(i.DefaultPriority, true, out var pr) ? pr : MessagePriorityDto.FYI,
+						DefaultPriority = PriorityOf(i.DefaultPriority),
 						Teams = S.Teams.Where(t => t.Id == i.TeamId).Select(t => TeamListItem(t)).ToList(),
 						ConversationCount = S.Conversations.Count(c => c.PatientId == p.Id)
 					}).ToList());
@@ -524,7 +527,7 @@ namespace MelvidexServer
 						return new PatientOutstandingMessageDto
 						{
 							ConversationId = c.Id, Subject = c.Subject, OriginatorUserId = creator.Id, OriginatorName = creator.Name, IsOriginatorInDND = creator.Settings.DND,
-							Priority = Enum.TryParse<MessagePriorityDto>(first?.Priority, true, out var pr) ? pr : MessagePriorityDto.FYI,
+							Priority = PriorityOf(first?.Priority),
 							Status = S.Messages(c).Any(i => i.SenderId != c.CreatorId) ? "Responded" : "Outstanding",
 							RecipientText = string.Join(", ", c.Participants.Where(p => p != c.CreatorId).Select(p => S.User(p).Name)),
 							AllRecipients = c.Participants.Where(p => p != c.CreatorId).Select(p => new OutstandingMessageParticipantDto { UserId = p, Name = S.User(p).Name }).ToList(),
@@ -842,7 +845,7 @@ namespace MelvidexServer
 					ReceiveCount = last?.ReceivedBy.Count ?? 0, ReceivedBy = last == null ? new List<UserMessageReceivedDto>() : last.ReceivedBy.Select(r => S.Received(r.Key, r.Value)).ToList(),
 					LastMessageSeen = messages.LastOrDefault(m => m.ReceivedBy.Count > 0)?.Id,
 					Messages = (lastOnly ? messages.Skip(Math.Max(0, messages.Count - 1)) : c.Items.OrderByDescending(i => i.Timestamp).Take(20)).Select(i => S.ItemDto(c, i)).ToList(),
-					FirstContactMessagePriority = Enum.TryParse<MessagePriorityDto>(messages.FirstOrDefault()?.Priority, true, out var pr) ? pr : MessagePriorityDto.FYI
+					FirstContactMessagePriority = PriorityOf(messages.FirstOrDefault()?.Priority)
 				};
 				if (!lastOnly) MarkRead(c, me.Id);
 				return Json.Ok(dto);
@@ -932,7 +935,7 @@ namespace MelvidexServer
 			await file.CopyToAsync(bytes);
 			string priority = context.Request.Query["priority"];
 			var direct = S.Conversation(id)?.Kind == "Direct";
-			return Post(context, id, null, PriorityText(Enum.TryParse<MessagePriorityDto>(priority, true, out var p) ? p : MessagePriorityDto.FYI, direct), null, bytes.ToArray());
+			return Post(context, id, null, PriorityText(PriorityOf(priority), direct), null, bytes.ToArray());
 		}
 
 		/// <summary>Alert receipts: the body's field names are not known, so any Guid in it that names an alert of the user counts.</summary>
