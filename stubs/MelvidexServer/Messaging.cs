@@ -844,7 +844,7 @@ namespace MelvidexServer
 					Participants = c.Participants.Select(p => S.Participant(c, p)).ToList(),
 					ReceiveCount = last?.ReceivedBy.Count ?? 0, ReceivedBy = last == null ? new List<UserMessageReceivedDto>() : last.ReceivedBy.Select(r => S.Received(r.Key, r.Value)).ToList(),
 					LastMessageSeen = messages.LastOrDefault(m => m.ReceivedBy.Count > 0)?.Id,
-					Messages = (lastOnly ? messages.Skip(Math.Max(0, messages.Count - 1)) : c.Items.OrderByDescending(i => i.Timestamp).Take(20)).Select(i => S.ItemDto(c, i)).ToList(),
+					Messages = (lastOnly ? messages.TakeLast(1) : c.Items.OrderByDescending(i => i.Timestamp).Take(20)).Select(i => S.ItemDto(c, i)).ToList(),
 					FirstContactMessagePriority = PriorityOf(messages.FirstOrDefault()?.Priority)
 				};
 				if (!lastOnly) MarkRead(c, me.Id);
