@@ -57,7 +57,7 @@ namespace MelvidexServer
 			});
 			app.Use(async (context, next) =>
 			{
-				if (Auth.NeedsBearer(context.Request.Path) && Auth.Authenticate(context) == null)
+				if (Auth.NeedsBearer(context.Request.Path) && Auth.Me(context) == null)
 				{
 					context.Response.StatusCode = 401;
 					await context.Response.WriteAsync("{\"message\":\"Authorization has been denied for this request.\"}");
@@ -160,7 +160,7 @@ namespace MelvidexServer
 		}
 
 		/// <summary>The user whose access token the request carries (Authorization: Bearer, or bearer_token= in the query), or null.</summary>
-		public static User Authenticate(HttpContext context)
+		public static User Me(HttpContext context)
 		{
 			if (context.Items.TryGetValue("user", out var known))
 			{
@@ -201,7 +201,5 @@ namespace MelvidexServer
 			return !(p.StartsWith("/messaging/signalr/") || p == "/messaging/api/logo" || p == "/messaging/api/wizard/tos" || p == "/messaging/api/status"
 				|| (p.StartsWith("/messaging/api/user/") && p.EndsWith("/avatar")) || p.EndsWith("/circle") || p.EndsWith("/chart"));
 		}
-
-		public static User Me(HttpContext context) => Authenticate(context);
 	}
 }
