@@ -575,14 +575,12 @@ namespace Android.App
 						Context.KeyguardService => new KeyguardManager (),
 						Context.NotificationService => new NotificationManager (),
 						Context.InputMethodService => new Android.Views.InputMethods.InputMethodManager (),
-						Context.WindowService => new WindowManagerImpl (),
 						Context.ConnectivityService => new Android.Net.ConnectivityManager (),
 						Context.VibratorService => new Vibrator (),
-						Context.PowerService => new PowerManager (),
 						_ => null,
 					};
 					if (s == null)
-						return name == Context.LayoutInflaterService ? new LayoutInflater (context) : null;
+						return null;
 					system_services [name] = s;
 				}
 				return s;

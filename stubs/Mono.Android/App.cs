@@ -22,11 +22,8 @@ namespace Android.Content
 		public const string KeyguardService = "keyguard";
 		public const string NotificationService = "notification";
 		public const string InputMethodService = "input_method";
-		public const string WindowService = "window";
 		public const string ConnectivityService = "connectivity";
 		public const string VibratorService = "vibrator";
-		public const string PowerService = "power";
-		public const string LayoutInflaterService = "layout_inflater";
 
 		protected Context () { }
 		protected Context (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
@@ -63,11 +60,8 @@ namespace Android.Content
 
 	public class ContextWrapper : Context
 	{
-		Context base_context;
 		public ContextWrapper () { }
-		public ContextWrapper (Context @base) { base_context = @base; }
 		protected ContextWrapper (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
-		protected virtual void AttachBaseContext (Context @base) { base_context = @base; }
 	}
 
 
@@ -298,14 +292,8 @@ namespace Android.OS
 	public class Handler : Java.Lang.Object
 	{
 		public Handler () { }
-		public Handler (Looper looper) { }
 		public bool Post (Action action) => DeviceHost.Post (action);
 		public bool PostDelayed (Action action, long delayMillis) => DeviceHost.PostDelayed (action, delayMillis);
-	}
-
-	public sealed class Looper : Java.Lang.Object
-	{
-		static readonly Looper main = new Looper ();
 	}
 
 	public class Vibrator : Java.Lang.Object
@@ -313,10 +301,6 @@ namespace Android.OS
 		public void Vibrate (long milliseconds) => Android.Util.Log.Debug ("Vibrator", $"vibrate {milliseconds} ms");
 		public void Vibrate (long [] pattern, int repeat) => Android.Util.Log.Debug ("Vibrator", $"vibrate {string.Join (",", pattern)}");
 		public void Cancel () { }
-	}
-
-	public class PowerManager : Java.Lang.Object
-	{
 	}
 
 	public static class Environment

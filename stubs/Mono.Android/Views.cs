@@ -639,24 +639,6 @@ namespace Android.Views
 		public WindowManagerFlags Flags { get; set; }
 	}
 
-	public interface IWindowManager : IViewManager
-	{
-		Display DefaultDisplay { get; }
-	}
-
-	public class Display : Java.Lang.Object
-	{
-		public SurfaceOrientation Rotation => SurfaceOrientation.Rotation0;
-		public void GetSize (Point size) { var m = Android.Content.Res.Resources.System.DisplayMetrics; size.X = m.WidthPixels; size.Y = m.HeightPixels; }
-	}
-
-	public enum SurfaceOrientation { Rotation0 = 0, Rotation90 = 1, Rotation180 = 2, Rotation270 = 3 }
-
-	sealed class WindowManagerImpl : Java.Lang.Object, IWindowManager
-	{
-		public Display DefaultDisplay { get; } = new Display ();
-	}
-
 	// Inflates the app's layouts from their XML (Resources/layout/*.xml, shipped in the app's assembly).
 	public class LayoutInflater : Java.Lang.Object
 	{
