@@ -108,7 +108,7 @@ namespace Firebase.Messaging
 				var ctx = Android.App.Application.Context;
 				ctx.StartService (new Intent (ctx, type));
 				DeviceHost.RunOnMainThread (() => {
-					var s = DeviceHost.Services.FirstOrDefault (x => x.GetType () == type) as T;
+					var s = DeviceHost.GetService (type) as T;
 					if (s != null) deliver (s);
 				});
 			}

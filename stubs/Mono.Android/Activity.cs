@@ -355,7 +355,7 @@ namespace Android.App
 		public static IReadOnlyList<Activity> Activities { get { lock (stack) return stack.ToList (); } }
 		public static Activity CurrentActivity { get { lock (stack) return stack.LastOrDefault (a => a.State != ActivityState.Destroyed); } }
 		public static IReadOnlyList<Dialog> Dialogs { get { lock (dialogs) return dialogs.ToList (); } }
-		public static T GetService<T> () where T : Service { lock (services) return services.TryGetValue (typeof (T), out var s) ? (T) s : null; }
+		public static Service GetService (Type type) { lock (services) return services.TryGetValue (type, out var s) ? s : null; }
 
 		static PackageManager NewPackageManager () => new PackageManager (new PackageInfo { PackageName = PackageName, VersionName = VersionName, VersionCode = VersionCode }, new [] { PackageManager.FeatureCamera, PackageManager.FeatureCameraFlash, PackageManager.FeatureCameraAutofocus });
 
