@@ -508,12 +508,10 @@ namespace Android.App
 					if (a.State == ActivityState.Paused) a.PerformStop ();
 					Destroy (a);
 				}
-				foreach (var s in ServicesSnapshot ())
+				foreach (var s in Services)
 					StopService (new Intent (Application.Context, s.GetType ()));
 			});
 		}
-
-		static List<Service> ServicesSnapshot () { lock (services) return services.Values.ToList (); }
 
 		internal static ComponentName StartService (Context from, Intent intent)
 		{
