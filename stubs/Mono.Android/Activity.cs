@@ -591,7 +591,7 @@ namespace Android.App
 
 		internal static void RequestPermissions (Activity activity, string [] permissions, int requestCode)
 		{
-			var results = permissions.Select (p => GrantPermissions ? Permission.Granted : Permission.Denied).ToArray ();
+			var results = permissions.Select (CheckPermission).ToArray ();
 			Post (() => activity.OnRequestPermissionsResult (requestCode, permissions, results));
 		}
 
