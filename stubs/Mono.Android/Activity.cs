@@ -244,8 +244,7 @@ namespace Android.App
 		readonly ConcurrentDictionary<int, Notification> active = new ConcurrentDictionary<int, Notification> ();
 		// What the status bar shows now (the device host reads it; a tap is ContentIntent.Send ()).
 		public IReadOnlyDictionary<int, Notification> Active => active;
-		readonly ConcurrentDictionary<string, NotificationChannel> channels = new ConcurrentDictionary<string, NotificationChannel> ();
-		public void CreateNotificationChannel (NotificationChannel channel) => channels [channel.Id] = channel;
+		public void CreateNotificationChannel (NotificationChannel channel) { }
 		public void Notify (int id, Notification notification)
 		{
 			active [id] = notification;

@@ -457,14 +457,6 @@ namespace Java.Lang
 	{
 		public static void Sleep (long millis) => System.Threading.Thread.Sleep ((int) millis);
 	}
-
-	public sealed class Runtime : Object
-	{
-		static readonly Runtime runtime = new Runtime ();
-		public long MaxMemory () => GC.GetGCMemoryInfo ().TotalAvailableMemoryBytes;
-		public long TotalMemory () => GC.GetTotalMemory (false);
-		public void Gc () => GC.Collect ();
-	}
 }
 
 namespace Java.IO

@@ -608,7 +608,6 @@ namespace Android.Views
 	public class Window : Java.Lang.Object
 	{
 		readonly Android.App.Activity activity;
-		View content;
 		internal Window (Android.App.Activity activity) { this.activity = activity; DecorView = new DecorViewGroup (activity); }
 		public View DecorView { get; }
 		public WindowManagerFlags Flags { get; private set; }
@@ -623,7 +622,6 @@ namespace Android.Views
 		{
 			var decor = (ViewGroup) DecorView;
 			decor.RemoveAllViews ();
-			content = view;
 			decor.AddView (view, new ViewGroup.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
 		}
 

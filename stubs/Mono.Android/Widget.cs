@@ -283,8 +283,7 @@ namespace Android.Widget
 		public Drawable Drawable { get; private set; }
 		public int ImageResource { get; private set; }
 		public bool AdjustViewBounds { get; set; }
-		ScaleType scale_type = ScaleType.FitCenter;
-		public void SetScaleType (ScaleType scaleType) => scale_type = scaleType;
+		public void SetScaleType (ScaleType scaleType) { }
 		public virtual void SetImageResource (int resId) { ImageResource = resId; Drawable = resId == 0 ? null : Resources.GetDrawable (resId); }
 		public virtual void SetImageDrawable (Drawable drawable) { Drawable = drawable; ImageResource = drawable?.ResourceId ?? 0; }
 		public virtual void SetImageBitmap (Bitmap bm) => SetImageDrawable (bm == null ? null : new BitmapDrawable (bm));
@@ -652,21 +651,12 @@ namespace Android.Widget
 
 	public class ListView : AbsListView
 	{
-		readonly List<View> headers = new List<View> (), footers = new List<View> ();
 		public ListView (Context context) : base (context) { }
 		public ListView (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public ListView (Context context, IAttributeSet attrs, int defStyle) : base (context, attrs) { }
 		protected ListView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 		public Drawable Divider { get; set; }
 		public int DividerHeight { get; set; }
-	}
-
-	public class Toast : Java.Lang.Object
-	{
-		readonly string text;
-		Toast (string text) { this.text = text; }
-		public void Show () => Android.App.DeviceHost.Output?.Invoke ("[toast] " + text);
-		public void SetGravity (GravityFlags gravity, int x, int y) { }
 	}
 }
 
