@@ -1,7 +1,6 @@
 // Stand-ins for Plugin.CurrentActivity (the activity in front), Plugin.Iconize (icon-font modules) and
 // ByteSmith.WindowsAzure.Messaging (the Azure notification hub client, which 005 declares but never calls).
 using System;
-using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 
@@ -28,38 +27,21 @@ namespace Plugin.CurrentActivity
 
 namespace Plugin.Iconize
 {
-	public interface IIconModule
-	{
-		string FontPath { get; }
-		bool HasIcon (string key);
-	}
+	public interface IIconModule { }
 
+	// Nothing here draws font icons (the IconImage stand-in only holds its values), so a module is taken and not kept.
 	public static class Iconize
 	{
-		static readonly List<IIconModule> modules = new List<IIconModule> ();
-		public static Type With (IIconModule module)
-		{
-			if (!modules.Exists (m => m.GetType () == module.GetType ()))
-				modules.Add (module);
-			return typeof (Iconize);
-		}
+		public static Type With (IIconModule module) => typeof (Iconize);
 	}
 }
 
 namespace Plugin.Iconize.Fonts
 {
-	public sealed class FontAwesomeModule : IIconModule
-	{
-		public string FontPath => "iconize-fontawesome.ttf";
-		public bool HasIcon (string key) => key != null && key.StartsWith ("fa-", StringComparison.Ordinal);
-	}
+	public sealed class FontAwesomeModule : IIconModule { }
 }
 
 namespace ByteSmith.WindowsAzure.Messaging
 {
-	public class NotificationHub
-	{
-		public NotificationHub (string notificationHubPath, string connectionString, Context context) { Path = notificationHubPath; }
-		public string Path { get; }
-	}
+	public class NotificationHub { }
 }
