@@ -244,8 +244,7 @@ namespace Android.App
 		readonly ConcurrentDictionary<int, Notification> active = new ConcurrentDictionary<int, Notification> ();
 		// What the status bar shows now (the device host reads it; a tap is ContentIntent.Send ()).
 		public IReadOnlyDictionary<int, Notification> Active => active;
-		readonly ConcurrentDictionary<string, NotificationChannel> channels = new ConcurrentDictionary<string, NotificationChannel> ();
-		public void CreateNotificationChannel (NotificationChannel channel) => channels [channel.Id] = channel;
+		public void CreateNotificationChannel (NotificationChannel channel) { }
 		public void Notify (int id, Notification notification)
 		{
 			active [id] = notification;
@@ -355,7 +354,7 @@ namespace Android.App
 		public static IReadOnlyList<Activity> Activities { get { lock (stack) return stack.ToList (); } }
 		public static Activity CurrentActivity { get { lock (stack) return stack.LastOrDefault (a => a.State != ActivityState.Destroyed); } }
 		public static IReadOnlyList<Dialog> Dialogs { get { lock (dialogs) return dialogs.ToList (); } }
-		public static T GetService<T> () where T : Service { lock (services) return services.TryGetValue (typeof (T), out var s) ? (T) s : null; }
+		public static Service GetService (Type type) { lock (services) return services.TryGetValue (type, out var s) ? s : null; }
 
 		static PackageManager NewPackageManager () => new PackageManager (new PackageInfo { PackageName = PackageName, VersionName = VersionName, VersionCode = VersionCode }, new [] { PackageManager.FeatureCamera, PackageManager.FeatureCameraFlash, PackageManager.FeatureCameraAutofocus });
 
@@ -508,12 +507,10 @@ namespace Android.App
 					if (a.State == ActivityState.Paused) a.PerformStop ();
 					Destroy (a);
 				}
-				foreach (var s in ServicesSnapshot ())
+				foreach (var s in Services)
 					StopService (new Intent (Application.Context, s.GetType ()));
 			});
 		}
-
-		static List<Service> ServicesSnapshot () { lock (services) return services.Values.ToList (); }
 
 		internal static ComponentName StartService (Context from, Intent intent)
 		{
@@ -575,14 +572,12 @@ namespace Android.App
 						Context.KeyguardService => new KeyguardManager (),
 						Context.NotificationService => new NotificationManager (),
 						Context.InputMethodService => new Android.Views.InputMethods.InputMethodManager (),
-						Context.WindowService => new WindowManagerImpl (),
 						Context.ConnectivityService => new Android.Net.ConnectivityManager (),
 						Context.VibratorService => new Vibrator (),
-						Context.PowerService => new PowerManager (),
 						_ => null,
 					};
 					if (s == null)
-						return name == Context.LayoutInflaterService ? new LayoutInflater (context) : null;
+						return null;
 					system_services [name] = s;
 				}
 				return s;
@@ -595,7 +590,7 @@ namespace Android.App
 
 		internal static void RequestPermissions (Activity activity, string [] permissions, int requestCode)
 		{
-			var results = permissions.Select (p => GrantPermissions ? Permission.Granted : Permission.Denied).ToArray ();
+			var results = permissions.Select (CheckPermission).ToArray ();
 			Post (() => activity.OnRequestPermissionsResult (requestCode, permissions, results));
 		}
 

@@ -608,7 +608,6 @@ namespace Android.Views
 	public class Window : Java.Lang.Object
 	{
 		readonly Android.App.Activity activity;
-		View content;
 		internal Window (Android.App.Activity activity) { this.activity = activity; DecorView = new DecorViewGroup (activity); }
 		public View DecorView { get; }
 		public WindowManagerFlags Flags { get; private set; }
@@ -623,7 +622,6 @@ namespace Android.Views
 		{
 			var decor = (ViewGroup) DecorView;
 			decor.RemoveAllViews ();
-			content = view;
 			decor.AddView (view, new ViewGroup.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
 		}
 
@@ -637,24 +635,6 @@ namespace Android.Views
 	{
 		public WindowManagerLayoutParams () : base (MatchParent, MatchParent) { }
 		public WindowManagerFlags Flags { get; set; }
-	}
-
-	public interface IWindowManager : IViewManager
-	{
-		Display DefaultDisplay { get; }
-	}
-
-	public class Display : Java.Lang.Object
-	{
-		public SurfaceOrientation Rotation => SurfaceOrientation.Rotation0;
-		public void GetSize (Point size) { var m = Android.Content.Res.Resources.System.DisplayMetrics; size.X = m.WidthPixels; size.Y = m.HeightPixels; }
-	}
-
-	public enum SurfaceOrientation { Rotation0 = 0, Rotation90 = 1, Rotation180 = 2, Rotation270 = 3 }
-
-	sealed class WindowManagerImpl : Java.Lang.Object, IWindowManager
-	{
-		public Display DefaultDisplay { get; } = new Display ();
 	}
 
 	// Inflates the app's layouts from their XML (Resources/layout/*.xml, shipped in the app's assembly).
