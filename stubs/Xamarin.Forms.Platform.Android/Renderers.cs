@@ -124,51 +124,46 @@ namespace Xamarin.Forms.Platform.Android
 		}
 	}
 
-	public class EntryRenderer : ViewRenderer<Entry, FormsEditText>
+	// Entry and Editor edit their element's Text in a FormsEditText, each side's change copied to the other.
+	public abstract class InputViewRenderer<TElement> : ViewRenderer<TElement, FormsEditText> where TElement : InputView
+	{
+		protected InputViewRenderer () { }
+		protected InputViewRenderer (Context context) : base (context) { }
+		protected override void OnElementChanged (ElementChangedEventArgs<TElement> e)
+		{
+			base.OnElementChanged (e);
+			if (e.NewElement == null) return;
+			if (Control == null) {
+				var text = new FormsEditText (Context);
+				text.TextChanged += (s, a) => { if (Element != null && (Element.Text ?? "") != text.Text) Element.Text = text.Text; };
+				SetNativeControl (text);
+			}
+			Control.Text = e.NewElement.Text;
+		}
+		protected override void OnElementPropertyChanged (object sender, PropertyChangedEventArgs e)
+		{
+			base.OnElementPropertyChanged (sender, e);
+			if (e.PropertyName == InputView.TextProperty.PropertyName && Control != null && Control.Text != Element.Text)
+				Control.Text = Element.Text;
+		}
+	}
+
+	public class EntryRenderer : InputViewRenderer<Entry>
 	{
 		public EntryRenderer () { }
 		public EntryRenderer (Context context) : base (context) { }
 		protected override void OnElementChanged (ElementChangedEventArgs<Entry> e)
 		{
 			base.OnElementChanged (e);
-			if (e.NewElement == null) return;
-			if (Control == null) {
-				var text = new FormsEditText (Context);
-				text.TextChanged += (s, a) => { if (Element != null && (Element.Text ?? "") != text.Text) Element.Text = text.Text; };
-				SetNativeControl (text);
-			}
-			Control.Text = e.NewElement.Text;
-			Control.Hint = e.NewElement.Placeholder;
-		}
-		protected override void OnElementPropertyChanged (object sender, PropertyChangedEventArgs e)
-		{
-			base.OnElementPropertyChanged (sender, e);
-			if (e.PropertyName == Entry.TextProperty.PropertyName && Control != null && Control.Text != Element.Text)
-				Control.Text = Element.Text;
+			if (e.NewElement != null)
+				Control.Hint = e.NewElement.Placeholder;
 		}
 	}
 
-	public class EditorRenderer : ViewRenderer<Editor, FormsEditText>
+	public class EditorRenderer : InputViewRenderer<Editor>
 	{
 		public EditorRenderer () { }
 		public EditorRenderer (Context context) : base (context) { }
-		protected override void OnElementChanged (ElementChangedEventArgs<Editor> e)
-		{
-			base.OnElementChanged (e);
-			if (e.NewElement == null) return;
-			if (Control == null) {
-				var text = new FormsEditText (Context);
-				text.TextChanged += (s, a) => { if (Element != null && (Element.Text ?? "") != text.Text) Element.Text = text.Text; };
-				SetNativeControl (text);
-			}
-			Control.Text = e.NewElement.Text;
-		}
-		protected override void OnElementPropertyChanged (object sender, PropertyChangedEventArgs e)
-		{
-			base.OnElementPropertyChanged (sender, e);
-			if (e.PropertyName == Editor.TextProperty.PropertyName && Control != null && Control.Text != Element.Text)
-				Control.Text = Element.Text;
-		}
 	}
 
 	public class ListViewRenderer : ViewRenderer<ListView, AListView>
