@@ -2,7 +2,6 @@
 // A small working replacement: controls hold their values and raise their events; they draw nothing.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
@@ -110,16 +109,8 @@ namespace Xamarin.Forms
 	{
 		public FormattedString()
 		{
-			var spans = new ObservableCollection<Span>();
-			spans.CollectionChanged += (s, e) => {
-				if (e.OldItems != null)
-					foreach (Span span in e.OldItems)
-						RemoveOwned(span);
-				if (e.NewItems != null)
-					foreach (Span span in e.NewItems)
-						AddOwned(span);
-				OnPropertyChanged(nameof(Spans));
-			};
+			var spans = OwnedCollection<Span>();
+			spans.CollectionChanged += (s, e) => OnPropertyChanged(nameof(Spans));
 			Spans = spans;
 		}
 

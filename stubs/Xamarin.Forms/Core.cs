@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
@@ -304,6 +305,21 @@ namespace Xamarin.Forms
 			if (child == null || !OwnedChildren.Remove(child))
 				return;
 			OnChildRemoved(child);
+		}
+
+		// A list whose elements this element owns as they are added and removed.
+		internal ObservableCollection<T> OwnedCollection<T>()
+		{
+			var items = new ObservableCollection<T>();
+			items.CollectionChanged += (s, e) => {
+				if (e.OldItems != null)
+					foreach (var child in e.OldItems.OfType<Element>())
+						RemoveOwned(child);
+				if (e.NewItems != null)
+					foreach (var child in e.NewItems.OfType<Element>())
+						AddOwned(child);
+			};
+			return items;
 		}
 
 		protected override void OnBindingContextChanged()

@@ -140,16 +140,7 @@ namespace Xamarin.Forms
 
 		public View()
 		{
-			var gestures = new ObservableCollection<IGestureRecognizer>();
-			gestures.CollectionChanged += (s, e) => {
-				if (e.OldItems != null)
-					foreach (var g in e.OldItems.OfType<Element>())
-						RemoveOwned(g);
-				if (e.NewItems != null)
-					foreach (var g in e.NewItems.OfType<Element>())
-						AddOwned(g);
-			};
-			GestureRecognizers = gestures;
+			GestureRecognizers = OwnedCollection<IGestureRecognizer>();
 		}
 	}
 

@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
@@ -55,16 +54,7 @@ namespace Xamarin.Forms
 
 		protected Cell()
 		{
-			var actions = new ObservableCollection<MenuItem>();
-			actions.CollectionChanged += (s, e) => {
-				if (e.OldItems != null)
-					foreach (MenuItem m in e.OldItems)
-						RemoveOwned(m);
-				if (e.NewItems != null)
-					foreach (MenuItem m in e.NewItems)
-						AddOwned(m);
-			};
-			ContextActions = actions;
+			ContextActions = OwnedCollection<MenuItem>();
 		}
 
 		public IList<MenuItem> ContextActions { get; }

@@ -2,7 +2,6 @@
 // A small working replacement: the stacks are real; pages appear and disappear as they are shown and hidden; nothing is drawn.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -43,16 +42,7 @@ namespace Xamarin.Forms
 
 		public Page()
 		{
-			var items = new ObservableCollection<ToolbarItem>();
-			items.CollectionChanged += (s, e) => {
-				if (e.OldItems != null)
-					foreach (ToolbarItem t in e.OldItems)
-						RemoveOwned(t);
-				if (e.NewItems != null)
-					foreach (ToolbarItem t in e.NewItems)
-						AddOwned(t);
-			};
-			ToolbarItems = items;
+			ToolbarItems = OwnedCollection<ToolbarItem>();
 		}
 
 		public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
