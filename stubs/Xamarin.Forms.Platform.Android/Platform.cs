@@ -168,8 +168,6 @@ namespace Xamarin.Forms.Platform.Android
 			Platform.SetApplication (application);
 		}
 
-		protected override void OnCreate (Bundle savedInstanceState) => base.OnCreate (savedInstanceState);
-
 		protected override void OnStart ()
 		{
 			base.OnStart ();
@@ -185,8 +183,6 @@ namespace Xamarin.Forms.Platform.Android
 			base.OnRestart ();
 			application?.SendResume ();
 		}
-
-		protected override void OnResume () => base.OnResume ();
 
 		protected override void OnStop ()
 		{
