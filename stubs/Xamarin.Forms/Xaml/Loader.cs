@@ -608,8 +608,6 @@ namespace Xamarin.Forms.Xaml
 				.FirstOrDefault(m => m.Name == "op_Implicit" && m.ReturnType == type && m.GetParameters()[0].ParameterType == typeof(string));
 			if (op != null)
 				return op.Invoke(null, new object[] { value });
-			if (type == typeof(ImageSource))
-				return (ImageSource)value;
 			throw new FormatException($"Cannot convert \"{value}\" into {type.FullName}");
 		}
 
