@@ -54,7 +54,7 @@ namespace Xamarin.Forms.Build
 				sb.Append("namespace ").Append(ns).AppendLine(" {");
 			sb.Append("partial class ").Append(name);
 			if (existing == null || existing.BaseType == null || existing.BaseType.SpecialType == SpecialType.System_Object)
-				sb.Append(" : ").Append(TypeName(root, root.Name, compilation));
+				sb.Append(" : ").Append(TypeName(root.Name, compilation));
 			sb.AppendLine(" {");
 
 			var assigns = new StringBuilder();
@@ -69,7 +69,7 @@ namespace Xamarin.Forms.Build
 					type = p.Type.ToDisplayString(SymbolDisplayFormat.FullyQualifiedFormat);
 				else
 				{
-					type = TypeName(el, el.Name, compilation);
+					type = TypeName(el.Name, compilation);
 					sb.Append("\tprivate ").Append(type).Append(' ').Append(field).AppendLine(";");
 				}
 				assigns.Append("\t\tthis.").Append(field).Append(" = global::Xamarin.Forms.NameScopeExtensions.FindByName<").Append(type).Append(">(this, \"").Append(field).AppendLine("\");");
@@ -93,7 +93,7 @@ namespace Xamarin.Forms.Build
 			return false;
 		}
 
-		static string TypeName(XElement scope, XName name, Compilation compilation)
+		static string TypeName(XName name, Compilation compilation)
 		{
 			var uri = name.NamespaceName;
 			string clrNs = null;
