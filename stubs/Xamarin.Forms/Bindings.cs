@@ -101,11 +101,11 @@ namespace Xamarin.Forms
 			root = source;
 			if (Mode == BindingMode.OneWayToSource)
 			{
-				Subscribe(false);
 				TargetChanged();
 				return;
 			}
-			Subscribe(Mode != BindingMode.OneTime);
+			if (Mode != BindingMode.OneTime)
+				Subscribe();
 			UpdateTarget();
 		}
 
@@ -122,10 +122,8 @@ namespace Xamarin.Forms
 			listeners.Clear();
 		}
 
-		void Subscribe(bool listen)
+		void Subscribe()
 		{
-			if (!listen)
-				return;
 			var parts = Parts;
 			object current = root;
 			for (int i = 0; i < parts.Length && current != null; i++)
@@ -152,7 +150,7 @@ namespace Xamarin.Forms
 				return;
 			Device.RunOrPost(() => {
 				Unsubscribe();
-				Subscribe(true);
+				Subscribe();
 				UpdateTarget();
 			});
 		}
