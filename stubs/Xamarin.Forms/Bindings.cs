@@ -66,7 +66,8 @@ namespace Xamarin.Forms
 			this.binding = binding;
 		}
 
-		BindingMode Mode => binding.Mode == BindingMode.Default ? property.DefaultBindingMode : binding.Mode;
+		public BindingBase Binding => binding;
+		public BindingMode Mode => binding.Mode == BindingMode.Default ? property.DefaultBindingMode : binding.Mode;
 
 		string[] Parts
 		{

@@ -72,7 +72,7 @@ namespace Xamarin.Forms
 		public static readonly BindableProperty BindingContextProperty =
 			BindableProperty.Create("BindingContext", typeof(object), typeof(BindableObject), null, propertyChanged: (b, o, n) => b.BindingContextWasSet());
 
-		class Slot { public object Value; public bool IsSet; public BindingBase Binding; public BindingExpression Expression; }
+		class Slot { public object Value; public bool IsSet; public BindingExpression Expression; }
 
 		readonly Dictionary<BindableProperty, Slot> slots = new Dictionary<BindableProperty, Slot>();
 		object inheritedContext;
@@ -122,9 +122,9 @@ namespace Xamarin.Forms
 			if (property.Coerce != null)
 				value = property.Coerce(this, value);
 			var s = GetSlot(property, true);
-			if (!fromBinding && s.Binding != null)
+			if (!fromBinding && s.Expression != null)
 			{
-				var mode = s.Binding.Mode == BindingMode.Default ? property.DefaultBindingMode : s.Binding.Mode;
+				var mode = s.Expression.Mode;
 				if (mode == BindingMode.OneWay || mode == BindingMode.OneTime)
 					RemoveBinding(property);
 			}
@@ -166,7 +166,6 @@ namespace Xamarin.Forms
 		{
 			RemoveBinding(targetProperty);
 			var s = GetSlot(targetProperty, true);
-			s.Binding = binding;
 			s.Expression = new BindingExpression(this, targetProperty, binding);
 			s.Expression.Apply(binding.SourceObject ?? BindingContext);
 		}
@@ -178,7 +177,6 @@ namespace Xamarin.Forms
 				return;
 			s.Expression.Unapply();
 			s.Expression = null;
-			s.Binding = null;
 		}
 
 		public static void SetInheritedBindingContext(BindableObject bindable, object value)
@@ -201,7 +199,7 @@ namespace Xamarin.Forms
 		{
 			var ctx = BindingContext;
 			foreach (var s in slots.Values.ToList())
-				if (s.Expression != null && s.Binding.SourceObject == null)
+				if (s.Expression != null && s.Expression.Binding.SourceObject == null)
 					s.Expression.Apply(ctx);
 			OnBindingContextChanged();
 		}
