@@ -55,6 +55,7 @@ namespace Xamarin.Forms
 		readonly BindableObject target;
 		readonly BindableProperty property;
 		readonly BindingBase binding;
+		readonly string[] parts;
 		readonly List<(INotifyPropertyChanged obj, PropertyChangedEventHandler handler)> listeners = new List<(INotifyPropertyChanged, PropertyChangedEventHandler)>();
 		object root;
 		bool updating;
@@ -64,36 +65,35 @@ namespace Xamarin.Forms
 			this.target = target;
 			this.property = property;
 			this.binding = binding;
+			parts = Split((binding as Binding)?.Path);
 		}
 
 		public BindingBase Binding => binding;
 		public BindingMode Mode => binding.Mode == BindingMode.Default ? property.DefaultBindingMode : binding.Mode;
 
-		string[] Parts
+		// The path's steps: property names and "[index]" parts.
+		static string[] Split(string path)
 		{
-			get
+			path = path?.Trim();
+			if (string.IsNullOrEmpty(path) || path == ".")
+				return new string[0];
+			var steps = new List<string>();
+			foreach (var dotted in path.Split('.'))
 			{
-				var path = (binding as Binding)?.Path?.Trim();
-				if (string.IsNullOrEmpty(path) || path == ".")
-					return new string[0];
-				var parts = new List<string>();
-				foreach (var dotted in path.Split('.'))
+				var p = dotted.Trim();
+				int i;
+				while ((i = p.IndexOf('[')) >= 0)
 				{
-					var p = dotted.Trim();
-					int i;
-					while ((i = p.IndexOf('[')) >= 0)
-					{
-						if (i > 0)
-							parts.Add(p.Substring(0, i));
-						int j = p.IndexOf(']', i);
-						parts.Add(p.Substring(i, j - i + 1));
-						p = p.Substring(j + 1);
-					}
-					if (p.Length > 0)
-						parts.Add(p);
+					if (i > 0)
+						steps.Add(p.Substring(0, i));
+					int j = p.IndexOf(']', i);
+					steps.Add(p.Substring(i, j - i + 1));
+					p = p.Substring(j + 1);
 				}
-				return parts.ToArray();
+				if (p.Length > 0)
+					steps.Add(p);
 			}
+			return steps.ToArray();
 		}
 
 		public void Apply(object source)
@@ -125,7 +125,6 @@ namespace Xamarin.Forms
 
 		void Subscribe()
 		{
-			var parts = Parts;
 			object current = root;
 			for (int i = 0; i < parts.Length && current != null; i++)
 			{
@@ -160,7 +159,6 @@ namespace Xamarin.Forms
 		{
 			if (updating)
 				return;
-			var parts = Parts;
 			object value = root;
 			bool ok = root != null;
 			for (int i = 0; ok && i < parts.Length; i++)
@@ -203,7 +201,6 @@ namespace Xamarin.Forms
 			var mode = Mode;
 			if (mode != BindingMode.TwoWay && mode != BindingMode.OneWayToSource)
 				return;
-			var parts = Parts;
 			if (parts.Length == 0)
 				return;
 			object owner = root;
