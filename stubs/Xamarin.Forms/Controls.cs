@@ -51,9 +51,7 @@ namespace Xamarin.Forms
 			propertyChanged: (b, o, n) => { if (n != null) b.ClearValue(FormattedTextProperty); });
 		public static readonly BindableProperty FormattedTextProperty = BindableProperty.Create("FormattedText", typeof(FormattedString), typeof(Label), null,
 			propertyChanged: (b, o, n) => {
-				var self = (Label)b;
-				self.RemoveOwned(o as FormattedString);
-				self.AddOwned(n as FormattedString);
+				((Label)b).SwapOwned(o, n);
 				if (n != null) b.ClearValue(TextProperty);
 			});
 		public static readonly BindableProperty TextColorProperty = BindableProperty.Create("TextColor", typeof(Color), typeof(Label), Color.Default);
@@ -227,11 +225,7 @@ namespace Xamarin.Forms
 	public class Image : View
 	{
 		public static readonly BindableProperty SourceProperty = BindableProperty.Create("Source", typeof(ImageSource), typeof(Image), null,
-			propertyChanged: (b, o, n) => {
-				var self = (Image)b;
-				self.RemoveOwned(o as ImageSource);
-				self.AddOwned(n as ImageSource);
-			});
+			propertyChanged: (b, o, n) => ((Image)b).SwapOwned(o, n));
 		public static readonly BindableProperty AspectProperty = BindableProperty.Create("Aspect", typeof(Aspect), typeof(Image), Aspect.AspectFit);
 		public static readonly BindableProperty IsLoadingProperty = BindableProperty.Create("IsLoading", typeof(bool), typeof(Image), false);
 

@@ -305,6 +305,13 @@ namespace Xamarin.Forms
 			OnChildRemoved(child);
 		}
 
+		// A property holding an owned element changed from old to now.
+		internal void SwapOwned(object old, object now)
+		{
+			RemoveOwned(old as Element);
+			AddOwned(now as Element);
+		}
+
 		// A list whose elements this element owns as they are added and removed.
 		internal ObservableCollection<T> OwnedCollection<T>()
 		{

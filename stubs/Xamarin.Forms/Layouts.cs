@@ -421,11 +421,7 @@ namespace Xamarin.Forms
 	public class ContentView : Layout
 	{
 		public static readonly BindableProperty ContentProperty = BindableProperty.Create("Content", typeof(View), typeof(ContentView), null,
-			propertyChanged: (b, o, n) => {
-				var self = (ContentView)b;
-				self.RemoveOwned(o as View);
-				self.AddOwned(n as View);
-			});
+			propertyChanged: (b, o, n) => ((ContentView)b).SwapOwned(o, n));
 
 		public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
 	}
@@ -450,11 +446,7 @@ namespace Xamarin.Forms
 	public class ScrollView : Layout
 	{
 		public static readonly BindableProperty ContentProperty = BindableProperty.Create("Content", typeof(View), typeof(ScrollView), null,
-			propertyChanged: (b, o, n) => {
-				var self = (ScrollView)b;
-				self.RemoveOwned(o as View);
-				self.AddOwned(n as View);
-			});
+			propertyChanged: (b, o, n) => ((ScrollView)b).SwapOwned(o, n));
 		public static readonly BindableProperty OrientationProperty = BindableProperty.Create("Orientation", typeof(ScrollOrientation), typeof(ScrollView), ScrollOrientation.Vertical);
 
 		public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }

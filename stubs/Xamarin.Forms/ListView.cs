@@ -213,12 +213,6 @@ namespace Xamarin.Forms
 		public event EventHandler<ItemVisibilityEventArgs> ItemAppearing;
 		public event EventHandler Refreshing;
 
-		void SwapOwned(object old, object now)
-		{
-			RemoveOwned(old as Element);
-			AddOwned(now as Element);
-		}
-
 		public void BeginRefresh()
 		{
 			IsRefreshing = true;

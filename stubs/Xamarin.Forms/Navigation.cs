@@ -122,11 +122,7 @@ namespace Xamarin.Forms
 	public class ContentPage : Page
 	{
 		public static readonly BindableProperty ContentProperty = BindableProperty.Create("Content", typeof(View), typeof(ContentPage), null,
-			propertyChanged: (b, o, n) => {
-				var self = (ContentPage)b;
-				self.RemoveOwned(o as View);
-				self.AddOwned(n as View);
-			});
+			propertyChanged: (b, o, n) => ((ContentPage)b).SwapOwned(o, n));
 
 		public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
 	}
