@@ -354,8 +354,7 @@ namespace Xamarin.Forms
 
 		class AbsoluteList : Collection<View>, IAbsoluteList<View>
 		{
-			readonly IList<View> inner;
-			public AbsoluteList(IList<View> inner) : base(inner) { this.inner = inner; }
+			public AbsoluteList(IList<View> inner) : base(inner) { }
 
 			public void Add(View view, Rectangle bounds, AbsoluteLayoutFlags flags = AbsoluteLayoutFlags.None)
 			{
