@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
@@ -71,7 +72,7 @@ namespace Xamarin.Forms
 		public static readonly BindableProperty BindingContextProperty =
 			BindableProperty.Create("BindingContext", typeof(object), typeof(BindableObject), null, propertyChanged: (b, o, n) => b.BindingContextWasSet());
 
-		class Slot { public object Value; public bool IsSet; public BindingBase Binding; public BindingExpression Expression; }
+		class Slot { public object Value; public bool IsSet; public BindingExpression Expression; }
 
 		readonly Dictionary<BindableProperty, Slot> slots = new Dictionary<BindableProperty, Slot>();
 		object inheritedContext;
@@ -121,9 +122,9 @@ namespace Xamarin.Forms
 			if (property.Coerce != null)
 				value = property.Coerce(this, value);
 			var s = GetSlot(property, true);
-			if (!fromBinding && s.Binding != null)
+			if (!fromBinding && s.Expression != null)
 			{
-				var mode = s.Binding.Mode == BindingMode.Default ? property.DefaultBindingMode : s.Binding.Mode;
+				var mode = s.Expression.Mode;
 				if (mode == BindingMode.OneWay || mode == BindingMode.OneTime)
 					RemoveBinding(property);
 			}
@@ -165,7 +166,6 @@ namespace Xamarin.Forms
 		{
 			RemoveBinding(targetProperty);
 			var s = GetSlot(targetProperty, true);
-			s.Binding = binding;
 			s.Expression = new BindingExpression(this, targetProperty, binding);
 			s.Expression.Apply(binding.SourceObject ?? BindingContext);
 		}
@@ -177,7 +177,6 @@ namespace Xamarin.Forms
 				return;
 			s.Expression.Unapply();
 			s.Expression = null;
-			s.Binding = null;
 		}
 
 		public static void SetInheritedBindingContext(BindableObject bindable, object value)
@@ -200,7 +199,7 @@ namespace Xamarin.Forms
 		{
 			var ctx = BindingContext;
 			foreach (var s in slots.Values.ToList())
-				if (s.Expression != null && s.Binding.SourceObject == null)
+				if (s.Expression != null && s.Expression.Binding.SourceObject == null)
 					s.Expression.Apply(ctx);
 			OnBindingContextChanged();
 		}
@@ -304,6 +303,28 @@ namespace Xamarin.Forms
 			if (child == null || !OwnedChildren.Remove(child))
 				return;
 			OnChildRemoved(child);
+		}
+
+		// A property holding an owned element changed from old to now.
+		internal void SwapOwned(object old, object now)
+		{
+			RemoveOwned(old as Element);
+			AddOwned(now as Element);
+		}
+
+		// A list whose elements this element owns as they are added and removed.
+		internal ObservableCollection<T> OwnedCollection<T>()
+		{
+			var items = new ObservableCollection<T>();
+			items.CollectionChanged += (s, e) => {
+				if (e.OldItems != null)
+					foreach (var child in e.OldItems.OfType<Element>())
+						RemoveOwned(child);
+				if (e.NewItems != null)
+					foreach (var child in e.NewItems.OfType<Element>())
+						AddOwned(child);
+			};
+			return items;
 		}
 
 		protected override void OnBindingContextChanged()

@@ -140,16 +140,7 @@ namespace Xamarin.Forms
 
 		public View()
 		{
-			var gestures = new ObservableCollection<IGestureRecognizer>();
-			gestures.CollectionChanged += (s, e) => {
-				if (e.OldItems != null)
-					foreach (var g in e.OldItems.OfType<Element>())
-						RemoveOwned(g);
-				if (e.NewItems != null)
-					foreach (var g in e.NewItems.OfType<Element>())
-						AddOwned(g);
-			};
-			GestureRecognizers = gestures;
+			GestureRecognizers = OwnedCollection<IGestureRecognizer>();
 		}
 	}
 
@@ -363,8 +354,7 @@ namespace Xamarin.Forms
 
 		class AbsoluteList : Collection<View>, IAbsoluteList<View>
 		{
-			readonly IList<View> inner;
-			public AbsoluteList(IList<View> inner) : base(inner) { this.inner = inner; }
+			public AbsoluteList(IList<View> inner) : base(inner) { }
 
 			public void Add(View view, Rectangle bounds, AbsoluteLayoutFlags flags = AbsoluteLayoutFlags.None)
 			{
@@ -430,11 +420,7 @@ namespace Xamarin.Forms
 	public class ContentView : Layout
 	{
 		public static readonly BindableProperty ContentProperty = BindableProperty.Create("Content", typeof(View), typeof(ContentView), null,
-			propertyChanged: (b, o, n) => {
-				var self = (ContentView)b;
-				self.RemoveOwned(o as View);
-				self.AddOwned(n as View);
-			});
+			propertyChanged: (b, o, n) => ((ContentView)b).SwapOwned(o, n));
 
 		public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
 	}
@@ -459,11 +445,7 @@ namespace Xamarin.Forms
 	public class ScrollView : Layout
 	{
 		public static readonly BindableProperty ContentProperty = BindableProperty.Create("Content", typeof(View), typeof(ScrollView), null,
-			propertyChanged: (b, o, n) => {
-				var self = (ScrollView)b;
-				self.RemoveOwned(o as View);
-				self.AddOwned(n as View);
-			});
+			propertyChanged: (b, o, n) => ((ScrollView)b).SwapOwned(o, n));
 		public static readonly BindableProperty OrientationProperty = BindableProperty.Create("Orientation", typeof(ScrollOrientation), typeof(ScrollView), ScrollOrientation.Vertical);
 
 		public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
