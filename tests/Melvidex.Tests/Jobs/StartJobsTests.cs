@@ -3,6 +3,7 @@ using System.Linq;
 using DeviceStandIn;
 using Microsoft.AspNetCore.Builder;
 using Xunit;
+using static Melvidex.Tests.Jobs.Session;
 
 namespace Melvidex.Tests.Jobs
 {
@@ -35,38 +36,6 @@ namespace Melvidex.Tests.Jobs
 
 		public StartJobsTests(ServerFixture fixture) { server = fixture.Url; }
 
-		static void Shows(Driver device, string text) => Assert.Contains(text, device.WaitFor(text));
-
-		Driver AtLogin()
-		{
-			var device = Driver.Launch(server);
-			Shows(device, "<Connect>");
-			device.Type("6-Digit Code", "RVG123");
-			device.Tap("Connect");
-			Shows(device, "<Log in>");
-			return device;
-		}
-
-		Driver LoggedIn()
-		{
-			var device = AtLogin();
-			device.Type("Username", "alice");
-			device.Type("Password", "alice123");
-			device.Tap("Log in");
-			Shows(device, "Create PIN");
-			EnterPin(device, "1234");
-			Shows(device, "Re-Enter PIN");
-			EnterPin(device, "1234");
-			Shows(device, "B. Nguyen");
-			return device;
-		}
-
-		static void EnterPin(Driver device, string pin)
-		{
-			foreach (var digit in pin)
-				device.Tap(digit.ToString());
-		}
-
 		[Fact]
 		public void ChooseOrganisation()
 		{
@@ -84,7 +53,7 @@ namespace Melvidex.Tests.Jobs
 		[Fact]
 		public void LogIn()
 		{
-			using var device = AtLogin();
+			using var device = AtLogin(server);
 			device.Type("Username", "alice");
 			device.Type("Password", "wrong");
 			device.Tap("Log in");
@@ -97,7 +66,7 @@ namespace Melvidex.Tests.Jobs
 		[Fact]
 		public void PinAskedAgainAfterStopStart()
 		{
-			using var device = LoggedIn();
+			using var device = LoggedIn(server);
 			device.Stop();
 			device.Start();
 			Shows(device, "Enter PIN");
@@ -108,7 +77,7 @@ namespace Melvidex.Tests.Jobs
 		[Fact]
 		public void ThreeWrongPinsLogOut()
 		{
-			using var device = LoggedIn();
+			using var device = LoggedIn(server);
 			device.Stop();
 			device.Start();
 			Shows(device, "Enter PIN");
