@@ -184,7 +184,7 @@ namespace DeviceStandIn
 				case Entry en: return $"[{en.Placeholder}] " + (en.IsPassword ? new string('*', en.Text?.Length ?? 0) : en.Text);
 				case Editor ed: return "[" + ed.Text + "]";
 				case Button b when !string.IsNullOrEmpty(b.Text): return "<" + b.Text + ">";
-				case Button b: return Image(e) is string img ? "<" + img + ">" : null;
+				case Button b: return Image(e) is string img ? "<" + img + ">" : b.StyleId != null ? "<" + b.StyleId + ">" : null;
 				case TextCell c: return string.Join(" | ", new[] { c.Text, c.Detail }.Where(t => !string.IsNullOrEmpty(t)));
 				default: return null;
 			}
@@ -212,7 +212,8 @@ namespace DeviceStandIn
 
 		static bool Same(string a, string b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
 
-		// The user taps what shows this text: a dialog button, a notification, a button or toolbar item, a tappable label or image, a list row.
+		// The user taps what shows this text: a dialog button, a notification, a button (one with no text or image by its StyleId or
+		// x:Name) or toolbar item, a tappable label or image, a list row.
 		public void Tap(string text) => OnMain(() => {
 			AlertArguments alert;
 			lock (alerts) alert = alerts.FirstOrDefault(a => Same(a.Accept, text) || Same(a.Cancel, text));
@@ -243,10 +244,12 @@ namespace DeviceStandIn
 			}
 			var all = Visible(page).ToList();
 			var target = all.FirstOrDefault(e => e is Button b && (Same(b.Text, text) || Image(b) is string img && (Same(img, text) || Words(img).Contains(text.Trim().ToLowerInvariant()))))
+				?? all.FirstOrDefault(e => e is Button b && Same(TextOf(b), "<" + text.Trim() + ">"))
 				?? all.FirstOrDefault(e => e is Label l && Same(TextOf(l), text) && Tappable(l) != null);
 			if (target is Button button)
 			{
-				Click(button);
+				if (button.IsEnabled) // a disabled button takes the tap and does nothing
+					Click(button);
 				return;
 			}
 			if (target != null)
@@ -256,7 +259,7 @@ namespace DeviceStandIn
 					g.SendTapped(owner);
 				return;
 			}
-			foreach (var list in all.OfType<ListView>())
+			foreach (var list in all.OfType<ListView>().Reverse()) // the list drawn last (a pick list over the page) first
 			{
 				var rows = list.TemplatedItems.ToList();
 				var i = rows.FindIndex(r => Visible(r).Any(e => Same(TextOf(e), text)));
@@ -295,10 +298,10 @@ namespace DeviceStandIn
 			}
 		}
 
-		// The user types into the entry with this placeholder or x:Name; the field may be several words (longest match wins).
+		// The user types into the entry (on the page or in a list row) with this placeholder or x:Name; the field may be several words (longest match wins).
 		public void Type(string fieldAndText) => OnMain(() => {
 			var page = Shown() ?? throw new InvalidOperationException("nothing on screen");
-			var inputs = Visible(page).OfType<InputView>().ToList();
+			var inputs = Visible(page).SelectMany(e => e is ListView list ? list.TemplatedItems.SelectMany(Visible) : new[] { e }).OfType<InputView>().ToList();
 			var words = fieldAndText.Split(' ');
 			for (int n = words.Length - 1; n >= 1; n--)
 			{
@@ -306,7 +309,10 @@ namespace DeviceStandIn
 				var input = inputs.FirstOrDefault(i => (i is Entry en && Same(en.Placeholder, field)) || i.FindByName(field) == i);
 				if (input != null)
 				{
+					// The user moves into the field, types and leaves it.
+					input.Focus();
 					input.Text = string.Join(" ", words.Skip(n));
+					input.Unfocus();
 					return;
 				}
 			}

@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Forms.Platform.Android (Forms.Init, FormsApplicationActivity, the platform that shows pages):
 // when a page is shown, the renderer that an [assembly: ExportRenderer] names is made for each element on it; it gets
-// OnElementChanged and then every property change. Renderers never draw.
+// OnElementChanged and then every property change; the page is laid out on a phone's screen. Renderers never draw.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -138,7 +138,12 @@ namespace Xamarin.Forms.Platform.Android
 			}
 			foreach (var child in element.LogicalChildren.ToList ())
 				Show (child);
+			if (element is Page page && page.Width <= 0)
+				page.Layout (Screen); // the page fills the phone's screen
 		}
+
+		// A phone's screen, in device-independent units.
+		static readonly Rectangle Screen = new Rectangle (0, 0, 360, 640);
 
 		static void Forget (Element element)
 		{

@@ -148,7 +148,6 @@ namespace Xamarin.Forms
 		public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
 		public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
 		public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
-		public bool IsEnabled { get; set; } = true;
 
 		public event EventHandler Clicked;
 
@@ -165,7 +164,7 @@ namespace Xamarin.Forms
 		{
 			var cmd = Command;
 			if (cmd != null)
-				IsEnabled = cmd.CanExecute(CommandParameter);
+				SetValueCore(IsEnabledProperty, cmd.CanExecute(CommandParameter), true); // as Forms' IsEnabledCore: a binding of IsEnabled stays
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]

@@ -1,5 +1,6 @@
 // Stands in for Xamarin.Forms (VisualElement, View, layouts, gestures, animations as completed no-ops).
-// A small working replacement: it keeps the tree and the requested sizes; it measures nothing and draws nothing.
+// A small working replacement: it keeps the tree and the requested sizes, and an AbsoluteLayout places its children by their
+// layout bounds and flags; it measures nothing (a view's size is the one it requests) and draws nothing.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -345,6 +346,22 @@ namespace Xamarin.Forms
 		public static AbsoluteLayoutFlags GetLayoutFlags(BindableObject bindable) => (AbsoluteLayoutFlags)bindable.GetValue(LayoutFlagsProperty);
 		public static void SetLayoutBounds(BindableObject bindable, Rectangle bounds) => bindable.SetValue(LayoutBoundsProperty, bounds);
 		public static void SetLayoutFlags(BindableObject bindable, AbsoluteLayoutFlags flags) => bindable.SetValue(LayoutFlagsProperty, flags);
+
+		// Each child where its bounds put it: proportional parts of this layout's size, absolute values, or its own size (AutoSize).
+		protected override void LayoutChildren(double x, double y, double width, double height)
+		{
+			foreach (var child in base.Children)
+			{
+				var bounds = GetLayoutBounds(child);
+				var flags = GetLayoutFlags(child);
+				var request = child.Measure(width, height).Request;
+				double w = flags.HasFlag(AbsoluteLayoutFlags.WidthProportional) ? Math.Round(width * bounds.Width) : bounds.Width == AutoSize ? request.Width : bounds.Width;
+				double h = flags.HasFlag(AbsoluteLayoutFlags.HeightProportional) ? Math.Round(height * bounds.Height) : bounds.Height == AutoSize ? request.Height : bounds.Height;
+				double left = flags.HasFlag(AbsoluteLayoutFlags.XProportional) ? Math.Round((width - w) * bounds.X) : bounds.X;
+				double top = flags.HasFlag(AbsoluteLayoutFlags.YProportional) ? Math.Round((height - h) * bounds.Y) : bounds.Y;
+				child.Layout(new Rectangle(x + left, y + top, w, h));
+			}
+		}
 
 		public interface IAbsoluteList<T> : IList<T> where T : View
 		{

@@ -61,7 +61,12 @@ namespace Xamarin.Forms
 
 		public void ForceLayout() => UpdateChildrenLayout();
 
-		protected void UpdateChildrenLayout() => LayoutChildren(X, Y, Width, Height);
+		// As in Forms, children are laid out once the page has a size (the platform gives the shown page the screen's).
+		protected void UpdateChildrenLayout()
+		{
+			if (Width > 0 && Height > 0)
+				LayoutChildren(X, Y, Width, Height);
+		}
 
 		protected virtual void LayoutChildren(double x, double y, double width, double height)
 		{

@@ -185,7 +185,11 @@ namespace Xamarin.Forms.Xaml
 		{
 			var name = (string)el.Attribute(X + "Name") ?? (string)el.Attribute(X2006 + "Name");
 			if (name != null)
+			{
 				ctx.Scope.RegisterName(name, obj);
+				if (obj is Element element && element.StyleId == null)
+					element.StyleId = name; // as Forms' XAML loader does
+			}
 			var inner = ctx.With(obj);
 			var children = el.Elements().Where(c => !IsX(c.Name.Namespace) || c.Name.LocalName != "Arguments").ToList();
 			foreach (var pe in children.Where(c => c.Name.LocalName.EndsWith(".Resources")))
