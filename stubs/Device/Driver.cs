@@ -14,6 +14,8 @@ using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Application = Xamarin.Forms.Application;
+using AView = Android.Views.View;
+using AViewGroup = Android.Views.ViewGroup;
 
 namespace DeviceStandIn
 {
@@ -109,6 +111,8 @@ namespace DeviceStandIn
 				foreach (var item in page.ToolbarItems)
 					sb.AppendLine("<" + item.Text + ">");
 				Write(page, sb);
+				if (Bar() is AView bar && NativeText(bar) is string native)
+					sb.AppendLine(native);
 			}
 			lock (alerts)
 				foreach (var a in alerts)
@@ -259,6 +263,8 @@ namespace DeviceStandIn
 					g.SendTapped(owner);
 				return;
 			}
+			if (Bar() is AView barView && TapNative(barView, text))
+				return;
 			foreach (var list in all.OfType<ListView>().Reverse()) // the list drawn last (a pick list over the page) first
 			{
 				var rows = list.TemplatedItems.ToList();
@@ -273,6 +279,46 @@ namespace DeviceStandIn
 			}
 			throw new InvalidOperationException($"no '{text}' on screen");
 		});
+
+		// What the main page's renderer draws under the page (the tab bar), when no modal page covers it.
+		static AView Bar()
+		{
+			var main = Application.Current?.MainPage;
+			return main == null || main.Navigation.ModalStack.Count > 0 ? null : global::Xamarin.Forms.Platform.Android.Platform.GetRenderer(main)?.View;
+		}
+
+		// A native view as text: a text view's text, an image by its description in (), a group's parts (a horizontal row
+		// on one line, split by |), a selected group in [].
+		static string NativeText(AView v)
+		{
+			if (v.Visibility != Android.Views.ViewStates.Visible)
+				return null;
+			switch (v)
+			{
+				case Android.Widget.TextView t: return string.IsNullOrEmpty(t.Text) ? null : t.Text;
+				case Android.Widget.ImageView i: return i.ContentDescription == null ? null : "(" + i.ContentDescription + ")";
+				case AViewGroup g:
+					var parts = Enumerable.Range(0, g.ChildCount).Select(n => NativeText(g.GetChildAt(n))).Where(t => t != null);
+					var text = string.Join(g is Android.Widget.LinearLayout l ? (l.Orientation == Android.Widget.Orientation.Horizontal ? " | " : "\n") : " ", parts);
+					return text == "" ? null : g.Selected ? "[" + text + "]" : text;
+				default: return null;
+			}
+		}
+
+		// A tap on the native text view showing the text goes to it or the nearest view around it that takes clicks.
+		static bool TapNative(AView v, string text)
+		{
+			if (v.Visibility != Android.Views.ViewStates.Visible)
+				return false;
+			if (v is Android.Widget.TextView t && Same(t.Text, text))
+			{
+				for (var x = v; x != null; x = x.Parent as AView)
+					if (x.PerformClick())
+						return true;
+				return false;
+			}
+			return v is AViewGroup g && Enumerable.Range(0, g.ChildCount).Any(n => TapNative(g.GetChildAt(n), text));
+		}
 
 		static string[] Words(string name) => name.ToLowerInvariant().Split('_', '-', ' ');
 

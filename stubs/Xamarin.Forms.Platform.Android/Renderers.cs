@@ -107,6 +107,12 @@ namespace Xamarin.Forms.Platform.Android
 		public PageRenderer (Context context) : base (context) { }
 	}
 
+	public class NavigationPageRenderer : VisualElementRenderer<NavigationPage>
+	{
+		public NavigationPageRenderer () { }
+		public NavigationPageRenderer (Context context) : base (context) { }
+	}
+
 	public class FormsEditText : EditText
 	{
 		public FormsEditText (Context context) : base (context) { }

@@ -25,3 +25,4 @@ using Forms = Melvidex.Mobile.Views.CustomRenderers;
 [assembly: ExportRenderer(typeof(Forms.MessageAnyoneMessageListView), typeof(MessageAnyoneMessageListViewRenderer))]
 [assembly: ExportRenderer(typeof(Forms.PatientCensus.ClinicalViewPager), typeof(ClinicalViewPagerRenderer))]
 [assembly: ExportRenderer(typeof(Forms.PatientCensus.ClinicalSummaryView), typeof(ClinicalSummaryRenderer))]
+[assembly: ExportRenderer(typeof(Forms.MelvidexNavigationPage), typeof(MelvidexNavigationPageRenderer))]
