@@ -12,13 +12,11 @@ namespace Melvidex.Tests.Jobs
 
 		public TabBarJobsTests(ServerFixture fixture) { server = fixture.Url; }
 
-		// Alice (patient messaging) goes through her four tabs; the Messages tab shows her unread count. Her own server
-		// (the seed as it starts) keeps her unread messages from the other jobs' reading.
+		// Alice (patient messaging) goes through her four tabs; the Messages tab shows her unread count.
 		[Fact]
 		public void AliceTapsEachOfHerFourTabs()
 		{
-			using var own = new ServerFixture();
-			using var device = LoggedIn(own.Url);
+			using var device = LoggedIn(server);
 			Assert.Matches(@"\[Messages \(\d+\)\] \| Directory \| Patients \| Preferences", device.Settle());
 			device.Tap("Directory");
 			Shows(device, "[Directory]");
@@ -32,23 +30,20 @@ namespace Melvidex.Tests.Jobs
 			Assert.Matches(@"\[Messages \(\d+\)\] \| Directory", device.Settle());
 		}
 
+		// Bob (direct messaging only) has two tabs; they leave in a conversation and come back on back.
 		[Fact]
-		public void BobHasOnlyMessagesAndPreferences()
+		public void BobsTwoTabsHideInAConversation()
 		{
 			using var device = LoggedIn(server, "bob");
-			Assert.Matches(new Regex(@"^\[Messages( \(\d+\))?\] \| Preferences$", RegexOptions.Multiline), device.Settle());
-		}
-
-		[Fact]
-		public void HiddenInAConversationAndBackOnBack()
-		{
-			using var device = LoggedIn(server);
-			Shows(device, "B. Nguyen");
-			device.Tap("B. Nguyen");
-			Shows(device, "== Bob Nguyen ==");
+			Shows(device, "A. Martin");
+			var bar = new Regex(@"^\[Messages( \(\d+\))?\] \| Preferences$", RegexOptions.Multiline);
+			Assert.Matches(bar, device.Settle());
+			device.Tap("A. Martin");
+			Shows(device, "== Alice Martin ==");
 			Assert.DoesNotContain("| Preferences", device.Settle());
 			device.Back();
-			Shows(device, "| Directory | Patients | Preferences");
+			Shows(device, "| Preferences");
+			Assert.Matches(bar, device.Screen());
 		}
 	}
 }
