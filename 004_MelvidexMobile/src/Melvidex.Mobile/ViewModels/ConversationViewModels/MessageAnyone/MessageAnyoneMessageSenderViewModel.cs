@@ -36,13 +36,11 @@ namespace Melvidex.Mobile.ViewModels
             this.InitViewModel();
         }
 
-        public MessageAnyoneMessageSenderViewModel(IConversationService conversationService, ILogService logger, ICurrentUser currentUser)
+        public MessageAnyoneMessageSenderViewModel(IConversationService conversationService, ILogService logger, ICurrentUser currentUser, IConversationHub hub) : this(hub)
         {
             this._currentUser = currentUser;
             _conversationService = conversationService;
             _logger = logger;
-            this._tapCommand = new Command(OnTapped);
-            this.InitViewModel();
         }
 
         public bool AmIConvoMember
