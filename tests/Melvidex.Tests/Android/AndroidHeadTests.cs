@@ -1,12 +1,19 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using Android.App;
+using Android.Widget;
+using Melvidex.Mobile.Android;
+using Melvidex.Mobile.Android.Views.CustomRenderers.Messages;
 using Melvidex.Mobile.Android.Services;
 using Melvidex.Mobile.Bootstraper;
 using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Models.Enum;
+using Melvidex.Mobile.Models.Messages;
+using Melvidex.Mobile.Models.PatientCensus;
+using Melvidex.Mobile.ViewModels;
 using Melvidex.Mobile.Views.CustomRenderers;
 using Melvidex.Mobile.Services;
 using Melvidex.Tests.Mobile;
@@ -51,6 +58,19 @@ namespace Melvidex.Tests.Android
 			var currentUser = DependencyService.Get<IContainer>().Resolve<ICurrentUser>();
 			Assert.Equal(conversationId, currentUser.ConversationIdFromPushNotification);
 			Assert.Equal(MessageType.Direct, currentUser.MessageTypeFromPushNotification);
+		}
+
+		[Fact]
+		public void Digest_rows_are_built_from_the_header_message_and_spacer_layouts()
+		{
+			var header = new HeaderDigestCellViewModel { Conversation = new ConversationListItem { Subject = "Chest pain follow-up", ConversationType = ConversationType.CareTeam } };
+			var message = new MessageDigestCellViewModel(header) { Message = new DigestMessage { MessageContent = "BP 150/95", SenderName = "Carol Singh", ConversationType = ConversationType.CareTeam } };
+			var list = new DigestMessageListView { Items = new ObservableCollection<DigestCellViewModel> { header, message, new SpacerDigestCellViewModel(header) } };
+			var adapter = new DigestMessageListViewAdapter(new Activity(), list);
+
+			Assert.Equal("Chest pain follow-up", adapter.GetView(0, null, null).FindViewById<TextView>(Resource.Id.txtPatientName).Text);
+			Assert.Equal("BP 150/95", adapter.GetView(1, null, null).FindViewById<TextView>(Resource.Id.txtThoughtMessage).Text);
+			Assert.Null(adapter.GetView(2, null, null).FindViewById<TextView>(Resource.Id.txtNameTime));
 		}
 
 		[Fact]

@@ -35,6 +35,15 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.Messages
         {
             get { return 4; }
         }
+
+        public override int GetItemViewType(int position)
+        {
+            if (TableItems[position] is HeaderDigestCellViewModel)
+                return 0;
+            if (TableItems[position] is MessageDigestCellViewModel)
+                return 1;
+            return 2;
+        }
         protected override bool IsTopToBottom => true;
 
         private int ItemViewTypeToResourceId(int position)
