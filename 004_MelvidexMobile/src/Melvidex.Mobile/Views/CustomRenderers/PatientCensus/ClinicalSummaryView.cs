@@ -241,6 +241,18 @@ namespace Melvidex.Mobile.Views.CustomRenderers.PatientCensus
                 case ClinicalSummaryCategoryTypeDto.Notes:
                     return String.Format(imageFormat, "notes");
                     
+                case ClinicalSummaryCategoryTypeDto.CodeStatus:
+                    return String.Format(imageFormat, "codestatus");
+                    
+                case ClinicalSummaryCategoryTypeDto.Activity:
+                    return String.Format(imageFormat, "activity");
+                    
+                case ClinicalSummaryCategoryTypeDto.OrdersSummary:
+                    return String.Format(imageFormat, "orderssummary");
+                    
+                case ClinicalSummaryCategoryTypeDto.PCPConsult:
+                    return String.Format(imageFormat, "pcpconsult");
+                    
                 default:
                     throw new InvalidOperationException("Bad case");
             }
