@@ -207,7 +207,7 @@ namespace Melvidex.Mobile.Android.Services
                             builder.SetChannelId(notificationChannelId);
                         }
 
-                        var messageType = MessageType.DirectMessage;
+                        var messageType = MessageType.PatientMessage;
                         uiIntent.PutExtra("messageType", messageType.ToString());
 
                         var pendingIntent = PendingIntent.GetActivity(context, requestID++, uiIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);

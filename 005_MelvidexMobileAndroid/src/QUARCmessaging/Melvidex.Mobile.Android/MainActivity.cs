@@ -529,6 +529,7 @@ namespace Melvidex.Mobile.Android
 				case NotificationType.DirectConversation:
 				case NotificationType.GroupConversation:
 				case NotificationType.CareTeamConversation:
+				case NotificationType.AddUserNotification:
 					var conversationId = Guid.Parse(intent.GetStringExtra("conversationId"));
 					intent.RemoveExtra("conversationId");
 					var messageType =
@@ -541,7 +542,7 @@ namespace Melvidex.Mobile.Android
 					if (_navigationService.IsCurrentPage<PageNavigationPage>())
 					{
 						_navigationService.SetRootToMessageListPage();
-						if (type == NotificationType.PatientConversation)
+						if (type == NotificationType.PatientConversation || type == NotificationType.AddUserNotification)
 						{
 							_navigationService.PushPatientConversationPage(conversationId);
 						}
