@@ -178,6 +178,10 @@ namespace Melvidex.Mobile.Pages.PatientCensus
             AbsoluteLayout.SetLayoutFlags (_searchBarSeparator, AbsoluteLayoutFlags.None);
             yOffset += SearchBarHeight;
 
+            AbsoluteLayout.SetLayoutBounds(_createAssignedmentButton, new Rectangle(CreateAssignedmentButtonLRMargin, yOffset + CreateAssignedmentButtonTopMargin, width - 2 * CreateAssignedmentButtonLRMargin, CreateAssignedmentButtonHeight));
+            AbsoluteLayout.SetLayoutFlags(_createAssignedmentButton, AbsoluteLayoutFlags.None);
+            yOffset += CreateAssignedmentButtonTopMargin + CreateAssignedmentButtonHeight + CreateAssignedmentButtonBottomMargin;
+
             #region Team Title
 
             AbsoluteLayout.SetLayoutBounds(_currentTeamTitle, new Rectangle(0, yOffset, width, 40));
