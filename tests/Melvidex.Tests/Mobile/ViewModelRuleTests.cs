@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Contracts.Api;
@@ -89,6 +90,27 @@ namespace Melvidex.Tests.Mobile
             apiVersion = 1;
             licensed = false;
             Assert.Equal(MessageType.Direct, vm.MessageType);
+        }
+
+        [Fact]
+        public async Task AddParticipantOffersOnlyUsersNotAlreadyInTheConversation()
+        {
+            Guid alice = Guid.NewGuid(), bob = Guid.NewGuid();
+            var users = Fake<IUserService>.Create().On("GetRecipientsForPatientConversation", a => new List<RecipientForPatientConversation>
+            {
+                new RecipientForPatientConversation { Id = alice, StaffType = StaffType.User },
+                new RecipientForPatientConversation { Id = bob, StaffType = StaffType.User },
+                new RecipientForPatientConversation { Id = Guid.NewGuid(), StaffType = StaffType.Patient }
+            });
+            var vm = new AddParticipantViewModel(users.Object, Fake<IConversationService>.Create().Object, Fake<ILogService>.Create().Object)
+            {
+                ExistingParticipants = new List<Guid> { alice }
+            };
+
+            await vm.GetRecipientSuggestionsFromWeb("");
+
+            Assert.True(vm.TryGetRecipientSuggestions("", out var offered));
+            Assert.Equal(new[] { bob }, offered.Select(r => r.Id));
         }
     }
 }

@@ -77,7 +77,7 @@ namespace Melvidex.Mobile.ViewModels
 				LoadingText = "Loading Recipients...";
 				_logger.LogDebug("GetPatientList() for " + enteredText);
 				var sugs = await UpdateRecipientSuggestionsCore(enteredText);
-				sugs = sugs.Where (x => x.StaffType == StaffType.User).ToList();
+				sugs = sugs.Where (x => x.StaffType == StaffType.User && !ExistingParticipants.Contains (x.Id)).ToList();
 				try {
 					_patientRecipientSuggestionsFilterResults.Add (normalizedText, sugs);		
 				} 
