@@ -234,6 +234,7 @@ namespace Melvidex.Mobile.ViewModels
                 {
                     var t = TeamMembers.FirstOrDefault(t2 => t2.IsSelected);
                     messagePreference.DelegatedUser = t;
+                    _currentUser.Preferences.MessagePreference = messagePreference;
                 }
 
                 Task.Factory.StartNew(() => _userService.UpdateMessagePreference(messagePreference));
