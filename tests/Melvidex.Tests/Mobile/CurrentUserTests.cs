@@ -62,5 +62,25 @@ namespace Melvidex.Tests.Mobile
             Assert.Equal(required, user.IsPinRequired);
             Assert.Equal("http://127.0.0.1/messaging/", user.MessagingApiUrl);
         }
+
+        [Fact]
+        public void ASecondUserLoggingInAfterARestartHasNoPinUntilTheyCreateOne()
+        {
+            LoginModel LogIn(Guid userId) => new LoginModel { UserId = userId, access_token = "token", expires_in = "3600", refresh_token = "refresh",
+                MessagingUrl = "http://127.0.0.1/messaging", HandoffUrl = "http://127.0.0.1/handoff" };
+            Guid alice = Guid.NewGuid(), bob = Guid.NewGuid();
+            var first = NewCurrentUser();
+            first.SetAuthorizationInfo(LogIn(alice));
+            first.SetCurrentUserPin("1234");
+            first.Logout();
+
+            var restarted = NewCurrentUser();
+            Assert.Equal("1234", restarted.UserPin.Value);
+            restarted.SetAuthorizationInfo(LogIn(bob));
+
+            Assert.Null(restarted.UserPin.Value);
+            restarted.SetCurrentUserPin("5678");
+            Assert.Equal("1234", _secureValues[new UserPin().Key + "/" + alice]);
+        }
     }
 }

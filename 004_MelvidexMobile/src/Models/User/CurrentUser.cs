@@ -311,7 +311,7 @@ namespace Melvidex.Mobile.Models.User
         {
 			get
 			{
-                if(_userPin == null || _userPin.Value == null)
+                if(_userPin == null || _userPin.Value == null || _userPin.UserId != UserId)
                 {
                     if(UserId != Guid.Empty)
                     {
