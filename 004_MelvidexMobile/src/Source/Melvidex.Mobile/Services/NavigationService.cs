@@ -324,6 +324,10 @@ namespace Melvidex.Mobile.Services
 		{
 			Logger.LogInfo("HandlePushed() " + e.Page.GetType()?.ToString());
 			SaveStack();
+			if (this._restoringStack)
+			{
+				return;
+			}
 			ClearUserSession();
 			ClearLocalUserSession();
 		}
