@@ -3,7 +3,7 @@
 // passive host candidate, in its offer and trickled), the answerer connects to it (active) and proves it holds the offer
 // with a check keyed by the offer's ICE password; frames, key frame requests and the goodbye then go over that link.
 // There is no DTLS/SRTP and no audio engine. A connection may also be driven from outside (the device host, a test):
-// each state set raises its event, and it reports the stats set on it.
+// each state set raises its event, and it reports the stats set on it, or once connected those of its link.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -406,10 +406,26 @@ namespace VALMEBEX.IceLink
 					return false;
 				}
 				_Link = client;
+				Stats = LinkStats(client);
 			}
 			IceConnectionState = IceConnectionState.Connected;
 			Advance(ConnectionState.Connected);
 			return true;
+		}
+
+		/// <summary>
+		/// What a connected link reports: the video stream's transport, its two TCP host candidates and their nominated pair
+		/// (no sender or receiver, as no RTP goes over the link).
+		/// </summary>
+		static ConnectionStats LinkStats(TcpClient link)
+		{
+			var local = (IPEndPoint)link.Client.LocalEndPoint;
+			var remote = (IPEndPoint)link.Client.RemoteEndPoint;
+			var localCandidate = new CandidateStats { IPAddress = local.Address.ToString(), Port = local.Port, Protocol = ProtocolType.TCP, Type = CandidateType.Host };
+			var remoteCandidate = new CandidateStats { IPAddress = remote.Address.ToString(), Port = remote.Port, Protocol = ProtocolType.TCP, Type = CandidateType.Host };
+			var pair = new CandidatePairStats { LocalCandidateId = localCandidate.Id, RemoteCandidateId = remoteCandidate.Id, State = CandidatePairState.Succeeded, Nominated = true };
+			var transport = new TransportStats { LocalCandidates = new[] { localCandidate }, RemoteCandidates = new[] { remoteCandidate }, CandidatePairs = new[] { pair }, ActiveCandidatePair = pair };
+			return new ConnectionStats { MediaStreams = new[] { new MediaStreamStats { Type = StreamType.Video, Transport = transport } } };
 		}
 
 		/// <summary>
