@@ -190,6 +190,7 @@ namespace DeviceStandIn
 				case Button b when !string.IsNullOrEmpty(b.Text): return "<" + b.Text + ">";
 				case Button b: return Image(e) is string img ? "<" + img + ">" : b.StyleId != null ? "<" + b.StyleId + ">" : null;
 				case TextCell c: return string.Join(" | ", new[] { c.Text, c.Detail }.Where(t => !string.IsNullOrEmpty(t)));
+				case Melvidex.Mobile.Views.CustomRenderers.TokenField f: return TokenFieldText(f);
 				default: return null;
 			}
 		}
@@ -362,7 +363,63 @@ namespace DeviceStandIn
 					return;
 				}
 			}
+			if (TypeTokens(page, words))
+				return;
 			throw new InvalidOperationException($"no field '{words[0]}' on screen");
+		});
+
+		// A recipient field (TokenField) by its label ("To") or x:Name: its renderer's native view, TokenAutoComplete's text
+		// view, whose Java side (stubs/Mono.Android) keeps the prefix and tokens in its text.
+		static Android.Widget.TextView TokenView(Melvidex.Mobile.Views.CustomRenderers.TokenField field)
+			=> (Xamarin.Forms.Platform.Android.Platform.GetRenderer(field)?.View as Android.Views.ViewGroup)?.GetChildAt(0) as Android.Widget.TextView;
+
+		static Android.Widget.TextView TokenView(Page page, string name)
+			=> Visible(page).OfType<Melvidex.Mobile.Views.CustomRenderers.TokenField>().Where(f => Same(f.Label, name) || f.FindByName(name) == f).Select(TokenView).FirstOrDefault(v => v != null);
+
+		// Its text as shown: the prefix, each token as [what its view shows], then what the user typed.
+		static string TokenFieldText(Melvidex.Mobile.Views.CustomRenderers.TokenField field)
+		{
+			var view = TokenView(field);
+			if (view == null)
+				return null;
+			var sb = new StringBuilder();
+			var at = 0;
+			foreach (var token in Com.Tokenautocomplete.TokenCompleteTextView.Of(view).Tokens)
+			{
+				sb.Append(view.Text, at, token.Start - at).Append("[" + TokenViewText(token.View) + "] ");
+				at = token.End;
+			}
+			return sb.Append(view.Text.Substring(at)).ToString();
+		}
+
+		static string TokenViewText(Android.Views.View view)
+		{
+			if (view == null || view.Visibility != Android.Views.ViewStates.Visible)
+				return null;
+			if (view is Android.Views.ViewGroup group)
+				return string.Join(" ", Enumerable.Range(0, group.ChildCount).Select(i => TokenViewText(group.GetChildAt(i))).Where(t => !string.IsNullOrEmpty(t)));
+			return (view as Android.Widget.TextView)?.Text;
+		}
+
+		// Typing into a recipient field: what the user typed after its tokens becomes the text.
+		static bool TypeTokens(Page page, string[] words)
+		{
+			for (int n = words.Length; n >= 1; n--)
+			{
+				var view = TokenView(page, string.Join(" ", words.Take(n)));
+				if (view == null)
+					continue;
+				view.Text = view.Text.Substring(0, Com.Tokenautocomplete.TokenCompleteTextView.Of(view).CompletionStart) + string.Join(" ", words.Skip(n));
+				return true;
+			}
+			return false;
+		}
+
+		// The keyboard's delete key in a recipient field: it takes the last letter typed, or else the token before it.
+		public void Delete(string field) => OnMain(() => {
+			var view = TokenView(Shown() ?? throw new InvalidOperationException("nothing on screen"), field)
+				?? throw new InvalidOperationException($"no field '{field}' on screen");
+			view.DispatchKeyEvent(new Android.Views.KeyEvent(Android.Views.KeyEventActions.Down, Android.Views.Keycode.Del));
 		});
 
 		public void Type(string field, string text) => Type(field + " " + text);
@@ -392,6 +449,7 @@ namespace DeviceStandIn
 			{
 				case "tap": Tap(rest); break;
 				case "type": Type(rest); break;
+				case "del": Delete(rest); break;
 				case "back": Back(); break;
 				case "push": Push(rest); break;
 				case "stop": Stop(); break;
@@ -399,7 +457,7 @@ namespace DeviceStandIn
 				case "wait": Thread.Sleep(int.Parse(rest)); break;
 				case "quit": DeviceHost.Shutdown(); return false;
 				case "": break;
-				default: throw new InvalidOperationException("commands: tap <text>, type <field> <text>, back, push <json>, stop, start, wait <ms>, quit");
+				default: throw new InvalidOperationException("commands: tap <text>, type <field> <text>, del <field>, back, push <json>, stop, start, wait <ms>, quit");
 			}
 			return true;
 		}

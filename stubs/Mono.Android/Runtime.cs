@@ -1,8 +1,11 @@
 // Stand-in for Mono.Android's Java bridge (Android.Runtime, Java.Interop, Java.Lang.Object): there is no JVM on this device.
-// Every Java.Lang.Object gets a handle that maps back to its managed peer; JNI calls reach no Java peer and return defaults.
+// Every Java.Lang.Object gets a handle that maps back to its managed peer; JNI calls reach no Java peer and return defaults,
+// but for the Java classes this device carries out itself (Com.Tokenautocomplete), which may call back into managed code.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 
 namespace Android.Runtime
@@ -47,6 +50,7 @@ namespace Android.Runtime
 		static long next_handle = 0x1000;
 		static readonly Dictionary<IntPtr, WeakReference<Java.Lang.Object>> peers = new Dictionary<IntPtr, WeakReference<Java.Lang.Object>> ();
 		static readonly Dictionary<string, IntPtr> classes = new Dictionary<string, IntPtr> ();
+		static readonly Dictionary<IntPtr, string> names = new Dictionary<IntPtr, string> ();
 
 		internal static IntPtr NewHandle () => new IntPtr (Interlocked.Increment (ref next_handle));
 
@@ -72,7 +76,7 @@ namespace Android.Runtime
 		{
 			lock (classes) {
 				if (!classes.TryGetValue (name, out var h))
-					classes [name] = h = NewHandle ();
+					names [classes [name] = h = NewHandle ()] = name;
 				return h;
 			}
 		}
@@ -107,7 +111,14 @@ namespace Android.Runtime
 						view.AttachContext (c);
 		}
 
-		public static IntPtr GetMethodID (IntPtr jclass, string name, string signature) => FindClass (name + signature);
+		static string NameOf (IntPtr id)
+		{
+			lock (classes)
+				return names.TryGetValue (id, out var name) ? name : "";
+		}
+
+		// A method's id names its class, so that a call reaches the Java class that declares it.
+		public static IntPtr GetMethodID (IntPtr jclass, string name, string signature) => FindClass (NameOf (jclass) + "." + name + signature);
 		public static IntPtr GetStaticMethodID (IntPtr jclass, string name, string signature) => FindClass (name + signature);
 		public static IntPtr GetFieldID (IntPtr jclass, string name, string signature) => FindClass (name + signature);
 		public static IntPtr GetStaticFieldID (IntPtr jclass, string name, string signature) => FindClass (name + signature);
@@ -125,8 +136,8 @@ namespace Android.Runtime
 		public static void SetField (IntPtr instance, IntPtr fieldId, int value) { }
 		public static void SetField (IntPtr instance, IntPtr fieldId, bool value) { }
 
-		public static void CallVoidMethod (IntPtr instance, IntPtr methodId, params JValue [] args) { }
-		public static void CallNonvirtualVoidMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, params JValue [] args) { }
+		public static void CallVoidMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => CallJava (instance, methodId, args);
+		public static void CallNonvirtualVoidMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, params JValue [] args) => CallJava (instance, methodId, args);
 		public static bool CallBooleanMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => false;
 		public static bool CallNonvirtualBooleanMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, params JValue [] args) => false;
 		public static int CallIntMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => 0;
@@ -141,6 +152,39 @@ namespace Android.Runtime
 		public static unsafe bool CallNonvirtualBooleanMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, JValue* args) => false;
 		public static unsafe IntPtr CallObjectMethod (IntPtr instance, IntPtr methodId, JValue* args) => IntPtr.Zero;
 		public static unsafe IntPtr CallNonvirtualObjectMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, JValue* args) => IntPtr.Zero;
+
+		// A Java method of a class this device carries out runs on the instance's Java side.
+		static void CallJava (IntPtr instance, IntPtr methodId, JValue [] args)
+		{
+			var method = NameOf (methodId);
+			var java = Com.Tokenautocomplete.TokenCompleteTextView.ClassName + ".";
+			if (method.StartsWith (java, StringComparison.Ordinal) && Peer (instance) is Android.Widget.TextView view)
+				Com.Tokenautocomplete.TokenCompleteTextView.Call (view, method.Substring (java.Length), args);
+		}
+
+		// Java calling a managed override or interface method, as its Java callable wrapper does: through the n_ callback
+		// that the method's [Register] connector hands out. Returns what the method returns (an object as its peer).
+		internal static object CallBack (Java.Lang.Object target, string name, string signature, params Java.Lang.Object [] args)
+		{
+			if (target == null)
+				return null;
+			var types = new List<Type> ();
+			for (var t = target.GetType (); t != null; t = t.BaseType)
+				types.Add (t);
+			types.AddRange (target.GetType ().GetInterfaces ());
+			foreach (var type in types)
+				foreach (var m in type.GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					var r = m.GetCustomAttribute<RegisterAttribute> (false);
+					if (r == null || r.Name != name || r.Signature != signature)
+						continue;
+					var connector = r.Connector.Split (new [] { ':' }, 2);
+					var owner = connector.Length > 1 ? Type.GetType (connector [1].Replace ('/', '+'), true) : type;
+					var callback = (Delegate) owner.GetMethod (connector [0], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke (null, null);
+					var result = callback.DynamicInvoke (new object [] { IntPtr.Zero, target.Handle }.Concat (args.Select (a => (object) (a?.Handle ?? IntPtr.Zero))).ToArray ());
+					return result is IntPtr handle ? Peer (handle) : result;
+				}
+			return null;
+		}
 
 		public static IntPtr NewString (string text) => text == null ? IntPtr.Zero : new Java.Lang.String (text).Handle;
 		public static string GetString (IntPtr handle, JniHandleOwnership transfer) => Peer (handle)?.ToString ();

@@ -53,6 +53,8 @@ namespace Android.Views
 			if (id != null) Id = Android.Content.Res.Resources.System.IdFromReference (id);
 			var cd = attrs.GetAttributeValue ("contentDescription");
 			if (cd != null) ContentDescription = cd;
+			var shown = attrs.GetAttributeValue ("visibility");
+			if (shown != null) Visibility = shown == "gone" ? ViewStates.Gone : shown == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
 		}
 
 		public Context Context => context;

@@ -186,6 +186,7 @@ namespace Android.Widget
 		}
 
 		protected virtual void OnTextChanged (Java.Lang.ICharSequence text, int start, int lengthBefore, int lengthAfter) { }
+		public void AddTextChangedListener (ITextWatcher watcher) => watchers.Add (watcher);
 		public void Append (string value) => SetText ((text.Value ?? "") + value);
 		public void SetTextColor (Color color) => CurrentTextColor = color;
 		public void SetTextColor (Android.Content.Res.ColorStateList colors) => CurrentTextColor = new Color (colors.DefaultColor);
@@ -241,6 +242,17 @@ namespace Android.Widget
 		public EditText (Context context, IAttributeSet attrs) : base (context, attrs) { Focusable = true; }
 		public EditText (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs) { Focusable = true; }
 		protected EditText (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		// The keyboard's delete key takes the character before the cursor.
+		public override bool OnKeyDown (Keycode keyCode, KeyEvent e)
+		{
+			var at = SelectionStart;
+			if (keyCode != Keycode.Del || at == 0)
+				return base.OnKeyDown (keyCode, e);
+			Text = Text.Remove (at - 1, 1);
+			SetSelection (Math.Min (at - 1, Text.Length));
+			return true;
+		}
 	}
 
 	public class AutoCompleteTextView : EditText
