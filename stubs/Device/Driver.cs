@@ -16,6 +16,10 @@ using Xamarin.Forms.Internals;
 using Application = Xamarin.Forms.Application;
 using AView = Android.Views.View;
 using AViewGroup = Android.Views.ViewGroup;
+using AbsListView = Android.Widget.AbsListView;
+using ImageView = Android.Widget.ImageView;
+using TextView = Android.Widget.TextView;
+using ViewStates = Android.Views.ViewStates;
 
 namespace DeviceStandIn
 {
@@ -189,6 +193,7 @@ namespace DeviceStandIn
 				case Editor ed: return "[" + ed.Text + "]";
 				case Button b when !string.IsNullOrEmpty(b.Text): return "<" + b.Text + ">";
 				case Button b: return Image(e) is string img ? "<" + img + ">" : b.StyleId != null ? "<" + b.StyleId + ">" : null;
+				case WebView w: return "[web] " + (w.Source as UrlWebViewSource)?.Url;
 				case TextCell c: return string.Join(" | ", new[] { c.Text, c.Detail }.Where(t => !string.IsNullOrEmpty(t)));
 				case Melvidex.Mobile.Views.CustomRenderers.TokenField f: return TokenFieldText(f);
 				default: return null;
@@ -210,8 +215,77 @@ namespace DeviceStandIn
 				var text = TextOf(e);
 				if (!string.IsNullOrWhiteSpace(text))
 					sb.AppendLine(text);
+				WriteNative(Native(e), sb);
 			}
 		}
+
+		// What the element's renderer draws with Android views (message lists, the census, the camera page); elements the
+		// device shows itself (buttons, entries, Forms lists) are left to it.
+		static AView Native(Element e) => e is VisualElement v && !(e is Button || e is InputView || e is ListView) ? Xamarin.Forms.Platform.Android.Platform.GetRenderer(v)?.View : null;
+
+		static IEnumerable<AView> NativeViews(AView v)
+		{
+			if (v == null || v.Visibility != ViewStates.Visible)
+				yield break;
+			yield return v;
+			if (v is AViewGroup g)
+				for (int i = 0; i < g.ChildCount; i++)
+					foreach (var x in NativeViews(g.GetChildAt(i)))
+						yield return x;
+		}
+
+		static IEnumerable<AView> Rows(AbsListView list) => Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt);
+
+		static void WriteNative(AView v, StringBuilder sb)
+		{
+			if (v == null || v.Visibility != ViewStates.Visible)
+				return;
+			if (v is AbsListView list)
+			{
+				foreach (var row in Rows(list).Select(NativeRowText).Where(t => t != ""))
+					sb.AppendLine("* " + row);
+				return;
+			}
+			if (NativeLabel(v) is string text)
+				sb.AppendLine(text);
+			if (v is AViewGroup g)
+				for (int i = 0; i < g.ChildCount; i++)
+					WriteNative(g.GetChildAt(i), sb);
+		}
+
+		static string NativeRowText(AView row) => string.Join(" | ", NativeViews(row).Select(NativeLabel).Where(t => t != null));
+
+		// The views in which the app's rows show a message's photo.
+		static readonly int[] Photos = { Melvidex.Mobile.Android.Resource.Id.photo_image_view, Melvidex.Mobile.Android.Resource.Id.ivThought };
+
+		static string NativeLabel(AView v)
+		{
+			switch (v)
+			{
+				case Android.Widget.Button b when !string.IsNullOrWhiteSpace(b.Text): return "<" + b.Text.Trim() + ">";
+				case TextView t when !string.IsNullOrWhiteSpace(t.Text): return t.Text.Trim();
+				case ImageView i when Photos.Contains(i.Id): return "[photo]";
+				case ImageView i when Pressable(i) != null && DrawableName(i) is string name: return "<" + name + ">";
+				default: return null;
+			}
+		}
+
+		static string DrawableName(AView v) => v is ImageView i && (i.Drawable?.Current?.ResourceId ?? i.ImageResource) is int id && id != 0 ? v.Resources.GetResourceEntryName(id) : null;
+
+		// What a tap on this native view presses: the view when it is clickable, else a blank button laid over it (the clickable
+		// view without text that follows it in its group, as the census team header has over its Edit label and collapse image).
+		static AView Pressable(AView v)
+		{
+			if (v.Clickable || v.HasOnClickListeners)
+				return v;
+			if (!(v.Parent is AViewGroup g))
+				return null;
+			var next = Enumerable.Range(0, g.ChildCount - 1).Where(i => g.GetChildAt(i) == v).Select(i => g.GetChildAt(i + 1)).FirstOrDefault();
+			return next != null && next.Visibility == ViewStates.Visible && (next.Clickable || next.HasOnClickListeners) && string.IsNullOrWhiteSpace((next as TextView)?.Text) ? next : null;
+		}
+
+		static bool NativeShows(AView v, string text) => v is TextView t ? Same(t.Text, text)
+			: DrawableName(v) is string name && (Same(name, text) || Words(name).Contains(text.Trim().ToLowerInvariant()));
 
 		static string RowText(Cell row) => string.Join(" | ", Visible(row).Select(TextOf).Where(t => !string.IsNullOrWhiteSpace(t)));
 
@@ -275,6 +349,26 @@ namespace DeviceStandIn
 				if (i >= 0)
 				{
 					list.NotifyRowTapped(i, rows[i]);
+					return;
+				}
+			}
+			// What renderers draw natively: a clickable view (in a row or on the page), else the row showing the text.
+			var natives = all.SelectMany(e => NativeViews(Native(e))).ToList();
+			var pressed = natives.FirstOrDefault(v => NativeShows(v, text) && Pressable(v) != null);
+			if (pressed != null)
+			{
+				Pressable(pressed).PerformClick();
+				return;
+			}
+			foreach (var list in natives.OfType<AbsListView>())
+			{
+				var rows = Rows(list).ToList();
+				var i = rows.FindIndex(r => NativeViews(r).Any(v => NativeShows(v, text)));
+				if (i < 0)
+					i = rows.FindIndex(r => NativeRowText(r).IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0);
+				if (i >= 0)
+				{
+					list.TapItem(i);
 					return;
 				}
 			}

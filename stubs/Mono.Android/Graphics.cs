@@ -389,6 +389,7 @@ namespace Android.Graphics.Drawables
 		public virtual int IntrinsicHeight => -1;
 		public virtual int Alpha { get; set; } = 255;
 		public int ResourceId { get; internal set; }
+		public virtual Drawable Current => this;
 		public virtual void Draw (Canvas canvas) { }
 		public virtual void SetColorFilter (Color color, PorterDuff.Mode mode) { }
 		public virtual void SetColorFilter (ColorFilter filter) { }
@@ -417,6 +418,14 @@ namespace Android.Graphics.Drawables
 	{
 		readonly System.Collections.Generic.List<(int [] states, Drawable drawable)> states = new System.Collections.Generic.List<(int [], Drawable)> ();
 		public void AddState (int [] stateSet, Drawable drawable) => states.Add ((stateSet, drawable));
+		// Nothing is pressed on this device: the drawable shown is the one for no particular state.
+		public override Drawable Current {
+			get {
+				foreach (var s in states)
+					if (s.states.Length == 0) return s.drawable;
+				return this;
+			}
+		}
 	}
 
 	public class InsetDrawable : Drawable

@@ -129,6 +129,7 @@ namespace Android.Views
 		IOnTouchListener touch_listener;
 		public void SetOnLongClickListener (IOnLongClickListener l) { long_click_listener = l; LongClickable = true; }
 		public void SetOnTouchListener (IOnTouchListener l) => touch_listener = l;
+		public bool HasOnClickListeners => click_listener != null || Click != null;
 
 		// A tap, as the device's touch screen gives it.
 		public virtual bool PerformClick ()

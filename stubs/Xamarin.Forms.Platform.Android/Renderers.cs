@@ -49,7 +49,14 @@ namespace Xamarin.Forms.Platform.Android
 			Element = element;
 			if (element != null)
 				element.PropertyChanged += OnElementPropertyChanged;
-			OnElementChanged (new ElementChangedEventArgs<TElement> (old, element));
+			try {
+				OnElementChanged (new ElementChangedEventArgs<TElement> (old, element));
+			} catch {
+				// A renderer whose set-up failed is dropped: it hears no more of the element's changes.
+				if (element != null)
+					element.PropertyChanged -= OnElementPropertyChanged;
+				throw;
+			}
 			ElementChanged?.Invoke (this, new VisualElementChangedEventArgs (old, element));
 		}
 
@@ -84,6 +91,13 @@ namespace Xamarin.Forms.Platform.Android
 			Control = control;
 			if (control != null)
 				AddView (control, new LayoutParams (LayoutParams.MatchParent, LayoutParams.MatchParent));
+		}
+
+		// The control sits in a container the renderer made (a pull-to-refresh layout): the container is shown, the control is Control.
+		protected void SetNativeControl (TNativeView control, ViewGroup container)
+		{
+			Control = control;
+			AddView (container, new LayoutParams (LayoutParams.MatchParent, LayoutParams.MatchParent));
 		}
 
 		protected override void OnLayout (bool changed, int l, int t, int r, int b) => Control?.Layout (0, 0, r - l, b - t);
