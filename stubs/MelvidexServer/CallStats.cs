@@ -1,6 +1,6 @@
 // Stand-in for callstats.io (auth.callstats.io, events.callstats.io, stats.callstats.io), served at /callstats/{host}/{path}:
 // the JWT authentication (an ES256 token checked against the public key of the seed's callStats.keys), then user join
-// (answering a ucID), alive, left, fabric, ssrcmap and stats events, recorded per conference.
+// (answering a ucID), alive, left, fabric, ssrcmap and stats events, recorded per conference until its fabric is over.
 using System;
 using System.Buffers.Text;
 using System.Collections.Generic;
@@ -58,7 +58,7 @@ namespace MelvidexServer
 						return Results.Json(new { status = "success", ucID = ucId });
 					}
 					var key = $"{appId}/{evt.Groups[2].Value}/{evt.Groups[3].Value}";
-					if (!Conferences.TryGetValue(key, out var events) || events.Any(e => (string)e["event"] == "events/user/left"))
+					if (!Conferences.TryGetValue(key, out var events) || Ended(events))
 					{
 						return Results.Json(new { status = "error", msg = "Unknown ucID" }, statusCode: 404);
 					}
@@ -72,6 +72,11 @@ namespace MelvidexServer
 				}
 			});
 		}
+
+		/// <summary>A ucID is kept until its fabric is over: terminated, and its state changed to closed or failed (the client reports the two in either order, after user/left).</summary>
+		static bool Ended(List<JObject> events) =>
+			events.Any(e => (string)e["event"] == "events/fabric/terminated")
+			&& events.Any(e => (string)e["event"] == "events/fabric/statechange" && ((string)e["body"]["newState"] == "closed" || (string)e["body"]["newState"] == "failed"));
 
 		/// <summary>grant_type=authorization_code&amp;code=&lt;ES256 JWT&gt;&amp;client_id=&lt;userID&gt;@&lt;appID&gt;.</summary>
 		static IResult Authenticate(string body)

@@ -2,12 +2,14 @@
 // categories from the seed, and the circle and chart images of a factor, drawn as PNG from the factor's values.
 using System;
 using System.Buffers.Binary;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json.Linq;
+using WelneRa.Api.Contract.Enums;
 using WelneRa.Api.Contract.Models;
 
 namespace MelvidexServer
@@ -47,9 +49,30 @@ namespace MelvidexServer
 			lock (Store.Lock)
 			{
 				if (!Licensed(context)) return Results.StatusCode(403);
-				var summary = OfEncounter(encounterId)?.ClinicalSummary.FirstOrDefault(c => string.Equals(c.CategoryType.ToString(), category, StringComparison.OrdinalIgnoreCase));
+				var p = OfEncounter(encounterId);
+				var summary = p != null && string.Equals(category, "Demographics", StringComparison.OrdinalIgnoreCase) ? Demographics(p)
+					: p?.ClinicalSummary.FirstOrDefault(c => string.Equals(c.CategoryType.ToString(), category, StringComparison.OrdinalIgnoreCase));
 				return summary == null ? Results.NotFound() : Json.Ok(summary);
 			}
+		}
+
+		/// <summary>The patient's demographics, from the record: a panel each for what the profile header reads (DOB, MRN, Room Number, Allergies) and the rest it lists.</summary>
+		static ClinicalSummaryCategoryDto Demographics(Patient p)
+		{
+			var factors = new List<(string Panel, string Name, string Value, string ValueType)>
+			{
+				("DOB", "DOB", p.DateOfBirth.ToString("yyyy-MM-dd"), "System.DateTime"), ("MRN", "MRN", p.Mrn, "System.String"),
+				("Room Number", "Room Number", p.Location, "System.String"), ("Sex", "Sex", p.Sex, "System.String")
+			};
+			factors.AddRange(p.Allergies.Select(a => ("Allergies", "Allergy", a, "System.String")));
+			return new ClinicalSummaryCategoryDto
+			{
+				DisplayName = "Demographics", CategoryType = ClinicalSummaryCategoryTypeDto.Demographics,
+				Panels = factors.GroupBy(f => f.Panel).Select(g => new DisplayPanelDto
+				{
+					Name = g.Key, FactorGroups = new List<FactorGroupDto> { new FactorGroupDto { Name = g.Key, Factors = g.Select(f => (object)new { f.Name, f.Value, f.ValueType, p.Encounter.EncounterId }).ToList() } }
+				}).ToList()
+			};
 		}
 
 		/// <summary>A bar per numeric value of the factor (oldest first), on a white ground.</summary>

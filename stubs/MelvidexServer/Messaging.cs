@@ -77,7 +77,7 @@ namespace MelvidexServer
 				lock (L)
 				{
 					var c = S.Conversation(id);
-					if (c == null || !c.Participants.Contains(me.Id)) return Missing();
+					if (c == null || !Store.MayRead(c, me)) return Missing();
 					MarkRead(c, me.Id);
 					var rows = c.Items.Select(i => (JObject)Json.Token(S.ItemDto(c, i))).ToList();
 					return Json.Ok(new { Total = c.Items.Count, Messages = OData.Apply(context.Request, rows) });
@@ -180,7 +180,7 @@ namespace MelvidexServer
 				lock (L)
 				{
 					var item = S.Conversation(id)?.Items.FirstOrDefault(i => i.Id == messageId && i.Media != null);
-					return item == null || !S.Conversation(id).Participants.Contains(me.Id) ? Missing() : Results.Bytes(item.Media, "image/png");
+					return item == null || !Store.MayRead(S.Conversation(id), me) ? Missing() : Results.Bytes(item.Media, "image/png");
 				}
 			});
 
@@ -271,7 +271,10 @@ namespace MelvidexServer
 						AlertId = a.Id, CreatedTimeStamp = a.Created, CreatedTimeStampString = Store.Stamp(a.Created), LongMessage = a.LongMessage, ShortMessage = a.ShortMessage,
 						CodeTemplateName = a.CodeTemplateName, CodeType = a.CodeType, CodeColor = a.CodeColor, SendToEveryone = a.Recipients.Count == S.Users.Count,
 						SendToTeams = new List<TeamNameAndIdReadModelDto>(), SendToUnits = new List<UnitLookupReadModelDto>(), SendToTags = new List<TagReadModelDto>(),
-						UserAlerts = new List<AlertUserReadModelDto>()
+						UserAlerts = a.Recipients.Select(r => new AlertUserReadModelDto
+						{
+							AlertId = a.Id, UserId = r, SentTimeStamp = a.Created, ReceivedTimeStamp = a.ReceivedBy.TryGetValue(r, out var t) ? t : (DateTime?)null
+						}).ToList()
 					});
 				}
 			});
@@ -379,7 +382,11 @@ namespace MelvidexServer
 				}
 			});
 			app.MapGet(api + "/logout/{deviceId}", () => Json.Ok(new { }));
-			app.MapGet(api + "/status", () => Json.Ok(new { AndroidVersion = "4.0", IOSVersion = "4.0", AndroidMinVersion = "4.0", IOSMinVersion = "4.0", AndroidDownloadUrl = (string)null, IOSDownloadUrl = (string)null }));
+			app.MapGet(api + "/status", () =>
+			{
+				var o = S.Organisation;
+				return Json.Ok(new { o.AndroidVersion, o.IOSVersion, o.AndroidMinVersion, o.IOSMinVersion, o.AndroidDownloadUrl, o.IOSDownloadUrl });
+			});
 			app.MapGet(api + "/user/{userId:guid}/avatar", (Guid userId, int? size) =>
 			{
 				lock (L)
@@ -412,7 +419,7 @@ namespace MelvidexServer
 					{
 						Id = u.Id, StaffId = u.StaffId, Name = u.Name, FirstName = u.FirstName, LastName = u.LastName, Title = u.Title, Email = u.Email, Phone = u.Phone,
 						OfficePhone = u.OfficePhone, Pager = u.Pager, CanCommunicate = !u.Disabled, DND = u.Settings.DND, DNDEndDate = u.Settings.DNDEndDate,
-						DisabledFromMelvidex = u.Disabled, DeviceTokenCount = u.DeviceTokens.Count + (S.IsOnline(u.Id) ? 1 : 0), LastModified = DateTime.UtcNow,
+						DisabledFromMelvidex = u.Disabled, DeviceTokenCount = u.DeviceTokens.Count + (S.IsOnline(u.Id) ? 1 : 0), LastModified = DateTime.UtcNow, UserLastSeenTimestamp = u.LastSeen,
 						UserTeams = S.Teams.Where(t => t.Members.Contains(u.Id)).Select(t => TeamDto(t)).ToList(), UserRoles = S.Memberships(u).ToList(),
 						Tags = u.Tags.Select(t => S.Tags.FirstOrDefault(x => x.Id == t)).Where(t => t != null)
 							.Select(t => new UserTagReadModelDto { UserId = u.Id, TagId = t.Id, TagName = t.Name, TagCategory = t.Category, TagCategoryAbbreviation = t.CategoryAbbreviation }).ToList()
@@ -510,7 +517,12 @@ namespace MelvidexServer
 					{
 						PatientId = p.Id, Name = p.Name, DateOfBirth = p.DateOfBirth, Sex = p.Sex, Location = p.Location, ServiceType = p.ServiceType, Mrn = p.Mrn,
 						AdmittedDate = e?.AdmittedDate, AdmittingPhysician = e?.AdmittingStaff?.Name, AttendingService = p.ServiceType, Unit = e?.UnitName,
-						TemplateType = TemplateTypeDto.InpatientAttending
+						TemplateType = TemplateTypeDto.InpatientAttending,
+						InpatientService = CareTeam(p, TemplateTypeDto.InpatientAttending, (team, roles) => new InpatientServiceReadModelDto { Name = "Inpatient Attending", TemplateType = TemplateTypeDto.InpatientAttending, TeamName = team, UserRoles = roles }),
+						OutpatientService = CareTeam(p, TemplateTypeDto.OutpatientAttending, (team, roles) => new OutpatientServiceReadModelDto { Name = "Outpatient Attending", TemplateType = TemplateTypeDto.OutpatientAttending, TeamName = team, UserRoles = roles }),
+						NursingService = CareTeam(p, TemplateTypeDto.NursingService, (team, roles) => new InpatientServiceReadModelDto { Name = "Nursing", TemplateType = TemplateTypeDto.NursingService, TeamName = team, UserRoles = roles }),
+						SpecialistService = CareTeam(p, TemplateTypeDto.SpecialistService, (team, roles) => Supporting("Specialist", TemplateTypeDto.SpecialistService, team, roles)),
+						AuxiliaryService = CareTeam(p, TemplateTypeDto.AncillaryService, (team, roles) => Supporting("Auxiliary", TemplateTypeDto.AncillaryService, team, roles))
 					});
 				}
 			});
@@ -824,6 +836,10 @@ namespace MelvidexServer
 				{
 					if (deleted) c.DeletedBy.Add(me.Id); else c.DeletedBy.Remove(me.Id);
 				}
+				foreach (var a in S.Alerts.Where(a => ids.Contains(a.Id) && a.Recipients.Contains(me.Id)))
+				{
+					if (deleted) a.DeletedBy.Add(me.Id); else a.DeletedBy.Remove(me.Id);
+				}
 				Badges(me.Id);
 				return deleted ? Results.StatusCode(202) : Results.Ok();
 			}
@@ -835,7 +851,7 @@ namespace MelvidexServer
 			lock (L)
 			{
 				var c = S.Conversation(id);
-				if (c == null || !c.Participants.Contains(me.Id)) return Missing();
+				if (c == null || !Store.MayRead(c, me)) return Missing();
 				var messages = S.Messages(c).OrderBy(i => i.Timestamp).ToList();
 				var last = messages.LastOrDefault();
 				var dto = new ConversationReadModelDto
@@ -854,6 +870,7 @@ namespace MelvidexServer
 
 		static void MarkRead(Conversation c, Guid userId)
 		{
+			if (!c.Participants.Contains(userId)) return;
 			var before = S.Unread(c, userId);
 			c.ReadBy[userId] = DateTime.UtcNow;
 			if (before > 0) Badges(userId);
@@ -1000,6 +1017,20 @@ namespace MelvidexServer
 				Id = new Guid(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(t.Id + service))), Name = service, Description = $"{service} patients of {t.Name}",
 				Filters = new List<PatientPopulationFilterDetailReadModelDto> { new PatientPopulationFilterDetailReadModelDto { FilterType = PatientPopulationFilterTypeDto.List, FilterName = "Service", FilterValue = service } }
 			}).ToList();
+
+		/// <summary>One service of the patient's care team: the members of the patient's sub-teams whose role has that template; null when none has.</summary>
+		static T CareTeam<T>(Patient p, TemplateTypeDto template, Func<string, List<RoleUserDto>, T> service) where T : class
+		{
+			var members = S.Teams.SelectMany(t => t.Shown).Where(s => s.Patients.Contains(p.Id))
+				.SelectMany(s => s.Members.Select(m => (SubTeam: s, Role: S.Role(m.RoleId), User: S.User(m.UserId)))).Where(x => x.Role?.TemplateType == template && x.User != null).ToList();
+			return members.Count == 0 ? null : service(string.Join(", ", members.Select(x => x.SubTeam.Name).Distinct()), members.Select(x => new RoleUserDto
+			{
+				UserId = x.User.Id, StaffId = x.User.StaffId, UserName = x.User.Name, Title = x.User.Title, DND = x.User.Settings.DND, RoleId = x.Role.Id, RoleName = x.Role.Name
+			}).ToList());
+		}
+
+		static SupportingServiceReadModelDto Supporting(string name, TemplateTypeDto template, string team, List<RoleUserDto> roles) =>
+			new SupportingServiceReadModelDto { Name = name, Services = new List<SupportingServiceDto> { new SupportingServiceDto { ServiceName = name, TemplateType = template, PatientTmpl = team, UserRoles = roles } } };
 
 		static IResult TeamPatients(HttpContext context, Team team, string filters)
 		{

@@ -17,7 +17,11 @@ namespace MelvidexServer
 {
 	public static class Program
 	{
-		public static Store Store;
+		static readonly System.Threading.AsyncLocal<Store> served = new System.Threading.AsyncLocal<Store>();
+		static Store last;
+
+		/// <summary>The state of the server answering the request (a test may run a server of its own beside the shared one); else the last one built.</summary>
+		public static Store Store { get => served.Value ?? last; private set => last = value; }
 
 		public static void Main(string[] args) => Build(args).Run();
 
@@ -27,8 +31,13 @@ namespace MelvidexServer
 			var builder = WebApplication.CreateBuilder(args);
 			builder.Logging.SetMinimumLevel(LogLevel.Warning);
 			var seed = builder.Configuration["seed"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
-			Store = Store.Load(seed);
+			var store = Store = MelvidexServer.Store.Load(seed);
 			var app = builder.Build();
+			app.Use(async (context, next) =>
+			{
+				served.Value = store;
+				await next();
+			});
 
 			// The app joins "{messaging url}/api/..." and so sends "//api/": collapse repeated slashes.
 			app.Use(async (context, next) =>
@@ -92,18 +101,29 @@ namespace MelvidexServer
 
 	public static class Auth
 	{
-		class Grant
-		{
-			public Guid UserId;
-			public DateTime Expires;
-		}
-
-		static readonly Dictionary<string, Grant> AccessTokens = new Dictionary<string, Grant>();
-		static readonly Dictionary<string, Grant> RefreshTokens = new Dictionary<string, Grant>();
-
 		public static string Prefix(HttpRequest request, string service) => $"{request.Scheme}://{request.Host}/{service}/";
 
-		static string NewToken() => System.Buffers.Text.Base64Url.EncodeToString(RandomNumberGenerator.GetBytes(32));
+		// A token is "kind.user.expiry.signature", signed with the organisation's key: the server verifies it after a restart too.
+		static string NewToken(string kind, Guid userId, DateTime expires)
+		{
+			var body = $"{kind}.{userId:N}.{expires.Ticks}";
+			return body + "." + Sign(body);
+		}
+
+		static string Sign(string body) =>
+			System.Buffers.Text.Base64Url.EncodeToString(HMACSHA256.HashData(System.Text.Encoding.UTF8.GetBytes(Program.Store.Organisation.TokenKey), System.Text.Encoding.UTF8.GetBytes(body)));
+
+		/// <summary>The user a token of this kind was given to, while it has not expired; else null.</summary>
+		static User Holder(string token, string kind)
+		{
+			var parts = (token ?? "").Split('.');
+			if (parts.Length != 4 || parts[0] != kind || !Guid.TryParse(parts[1], out var userId) || !long.TryParse(parts[2], out var ticks) || ticks < DateTime.UtcNow.Ticks
+				|| !CryptographicOperations.FixedTimeEquals(System.Text.Encoding.UTF8.GetBytes(Sign(string.Join(".", parts, 0, 3))), System.Text.Encoding.UTF8.GetBytes(parts[3])))
+			{
+				return null;
+			}
+			return Program.Store.User(userId);
+		}
 
 		/// <summary>POST api/login: the form body (sent as text/plain) with grant_type password or refresh_token.</summary>
 		public static async System.Threading.Tasks.Task<IResult> Login(HttpRequest request)
@@ -121,28 +141,26 @@ namespace MelvidexServer
 					form.TryGetValue("password", out var password);
 					user = store.Users.FirstOrDefault(u => string.Equals(u.UserName, userName, StringComparison.OrdinalIgnoreCase) && u.Password == password);
 				}
-				else if (grantType == "refresh_token" && form.TryGetValue("refresh_token", out var refresh)
-					&& RefreshTokens.TryGetValue(refresh, out var grant) && grant.Expires > DateTime.UtcNow)
+				else if (grantType == "refresh_token" && form.TryGetValue("refresh_token", out var refresh))
 				{
-					user = store.User(grant.UserId);
+					user = Holder(refresh, "refresh");
 				}
 				if (user == null || user.Disabled)
 				{
 					return Json.Ok(new { error = "invalid_grant", error_description = grantType == "password" ? "The user name or password is incorrect." : "The refresh token is invalid." }, 400);
 				}
-				var lifetime = store.Organisation.AccessTokenSeconds > 0 ? store.Organisation.AccessTokenSeconds : 3600;
-				var access = NewToken();
-				AccessTokens[access] = new Grant { UserId = user.Id, Expires = DateTime.UtcNow.AddSeconds(lifetime) };
-				var refreshToken = NewToken();
-				RefreshTokens[refreshToken] = new Grant { UserId = user.Id, Expires = DateTime.UtcNow.AddDays(14) };
+				var org = store.Organisation;
+				var lifetime = org.AccessTokenSeconds > 0 ? org.AccessTokenSeconds : 3600;
+				var access = NewToken("access", user.Id, DateTime.UtcNow.AddSeconds(lifetime));
+				var refreshToken = NewToken("refresh", user.Id, DateTime.UtcNow.AddDays(14));
 				return Json.Ok(new
 				{
 					access_token = access, token_type = "bearer", expires_in = lifetime.ToString(), refresh_token = refreshToken,
-					PinRequirement = store.Organisation.PinRequirement, UserId = user.Id,
+					PinRequirement = org.PinRequirement, UserId = user.Id,
 					MessagingUrl = Prefix(request, "messaging"), HandoffUrl = Prefix(request, "handoff"), MassNotificationUrl = Prefix(request, "massnotification"),
-					MessagingApiVersion = "4", ForceMessagingApiVersion = "0", HandoffApiVersion = "4", ForceHandoffApiVersion = "0",
-					CurrentTimeZone = store.Organisation.TimeZone, DefaultMessagePriority = "FYI", CDNUrl = Prefix(request, "messaging"),
-					MaxAllowedRecipient = 25, AndroidVersion = "4.0", AndroidDownloadUrl = (string)null, IOSVersion = "4.0", IOSDownloadUrl = (string)null
+					org.MessagingApiVersion, org.ForceMessagingApiVersion, org.HandoffApiVersion, org.ForceHandoffApiVersion,
+					CurrentTimeZone = org.TimeZone, DefaultMessagePriority = "FYI", CDNUrl = Prefix(request, "messaging"),
+					MaxAllowedRecipient = 25, org.AndroidVersion, org.AndroidDownloadUrl, org.IOSVersion, org.IOSDownloadUrl
 				});
 			}
 		}
@@ -181,12 +199,13 @@ namespace MelvidexServer
 		{
 			lock (Store.Lock)
 			{
-				if (token != null && AccessTokens.TryGetValue(token, out var grant) && grant.Expires > DateTime.UtcNow)
+				var user = Holder(token, "access");
+				if (user == null || user.Disabled)
 				{
-					var user = Program.Store.User(grant.UserId);
-					return user != null && !user.Disabled ? user : null;
+					return null;
 				}
-				return null;
+				user.LastSeen = DateTime.UtcNow;
+				return user;
 			}
 		}
 

@@ -28,7 +28,6 @@ namespace MelvidexServer
 			public readonly CancellationTokenSource Aborted = new CancellationTokenSource();
 			public DateTime LastSeen = DateTime.UtcNow;
 			public int Transports;
-			public readonly HashSet<Guid> Groups = new HashSet<Guid>();
 			public bool WebRtc;
 			public bool Audio = true, Video = true;
 		}
@@ -324,27 +323,21 @@ namespace MelvidexServer
 		{
 			var store = Program.Store;
 			var conversation = args.Count > 0 && Guid.TryParse((string)args[0], out var conversationId) ? store.Conversation(conversationId) : null;
-			if (conversation == null || !conversation.Participants.Contains(me.Id))
+			if (conversation == null || !Store.MayRead(conversation, me))
 			{
 				throw new InvalidOperationException($"Unknown conversation '{(args.Count > 0 ? args[0] : "")}'.");
 			}
 			switch (method)
 			{
 				case "join":
-					lock (Gate) c.Groups.Add(conversation.Id);
-					break;
 				case "quit":
-					lock (Gate) c.Groups.Remove(conversation.Id);
+					// A connection's access comes from the user's conversations when it connects (the app re-creates it every few seconds).
 					break;
 				case "startedtyping":
 				case "stoppedtyping":
-					var typingEvent = method == "startedtyping" ? "userTyping" : "userStoppedTyping";
-					lock (Gate)
+					foreach (var p in conversation.Participants.Where(p => p != me.Id))
 					{
-						foreach (var other in Connections.Values.Where(x => x.UserId != me.Id && x.Groups.Contains(conversation.Id)).ToList())
-						{
-							Enqueue(other, "ConversationHub", typingEvent, new object[] { me.Id.ToString() });
-						}
+						Send(p, "ConversationHub", method == "startedtyping" ? "userTyping" : "userStoppedTyping", me.Id.ToString());
 					}
 					break;
 				case "confirmreceipt":

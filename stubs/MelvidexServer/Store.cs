@@ -22,6 +22,19 @@ namespace MelvidexServer
 		public string TimeZone { get; set; }
 		public int AccessTokenSeconds { get; set; }
 		public string PinRequirement { get; set; }
+		/// <summary>Signs the access and refresh tokens (Auth), so that they outlive a restart of the server.</summary>
+		public string TokenKey { get; set; }
+		// The API versions the login answers (an organisation can require an update) and the app versions api/status answers.
+		public string MessagingApiVersion { get; set; }
+		public string ForceMessagingApiVersion { get; set; }
+		public string HandoffApiVersion { get; set; }
+		public string ForceHandoffApiVersion { get; set; }
+		public string AndroidVersion { get; set; }
+		public string AndroidMinVersion { get; set; }
+		public string AndroidDownloadUrl { get; set; }
+		public string IOSVersion { get; set; }
+		public string IOSMinVersion { get; set; }
+		public string IOSDownloadUrl { get; set; }
 		public WelneRa.Api.Contract.Models.MessageAnyone.FacilityDto Facility { get; set; }
 	}
 
@@ -52,6 +65,8 @@ namespace MelvidexServer
 		public HashSet<string> Favorites { get; set; } = new HashSet<string>();
 		public Dictionary<string, string> DeviceTokens { get; set; } = new Dictionary<string, string>();
 		public Dictionary<string, string> Sessions { get; set; } = new Dictionary<string, string>();
+		/// <summary>When the user last called the server.</summary>
+		public DateTime? LastSeen { get; set; }
 		public string Name => $"{FirstName} {LastName}";
 		public bool HasLicense(string license) => Licenses.Contains(license);
 	}
@@ -117,6 +132,7 @@ namespace MelvidexServer
 		public string Mrn { get; set; }
 		public string ServiceType { get; set; }
 		public string PrimaryDiagnosis { get; set; }
+		public List<string> Allergies { get; set; } = new List<string>();
 		public bool IsVIP { get; set; }
 		public Guid TeamId { get; set; }
 		public List<Guid> Pinned { get; set; } = new List<Guid>();
@@ -164,6 +180,7 @@ namespace MelvidexServer
 		public DateTime Created { get; set; }
 		public List<Guid> Recipients { get; set; } = new List<Guid>();
 		public Dictionary<Guid, DateTime> ReceivedBy { get; set; } = new Dictionary<Guid, DateTime>();
+		public HashSet<Guid> DeletedBy { get; set; } = new HashSet<Guid>();
 	}
 
 	public class CallStatsSettings
@@ -225,6 +242,9 @@ namespace MelvidexServer
 		// ---- conversations as the user sees them ----
 
 		public IEnumerable<Conversation> ConversationsOf(Guid userId) => Conversations.Where(c => c.Participants.Contains(userId));
+
+		/// <summary>A participant reads the conversation; so does a user who may see its patient (PatientMessaging), to join it.</summary>
+		public static bool MayRead(Conversation c, User u) => c.Participants.Contains(u.Id) || (c.PatientId.HasValue && u.HasLicense("PatientMessaging"));
 
 		public IEnumerable<Item> Messages(Conversation c) => c.Items.Where(i => i.Event == null);
 
@@ -320,7 +340,7 @@ namespace MelvidexServer
 			Id = a.Id, ConversationSummaryType = ConversationSummaryTypeDto.Alert, Subject = a.CodeTemplateName, LastActivityOn = a.Created,
 			LastActivityOnString = Stamp(a.Created), HasNewActivity = !a.ReceivedBy.ContainsKey(userId), NewActivityCount = a.ReceivedBy.ContainsKey(userId) ? 0 : 1,
 			AlertCodeTemplateName = a.CodeTemplateName, AlertShortMessage = a.ShortMessage, AlertCodeType = a.CodeType, CurrentUserId = userId,
-			Participants = new List<ParticipantReadModelDto>(), PriorityRank = a.ReceivedBy.ContainsKey(userId) ? 10 : 0
+			Participants = new List<ParticipantReadModelDto>(), PriorityRank = a.ReceivedBy.ContainsKey(userId) ? 10 : 0, Deleted = a.DeletedBy.Contains(userId)
 		};
 
 		public UserMessageReceivedDto Received(Guid userId, DateTime when)
