@@ -92,14 +92,16 @@ namespace DeviceStandIn
 
 		void OnMain(Action work) => OnMain(() => { work(); return 0; });
 
-		// The app is closed and its process ends (Forms is no longer initialized); the device's lifecycle work runs on its
-		// caller again, as before Launch.
+		// The app is closed and its process ends (Forms is no longer initialized, the HTTP client the app keeps per service is
+		// gone); the device's lifecycle work runs on its caller again, as before Launch.
 		public void Dispose()
 		{
 			OnMain(DeviceHost.Shutdown);
 			OnMain(() => {
 				Application.Current = null;
 				typeof(Forms).GetProperty(nameof(Forms.IsInitialized)).SetValue(null, false);
+				foreach (var client in typeof(Melvidex.Mobile.Services.Http.MelvidexHttpInstances).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(System.Net.Http.HttpClient)))
+					client.SetValue(null, null);
 			});
 			DeviceHost.MainThread = work => work();
 			AlertArguments.Requested = null;
@@ -107,6 +109,8 @@ namespace DeviceStandIn
 
 		// The screen as text: the page shown, its title, labels, entries, buttons and list rows, then any dialog.
 		public string Screen() => OnMain(() => {
+			if (DeviceHost.Store != null)
+				return "[store] " + DeviceHost.Store + "\n";
 			var sb = new StringBuilder();
 			var page = Shown();
 			if (page != null)

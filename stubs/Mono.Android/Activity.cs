@@ -382,6 +382,7 @@ namespace Android.App
 			lock (services) services.Clear ();
 			Application.current = null;
 			foreground = true;
+			Store = null;
 		}
 
 		// Launches the activity marked MainLauncher in the app's assembly, as the launcher does.
@@ -395,8 +396,16 @@ namespace Android.App
 			return CurrentActivity;
 		}
 
+		// The store app: it takes market: links and shows what was asked, the app behind it until the back key.
+		public static string Store { get; private set; }
+
 		internal static void StartActivity (Context from, Intent intent)
 		{
+			if (intent.Component == null && intent.Data?.ToString ().StartsWith ("market:") == true) {
+				Background ();
+				RunOnMainThread (() => Store = intent.Data.ToString ());
+				return;
+			}
 			var type = intent.Component?.Type ?? throw new ActivityNotFoundException (intent.Action);
 			RunOnMainThread (() => Transition (() => {
 				var top = CurrentActivity;
@@ -496,7 +505,14 @@ namespace Android.App
 			});
 		}
 
-		public static void Back () => RunOnMainThread (() => CurrentActivity?.PerformBack ());
+		public static void Back () => RunOnMainThread (() => {
+			if (Store == null) {
+				CurrentActivity?.PerformBack ();
+				return;
+			}
+			Store = null;
+			Foreground ();
+		});
 
 		// Shuts the app down: every activity and service is destroyed.
 		public static void Shutdown ()

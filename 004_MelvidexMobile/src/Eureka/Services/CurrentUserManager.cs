@@ -104,6 +104,7 @@ namespace Melvidex.Mobile.Services
             _currentUser.SetLicenses(getUserInfoTaskResult.Data.Licenses.ToList());
             _currentUser.NeedsToShowWizard = getUserInfoTaskResult.Data.WizardRequired;
             _currentUser.Permissions = getUserPermissionTaskResult;
+            _currentUser.SetMobileVersionInfo(await _userService.GetVersion());
 
             return true;
         }
