@@ -73,10 +73,12 @@ namespace MelvidexServer
 			});
 		}
 
-		/// <summary>A ucID is kept until its fabric is over: terminated, and its state changed to closed or failed (the client reports the two in either order, after user/left).</summary>
+		/// <summary>A ucID is kept until its fabric is over: terminated, and its connection state changed to closed or failed (the client reports the
+		/// two in either order, after user/left).</summary>
 		static bool Ended(List<JObject> events) =>
 			events.Any(e => (string)e["event"] == "events/fabric/terminated")
-			&& events.Any(e => (string)e["event"] == "events/fabric/statechange" && ((string)e["body"]["newState"] == "closed" || (string)e["body"]["newState"] == "failed"));
+			&& events.Any(e => (string)e["event"] == "events/fabric/statechange" && (string)e["body"]["changedState"] == "connectionState"
+				&& ((string)e["body"]["newState"] == "closed" || (string)e["body"]["newState"] == "failed"));
 
 		/// <summary>grant_type=authorization_code&amp;code=&lt;ES256 JWT&gt;&amp;client_id=&lt;userID&gt;@&lt;appID&gt;.</summary>
 		static IResult Authenticate(string body)
