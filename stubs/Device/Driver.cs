@@ -224,8 +224,9 @@ namespace DeviceStandIn
 		}
 
 		// What the element's renderer draws with Android views (message lists, the census, the camera page); elements the
-		// device shows itself (buttons, entries, Forms lists) are left to it.
-		static AView Native(Element e) => e is VisualElement v && !(e is Button || e is InputView || e is ListView) ? Xamarin.Forms.Platform.Android.Platform.GetRenderer(v)?.View : null;
+		// device shows itself (buttons, entries, Forms lists, recipient fields) are left to it.
+		static AView Native(Element e) => e is VisualElement v && !(e is Button || e is InputView || e is ListView) && TextOf(e) == null
+			? Xamarin.Forms.Platform.Android.Platform.GetRenderer(v)?.View : null;
 
 		static IEnumerable<AView> NativeViews(AView v)
 		{
