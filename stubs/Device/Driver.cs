@@ -27,6 +27,7 @@ namespace DeviceStandIn
 	{
 		static Thread mainThread;
 		static readonly List<AlertArguments> alerts = new List<AlertArguments>();
+		Cell held; // the row whose context actions a long press shows
 
 		// Installs the app afresh (in dataDir, or a new folder), points it at the server and launches it.
 		public static Driver Launch(string server, string dataDir = null)
@@ -119,6 +120,8 @@ namespace DeviceStandIn
 				foreach (var item in page.ToolbarItems)
 					sb.AppendLine("<" + item.Text + ">");
 				Write(page, sb);
+				if (Held(page) is Cell row)
+					sb.AppendLine("[actions] " + string.Join(" ", row.ContextActions.Select(m => "<" + m.Text + ">")));
 				if (Bar() is AView bar && NativeText(bar) is string native)
 					sb.AppendLine(native);
 			}
@@ -196,15 +199,18 @@ namespace DeviceStandIn
 				case Entry en: return $"[{en.Placeholder}] " + (en.IsPassword ? new string('*', en.Text?.Length ?? 0) : en.Text);
 				case Editor ed: return "[" + ed.Text + "]";
 				case Button b when !string.IsNullOrEmpty(b.Text): return "<" + b.Text + ">";
+				case Image i when Tappable(i) != null: return Image(i) is string src ? "<" + src + ">" : null;
 				case Button b: return Image(e) is string img ? "<" + img + ">" : b.StyleId != null ? "<" + b.StyleId + ">" : null;
 				case WebView w: return "[web] " + (w.Source as UrlWebViewSource)?.Url;
 				case TextCell c: return string.Join(" | ", new[] { c.Text, c.Detail }.Where(t => !string.IsNullOrEmpty(t)));
+				case Switch s: return s.IsToggled ? "(on)" : "(off)";
 				case Melvidex.Mobile.Views.CustomRenderers.TokenField f: return TokenFieldText(f);
 				default: return null;
 			}
 		}
 
-		static string Image(Element e) => e.GetType().GetProperty("ImageSource")?.GetValue(e) is FileImageSource f ? Path.GetFileNameWithoutExtension(f.File) : null;
+		static string Image(Element e) => (e.GetType().GetProperty("ImageSource") ?? e.GetType().GetProperty("Source"))?.GetValue(e) is FileImageSource f
+			? Path.GetFileNameWithoutExtension(f.File) : null;
 
 		static void Write(Element root, StringBuilder sb)
 		{
@@ -320,16 +326,23 @@ namespace DeviceStandIn
 				return;
 			}
 			var page = Shown() ?? throw new InvalidOperationException("nothing on screen");
+			var action = Held(page)?.ContextActions.FirstOrDefault(m => Same(m.Text, text));
+			if (action != null)
+			{
+				held = null;
+				action.Activate();
+				return;
+			}
 			var item = page.ToolbarItems.FirstOrDefault(t => Same(t.Text, text));
 			if (item != null)
 			{
 				item.Activate();
 				return;
 			}
-			var all = Visible(page).ToList();
-			var target = all.FirstOrDefault(e => e is Button b && (Same(b.Text, text) || Image(b) is string img && (Same(img, text) || Words(img).Contains(text.Trim().ToLowerInvariant()))))
+			var all = Reachable(page).ToList();
+			var target = all.FirstOrDefault(e => e is Button b && (Same(b.Text, text) || Named(b, text)))
 				?? all.FirstOrDefault(e => e is Button b && Same(TextOf(b), "<" + text.Trim() + ">"))
-				?? all.FirstOrDefault(e => e is Label l && Same(TextOf(l), text) && Tappable(l) != null);
+				?? all.FirstOrDefault(e => (e is Label l && Same(TextOf(l), text) || e is Image && Named(e, text)) && Tappable(e) != null);
 			if (target is Button button)
 			{
 				if (button.IsEnabled) // a disabled button takes the tap and does nothing
@@ -343,19 +356,21 @@ namespace DeviceStandIn
 					g.SendTapped(owner);
 				return;
 			}
+			switch (all.OfType<Label>().Where(l => Same(TextOf(l), text)).Select(Under).FirstOrDefault(v => v != null))
+			{
+				case Button covered:
+					if (covered.IsEnabled)
+						Click(covered);
+					return;
+				case Switch s: s.IsToggled = !s.IsToggled; return;
+			}
 			if (Bar() is AView barView && TapNative(barView, text))
 				return;
-			foreach (var list in all.OfType<ListView>().Reverse()) // the list drawn last (a pick list over the page) first
+			var (listView, index, cell) = Row(all, text);
+			if (listView != null)
 			{
-				var rows = list.TemplatedItems.ToList();
-				var i = rows.FindIndex(r => Visible(r).Any(e => Same(TextOf(e), text)));
-				if (i < 0)
-					i = rows.FindIndex(r => RowText(r).IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0);
-				if (i >= 0)
-				{
-					list.NotifyRowTapped(i, rows[i]);
-					return;
-				}
+				listView.NotifyRowTapped(index, cell);
+				return;
 			}
 			// What renderers draw natively: a clickable view (in a row or on the page), else the row showing the text.
 			var natives = all.SelectMany(e => NativeViews(Native(e))).ToList();
@@ -379,6 +394,54 @@ namespace DeviceStandIn
 			}
 			throw new InvalidOperationException($"no '{text}' on screen");
 		});
+
+		// A long press on the list row showing this text: shows the row's context actions, which a tap then takes.
+		public void Hold(string text) => OnMain(() => {
+			var page = Shown() ?? throw new InvalidOperationException("nothing on screen");
+			var (_, _, row) = Row(Reachable(page).OfType<ListView>().Where(l => l.TemplatedItems.Any(r => r.ContextActions.Count > 0)), text);
+			held = row ?? throw new InvalidOperationException($"no row '{text}' with actions on screen");
+		});
+
+		Cell Held(Page page) => held != null && Reachable(page).Contains(held) ? held : null;
+
+		// What a tap reaches: the visible elements, and those in list rows.
+		static IEnumerable<Element> Reachable(Element root) =>
+			Visible(root).SelectMany(e => e is ListView l ? l.TemplatedItems.SelectMany(Reachable).Prepend(e) : new[] { e });
+
+		// The list row showing this text: a row with an element of just that text first, then one whose text holds it.
+		static (ListView, int, Cell) Row(IEnumerable<Element> all, string text)
+		{
+			foreach (var list in all.OfType<ListView>().Reverse()) // the list drawn last (a pick list over the page) first
+			{
+				var rows = list.TemplatedItems.ToList();
+				var i = rows.FindIndex(r => Visible(r).Any(e => Same(TextOf(e), text)));
+				if (i < 0)
+					i = rows.FindIndex(r => RowText(r).IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0);
+				if (i >= 0)
+					return (list, i, rows[i]);
+			}
+			return (null, -1, null);
+		}
+
+		static bool Named(Element e, string text) => Image(e) is string img && (Same(img, text) || Words(img).Contains(text.Trim().ToLowerInvariant()));
+
+		// What a label lies over or beside takes its tap: a text-less button in the same Grid cell or AbsoluteLayout (which
+		// the stand-in lays out nowhere, so its children lie over each other), or a switch in the same Grid row or row of views.
+		static View Under(Element label)
+		{
+			for (Element child = label, p = label.Parent; p is Layout; child = p, p = p.Parent)
+				foreach (var v in p.LogicalChildren.OfType<View>().Where(v => v != child && v.IsVisible))
+				{
+					var blank = v is Button b && string.IsNullOrEmpty(b.Text) && Image(b) == null;
+					if (p is Grid ? Meet(child, v, Grid.RowProperty, Grid.RowSpanProperty) && (v is Switch || blank && Meet(child, v, Grid.ColumnProperty, Grid.ColumnSpanProperty))
+						: p is AbsoluteLayout ? blank : p is StackLayout s && s.Orientation == StackOrientation.Horizontal && v is Switch)
+						return v;
+				}
+			return null;
+		}
+
+		static bool Meet(BindableObject a, BindableObject b, BindableProperty start, BindableProperty span) =>
+			(int)a.GetValue(start) < (int)b.GetValue(start) + (int)b.GetValue(span) && (int)b.GetValue(start) < (int)a.GetValue(start) + (int)a.GetValue(span);
 
 		// What the main page's renderer draws under the page (the tab bar), when no modal page covers it.
 		static AView Bar()
@@ -447,9 +510,9 @@ namespace DeviceStandIn
 		// The user types into the entry (on the page or in a list row) with this placeholder or x:Name; the field may be several words (longest match wins).
 		public void Type(string fieldAndText) => OnMain(() => {
 			var page = Shown() ?? throw new InvalidOperationException("nothing on screen");
-			var inputs = Visible(page).SelectMany(e => e is ListView list ? list.TemplatedItems.SelectMany(Visible) : new[] { e }).OfType<InputView>().ToList();
+			var inputs = Reachable(page).OfType<InputView>().ToList();
 			var words = fieldAndText.Split(' ');
-			for (int n = words.Length - 1; n >= 1; n--)
+			for (int n = words.Length; n >= 1; n--)
 			{
 				var field = string.Join(" ", words.Take(n));
 				var input = inputs.FirstOrDefault(i => (i is Entry en && Same(en.Placeholder, field)) || i.FindByName(field) == i);
@@ -523,7 +586,12 @@ namespace DeviceStandIn
 
 		public void Type(string field, string text) => Type(field + " " + text);
 
-		public void Back() => DeviceHost.Back();
+		// The back key closes the context actions a long press shows, else goes to the app.
+		public void Back()
+		{
+			if (!OnMain(() => { var open = Shown() is Page page && Held(page) != null; held = null; return open; }))
+				DeviceHost.Back();
+		}
 
 		// A Firebase message arrives (its data as a JSON object of strings).
 		public void Push(string json)
@@ -548,6 +616,7 @@ namespace DeviceStandIn
 			{
 				case "tap": Tap(rest); break;
 				case "type": Type(rest); break;
+				case "hold": Hold(rest); break;
 				case "del": Delete(rest); break;
 				case "back": Back(); break;
 				case "push": Push(rest); break;
@@ -556,7 +625,7 @@ namespace DeviceStandIn
 				case "wait": Thread.Sleep(int.Parse(rest)); break;
 				case "quit": DeviceHost.Shutdown(); return false;
 				case "": break;
-				default: throw new InvalidOperationException("commands: tap <text>, type <field> <text>, del <field>, back, push <json>, stop, start, wait <ms>, quit");
+				default: throw new InvalidOperationException("commands: tap <text>, hold <row>, type <field> [text], del <field>, back, push <json>, stop, start, wait <ms>, quit");
 			}
 			return true;
 		}
