@@ -454,12 +454,12 @@ namespace DeviceStandIn
 		// on one line, split by |), a selected group in [].
 		static string NativeText(AView v)
 		{
-			if (v.Visibility != Android.Views.ViewStates.Visible)
+			if (v.Visibility != ViewStates.Visible)
 				return null;
 			switch (v)
 			{
-				case Android.Widget.TextView t: return string.IsNullOrEmpty(t.Text) ? null : t.Text;
-				case Android.Widget.ImageView i: return i.ContentDescription == null ? null : "(" + i.ContentDescription + ")";
+				case TextView t: return string.IsNullOrEmpty(t.Text) ? null : t.Text;
+				case ImageView i: return i.ContentDescription == null ? null : "(" + i.ContentDescription + ")";
 				case AViewGroup g:
 					var parts = Enumerable.Range(0, g.ChildCount).Select(n => NativeText(g.GetChildAt(n))).Where(t => t != null);
 					var text = string.Join(g is Android.Widget.LinearLayout l ? (l.Orientation == Android.Widget.Orientation.Horizontal ? " | " : "\n") : " ", parts);
@@ -471,16 +471,10 @@ namespace DeviceStandIn
 		// A tap on the native text view showing the text goes to it or the nearest view around it that takes clicks.
 		static bool TapNative(AView v, string text)
 		{
-			if (v.Visibility != Android.Views.ViewStates.Visible)
-				return false;
-			if (v is Android.Widget.TextView t && Same(t.Text, text))
-			{
-				for (var x = v; x != null; x = x.Parent as AView)
-					if (x.PerformClick())
-						return true;
-				return false;
-			}
-			return v is AViewGroup g && Enumerable.Range(0, g.ChildCount).Any(n => TapNative(g.GetChildAt(n), text));
+			var x = NativeViews(v).FirstOrDefault(n => n is TextView t && Same(t.Text, text));
+			while (x != null && !x.PerformClick())
+				x = x.Parent as AView;
+			return x != null;
 		}
 
 		static string[] Words(string name) => name.ToLowerInvariant().Split('_', '-', ' ');

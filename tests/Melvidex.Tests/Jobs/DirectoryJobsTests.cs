@@ -11,17 +11,24 @@ namespace Melvidex.Tests.Jobs
 
 		public DirectoryJobsTests(ServerFixture fixture) { server = fixture.Url; }
 
+		// Carol finds Bob, makes him a favourite (he moves to the top of the directory), then unmakes him. As carol, whose
+		// favourites no other job reads.
 		[Fact]
-		public void SearchTheStaff()
+		public void SearchAndFavourite()
 		{
-			using var device = LoggedIn(server);
+			using var device = LoggedIn(server, "carol");
 			device.Tap("Directory");
-			Shows(device, "Bob Nguyen");
-			Shows(device, "Carol Singh");
-			device.Type("_searchEntry", "car");
+			Shows(device, "* Alice Martin | <user_favorite_star_deselected>\n* Bob Nguyen");
+			device.Type("_searchEntry", "bo");
 			var screen = device.Settle(1500);
-			Assert.Contains("Carol Singh", screen);
-			Assert.DoesNotContain("Bob Nguyen", screen);
+			Assert.Contains("Bob Nguyen", screen);
+			Assert.DoesNotContain("Alice Martin", screen);
+			device.Tap("user_favorite_star_deselected");
+			Shows(device, "* Bob Nguyen | <user_favorite_star_selected>");
+			device.Type("_searchEntry", "");
+			Shows(device, "* Bob Nguyen | <user_favorite_star_selected>\n* Alice Martin");
+			device.Tap("user_favorite_star_selected");
+			Shows(device, "* Bob Nguyen | <user_favorite_star_deselected>");
 		}
 	}
 }

@@ -36,5 +36,45 @@ namespace Melvidex.Tests.Jobs
 			Shows(device, "Direct Message Notifications");
 			Assert.DoesNotContain("Do Not Disturb is on", device.Settle());
 		}
+
+		// J17c: carol moves SMS above Email in her second call order with the chevrons; the order stays when she comes back.
+		[Fact]
+		public void SecondCallOrderByChevrons()
+		{
+			using var device = LoggedIn(server, "carol");
+			device.Tap("Preferences");
+			device.Tap("Second Call Order");
+			Shows(device, "* 1 | Email | <chevron_up> | <chevron_down>\n* 2 | SMS");
+			device.Tap("chevron_down");
+			Shows(device, "* 1 | SMS | <chevron_up> | <chevron_down>\n* 2 | Email");
+			device.Back();
+			device.Tap("Second Call Order");
+			Shows(device, "* 1 | SMS | <chevron_up> | <chevron_down>\n* 2 | Email");
+			device.Tap("chevron_down");
+			Shows(device, "* 1 | Email");
+			device.Settle(); // the order saved back as it was
+		}
+
+		// Carol turns direct message notifications off: the server keeps it, as she sees after logging out and in again.
+		[Fact]
+		public void DirectMessageNotificationsSwitch()
+		{
+			using var device = LoggedIn(server, "carol");
+			device.Tap("Preferences");
+			Shows(device, "Direct Message Notifications\n(on)");
+			device.Tap("Direct Message Notifications");
+			Shows(device, "Direct Message Notifications\n(off)");
+			device.Tap("Log out");
+			Shows(device, "<Log in>");
+			device.Type("Username", "carol");
+			device.Type("Password", "carol123");
+			device.Tap("Log in");
+			Shows(device, "[Messages");
+			device.Tap("Preferences");
+			Shows(device, "Direct Message Notifications\n(off)");
+			device.Tap("Direct Message Notifications");
+			Shows(device, "Direct Message Notifications\n(on)");
+			device.Settle(); // the setting saved back as it was
+		}
 	}
 }
