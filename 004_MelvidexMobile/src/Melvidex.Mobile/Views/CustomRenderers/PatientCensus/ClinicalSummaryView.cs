@@ -62,6 +62,7 @@ namespace Melvidex.Mobile.Views.CustomRenderers.PatientCensus
             switch (type)
             {
                 case ClinicalSummaryCategoryTypeDto.Conditions:
+                case ClinicalSummaryCategoryTypeDto.CodeStatus:
                     switch (headerType)
                     {
                         case HeaderType.H1:
@@ -119,6 +120,7 @@ namespace Melvidex.Mobile.Views.CustomRenderers.PatientCensus
                     break;
                     
                 case ClinicalSummaryCategoryTypeDto.Labs:
+                case ClinicalSummaryCategoryTypeDto.Activity:
                     switch (headerType)
                     {
                         case HeaderType.H1:
@@ -134,6 +136,7 @@ namespace Melvidex.Mobile.Views.CustomRenderers.PatientCensus
                     break;
                     
                 case ClinicalSummaryCategoryTypeDto.Orders:
+                case ClinicalSummaryCategoryTypeDto.OrdersSummary:
                     switch (headerType)
                     {
                         case HeaderType.H1:
@@ -149,6 +152,7 @@ namespace Melvidex.Mobile.Views.CustomRenderers.PatientCensus
                     break;
                     
                 case ClinicalSummaryCategoryTypeDto.Notes:
+                case ClinicalSummaryCategoryTypeDto.PCPConsult:
                     switch (headerType)
                     {
                         case HeaderType.H1:
@@ -194,6 +198,18 @@ namespace Melvidex.Mobile.Views.CustomRenderers.PatientCensus
                     
                 case ClinicalSummaryCategoryTypeDto.Notes:
                     return "Notes";
+                    
+                case ClinicalSummaryCategoryTypeDto.CodeStatus:
+                    return "Code Status";
+                    
+                case ClinicalSummaryCategoryTypeDto.Activity:
+                    return "Activity";
+                    
+                case ClinicalSummaryCategoryTypeDto.OrdersSummary:
+                    return "Orders Summary";
+                    
+                case ClinicalSummaryCategoryTypeDto.PCPConsult:
+                    return "PCP Consult";
                     
                 default:
                     throw new InvalidOperationException("Bad case");
@@ -298,6 +314,22 @@ namespace Melvidex.Mobile.Views.CustomRenderers.PatientCensus
 
 				case ClinicalSummaryCategoryTypeDto.Notes:
 					subTypeName = "notes";
+					break;
+
+				case ClinicalSummaryCategoryTypeDto.CodeStatus:
+					subTypeName = "codestatus";
+					break;
+
+				case ClinicalSummaryCategoryTypeDto.Activity:
+					subTypeName = "activity";
+					break;
+
+				case ClinicalSummaryCategoryTypeDto.OrdersSummary:
+					subTypeName = "orderssummary";
+					break;
+
+				case ClinicalSummaryCategoryTypeDto.PCPConsult:
+					subTypeName = "pcpconsult";
 					break;
 
 				default:
