@@ -53,6 +53,7 @@ namespace DeviceStandIn
 				lock (alerts) alerts.Clear();
 				UrlService.WelneRaLicenseApiUrl = server + "licensing/";
 				UrlService.GoogleInternetCheckUrl = server + "generate_204";
+				ForgetClients();
 				var app = typeof(Melvidex.Mobile.Android.SplashActivity).Assembly;
 				DeviceHost.Install(dataDir ?? Path.Combine(Path.GetTempPath(), "melvidex-device-" + Guid.NewGuid().ToString("N")), app);
 				DeviceHost.HasDeviceLock = false; // no screen lock on this device: the app keeps its own PIN
@@ -101,11 +102,18 @@ namespace DeviceStandIn
 			OnMain(() => {
 				Application.Current = null;
 				typeof(Forms).GetProperty(nameof(Forms.IsInitialized)).SetValue(null, false);
-				foreach (var client in typeof(Melvidex.Mobile.Services.Http.MelvidexHttpInstances).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(System.Net.Http.HttpClient)))
-					client.SetValue(null, null);
+				ForgetClients();
 			});
 			DeviceHost.MainThread = work => work();
 			AlertArguments.Requested = null;
+		}
+
+		// The HTTP clients the app keeps per service live as long as its process; a new process starts without them (and
+		// without those that work the closed app still had under way made again, for its own server).
+		static void ForgetClients()
+		{
+			foreach (var client in typeof(Melvidex.Mobile.Services.Http.MelvidexHttpInstances).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(System.Net.Http.HttpClient)))
+				client.SetValue(null, null);
 		}
 
 		// The screen as text: the page shown, its title, labels, entries, buttons and list rows, then any dialog.
