@@ -18,8 +18,8 @@ namespace Melvidex.Tests.Jobs
 			return device;
 		}
 
-		// Logs the user in, creates the PIN and waits for the message list.
-		public static Driver LoggedIn(string server, string user = "alice", string pin = "1234")
+		// Logs the user in, creates the PIN and waits for the page the app opens then (the message list).
+		public static Driver LoggedIn(string server, string user = "alice", string pin = "1234", string opens = "== Messages ==")
 		{
 			var device = AtLogin(server);
 			device.Type("Username", user);
@@ -29,7 +29,7 @@ namespace Melvidex.Tests.Jobs
 			EnterPin(device, pin);
 			Shows(device, "Re-Enter PIN");
 			EnterPin(device, pin);
-			Shows(device, "== Messages ==");
+			Shows(device, opens);
 			return device;
 		}
 
