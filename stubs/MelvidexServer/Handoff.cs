@@ -1,5 +1,5 @@
 // Stand-in for the Melvidex handoff server (/handoff/api/handoff/...): the patient's current encounter, its clinical summary
-// categories from the seed, and the circle and chart images of a factor, drawn as PNG from the factor's values.
+// categories from the seed (Demographics from the patient record), and the circle and chart images of a factor, drawn as PNG from the factor's values.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
