@@ -118,7 +118,8 @@ namespace Android.Content.Res
 					foreach (var f in nested.GetFields (BindingFlags.Public | BindingFlags.Static).Where (f => f.FieldType == typeof (int))) {
 						var id = (int) f.GetValue (null);
 						n [id] = (type, f.Name);
-						i [(type, f.Name.ToLowerInvariant ())] = id;
+						i [(type, f.Name)] = id;
+						i.TryAdd ((type, f.Name.ToLowerInvariant ()), id);
 					}
 				}
 			}
@@ -128,7 +129,8 @@ namespace Android.Content.Res
 
 		internal static void Reset () { names = null; ids = null; app = null; }
 
-		public static int Id (string type, string name) { Load (); return ids.TryGetValue ((type, name.ToLowerInvariant ()), out var id) ? id : 0; }
+		// Ids differ by case (RootLayout, rootLayout), as on Android; file-based names come lower-cased from aapt.
+		public static int Id (string type, string name) { Load (); return ids.TryGetValue ((type, name), out var id) || ids.TryGetValue ((type, name.ToLowerInvariant ()), out id) ? id : 0; }
 		public static string Name (int id) { Load (); return names.TryGetValue (id, out var n) ? n.name : null; }
 
 		public static int IdFromReference (string reference)
