@@ -26,6 +26,7 @@ namespace VALMEBEX.IceLink
 
 		readonly object _Lock = new object();
 		readonly object _SendLock = new object();
+		readonly object _RaiseLock = new object(); // a state is set and raised before the next one is
 		readonly VideoStream _VideoStream;
 		readonly string _IceUfrag = NewToken(8);
 		readonly string _IcePwd = NewToken(24);
@@ -468,15 +469,18 @@ namespace VALMEBEX.IceLink
 		/// </summary>
 		void Advance(ConnectionState state)
 		{
-			lock (_Lock)
+			lock (_RaiseLock)
 			{
-				if (_State >= state || _Finished)
+				lock (_Lock)
 				{
-					return;
+					if (_State >= state || _Finished)
+					{
+						return;
+					}
+					_State = state;
 				}
-				_State = state;
+				Raise(OnStateChange);
 			}
-			Raise(OnStateChange);
 		}
 
 		void Finish(ConnectionState state)
@@ -502,7 +506,10 @@ namespace VALMEBEX.IceLink
 				_VideoStream.Close();
 			}
 			IceConnectionState = state == ConnectionState.Failed ? IceConnectionState.Failed : IceConnectionState.Closed;
-			State = state;
+			lock (_RaiseLock)
+			{
+				State = state;
+			}
 		}
 
 		void Send(byte type, byte[] payload)
