@@ -550,19 +550,10 @@ namespace DeviceStandIn
 			var at = 0;
 			foreach (var token in Com.Tokenautocomplete.TokenCompleteTextView.Of(view).Tokens)
 			{
-				sb.Append(view.Text, at, token.Start - at).Append("[" + TokenViewText(token.View) + "] ");
+				sb.Append(view.Text, at, token.Start - at).Append("[" + NativeText(token.View) + "] ");
 				at = token.End;
 			}
 			return sb.Append(view.Text.Substring(at)).ToString();
-		}
-
-		static string TokenViewText(Android.Views.View view)
-		{
-			if (view == null || view.Visibility != Android.Views.ViewStates.Visible)
-				return null;
-			if (view is Android.Views.ViewGroup group)
-				return string.Join(" ", Enumerable.Range(0, group.ChildCount).Select(i => TokenViewText(group.GetChildAt(i))).Where(t => !string.IsNullOrEmpty(t)));
-			return (view as Android.Widget.TextView)?.Text;
 		}
 
 		// Typing into a recipient field: what the user typed after its tokens becomes the text.
