@@ -80,7 +80,7 @@ namespace Melvidex.Mobile.Services.Api
                 {
                     if (!string.IsNullOrWhiteSpace(searchText))
                     {
-                        path += $"{filterStringSeparator}PriorityRank gt {latestRank} and LastActivityOn lt DateTime'{DateTime.UtcNow.AddDays(-7).ToString("o")}' and indexof(tolower(Hash),'{searchText}') gt -1";
+                        path += $"{filterStringSeparator}PriorityRank gt {latestRank} and LastActivityOn gt DateTime'{DateTime.UtcNow.AddDays(-7).ToString("o")}' and indexof(tolower(Hash),'{searchText}') gt -1";
                     }
                     else
                     {
