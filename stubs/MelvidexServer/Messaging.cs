@@ -679,7 +679,7 @@ namespace MelvidexServer
 				{
 					var s = S.SubTeam(subTeamId);
 					if (s == null) return Missing();
-					if (command.Members != null) s.Members = command.Members.Where(m => S.User(m.UserId) != null && S.Role(m.RoleId) != null).ToList();
+					if (command.Members != null) s.Members = command.Members.Where(m => S.User(m.UserId) != null && S.Role(m.RoleId) != null).DistinctBy(m => (m.UserId, m.RoleId)).ToList();
 					if (command.Patients != null) s.Patients = command.Patients.Select(p => p.PatientId).Where(p => S.Patient(p) != null).Distinct().ToList();
 					return Results.Ok();
 				}

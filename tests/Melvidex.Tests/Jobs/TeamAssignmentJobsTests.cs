@@ -66,6 +66,15 @@ namespace Melvidex.Tests.Jobs
 				device.Tap("Done");
 				Shows(device, "* Attending Physician - Red Team | <collapse> | Edit");
 				Shows(device, "* Roe, Jane | Atrial fibrillation");
+				// Joining a team she is already on keeps her on it once.
+				device.Tap("Create Assignment");
+				device.Tap("Select Team");
+				device.Tap("Blue Team");
+				Shows(device, "* 1 Member");
+				device.Tap("Done");
+				Shows(device, "My Patients");
+				var census = device.Settle(1500);
+				Assert.Equal(census.IndexOf("Attending Physician - Blue Team"), census.LastIndexOf("Attending Physician - Blue Team"));
 			});
 		}
 	}
