@@ -39,6 +39,7 @@ namespace Melvidex.Tests.Jobs
 			{
 				device.Tap("Edit");
 				Shows(device, "== Team Blue Team ==");
+				Shows(device, "* Attending Physician\n* Alice Martin");
 				device.Tap("Patients");
 				Shows(device, "<+ Add Patient>");
 				device.Tap("+ Add Patient");

@@ -24,6 +24,7 @@ namespace Melvidex.Mobile.ViewModels
 		public bool IsNotNone { get { return !IsNone; } }
 		public string Title { get { return _role == null ? "" : _role.RoleName; } }
 		public string UserName { get { return _member == null ? "" : _member.UserFullName; } }
+		public string TeamMemberName { get { return IsTitle ? Title : IsAddTeamMember ? "+ Add Team Member" : UserName; } }
 
 		public Guid? UserId { get { return _member == null ? (Guid?)null : _member.UserId; } }
 		public Guid? RoleId { get { return Type == TeamMemberCellType.AddTeamMember ? _addTeamMemberRoleId : (_member == null ? (Guid?)null : _member.RoleId); } }
