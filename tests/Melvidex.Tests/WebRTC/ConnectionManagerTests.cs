@@ -58,7 +58,7 @@ namespace Melvidex.Tests.WebRTC
 			Assert.Equal(480, picture.Height);
 
 			caller.Close();
-			SpinWait.SpinUntil(() => callee.State == ConnectionState.Closed, TimeSpan.FromSeconds(5));
+			SpinWait.SpinUntil(() => callee.State == ConnectionState.Closed && !calleeManager.RemoteMedias.Any(), TimeSpan.FromSeconds(5));
 			Assert.Equal(ConnectionState.Closed, callee.State);
 			Assert.Empty(calleeManager.RemoteMedias);
 			callerManager.StopLocalMedia().WaitForResult();
