@@ -1,3 +1,5 @@
+using System;
+using DeviceStandIn;
 using Xunit;
 using static Melvidex.Tests.Jobs.Session;
 
@@ -19,19 +21,25 @@ namespace Melvidex.Tests.Jobs
 			Shows(device, "Doe, John");
 			device.Tap("Doe, John");
 			Shows(device, "MRN MRN100234  DOB 03/14/1958  Room 4 West 412-A");
-			device.Tap("Care Team");
-			Shows(device, "* West Nursing | 1 Members");
+			TapTab(device, "Care Team", "* West Nursing | 1 Members");
 			device.Tap("Blue Team");
 			Shows(device, "* Attending Physician | Alice Martin");
 			device.Tap("West Nursing");
 			Shows(device, "* Floor Nurse | Bob Nguyen");
-			device.Tap("Summary");
-			Shows(device, "Full Code");
+			TapTab(device, "Summary", "Full Code");
 			Shows(device, "Agree with beta blocker and serial troponins; follow up in clinic in 2 weeks.");
-			device.Tap("Messages");
-			Shows(device, "* Chest pain follow-up | ");
-			device.Tap("Digest");
-			Shows(device, "* Alice Martin - ");
+			TapTab(device, "Messages", "* Chest pain follow-up | ");
+			TapTab(device, "Digest", "* Alice Martin - ");
+		}
+
+		// A tab tapped while the page still slides the last one in does nothing (changingSection), as on a phone: the user taps it again.
+		static void TapTab(Driver device, string tab, string shows)
+		{
+			var end = DateTime.UtcNow.AddSeconds(20);
+			do
+				device.Tap(tab);
+			while (!device.WaitFor(shows, 1000).Contains(shows) && DateTime.UtcNow < end);
+			Shows(device, shows);
 		}
 	}
 }
