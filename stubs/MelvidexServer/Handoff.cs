@@ -25,7 +25,7 @@ namespace MelvidexServer
 			{
 				lock (Store.Lock)
 				{
-					if (!Licensed(context)) return Results.StatusCode(403);
+					if (!MaySee(context)) return Results.StatusCode(403);
 					var p = S.Patient(patientId);
 					if (p?.Encounter == null) return Results.NotFound();
 					var e = p.Encounter;
@@ -42,15 +42,19 @@ namespace MelvidexServer
 
 		static bool Licensed(HttpContext context) => Auth.Me(context).HasLicense("PatientHandoff");
 
+		/// <summary>A user who may open a patient (PatientMessaging, as the Patients tab) gets the encounter and Demographics the profile's header reads; the Summary tab's categories need the handoff licence.</summary>
+		static bool MaySee(HttpContext context) => Licensed(context) || Auth.Me(context).HasLicense("PatientMessaging");
+
 		static Patient OfEncounter(Guid encounterId) => S.Patients.FirstOrDefault(p => p.Encounter?.EncounterId == encounterId);
 
 		static IResult Category(HttpContext context, Guid encounterId, string category)
 		{
 			lock (Store.Lock)
 			{
-				if (!Licensed(context)) return Results.StatusCode(403);
+				var demographics = string.Equals(category, "Demographics", StringComparison.OrdinalIgnoreCase);
+				if (!(demographics ? MaySee(context) : Licensed(context))) return Results.StatusCode(403);
 				var p = OfEncounter(encounterId);
-				var summary = p != null && string.Equals(category, "Demographics", StringComparison.OrdinalIgnoreCase) ? Demographics(p)
+				var summary = p != null && demographics ? Demographics(p)
 					: p?.ClinicalSummary.FirstOrDefault(c => string.Equals(c.CategoryType.ToString(), category, StringComparison.OrdinalIgnoreCase));
 				return summary == null ? Results.NotFound() : Json.Ok(summary);
 			}

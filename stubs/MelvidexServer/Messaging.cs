@@ -804,11 +804,13 @@ namespace MelvidexServer
 				lock (L)
 				{
 					me.Email = command.Email ?? me.Email; me.Phone = command.Phone ?? me.Phone; me.Pager = command.Pager ?? me.Pager; me.OfficePhone = command.OfficePhone ?? me.OfficePhone;
-					if (command.Tags != null) me.Tags = command.Tags.Where(t => S.Tags.Any(x => x.Id == t)).ToList();
+					// An empty list leaves what it names unchanged: the profile's Contact Info sends none, the wizard its required entries.
+					if (command.Tags?.Count > 0) me.Tags = command.Tags.Where(t => S.Tags.Any(x => x.Id == t)).ToList();
+					var teams = command.Teams?.Count > 0 ? command.Teams : S.Teams.Where(t => t.Members.Contains(me.Id)).Select(t => t.Id).ToList();
 					foreach (var team in S.Teams)
 					{
 						team.Members.Remove(me.Id);
-						if (command.Teams?.Contains(team.Id) == true || team.Roles.Any(r => command.Roles?.Contains(r.Id) == true)) team.Members.Add(me.Id);
+						if (teams.Contains(team.Id) || team.Roles.Any(r => command.Roles?.Contains(r.Id) == true)) team.Members.Add(me.Id);
 						foreach (var role in team.Roles.Where(r => command.Roles?.Contains(r.Id) == true))
 						{
 							NoTeam(team, me.Id, role.Id);
@@ -889,7 +891,7 @@ namespace MelvidexServer
 			return c;
 		}
 
-		/// <summary>Adds an item; an event goes to the participants as newEvent.</summary>
+		/// <summary>Adds an item; an event goes as newEvent to the users who have the conversation joined.</summary>
 		static void Add(Conversation c, Item item)
 		{
 			item.Timestamp = DateTime.UtcNow;
@@ -897,7 +899,7 @@ namespace MelvidexServer
 			if (item.Event != null)
 			{
 				var dto = S.ItemDto(c, item);
-				foreach (var p in c.Participants) SignalR.Send(p, "ConversationHub", "newEvent", c.Id, dto);
+				SignalR.SendJoined(c.Id, Guid.Empty, "ConversationHub", "newEvent", c.Id, dto);
 			}
 		}
 

@@ -42,6 +42,8 @@ namespace MelvidexServer
 		static readonly object Gate = new object();
 		static readonly Dictionary<string, Connection> Connections = new Dictionary<string, Connection>();
 		static readonly List<Call> Calls = new List<Call>();
+		// The conversation each user has joined (a page open), until the user quits it: the app re-creates its connection every few seconds and does not join again.
+		static readonly Dictionary<Guid, Guid> Joined = new Dictionary<Guid, Guid>();
 		static Timer _sweep;
 
 		const double KeepAlive = 20, Disconnect = 30;
@@ -64,6 +66,15 @@ namespace MelvidexServer
 				{
 					Enqueue(c, hub, method, args);
 				}
+			}
+		}
+
+		/// <summary>Raises hub.method(args) on every connection of each user who has the conversation joined, but the user excepted (callers hold Store.Lock).</summary>
+		public static void SendJoined(Guid conversationId, Guid except, string hub, string method, params object[] args)
+		{
+			foreach (var u in Joined.Where(j => j.Value == conversationId && j.Key != except).Select(j => j.Key).ToList())
+			{
+				Send(u, hub, method, args);
 			}
 		}
 
@@ -330,15 +341,14 @@ namespace MelvidexServer
 			switch (method)
 			{
 				case "join":
+					Joined[me.Id] = conversation.Id;
+					break;
 				case "quit":
-					// A connection's access comes from the user's conversations when it connects (the app re-creates it every few seconds).
+					if (Joined.GetValueOrDefault(me.Id) == conversation.Id) Joined.Remove(me.Id);
 					break;
 				case "startedtyping":
 				case "stoppedtyping":
-					foreach (var p in conversation.Participants.Where(p => p != me.Id))
-					{
-						Send(p, "ConversationHub", method == "startedtyping" ? "userTyping" : "userStoppedTyping", me.Id.ToString());
-					}
+					SendJoined(conversation.Id, me.Id, "ConversationHub", method == "startedtyping" ? "userTyping" : "userStoppedTyping", me.Id.ToString());
 					break;
 				case "confirmreceipt":
 					var item = conversation.Items.FirstOrDefault(i => i.Id == Guid.Parse((string)args[1]));

@@ -256,7 +256,7 @@ namespace MelvidexServer
 
 		public int UnreadMessageCount(Guid userId) => ConversationsOf(userId).Where(c => !c.DeletedBy.Contains(userId)).Count(c => Unread(c, userId) > 0);
 
-		public int UncommittedAlertCount(Guid userId) => Alerts.Count(a => a.Recipients.Contains(userId) && !a.ReceivedBy.ContainsKey(userId));
+		public int UncommittedAlertCount(Guid userId) => Alerts.Count(a => a.Recipients.Contains(userId) && !a.DeletedBy.Contains(userId) && !a.ReceivedBy.ContainsKey(userId));
 
 		public static int Rank(string priority)
 		{

@@ -1,5 +1,9 @@
 using System;
+using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Text.RegularExpressions;
+using System.Threading;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static Melvidex.Tests.Jobs.Session;
 
@@ -42,6 +46,66 @@ namespace Melvidex.Tests.Jobs
 			Shows(device, "== Discharge planning ==");
 			Shows(device, "* Carol Singh - ");
 			Shows(device, " | I will take it.");
+		}
+
+		// J7 live: alice has "Chest pain follow-up" open while carol, on her own phone, types in and adds Bob to "Discharge planning",
+		// which alice is also in: none of it shows on alice's page; what carol does in the conversation they share does.
+		[Fact]
+		public void LiveEventsAndTypingReachOnlyTheOpenConversation()
+		{
+			const string shared = "c0000000-0000-4000-8000-000000000001", other = "c0000000-0000-4000-8000-000000000003";
+			using var carol = new Phone(server, "carol");
+			using var device = LoggedIn(server);
+			device.Tap("pt. John Doe");
+			Shows(device, "== Chest pain follow-up ==");
+			// The page joins its conversation once it has loaded; carol's typing shows when it has.
+			for (var end = DateTime.UtcNow.AddSeconds(20); !device.Screen().Contains("Carol Singh is typing") && DateTime.UtcNow < end; Thread.Sleep(300))
+				carol.Hub("startedTyping", shared);
+			Shows(device, "Carol Singh is typing");
+			carol.Hub("stoppedTyping", shared);
+			Assert.DoesNotContain("is typing", device.Settle());
+			carol.Hub("startedTyping", other);
+			carol.Send(HttpMethod.Post, $"conversation/{other}/participant", "{\"staffId\":\"S1002\"}");
+			carol.Send(HttpMethod.Post, $"conversation/{shared}/participant", "{\"staffId\":\"S1002\"}");
+			Shows(device, "* Bob Nguyen was added by Carol Singh");
+			var screen = device.Settle(1000);
+			Assert.DoesNotContain("is typing", screen);
+			Assert.Single(Regex.Matches(screen, "Bob Nguyen was added"));
+			carol.Hub("stoppedTyping", other);
+			carol.Send(HttpMethod.Delete, $"conversation/{other}/participant/S1002");
+			carol.Send(HttpMethod.Delete, $"conversation/{shared}/participant/S1002");
+		}
+
+		// A second user's phone, as her app calls the server: the messaging API and the ConversationHub (one app runs per process).
+		sealed class Phone : IDisposable
+		{
+			readonly HttpClient http = new HttpClient();
+			readonly string server, connection;
+
+			public Phone(string server, string user)
+			{
+				this.server = server;
+				var login = http.PostAsync(server + "auth/api/login", new StringContent($"grant_type=password&username={user}&password={user}123")).Result;
+				var token = (string)JObject.Parse(login.Content.ReadAsStringAsync().Result)["access_token"];
+				http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+				connection = (string)JObject.Parse(http.GetStringAsync(server + "messaging/signalr/negotiate?bearer_token=" + Uri.EscapeDataString(token)).Result)["ConnectionToken"];
+			}
+
+			public void Hub(string method, string conversationId)
+			{
+				var data = new JObject { ["H"] = "ConversationHub", ["M"] = method, ["A"] = new JArray(conversationId), ["I"] = "0" }.ToString();
+				var answer = Send(HttpMethod.Post, "../signalr/send?transport=serverSentEvents&connectionToken=" + Uri.EscapeDataString(connection), "data=" + Uri.EscapeDataString(data));
+				Assert.Null(JObject.Parse(answer)["E"]);
+			}
+
+			public string Send(HttpMethod method, string path, string body = null)
+			{
+				var response = http.Send(new HttpRequestMessage(method, new Uri(new Uri(server + "messaging/api/"), path)) { Content = body == null ? null : new StringContent(body) });
+				Assert.True(response.IsSuccessStatusCode, path + ": " + response.StatusCode);
+				return response.Content.ReadAsStringAsync().Result;
+			}
+
+			public void Dispose() => http.Dispose();
 		}
 
 		[Fact]

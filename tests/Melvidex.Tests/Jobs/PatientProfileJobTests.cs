@@ -5,7 +5,7 @@ using static Melvidex.Tests.Jobs.Session;
 
 namespace Melvidex.Tests.Jobs
 {
-	// J14: alice opens John Doe's profile from her census: its header, then each tab.
+	// J14: alice opens John Doe's profile from her census: its header, then each tab; carol opens it too.
 	[Collection("Device")]
 	public class PatientProfileJobTests
 	{
@@ -40,6 +40,20 @@ namespace Melvidex.Tests.Jobs
 				device.Tap(tab);
 			while (!device.WaitFor(shows, 1000).Contains(shows) && DateTime.UtcNow < end);
 			Shows(device, shows);
+		}
+
+		// Carol (patient messaging, no handoff licence) opens John Doe from her conversation about him: the header, no Summary tab.
+		[Fact]
+		public void HeaderWithoutHandoffLicence()
+		{
+			using var device = LoggedIn(server, "carol");
+			device.Tap("pt. John Doe");
+			device.Tap("View Conversation Details");
+			device.Tap("John Doe");
+			Shows(device, "MRN MRN100234  DOB 03/14/1958  Room 4 West 412-A");
+			var screen = device.Settle();
+			Assert.DoesNotContain("[Error]", screen);
+			Assert.DoesNotContain("<Summary>", screen);
 		}
 	}
 }

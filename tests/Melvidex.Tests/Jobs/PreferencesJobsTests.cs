@@ -55,6 +55,26 @@ namespace Melvidex.Tests.Jobs
 			device.Settle(); // the order saved back as it was
 		}
 
+		// Alice changes her phone numbers in Contact Info: her tags and team stay.
+		[Fact]
+		public void ContactInfoUpdateKeepsTagsAndTeams()
+		{
+			using var device = LoggedIn(server);
+			device.Tap("Preferences");
+			device.Tap("Contact Info");
+			Shows(device, "Tags:\nCardiology, ACLS\nTeams:\nCardiology");
+			device.Tap("Edit");
+			device.Type("Enter Cell Phone", "555-555-0101");
+			device.Type("Enter Office Phone", "555-555-0111");
+			device.Tap("Update");
+			Shows(device, "Contact Info Updated.");
+			device.Tap("OK");
+			device.Back();
+			device.Tap("Contact Info");
+			Shows(device, "555-555-0101");
+			Assert.Contains("Tags:\nCardiology, ACLS\nTeams:\nCardiology", device.Screen());
+		}
+
 		// Carol turns direct message notifications off: the server keeps it, as she sees after logging out and in again.
 		[Fact]
 		public void DirectMessageNotificationsSwitch()

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using System.Threading;
 using DeviceStandIn;
 using Xunit;
@@ -68,6 +69,21 @@ namespace Melvidex.Tests.Jobs
 			Hides(device, "* Jane Roe");
 			device.Tap("UNDO");
 			Shows(device, "* Jane Roe");
+		}
+
+		// A deleted alert leaves the Messages badge; UNDO brings it back.
+		[Fact]
+		public void DeletedAlertLeavesTheBadge()
+		{
+			using var device = LoggedIn(server);
+			Shows(device, "* Code Blue");
+			var badge = int.Parse(Regex.Match(device.Settle(), @"\[Messages \((\d+)\)\]").Groups[1].Value);
+			device.Hold("Code Blue");
+			device.Tap("Delete");
+			Shows(device, $"[Messages ({badge - 1})]");
+			device.Tap("UNDO");
+			Shows(device, "* Code Blue");
+			Shows(device, $"[Messages ({badge})]");
 		}
 
 		// Alice writes about Jane Roe (whose issue goes to Carol) and adds Bob: a conversation no other test reads.
