@@ -21,23 +21,25 @@ namespace Melvidex.Tests.Jobs
 			Shows(device, "Doe, John");
 			device.Tap("Doe, John");
 			Shows(device, "MRN MRN100234  DOB 03/14/1958  Room 4 West 412-A");
-			TapTab(device, "Care Team", "* West Nursing | 1 Members");
+			TapUntil(device, "Care Team", "* West Nursing | 1 Members");
 			device.Tap("Blue Team");
 			Shows(device, "* Attending Physician | Alice Martin");
 			device.Tap("West Nursing");
 			Shows(device, "* Floor Nurse | Bob Nguyen");
-			TapTab(device, "Summary", "Full Code");
+			TapUntil(device, "Summary", "Full Code");
 			Shows(device, "Agree with beta blocker and serial troponins; follow up in clinic in 2 weeks.");
-			TapTab(device, "Messages", "* Chest pain follow-up | ");
-			TapTab(device, "Digest", "* Alice Martin - ");
+			TapUntil(device, "expand_vitals", "Hold if heart rate below 55."); // the expanded pages, Vitals' graph cells among them
+			device.Back();
+			TapUntil(device, "Messages", "* Chest pain follow-up | ");
+			TapUntil(device, "Digest", "* Alice Martin - ");
 		}
 
-		// A tab tapped while the page still slides the last one in does nothing (changingSection), as on a phone: the user taps it again.
-		static void TapTab(Driver device, string tab, string shows)
+		// A tab or expand button tapped while the page still slides a tab in does nothing (changingSection), as on a phone: the user taps it again.
+		static void TapUntil(Driver device, string text, string shows)
 		{
 			var end = DateTime.UtcNow.AddSeconds(20);
 			do
-				device.Tap(tab);
+				device.Tap(text);
 			while (!device.WaitFor(shows, 1000).Contains(shows) && DateTime.UtcNow < end);
 			Shows(device, shows);
 		}

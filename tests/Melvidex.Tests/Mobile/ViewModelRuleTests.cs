@@ -8,6 +8,7 @@ using Melvidex.Mobile.Models;
 using Melvidex.Mobile.Models.Enum;
 using Melvidex.Mobile.Models.Security;
 using Melvidex.Mobile.Models.User;
+using Melvidex.Mobile.Models.Wizard;
 using Melvidex.Mobile.ViewModels;
 using System.Threading.Tasks;
 using Xunit;
@@ -111,6 +112,25 @@ namespace Melvidex.Tests.Mobile
 
             Assert.True(vm.TryGetRecipientSuggestions("", out var offered));
             Assert.Equal(new[] { bob }, offered.Select(r => r.Id));
+        }
+
+        [Fact]
+        public void TheWizardSavesTheContactInfoItsEntriesHold()
+        {
+            WizardData saved = null;
+            var wizard = Fake<IWizardService>.Create()
+                .On("GetTagCategories", a => new List<TagCategoryReadModel>())
+                .On("Save", a => { saved = (WizardData)a[0]; return new ApiResult { StatusCode = HttpStatusCode.Accepted }; });
+            List<ContactMethod> Contacts(string email) => Enum.GetValues<ContactMethod.ContactMethodType>()
+                .Select(t => new ContactMethod { Type = t, Value = t == ContactMethod.ContactMethodType.Email ? email : "555-0100" }).ToList();
+            var user = Fake<ICurrentUser>.Create().On("get_Preferences", a => new UserPreferences { ContactMethods = Contacts("old@example.com") });
+            var vm = new WizardViewModel(user.Object, Fake<IUserService>.Create().Object, wizard.Object, Fake<ILogService>.Create().Object,
+                Fake<INavigationService>.Create().Object, Fake<IDialogService>.Create().Object, Fake<IUrlService>.Create().Object);
+            vm.ContactMethods = Contacts("new@example.com"); // what the contact page's entries, bound two-way to each Value, hold
+
+            vm.LastPageNextCommand.Execute(null);
+
+            Assert.Equal("new@example.com", saved.Email);
         }
     }
 }

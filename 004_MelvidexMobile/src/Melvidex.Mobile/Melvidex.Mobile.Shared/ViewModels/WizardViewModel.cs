@@ -877,7 +877,7 @@ namespace Melvidex.Mobile.ViewModels
             var wizardData = new WizardData();
 
             //copy over the selected contact methods
-            var allContactMethods = _currentUser.Preferences;
+            var allContactMethods = this;
             wizardData.Email = allContactMethods.ContactMethods.First(a => a.Type == ContactMethod.ContactMethodType.Email).Value;
             wizardData.OfficePhone = allContactMethods.ContactMethods.First(a => a.Type == ContactMethod.ContactMethodType.OfficePhone).Value;
             wizardData.Pager = allContactMethods.ContactMethods.First(a => a.Type == ContactMethod.ContactMethodType.Pager).Value;

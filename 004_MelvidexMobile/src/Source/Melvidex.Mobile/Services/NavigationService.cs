@@ -2252,6 +2252,7 @@ namespace Melvidex.Mobile.Services
 						if (confirm == true)
 						{
 							this._userService.UpdateDNDPreference(false, null);
+							this._eventPublisher.Publish<DNDValueChangedEvent, string>("Off");
 						}
 					});
 				}

@@ -14,6 +14,6 @@ namespace Melvidex.Mobile.Models.PatientCensus.ClinicalSummary
         BasicCircleStacked = Graph,
         OrderSummary = OrdersSummary,
         OrderFull = OrdersFull,
-        RestoreAbility = NoData + 1
+        RestoreAbility = Graph
     }
 }
