@@ -218,7 +218,7 @@ namespace DeviceStandIn
 		}
 
 		static string Image(Element e) => (e.GetType().GetProperty("ImageSource") ?? e.GetType().GetProperty("Source"))?.GetValue(e) is FileImageSource f
-			? Path.GetFileNameWithoutExtension(f.File) : null;
+			? Path.GetFileNameWithoutExtension(f.File) : (e as FormsPlugin.Iconize.IconImage)?.Icon; // an Iconize image by its icon
 
 		static void Write(Element root, StringBuilder sb)
 		{
@@ -364,7 +364,7 @@ namespace DeviceStandIn
 					g.SendTapped(owner);
 				return;
 			}
-			switch (all.OfType<Label>().Where(l => Same(TextOf(l), text)).Select(Under).FirstOrDefault(v => v != null))
+			switch (all.OfType<Label>().LastOrDefault(l => Same(TextOf(l), text)) is Label label ? Under(label) : null) // the label drawn last (a pick list's row over the page) takes the tap
 			{
 				case Button covered:
 					if (covered.IsEnabled)
@@ -433,16 +433,18 @@ namespace DeviceStandIn
 
 		static bool Named(Element e, string text) => Image(e) is string img && (Same(img, text) || Words(img).Contains(text.Trim().ToLowerInvariant()));
 
-		// What a label lies over or beside takes its tap: a text-less button in the same Grid cell or AbsoluteLayout (which
-		// the stand-in lays out nowhere, so its children lie over each other), or a switch in the same Grid row or row of views.
-		static View Under(Element label)
+		// What a label lies over or beside takes its tap, topmost first: a text-less button in the same Grid cell, or one (image
+		// buttons too) whose laid-out bounds in an AbsoluteLayout hold the label's middle; or a switch in the same Grid row or row of views.
+		static View Under(View label)
 		{
-			for (Element child = label, p = label.Parent; p is Layout; child = p, p = p.Parent)
-				foreach (var v in p.LogicalChildren.OfType<View>().Where(v => v != child && v.IsVisible))
+			double x = label.X + label.Width / 2, y = label.Y + label.Height / 2; // the label's middle, where p lays it
+			for (Element child = label, p = label.Parent; p is Layout; x += ((View)p).X, y += ((View)p).Y, child = p, p = p.Parent)
+				foreach (var v in p.LogicalChildren.OfType<View>().Where(v => v != child && v.IsVisible).Reverse())
 				{
-					var blank = v is Button b && string.IsNullOrEmpty(b.Text) && Image(b) == null;
-					if (p is Grid ? Meet(child, v, Grid.RowProperty, Grid.RowSpanProperty) && (v is Switch || blank && Meet(child, v, Grid.ColumnProperty, Grid.ColumnSpanProperty))
-						: p is AbsoluteLayout ? blank : p is StackLayout s && s.Orientation == StackOrientation.Horizontal && v is Switch)
+					var blank = v is Button b && string.IsNullOrEmpty(b.Text);
+					if (p is Grid ? Meet(child, v, Grid.RowProperty, Grid.RowSpanProperty) && (v is Switch || blank && Image(v) == null && Meet(child, v, Grid.ColumnProperty, Grid.ColumnSpanProperty))
+						: p is AbsoluteLayout ? blank && v.X <= x && x < v.X + v.Width && v.Y <= y && y < v.Y + v.Height
+						: p is StackLayout s && s.Orientation == StackOrientation.Horizontal && v is Switch)
 						return v;
 				}
 			return null;

@@ -1,6 +1,7 @@
 // Stands in for Xamarin.Forms (VisualElement, View, layouts, gestures, animations as completed no-ops).
 // A small working replacement: it keeps the tree and the requested sizes, and an AbsoluteLayout places its children by their
-// layout bounds and flags; it measures nothing (a view's size is the one it requests) and draws nothing.
+// layout bounds and flags (again when they change), a ContentView its content; it measures nothing (a view's size is the
+// one it requests) and draws nothing.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -330,8 +331,8 @@ namespace Xamarin.Forms
 
 	public class AbsoluteLayout : Layout<View>
 	{
-		public static readonly BindableProperty LayoutFlagsProperty = BindableProperty.CreateAttached("LayoutFlags", typeof(AbsoluteLayoutFlags), typeof(AbsoluteLayout), AbsoluteLayoutFlags.None);
-		public static readonly BindableProperty LayoutBoundsProperty = BindableProperty.CreateAttached("LayoutBounds", typeof(Rectangle), typeof(AbsoluteLayout), new Rectangle(0, 0, AutoSize, AutoSize));
+		public static readonly BindableProperty LayoutFlagsProperty = BindableProperty.CreateAttached("LayoutFlags", typeof(AbsoluteLayoutFlags), typeof(AbsoluteLayout), AbsoluteLayoutFlags.None, propertyChanged: Relayout);
+		public static readonly BindableProperty LayoutBoundsProperty = BindableProperty.CreateAttached("LayoutBounds", typeof(Rectangle), typeof(AbsoluteLayout), new Rectangle(0, 0, AutoSize, AutoSize), propertyChanged: Relayout);
 
 		public static double AutoSize => -1;
 
@@ -361,6 +362,13 @@ namespace Xamarin.Forms
 				double top = flags.HasFlag(AbsoluteLayoutFlags.YProportional) ? Math.Round((height - h) * bounds.Y) : bounds.Y;
 				child.Layout(new Rectangle(x + left, y + top, w, h));
 			}
+		}
+
+		// As in Forms, a child's new bounds or flags lay the layout out again, once it has its size.
+		static void Relayout(BindableObject child, object oldValue, object newValue)
+		{
+			if ((child as Element)?.Parent is AbsoluteLayout layout && layout.IsSet(WidthProperty))
+				layout.LayoutChildren(0, 0, layout.Width, layout.Height);
 		}
 
 		public interface IAbsoluteList<T> : IList<T> where T : View
@@ -440,6 +448,10 @@ namespace Xamarin.Forms
 			propertyChanged: (b, o, n) => ((ContentView)b).SwapOwned(o, n));
 
 		public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
+
+		// As in Forms, the content fills the view inside its padding.
+		protected override void LayoutChildren(double x, double y, double width, double height) =>
+			Content?.Layout(new Rectangle(x + Padding.Left, y + Padding.Top, Math.Max(0, width - Padding.HorizontalThickness), Math.Max(0, height - Padding.VerticalThickness)));
 	}
 
 	public class Frame : ContentView
