@@ -94,6 +94,20 @@ namespace DeviceStandIn
 
 		void OnMain(Action work) => OnMain(() => { work(); return 0; });
 
+		// A tap, long press or typing waits (up to 10 s) for its target to show, as the user waits to see it.
+		void OnScreen(Action work)
+		{
+			for (var end = DateTime.UtcNow.AddSeconds(10); ; Thread.Sleep(100))
+				try
+				{
+					OnMain(work);
+					return;
+				}
+				catch (InvalidOperationException ex) when (ex.Message.Contains("on screen") && DateTime.UtcNow < end)
+				{
+				}
+		}
+
 		// The app is closed and its process ends (Forms is no longer initialized, the HTTP client the app keeps per service is
 		// gone); the device's lifecycle work runs on its caller again, as before Launch.
 		public void Dispose()
@@ -312,7 +326,7 @@ namespace DeviceStandIn
 
 		// The user taps what shows this text: a dialog button, a notification, a button (one with no text or image by its StyleId or
 		// x:Name) or toolbar item, a tappable label or image, a list row.
-		public void Tap(string text) => OnMain(() => {
+		public void Tap(string text) => OnScreen(() => {
 			AlertArguments alert;
 			lock (alerts) alert = alerts.FirstOrDefault(a => Same(a.Accept, text) || Same(a.Cancel, text));
 			if (alert != null)
@@ -404,7 +418,7 @@ namespace DeviceStandIn
 		});
 
 		// A long press on the list row showing this text: shows the row's context actions, which a tap then takes.
-		public void Hold(string text) => OnMain(() => {
+		public void Hold(string text) => OnScreen(() => {
 			var page = Shown() ?? throw new InvalidOperationException("nothing on screen");
 			var (_, _, row) = Row(Reachable(page).OfType<ListView>().Where(l => l.TemplatedItems.Any(r => r.ContextActions.Count > 0)), text);
 			held = row ?? throw new InvalidOperationException($"no row '{text}' with actions on screen");
@@ -512,7 +526,7 @@ namespace DeviceStandIn
 		}
 
 		// The user types into the entry (on the page or in a list row) with this placeholder or x:Name; the field may be several words (longest match wins).
-		public void Type(string fieldAndText) => OnMain(() => {
+		public void Type(string fieldAndText) => OnScreen(() => {
 			var page = Shown() ?? throw new InvalidOperationException("nothing on screen");
 			var inputs = Reachable(page).OfType<InputView>().ToList();
 			var words = fieldAndText.Split(' ');
@@ -573,7 +587,7 @@ namespace DeviceStandIn
 		}
 
 		// The keyboard's delete key in a recipient field: it takes the last letter typed, or else the token before it.
-		public void Delete(string field) => OnMain(() => {
+		public void Delete(string field) => OnScreen(() => {
 			var view = TokenView(Shown() ?? throw new InvalidOperationException("nothing on screen"), field)
 				?? throw new InvalidOperationException($"no field '{field}' on screen");
 			view.DispatchKeyEvent(new Android.Views.KeyEvent(Android.Views.KeyEventActions.Down, Android.Views.Keycode.Del));

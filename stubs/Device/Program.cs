@@ -33,27 +33,18 @@ namespace DeviceStandIn
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{
-				// A tap or typing waits (up to 10 s) for its target to show, as the user waits to see it.
-				for (var end = DateTime.UtcNow.AddSeconds(10); ; Thread.Sleep(100))
+				ShowSettled();
+				try
 				{
-					ShowSettled();
-					try
+					if (!device.Execute(line))
 					{
-						if (!device.Execute(line))
-						{
-							Thread.Sleep(300);
-							return 0;
-						}
-						break;
+						Thread.Sleep(300);
+						return 0;
 					}
-					catch (Exception ex)
-					{
-						var error = (ex.InnerException ?? ex).Message;
-						if (error.Contains("on screen") && DateTime.UtcNow < end)
-							continue;
-						screenOut.WriteLine("! " + error);
-						break;
-					}
+				}
+				catch (Exception ex)
+				{
+					screenOut.WriteLine("! " + (ex.InnerException ?? ex).Message);
 				}
 			}
 			return 0;
