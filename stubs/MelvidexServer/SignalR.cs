@@ -187,7 +187,7 @@ namespace MelvidexServer
 					}
 					else if (command == "connect")
 					{
-						await Write(response, Frame(connection, connection.LastId, out _, init: true));
+						await Write(response, Frame(connection, 0, out _, init: true));
 					}
 					else
 					{
@@ -236,7 +236,7 @@ namespace MelvidexServer
 				await response.WriteAsync("data: initialized\n\n", stop.Token);
 				if (connect)
 				{
-					await response.WriteAsync("data: " + Frame(c, c.LastId, out cursor, init: true) + "\n\n", stop.Token);
+					await response.WriteAsync("data: " + Frame(c, 0, out cursor, init: true) + "\n\n", stop.Token);
 				}
 				else
 				{
