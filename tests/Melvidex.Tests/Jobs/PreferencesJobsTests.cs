@@ -84,6 +84,7 @@ namespace Melvidex.Tests.Jobs
 			Shows(device, "Direct Message Notifications\n(on)");
 			device.Tap("Direct Message Notifications");
 			Shows(device, "Direct Message Notifications\n(off)");
+			device.Settle(); // the switch's save (sent in the background) has reached the server before she logs out
 			device.Tap("Log out");
 			Shows(device, "<Log in>");
 			device.Type("Username", "carol");
