@@ -62,6 +62,7 @@ namespace Melvidex.Tests.Jobs
 			device.Tap("Time");
 			device.Back();
 			Hides(device, "B. Nguyen");
+			device.Settle(); // the list has reloaded for the filter and the sort: a long press on a row it then replaces is lost
 			device.Hold("Jane Roe");
 			Shows(device, "[actions] <Delete>");
 			device.Tap("Delete");
