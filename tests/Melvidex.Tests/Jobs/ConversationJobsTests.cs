@@ -2,7 +2,6 @@ using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static Melvidex.Tests.Jobs.Session;
@@ -59,9 +58,7 @@ namespace Melvidex.Tests.Jobs
 			device.Tap("pt. John Doe");
 			Shows(device, "== Chest pain follow-up ==");
 			// The page joins its conversation once it has loaded; carol's typing shows when it has.
-			for (var end = DateTime.UtcNow.AddSeconds(20); !device.Screen().Contains("Carol Singh is typing") && DateTime.UtcNow < end; Thread.Sleep(300))
-				carol.Hub("startedTyping", shared);
-			Shows(device, "Carol Singh is typing");
+			Again(device, () => carol.Hub("startedTyping", shared), "Carol Singh is typing");
 			carol.Hub("stoppedTyping", shared);
 			Assert.DoesNotContain("is typing", device.Settle());
 			carol.Hub("startedTyping", other);

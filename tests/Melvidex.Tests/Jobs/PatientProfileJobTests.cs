@@ -1,5 +1,3 @@
-using System;
-using DeviceStandIn;
 using Xunit;
 using static Melvidex.Tests.Jobs.Session;
 
@@ -21,27 +19,17 @@ namespace Melvidex.Tests.Jobs
 			Shows(device, "Doe, John");
 			device.Tap("Doe, John");
 			Shows(device, "MRN MRN100234  DOB 03/14/1958  Room 4 West 412-A");
-			TapUntil(device, "Care Team", "* West Nursing | 1 Members");
+			Again(device, () => device.Tap("Care Team"), "* West Nursing | 1 Members");
 			device.Tap("Blue Team");
 			Shows(device, "* Attending Physician | Alice Martin");
 			device.Tap("West Nursing");
 			Shows(device, "* Floor Nurse | Bob Nguyen");
-			TapUntil(device, "Summary", "Full Code");
+			Again(device, () => device.Tap("Summary"), "Full Code");
 			Shows(device, "Agree with beta blocker and serial troponins; follow up in clinic in 2 weeks.");
-			TapUntil(device, "expand_vitals", "Hold if heart rate below 55."); // the expanded pages, Vitals' graph cells among them
+			Again(device, () => device.Tap("expand_vitals"), "Hold if heart rate below 55."); // the expanded pages, Vitals' graph cells among them
 			device.Back();
-			TapUntil(device, "Messages", "* Chest pain follow-up | ");
-			TapUntil(device, "Digest", "* Alice Martin - ");
-		}
-
-		// A tab or expand button tapped while the page still slides a tab in does nothing (changingSection), as on a phone: the user taps it again.
-		static void TapUntil(Driver device, string text, string shows)
-		{
-			var end = DateTime.UtcNow.AddSeconds(20);
-			do
-				device.Tap(text);
-			while (!device.WaitFor(shows, 1000).Contains(shows) && DateTime.UtcNow < end);
-			Shows(device, shows);
+			Again(device, () => device.Tap("Messages"), "* Chest pain follow-up | ");
+			Again(device, () => device.Tap("Digest"), "* Alice Martin - ");
 		}
 
 		// Carol (patient messaging, no handoff licence) opens John Doe from her conversation about him: the header, no Summary tab.

@@ -87,9 +87,7 @@ namespace Melvidex.Tests.Jobs
 			device.Settle(); // the switch's save (sent in the background) has reached the server before she logs out
 			device.Tap("Log out");
 			Shows(device, "<Log in>");
-			device.Type("Username", "carol");
-			device.Type("Password", "carol123");
-			device.Tap("Log in");
+			LogIn(device, "carol");
 			Shows(device, "[Messages");
 			device.Tap("Preferences");
 			Shows(device, "Direct Message Notifications\n(off)");

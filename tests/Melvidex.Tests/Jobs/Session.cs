@@ -1,3 +1,4 @@
+using System;
 using DeviceStandIn;
 using Xunit;
 
@@ -22,15 +23,32 @@ namespace Melvidex.Tests.Jobs
 		public static Driver LoggedIn(string server, string user = "alice", string pin = "1234", string opens = "== Messages ==")
 		{
 			var device = AtLogin(server);
-			device.Type("Username", user);
-			device.Type("Password", user + "123");
-			device.Tap("Log in");
+			LogIn(device, user);
 			Shows(device, "Create PIN");
 			EnterPin(device, pin);
 			Shows(device, "Re-Enter PIN");
 			EnterPin(device, pin);
 			Shows(device, opens);
 			return device;
+		}
+
+		// The user logs in on the login page with the seed's password.
+		public static void LogIn(Driver device, string user)
+		{
+			device.Type("Username", user);
+			device.Type("Password", user + "123");
+			device.Tap("Log in");
+		}
+
+		// Does it again until the screen shows the text, as the user does when nothing happened: a tap the page was not ready
+		// to take (the patient profile while it slides a tab in), a peer's typing before the page has joined its conversation.
+		public static void Again(Driver device, Action act, string shows)
+		{
+			var end = DateTime.UtcNow.AddSeconds(20);
+			do
+				act();
+			while (!device.WaitFor(shows, 1000).Contains(shows) && DateTime.UtcNow < end);
+			Shows(device, shows);
 		}
 
 		public static void EnterPin(Driver device, string pin)

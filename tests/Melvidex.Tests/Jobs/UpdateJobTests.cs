@@ -18,9 +18,7 @@ namespace Melvidex.Tests.Jobs
 			try
 			{
 				using var device = AtLogin(server.Urls.First() + "/");
-				device.Type("Username", "alice");
-				device.Type("Password", "alice123");
-				device.Tap("Log in");
+				LogIn(device, "alice");
 				Shows(device, "Create PIN");
 				EnterPin(device, "1234");
 				Shows(device, "Re-Enter PIN");
