@@ -5,7 +5,7 @@ using Melvidex.Mobile.ViewModels;
 
 namespace Melvidex.Mobile.Views.CustomRenderers
 {
-    public abstract class MelvidexModalContentPage : ContentPage, IMelvidexDisposable
+    public abstract class MelvidexModalContentPage : ContentPage, IDisposable, IMelvidexDisposable
     {
         MelvidexBaseViewModel ViewModel
         {
