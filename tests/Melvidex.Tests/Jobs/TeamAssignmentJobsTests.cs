@@ -43,7 +43,7 @@ namespace Melvidex.Tests.Jobs
 				device.Tap("Patients");
 				Shows(device, "<+ Add Patient>");
 				device.Tap("+ Add Patient");
-				Shows(device, "* Roe, Jane");
+				Shows(device, "* Roe, Jane | Room: 4 West 418-B | Cardiology inpatient");
 				device.Tap("Roe, Jane");
 				device.Tap("Save");
 				Shows(device, "* Jane Roe");

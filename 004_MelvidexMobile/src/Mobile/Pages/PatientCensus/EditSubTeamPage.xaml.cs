@@ -2,12 +2,8 @@ using Melvidex.Mobile.Contracts;
 using Melvidex.Mobile.Models;
 using Melvidex.Mobile.Resources;
 using Melvidex.Mobile.Services;
-using Melvidex.Mobile.Services.API;
-using Melvidex.Mobile.Services.Customizations;
-using Melvidex.Mobile.Services.Utilities;
 using Melvidex.Mobile.ViewModels;
 using Melvidex.Mobile.Views.CustomRenderers;
-using Melvidex.Mobile.Views.Helper;
 using Xamarin.Forms;
 
 namespace Melvidex.Mobile.Pages.PatientCensus

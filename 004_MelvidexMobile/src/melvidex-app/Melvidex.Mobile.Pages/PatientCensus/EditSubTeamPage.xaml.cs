@@ -239,7 +239,7 @@ namespace Melvidex.Mobile.Pages.PatientCensus
                         _addPatientListView.Effects.Add(Effect.Resolve("Melvidex.NoDividerListViewEffect"));
                         _addPatientListView.ItemSelected += HandleItemSelected;
 
-                        _addPatientListView.ItemTemplate = (DataTemplate)Resources["addPatientListDataTemplate"];
+                        _addPatientListView.ItemTemplate = CreateTeamMemberCellTemplate();
 
                         _addPatientListView.HasUnevenRows = true;
                     }
