@@ -139,7 +139,7 @@ namespace Xamarin.Forms
 					npc.PropertyChanged += h;
 					listeners.Add((npc, h));
 				}
-				if (!TryStep(current, parts[i], out current))
+				if (i == parts.Length - 1 || !TryStep(current, parts[i], out current))
 					break;
 			}
 		}
