@@ -296,7 +296,18 @@ namespace Android.Widget
 		public int ImageResource { get; private set; }
 		public bool AdjustViewBounds { get; set; }
 		public void SetScaleType (ScaleType scaleType) { }
-		public virtual void SetImageResource (int resId) { ImageResource = resId; Drawable = resId == 0 ? null : Resources.GetDrawable (resId); }
+		public virtual void SetImageResource (int resId)
+		{
+			ImageResource = resId;
+			try {
+				Drawable = resId == 0 ? null : Resources.GetDrawable (resId);
+			} catch (Android.Content.Res.Resources.NotFoundException) {
+				// Android's ImageView logs a missing resource and shows no drawable.
+				Log.Warn ("ImageView", "Unable to find resource: " + resId);
+				ImageResource = 0;
+				Drawable = null;
+			}
+		}
 		public virtual void SetImageDrawable (Drawable drawable) { Drawable = drawable; ImageResource = drawable?.ResourceId ?? 0; }
 		public virtual void SetImageBitmap (Bitmap bm) => SetImageDrawable (bm == null ? null : new BitmapDrawable (bm));
 		public void SetColorFilter (Color color) { }
