@@ -79,7 +79,7 @@ namespace MelvidexServer
 			};
 		}
 
-		/// <summary>A bar per numeric value of the factor (oldest first), on a white ground.</summary>
+		/// <summary>A bar per numeric value of the factor (oldest first: the store holds them newest first), on a white ground.</summary>
 		static IResult Image(Guid encounterId, string factorName, int width, int height)
 		{
 			lock (Store.Lock)
@@ -87,7 +87,7 @@ namespace MelvidexServer
 				var factors = OfEncounter(encounterId)?.ClinicalSummary.SelectMany(c => c.Panels).SelectMany(p => p.FactorGroups).SelectMany(g => g.Factors)
 					.Select(f => JObject.FromObject(f)).Where(f => string.Equals((string)f["Name"] ?? (string)f["name"], factorName, StringComparison.OrdinalIgnoreCase)).ToList();
 				if (factors == null || factors.Count == 0) return Results.NotFound();
-				var values = factors.Select(f => double.TryParse((string)(f["Value"] ?? f["value"]), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var v) ? v : 0).ToArray();
+				var values = factors.Select(f => double.TryParse((string)(f["Value"] ?? f["value"]), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var v) ? v : 0).Reverse().ToArray();
 				return Results.Bytes(Png.Bars(Math.Clamp(width, 1, 2000), Math.Clamp(height, 1, 2000), values), "image/png");
 			}
 		}

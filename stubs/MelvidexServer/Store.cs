@@ -227,6 +227,11 @@ namespace MelvidexServer
 			{
 				alert.Created = now.AddMinutes(-(double)(seeded["minutesAgo"] ?? 0));
 			}
+			// A factor group's readings are answered newest first: the app shows the first as the current one.
+			foreach (var group in store.Patients.SelectMany(p => p.ClinicalSummary).SelectMany(c => c.Panels).SelectMany(p => p.FactorGroups))
+			{
+				group.Factors = group.Factors.OrderByDescending(f => (DateTime?)((JObject)f)["TimeStamp"]).ToList();
+			}
 			return store;
 		}
 
