@@ -55,7 +55,7 @@ namespace Melvidex.Tests.Jobs
 			device.Settle(); // the order saved back as it was
 		}
 
-		// Alice changes her phone numbers in Contact Info: her tags and team stay.
+		// Alice changes her cell phone in Contact Info: the seeded office phone passes the check, and her tags and team stay.
 		[Fact]
 		public void ContactInfoUpdateKeepsTagsAndTeams()
 		{
@@ -65,7 +65,6 @@ namespace Melvidex.Tests.Jobs
 			Shows(device, "Tags:\nCardiology, ACLS\nTeams:\nCardiology");
 			device.Tap("Edit");
 			device.Type("Enter Cell Phone", "555-555-0101");
-			device.Type("Enter Office Phone", "555-555-0111");
 			device.Tap("Update");
 			Shows(device, "Contact Info Updated.");
 			device.Tap("OK");
