@@ -915,12 +915,8 @@ namespace MelvidexServer
 				if (string.IsNullOrWhiteSpace(content) && media == null) return Json.Ok(new { message = "The message is empty." }, 400);
 				var item = new Item { SenderId = me.Id, Content = media == null ? content : null, Priority = priority, Media = media };
 				Add(c, item);
-				c.ReadBy[me.Id] = item.Timestamp;
+				MarkRead(c, me.Id);
 				c.DeletedBy.Clear();
-				if (eventType != null)
-				{
-					Add(c, new Item { SenderId = me.Id, Event = eventType, EventUserId = me.Id, Content = $"{me.Name}: {content}" });
-				}
 				var isNew = S.Messages(c).Count() == 1;
 				foreach (var p in c.Participants)
 				{
@@ -939,6 +935,10 @@ namespace MelvidexServer
 						if (isNew) SignalR.Send(p, "ConversationHub", "newConversation", S.Summary<ConversationSummaryDto>(c, p));
 						Badges(p);
 					}
+				}
+				if (eventType != null)
+				{
+					Add(c, new Item { SenderId = me.Id, Event = eventType, EventUserId = me.Id, Content = $"{me.Name}: {content}" });
 				}
 				return Results.Ok();
 			}

@@ -48,7 +48,8 @@ namespace Melvidex.Tests.Jobs
 		}
 
 		// J7 live: alice has "Chest pain follow-up" open while carol, on her own phone, types in and adds Bob to "Discharge planning",
-		// which alice is also in: none of it shows on alice's page; what carol does in the conversation they share does.
+		// which alice is also in: none of it shows on alice's page; what carol does in the conversation they share does, an On It as
+		// its message and then its event.
 		[Fact]
 		public void LiveEventsAndTypingReachOnlyTheOpenConversation()
 		{
@@ -68,6 +69,10 @@ namespace Melvidex.Tests.Jobs
 			var screen = device.Settle(1000);
 			Assert.DoesNotContain("is typing", screen);
 			Assert.Single(Regex.Matches(screen, "Bob Nguyen was added"));
+			carol.Send(HttpMethod.Post, $"conversation/{shared}/OnIt", "{\"message\":\"On my way up\"}");
+			Shows(device, "* Carol Singh: On my way up");
+			Shows(device, " | On my way up");
+			Assert.Contains(" | On my way up\n* Carol Singh: On my way up", device.Settle());
 			carol.Hub("stoppedTyping", other);
 			carol.Send(HttpMethod.Delete, $"conversation/{other}/participant/S1002");
 			carol.Send(HttpMethod.Delete, $"conversation/{shared}/participant/S1002");
