@@ -63,6 +63,9 @@ namespace VALMEBEX.IceLink.CallStats
 					if(response.Exception != null)
 					{
                         _log.Error (String.Format("Url: {0} | Error: {1}", baseUrl, response.Exception.Message));
+                        result = new Result();
+                        result.Type = ResultType.Error;
+                        result.Exception = response.Exception;
 					}
 					else
 					{
@@ -352,9 +355,9 @@ namespace VALMEBEX.IceLink.CallStats
                             ReportType = "remote",
                             MediaType = streamType,
                             UserId = _userId,
-                            MSid = remoteAttributes [streamType + "-msid"],
-                            MSlabel = remoteAttributes [streamType + "-mslabel"],
-                            Label = remoteAttributes [streamType + "-label"],
+                            MSid = GetOptionalAttribute (remoteAttributes, streamType + "-msid"),
+                            MSlabel = GetOptionalAttribute (remoteAttributes, streamType + "-mslabel"),
+                            Label = GetOptionalAttribute (remoteAttributes, streamType + "-label"),
                             LocalStartTime = inboundStmStat.Timestamp
                         }
                     );
@@ -370,9 +373,9 @@ namespace VALMEBEX.IceLink.CallStats
                             ReportType = "local",
                             MediaType = streamType,
                             UserId = _userId,
-                            MSid = localAttributes [streamType + "-msid"],
-                            MSlabel = localAttributes [streamType + "-mslabel"],
-                            Label = localAttributes [streamType + "-label"],
+                            MSid = GetOptionalAttribute (localAttributes, streamType + "-msid"),
+                            MSlabel = GetOptionalAttribute (localAttributes, streamType + "-mslabel"),
+                            Label = GetOptionalAttribute (localAttributes, streamType + "-label"),
                             LocalStartTime = inboundStmStat.Timestamp
                         }
                     );
@@ -389,6 +392,12 @@ namespace VALMEBEX.IceLink.CallStats
                     SsrcData = ssrcData.ToArray ()
                 }
             );
+        }
+
+        private static string GetOptionalAttribute(Dictionary<string, string> attributes, string key)
+        {
+            string value;
+            return attributes.TryGetValue (key, out value) ? value : null;
         }
 
         private Dictionary<string, string> SpecialSSRSDPAttributes(Connection connection, bool isRemote)
@@ -468,8 +477,8 @@ namespace VALMEBEX.IceLink.CallStats
                             Ssrc = rcvStat.SynchronizationSource,
                             IsRemote = false,
                             MediaType = mediaType,
-                            TrackId = rcvStat.Track.Id,
-                            TransportId = mediaStreamStat.Transport.Id,
+                            TrackId = rcvStat.Track == null ? null : rcvStat.Track.Id,
+                            TransportId = mediaStreamStat.Transport == null ? null : mediaStreamStat.Transport.Id,
                             CodecId = rcvStat.Codec == null ? null : rcvStat.Codec.Id,                                                                      
                             PacketsReceived = rcvStat.PacketsReceived,
                             BytesReceived = rcvStat.BytesReceived,
@@ -504,8 +513,8 @@ namespace VALMEBEX.IceLink.CallStats
                             Ssrc = rcvStat.SynchronizationSource,
                             IsRemote = false,
                             MediaType = mediaType,
-                            TrackId = rcvStat.Track.Id,
-                            TransportId = mediaStreamStat.Transport.Id,
+                            TrackId = rcvStat.Track == null ? null : rcvStat.Track.Id,
+                            TransportId = mediaStreamStat.Transport == null ? null : mediaStreamStat.Transport.Id,
                             CodecId = rcvStat.Codec == null ? null : rcvStat.Codec.Id,
                             FirCount = rcvStat.FirCount,
                             PliCount = rcvStat.PliCount,
@@ -565,8 +574,8 @@ namespace VALMEBEX.IceLink.CallStats
                             IsRemote = false,
                             MediaType = mediaType,
                             CodecId = senderStat.Codec == null ? null : senderStat.Codec.Id,
-                            TrackId = senderStat.Track.Id,
-                            TransportId = mediaStreamStat.Transport.Id,
+                            TrackId = senderStat.Track == null ? null : senderStat.Track.Id,
+                            TransportId = mediaStreamStat.Transport == null ? null : mediaStreamStat.Transport.Id,
                             PacketsSent = senderStat.PacketsSent,
                             BytesSent = senderStat.BytesSent
                         });
@@ -603,8 +612,8 @@ namespace VALMEBEX.IceLink.CallStats
                             FirCount = senderStat.FirCount,
                             PliCount = senderStat.PliCount,
                             NackCount = senderStat.NackCount,
-                            TrackId = senderStat.Track.Id,
-                            TransportId = mediaStreamStat.Transport.Id,
+                            TrackId = senderStat.Track == null ? null : senderStat.Track.Id,
+                            TransportId = mediaStreamStat.Transport == null ? null : mediaStreamStat.Transport.Id,
                             PacketsSent = senderStat.PacketsSent,
                             BytesSent = senderStat.BytesSent
                         });
