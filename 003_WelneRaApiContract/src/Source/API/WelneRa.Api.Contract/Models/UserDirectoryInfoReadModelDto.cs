@@ -7,7 +7,7 @@ namespace WelneRa.Api.Contract.Models
     [Serializable]
     public class UserDirectoryInfoReadModelDto
     {
-        public string CompositeId => Id.ToString() + "_" + FirstName.Replace(" ", "").Replace("'", "") + "_" + StaffId;
+        public string CompositeId => Id.ToString() + "_" + (FirstName ?? "").Replace(" ", "").Replace("'", "") + "_" + StaffId;
         public Guid Id { get; set; }
 
         public string StaffId { get; set; }
