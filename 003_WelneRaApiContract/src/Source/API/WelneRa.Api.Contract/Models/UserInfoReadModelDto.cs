@@ -6,7 +6,7 @@ namespace WelneRa.Api.Contract.Models
     [Serializable]
     public class UserInfoReadModelDto
     {
-        public string CompositeId => Id.ToString() + "_" + FirstName.Replace(" ", "").Replace("'", "") + "_" + StaffId?.ToString();
+        public string CompositeId => Id.ToString() + "_" + FirstName?.Replace(" ", "").Replace("'", "") + "_" + StaffId?.ToString();
         public Guid Id { get; set; }
 
         public string StaffId { get; set; }
