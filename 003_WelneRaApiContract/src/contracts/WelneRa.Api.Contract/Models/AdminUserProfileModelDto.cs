@@ -19,7 +19,7 @@ namespace WelneRa.Api.Contract.Models
 
         public string FirstNameLastInitial
         {
-            get { return string.Format("{0} {1}.", this.FirstName, this.LastName.Substring(0, 1)); }
+            get { return string.IsNullOrEmpty(this.LastName) ? this.FirstName : string.Format("{0} {1}.", this.FirstName, this.LastName.Substring(0, 1)); }
         }
 
         public string Email { get; set; }
