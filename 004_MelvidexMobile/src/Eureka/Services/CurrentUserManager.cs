@@ -141,8 +141,15 @@ namespace Melvidex.Mobile.Services
                 if (!_currentUser.IsTokenGenerated)
                 {
                     var registerDeviceResult = await _userService.RegisterDevice();
-                    _logger.LogInfo($"RegisterDevice: Device registered. {registerDeviceResult.StatusCode}");
-                    _currentUser.IsTokenGenerated = true;
+                    if (registerDeviceResult.Result)
+                    {
+                        _logger.LogInfo($"RegisterDevice: Device registered. {registerDeviceResult.StatusCode}");
+                        _currentUser.IsTokenGenerated = true;
+                    }
+                    else
+                    {
+                        _logger.LogWarning($"RegisterDevice: Device registration failed. {registerDeviceResult.StatusCode}");
+                    }
                 }
             }
             else
