@@ -44,7 +44,7 @@ namespace Melvidex.Mobile.Services
                 return;
             }
 
-            foreach (var subscriber in _subscriptions[typeof(TEvent)])
+            foreach (var subscriber in _subscriptions[typeof(TEvent)].ToList())
             {
                 try
                 {
