@@ -31,7 +31,8 @@ namespace Melvidex.Mobile.Helpers
 
         public string GetValue(string name)
         {
-            return (string)GetValue(name, name);
+            var values = GetValues(name, name);
+            return values == null ? null : string.Join(", ", values);
         }
 
         public List<string> GetValues(string panelName, string factorName)
