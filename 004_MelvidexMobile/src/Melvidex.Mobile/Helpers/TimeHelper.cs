@@ -16,14 +16,14 @@ namespace Melvidex.Mobile.Helpers
                 if(diff.Days > 365)
                 {
                     var years = diff.Days / 365;
-                    if (diff.Days % 365 != 0)
+                    if ((diff.Days % 365) * 2 >= 365)
                         years++;
                     return string.Format("{0} {1} ago", years, years == 1 ? "year" : "years");
                 }
                 else if(diff.Days > 30)
                 {
                     var months = diff.Days / 30;
-                    if (diff.Days % 30 != 0)
+                    if ((diff.Days % 30) * 2 >= 30)
                         months++;
                     return string.Format("{0} {1} ago", months, months == 1 ? "month" : "months");
                 }
