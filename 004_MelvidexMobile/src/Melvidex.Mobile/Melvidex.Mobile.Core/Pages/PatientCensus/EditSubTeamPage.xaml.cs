@@ -220,19 +220,13 @@ namespace Melvidex.Mobile.Pages.PatientCensus
                 return;
             }
 
-            var task = new Task(() =>
-            {
-                Device.InvokeOnMainThreadAsync(() => { this.RecipientPgCount = 0; });
-            });
-
             int retry = 0;
 
             await Task.Delay(1000);
 
             while (this.RecipientPgCount != 0 && retry < 10)
             {
-                task.Start();
-                task.Wait();
+                await Device.InvokeOnMainThreadAsync(() => { this.RecipientPgCount = 0; });
                 retry++;
             }
 
