@@ -874,6 +874,12 @@ namespace Melvidex.Mobile.ViewModels
 
         async Task OnLastPageNextClickedAsync()
         {
+            if (ContactMethods == null)
+            {
+                _logger.LogError("Failed to save wizard settings. Contact methods were not loaded.");
+                _dialogService.ShowError("Error", "Failed to save wizard settings. Please contact support.", "Ok", () => { _navigationService.LogOut(); });
+                return;
+            }
             var wizardData = new WizardData();
 
             //copy over the selected contact methods
@@ -912,7 +918,7 @@ namespace Melvidex.Mobile.ViewModels
             }
             else
             {
-                _logger.LogError("Failed to save wizard settings. Status code: " + resultCode.StatusCode + " ex: " + resultCode.Exception);
+                _logger.LogError("Failed to save wizard settings. Status code: " + resultCode?.StatusCode + " ex: " + resultCode?.Exception);
                 _dialogService.ShowError("Error", "Failed to save wizard settings. Please contact support.", "Ok", () => { _navigationService.LogOut(); });
             }
         }
