@@ -377,7 +377,7 @@ namespace Melvidex.Mobile.Services.SignalR
         {
             try
             {
-                await QuitConversation(conversationId);
+                await QuitConversation(_activeConversation);
             }
             catch (HttpClientException ex)
             {
@@ -435,6 +435,11 @@ namespace Melvidex.Mobile.Services.SignalR
         
         public async Task QuitConversation(Guid conversationId)
         {
+            if (_activeConversation == conversationId)
+            {
+                _activeConversation = Guid.Empty;
+            }
+
             if (_hubProxy != null)
             {
                 try
