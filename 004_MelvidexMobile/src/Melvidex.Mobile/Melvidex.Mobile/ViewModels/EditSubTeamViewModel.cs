@@ -753,7 +753,7 @@ namespace Melvidex.Mobile.ViewModels
 				foreach (var vm in _addPatientSuggestionsFilterResults[key])
 				{
 					var id = vm.Patient.PatientId;
-					if (!_patients.Any(a => a.Patient.PatientId == id))
+					if (_addPatientIdToRoutingTemplateIDDict.ContainsKey(id) && !_patients.Any(a => a.Patient.PatientId == id))
 					{
 						_patients.Add(new PatientCellViewModel(vm.Patient));
 					}
