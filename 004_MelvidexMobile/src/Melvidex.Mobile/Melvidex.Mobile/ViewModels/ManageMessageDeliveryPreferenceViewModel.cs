@@ -280,11 +280,15 @@ namespace Melvidex.Mobile.ViewModels
                 var posTeam = FindTeamMemberPosition(teamMember);
                 TeamMembers[posTeam] = teamMember;
 
-                var o = DeliveryPreferences.First(d => d.Option == _currentSelection);
-                o.DelegatedUser = selectedUser;
-                o.DND = selectedUser.DND;
-                var posDelivery = FindDeliveryPreferencePosition(o.Option);
-                DeliveryPreferences[posDelivery] = o;
+                var o = DeliveryPreferences.FirstOrDefault(d => d.Option == _currentSelection);
+                var posDelivery = 0;
+                if (o != null)
+                {
+                    o.DelegatedUser = selectedUser;
+                    o.DND = selectedUser.DND;
+                    posDelivery = FindDeliveryPreferencePosition(o.Option);
+                    DeliveryPreferences[posDelivery] = o;
+                }
 
                 foreach (var d in DeliveryPreferences.Where(d => d.Option != _currentSelection).ToList())
                 {
