@@ -103,6 +103,8 @@ namespace Melvidex.Mobile.ViewModels
             catch (Exception e)
             {
                 _logger.LogFatal("Failed to update the message list GetData()", e);
+                IsLoading = false;
+                this.LoadingText = "";
             }
             finally
             {
