@@ -129,6 +129,8 @@ namespace Melvidex.Mobile.ViewModels
             if (_currentUser.Preferences == null)
             {
                 _logger.LogFatal($"GetPreferences() return null.");
+                IsLoading = false;
+                LoadingText = "";
                 return;
             }
 
