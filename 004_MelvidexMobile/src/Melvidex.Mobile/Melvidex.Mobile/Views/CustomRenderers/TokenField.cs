@@ -84,7 +84,12 @@ namespace Melvidex.Mobile.Views.CustomRenderers
             propertyName: "Tokens",
             returnType: typeof(ObservableCollection<TokenFieldToken>),
             declaringType: typeof(TokenField),
-            defaultValue: new ObservableCollection<TokenFieldToken>(),
+            defaultValueCreator: bindable =>
+            {
+                var tokens = new ObservableCollection<TokenFieldToken>();
+                tokens.CollectionChanged += ((TokenField)bindable).ItemCollectionChanged;
+                return tokens;
+            },
             defaultBindingMode: BindingMode.Default,
             propertyChanged: HandleItemsChanged);
 
