@@ -170,7 +170,7 @@ namespace Melvidex.Mobile.Pages.Preferences
                     break;
                 case ManagePreferenceMode.ViewContactMethod:
                     if (_profileButtonPressed)
-                        return;
+                        break;
                     _profileButtonPressed = true;
                     await _navigationService.PushProfilePage();
                     _profileButtonPressed = false;
