@@ -85,12 +85,21 @@ namespace Melvidex.Mobile.Pages
             if (recipientSelected) return;
             recipientSelected = true;
 
-            await ViewModel.AddParticipantToConversation(selectedRecipient);
-            _eventPublisher.Publish<ParticipantAddedEvent, RecipientForPatientConversation>(selectedRecipient);
-            // Pop to the Conversation Page
-            await _navigationService.PopPageAsync(true);
-
-            recipientSelected = false;
+            try
+            {
+                await ViewModel.AddParticipantToConversation(selectedRecipient);
+                _eventPublisher.Publish<ParticipantAddedEvent, RecipientForPatientConversation>(selectedRecipient);
+                // Pop to the Conversation Page
+                await _navigationService.PopPageAsync(true);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
+            finally
+            {
+                recipientSelected = false;
+            }
         }
 
         // Capture the search text changed event dispatched from Xamarin
