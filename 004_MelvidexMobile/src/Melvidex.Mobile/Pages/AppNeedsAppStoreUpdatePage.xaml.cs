@@ -32,6 +32,7 @@ namespace Melvidex.Mobile.Pages
             }
             _buttonPressed = true;
             DependencyService.Get<IPlatformService>().OpenAppStore();
+            _buttonPressed = false;
         }
 
         private void OnLogoutButtonClicked(object sender, EventArgs e)
