@@ -30,6 +30,11 @@ namespace Melvidex.Tests.Jobs
 			device.Back();
 			Again(device, () => device.Tap("Messages"), "* Chest pain follow-up | ");
 			Again(device, () => device.Tap("Digest"), "* Alice Martin - ");
+			device.Tap("[photo]"); // the digest's media message opens each time it is tapped
+			Shows(device, "== Media ==");
+			device.Back();
+			Shows(device, "* Alice Martin - ");
+			Again(device, () => device.Tap("[photo]"), "== Media ==");
 		}
 
 		// Carol (patient messaging, no handoff licence) opens John Doe from her conversation about him: the header, no Summary tab.

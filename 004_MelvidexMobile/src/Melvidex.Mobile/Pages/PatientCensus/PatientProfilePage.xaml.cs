@@ -182,6 +182,7 @@ namespace Melvidex.Mobile.Pages.PatientCensus
             }
 
             _disappeared = false;
+            _goingToMedia = false;
 
             base.OnAppearing();
             var vm = CurrentViewModel as IViewModelGetData;
@@ -719,8 +720,8 @@ namespace Melvidex.Mobile.Pages.PatientCensus
             }
             else
             {
-                await _navigationService.PopPageAsync(true);
                 _closing = true;
+                await _navigationService.PopPageAsync(true);
             }
         }
         #endregion
