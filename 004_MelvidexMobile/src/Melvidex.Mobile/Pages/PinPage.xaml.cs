@@ -163,7 +163,7 @@ namespace Melvidex.Mobile.Pages
                             Task.Run(async () =>
                             {
                                 await Task.Delay(100);
-                                Device.BeginInvokeOnMainThread(() => { _navigationService.NavigateFrom(MelvidexPages.PinPage); });
+                                Device.BeginInvokeOnMainThread(() => { _navigationService.NavigateFrom(MelvidexPages.PinSetupPage); });
                             });
                         }
                         else
