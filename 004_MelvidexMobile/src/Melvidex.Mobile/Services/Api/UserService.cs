@@ -235,7 +235,7 @@ namespace Melvidex.Mobile.Services.Api
                     filter = filter.ToLowerInvariant();
                     newUrl += $"&query={filter}";
                     newUrl += $"&$filter=indexof(tolower(Hash), '{filter.Replace("'", "''")}') gt -1";
-                    newUrl += $"and StaffType ne 'Patient'";
+                    newUrl += $" and StaffType ne 'Patient'";
                 }
                 else
                 {
