@@ -320,7 +320,7 @@ namespace Melvidex.Mobile.ViewModels
             var messageAnyoneMessage = message as MessageAnyoneMessage;
             if (messageAnyoneMessage != null)
             {
-                var member = ConversationMembers.FirstOrDefault(p => p.Id == messageAnyoneMessage.SenderId);
+                var member = ConversationMembers?.FirstOrDefault(p => p.Id == messageAnyoneMessage.SenderId);
                 if (member != null)
                 {
                     messageAnyoneMessage.SenderName = member.Name;
