@@ -432,6 +432,7 @@ namespace Melvidex.Mobile.ViewModels
         public async Task GetData(string searchText, int tryAgain = 0, bool onlyDataToBeChecked = false) //tryAgain limits the number of times the retrieve data function is called (in case of connectivity issues)
         {
             _latestSearchText = searchText;
+            CancellationTokenSource cancelToken = null;
             try
             {
                 if (tryAgain >= 3)
@@ -448,7 +449,7 @@ namespace Melvidex.Mobile.ViewModels
                 if (_currentCancelToken != null)
                     _currentCancelToken.Cancel();
 
-                var cancelToken = new CancellationTokenSource();
+                cancelToken = new CancellationTokenSource();
 
                 _currentCancelToken = cancelToken;
 
@@ -493,6 +494,12 @@ namespace Melvidex.Mobile.ViewModels
             catch (Exception e)
             {
                 _logger.LogFatal("Failed to update the message list GetData()", e);
+                if (_currentCancelToken == cancelToken)
+                {
+                    _currentCancelToken = null;
+                    LoadingText = "";
+                    IsLoading = false;
+                }
             }
             finally
             {
@@ -550,9 +557,10 @@ namespace Melvidex.Mobile.ViewModels
             GettingMoreData = true;
             ScrollOnReload = false;
 
+            CancellationTokenSource cancelToken = null;
             try
             {
-                var cancelToken = new CancellationTokenSource();
+                cancelToken = new CancellationTokenSource();
                 _currentCancelToken = cancelToken;
                 var result = await _conversationService.GetMessageSummaryList(searchText, SortType == MessageSortType.Time, _oldestTimestamp, _latestRank);
 
@@ -581,6 +589,8 @@ namespace Melvidex.Mobile.ViewModels
             }
             finally
             {
+                if (cancelToken != null && _currentCancelToken == cancelToken)
+                    _currentCancelToken = null;
                 GettingMoreData = false;
             }
         }
@@ -705,6 +715,7 @@ namespace Melvidex.Mobile.ViewModels
             ApiResult post = await _archiveService.BulkDelete(guidsToArchive);
 
             messageSummaryList = _messageOverviews.ToList();
+            var snapshot = messageSummaryList;
 
             foreach (Guid guid in guidsToArchive)
             {
@@ -733,6 +744,7 @@ namespace Melvidex.Mobile.ViewModels
                 // If the item is deleted. allow you to undo.
                 _navigationService.ShowUndoDeleteMessageToast(guidsToArchive, groupDelete, async () =>
                 {
+                    messageSummaryList = snapshot;
                     await UndoDeleteAsync(guidsToArchive);
                 });
             }
@@ -761,7 +773,7 @@ namespace Melvidex.Mobile.ViewModels
                     // match the index of the original entry
                     int pos = messageSummaryList.FindIndex(item => item.ConversationId.Equals(myGuid));
 
-                    if (pos < _messageOverviews.Count)
+                    if (pos >= 0 && pos < _messageOverviews.Count)
                     {
                         _messageOverviews.RemoveAt(_messageOverviews.Count - 1);
                         _messageOverviews.Insert(pos, messageSummaryList.FirstOrDefault(item => item.ConversationId.Equals(myGuid)));
