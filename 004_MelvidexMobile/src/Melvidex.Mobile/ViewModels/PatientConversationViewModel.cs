@@ -48,6 +48,7 @@ namespace Melvidex.Mobile.ViewModels
         private Guid _conversationId;
         private ObservableCollection<MessageBase> _messages = new ObservableCollection<MessageBase>();
         private FormattedString typingIndicatorString;
+        private int typingIndicatorVersion;
 
         private const string IsTypingIndicatorProperty = "IsTypingIndicator";
         private const string IsTypingText = " typing...";
@@ -132,31 +133,43 @@ namespace Melvidex.Mobile.ViewModels
         {
             get
             {
-                typingIndicatorString = new FormattedString();
-                SetTypingIndicatorString();
-                return typingIndicatorString;
+                return typingIndicatorString ?? new FormattedString();
             }
         }
 
         private async void SetTypingIndicatorString()
         {
-            string typingUserNameText = string.Empty;
-            if (isTyping == true)
+            int version = ++typingIndicatorVersion;
+            try
             {
-                if (typingUserIdList != null)
-                    typingUserNameText = await GetTypingUserText();
-                typingIndicatorString.Spans.Add(new Span
+                var indicator = new FormattedString();
+                string typingUserNameText = string.Empty;
+                if (isTyping == true)
                 {
-                    Text = typingUserNameText + IsTypingText,
-                    FontSize = FontResources.PatientConvoHeaderLocation.FontSize,
-                    FontFamily = FontResources.PatientConvoHeaderLocation.FontFamily,
-                    ForegroundColor = ColorResources.LighterGreyText,
-                });
+                    if (typingUserIdList != null)
+                        typingUserNameText = await GetTypingUserText();
+                    indicator.Spans.Add(new Span
+                    {
+                        Text = typingUserNameText + IsTypingText,
+                        FontSize = FontResources.PatientConvoHeaderLocation.FontSize,
+                        FontFamily = FontResources.PatientConvoHeaderLocation.FontFamily,
+                        ForegroundColor = ColorResources.LighterGreyText,
+                    });
+                }
+                if (version != typingIndicatorVersion)
+                    return;
+                typingIndicatorString = indicator;
+                RaisePropertyChanged(IsTypingIndicatorProperty);
+            }
+            catch (Exception e)
+            {
+                _logger.LogFatal("Patient SetTypingIndicatorString() failed", e);
             }
         }
 
         private async Task<string> GetTypingUserText()
         {
+            var typingUserIdList = this.typingUserIdList.ToList();
             int listCount = typingUserIdList.Count;
 
             string firstTypingUserName = string.Empty;
@@ -384,11 +397,22 @@ namespace Melvidex.Mobile.ViewModels
             _hasData = false;
             ScrollOnReload = true;
 
-            var patientConversation = await _conversationService.GetPatientConversation(ConversationId);
+            PatientConversation patientConversation;
+            try
+            {
+                patientConversation = await _conversationService.GetPatientConversation(ConversationId);
+            }
+            catch (Exception e)
+            {
+                _logger.LogFatal($"GetPatientConversation failed for conversation id {ConversationId}", e);
+                patientConversation = null;
+            }
 
             if (patientConversation == null)
             {
                 _logger.LogFatal($"GetPatientMessage returns null for conversation id {ConversationId}", null);
+                IsLoading = false;
+                _gettingData = false;
                 return ConversationDataResponse.Error;
             }
 
@@ -623,7 +647,7 @@ namespace Melvidex.Mobile.ViewModels
                 if (typingUserIdList.Count == 0)
                     isTyping = false;
             }
-            RaisePropertyChanged(IsTypingIndicatorProperty);
+            SetTypingIndicatorString();
         }
 
         private void UserTypingEventReceived(string userId)
@@ -634,7 +658,7 @@ namespace Melvidex.Mobile.ViewModels
 
             typingUserIdList.Remove(userId);
             typingUserIdList.Add(userId);
-            RaisePropertyChanged(IsTypingIndicatorProperty);
+            SetTypingIndicatorString();
         }
 
         private void HandleConversationMessageReceived(ConversationMessageReceived messageReceived)
