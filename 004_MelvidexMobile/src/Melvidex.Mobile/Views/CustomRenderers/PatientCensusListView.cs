@@ -56,8 +56,8 @@ namespace Melvidex.Mobile.Views.CustomRenderers
 
         public ICommand RefreshCommand
         {
-            get { return (ICommand)GetValue(ListView.RefreshCommandProperty); }
-            set { SetValue(ListView.RefreshCommandProperty, value); }
+            get { return (ICommand)GetValue(RefreshCommandProperty); }
+            set { SetValue(RefreshCommandProperty, value); }
         }
 
 
