@@ -68,7 +68,14 @@ namespace Melvidex.Mobile.ViewModels
         {
             _logger.Track(nameof(PatientProfileClinicalSummaryViewModel) + ".GetData()", new Dictionary<string, string>{{ "EncounterId", _encounterModel.EncounterId.ToString()}});
             IsLoading = true;
-            await GetEncounter();
+            try
+            {
+                await GetEncounter();
+            }
+            catch (Exception ex)
+            {
+                _logger.LogFatal($"{nameof(PatientProfileClinicalSummaryViewModel)}.{nameof(GetData)} threw exception.", ex);
+            }
             InvokeOnDataLoaded();
             IsLoading = false;
         }
