@@ -59,18 +59,33 @@ namespace Melvidex.Mobile.ViewModels
         {
             IsLoading = true;
 
-            var wizardInfo = await _wizardService.GetUsersWizardInfo();
-            Melvidex = _currentUser.Preferences.CanGetMelvidexNotifications ? "Device Registered" : "No Device Registered";
+            try
+            {
+                var wizardInfo = await _wizardService.GetUsersWizardInfo();
+                Melvidex = _currentUser.Preferences.CanGetMelvidexNotifications ? "Device Registered" : "No Device Registered";
 
-            CellPhone = wizardInfo.Phone;
-            OfficePhone = wizardInfo.OfficePhone;
-            Email = wizardInfo.Email;
-            Pager = wizardInfo.Pager;
-            Tags = wizardInfo.Tags == null ? "" : string.Join(", ", wizardInfo.Tags.Select(a => a.Name));
-            Teams = wizardInfo.Teams == null ? "" : string.Join(", ", wizardInfo.Teams.Select(a => a.Name));
-            Roles = wizardInfo.Roles == null ? "" : string.Join(", ", wizardInfo.Roles.Select(a => a.Name));
+                if (wizardInfo == null)
+                {
+                    _dialogService.ShowError("Error", "Failed to load Contact Info. Please contact support.", "Ok", () => { });
+                    return;
+                }
 
-            IsLoading = false;
+                CellPhone = wizardInfo.Phone;
+                OfficePhone = wizardInfo.OfficePhone;
+                Email = wizardInfo.Email;
+                Pager = wizardInfo.Pager;
+                Tags = wizardInfo.Tags == null ? "" : string.Join(", ", wizardInfo.Tags.Select(a => a.Name));
+                Teams = wizardInfo.Teams == null ? "" : string.Join(", ", wizardInfo.Teams.Select(a => a.Name));
+                Roles = wizardInfo.Roles == null ? "" : string.Join(", ", wizardInfo.Roles.Select(a => a.Name));
+            }
+            catch (Exception)
+            {
+                _dialogService.ShowError("Error", "Failed to load Contact Info. Please contact support.", "Ok", () => { });
+            }
+            finally
+            {
+                IsLoading = false;
+            }
         }
 
         public bool ValidateInputs(WizardData wizardData)
