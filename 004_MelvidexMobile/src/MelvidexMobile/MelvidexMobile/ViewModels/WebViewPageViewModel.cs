@@ -25,10 +25,19 @@ namespace Melvidex.Mobile.ViewModels
             LoadingText = ApplicationConstants.Loading;
             IsLoading = true;
 
-            HTMLText = IsWebViewVisible ? string.Empty : await HTMLHelper.FetchHTML(WebUrl.Url);
-
-            IsLoading = false;
-            LoadingText = string.Empty;
+            try
+            {
+                HTMLText = IsWebViewVisible ? string.Empty : await HTMLHelper.FetchHTML(WebUrl.Url);
+            }
+            catch (Exception)
+            {
+                HTMLText = string.Empty;
+            }
+            finally
+            {
+                IsLoading = false;
+                LoadingText = string.Empty;
+            }
         }
 
         public bool IsWebViewVisible => Device.RuntimePlatform != "iOS";
