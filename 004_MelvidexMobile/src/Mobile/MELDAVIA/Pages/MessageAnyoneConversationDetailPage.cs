@@ -73,9 +73,9 @@ namespace Melvidex.Mobile.Pages
       _participantList.SelectedItem = null;
     }
 
-    void OnNameButtonClicked(object sender, EventArgs e)
+    async void OnNameButtonClicked(object sender, EventArgs e)
     {
-      OnNameButtonClickedAsync();
+      await OnNameButtonClickedAsync();
     }
 
     async Task OnNameButtonClickedAsync()
@@ -86,9 +86,14 @@ namespace Melvidex.Mobile.Pages
       }
       _clicked = true;
 
-      await _navigationService.PushPatientProfilePage(ViewModel.Patient.Id);
-
-      _clicked = false;
+      try
+      {
+        await _navigationService.PushPatientProfilePage(ViewModel.Patient.Id);
+      }
+      finally
+      {
+        _clicked = false;
+      }
     }
 
     public override void Dispose()
