@@ -253,7 +253,7 @@ namespace Melvidex.Mobile.ViewModels
                     this.PatientSelected = false;
                 }
                 this._patientInfo = value;
-                PatientSelected = true;
+                PatientSelected = value != null;
                 this.RaisePropertyChanged(PatientInfoPropertyName);
                 if (_patientInfo != null)
                 {
