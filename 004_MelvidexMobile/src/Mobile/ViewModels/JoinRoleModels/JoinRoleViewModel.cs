@@ -308,6 +308,8 @@ namespace Melvidex.Mobile.ViewModels
                 if (patients == null)
                     _logger.LogError("_subTeamService.GetSubTeamsPatients(SubTeamId) returned null");
 
+                LoadingText = "";
+                IsLoading = false;
                 return;
             }
 
@@ -323,7 +325,7 @@ namespace Melvidex.Mobile.ViewModels
                 jrCells.Add(new JoinRoleCellViewModel(patient));
             }
 
-            var numTeamMembers = subTeamInfo.Roles.SelectMany(a => a.Members).Count();
+            var numTeamMembers = subTeamInfo.Roles.Sum(a => a.Members != null ? a.Members.Count : 0);
             var teamMemberHeader = new JoinRoleCellViewModel(numTeamMembers + " Member" + (numTeamMembers == 1 ? "" : "s")) { IsCollapsed = true };
             jrCells.Add(teamMemberHeader);
             foreach (var role in subTeamInfo.Roles.OrderBy(arg => arg.DisplayOrder))
