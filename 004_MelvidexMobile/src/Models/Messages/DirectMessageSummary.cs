@@ -15,7 +15,7 @@ namespace Melvidex.Mobile.Models.Messages
             convo.FixTitle(currentUserId, dto.Participants);
 
             var lastOrDefault = dto.Messages.FirstOrDefault();
-            if (lastOrDefault != null)
+            if (lastOrDefault is ConversationItemDto.Message)
             {
                 var lastMessage = lastOrDefault as ConversationItemDto.Message;
                 convo.Summary = lastMessage.Content;
