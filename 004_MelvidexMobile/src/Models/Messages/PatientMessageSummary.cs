@@ -22,6 +22,8 @@ namespace Melvidex.Mobile.Models.Messages
 
             var lastMessage = last as ConversationItemDto.Message;
 
+            if (lastMessage == null) return convo;
+
             convo.LastSender = lastMessage.SenderName;
             convo.LastSenderMessageSummary = lastMessage.Content;
             convo.MessagePriority = PatientMessagePriorityHelper.ConvertPriority(lastMessage.Priority);
