@@ -186,15 +186,35 @@ namespace Melvidex.Mobile.Pages
         private async Task DeleteButtonClickedAsync()
         {
             _deleteClicked = true;
-            await ViewModel.DeleteSelectedConvos();
-            SetEditMode(false);
-            _deleteClicked = false;
+            try
+            {
+                await ViewModel.DeleteSelectedConvos();
+                SetEditMode(false);
+            }
+            catch (Exception ex)
+            {
+                _logger.LogWarning($"Deleting selected conversations failed: {ex}");
+            }
+            finally
+            {
+                _deleteClicked = false;
+            }
         }
 
         private async Task PullToRefresh()
         {
-            await ViewModel.GetData(_searchEntry.Text, 0, false);
-            messageListView.IsRefreshing = false;
+            try
+            {
+                await ViewModel.GetData(_searchEntry.Text, 0, false);
+            }
+            catch (Exception ex)
+            {
+                _logger.LogWarning($"Refreshing message list failed: {ex}");
+            }
+            finally
+            {
+                messageListView.IsRefreshing = false;
+            }
         }
 
         protected override void OnAppearing()
