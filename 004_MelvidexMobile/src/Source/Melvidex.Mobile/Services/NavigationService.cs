@@ -987,7 +987,7 @@ namespace Melvidex.Mobile.Services
 
 					_eventPublisher.Publish<UserInitializedEvent, ICurrentUser>(_currentUser);
 
-					if (_currentUser.UserPin.Value != null)
+					if (_currentUser.UserPin != null && _currentUser.UserPin.Value != null)
 					{
 						await ShowPreviousSavedLocation();
 					}
