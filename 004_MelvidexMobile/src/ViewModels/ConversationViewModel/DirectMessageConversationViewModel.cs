@@ -164,29 +164,37 @@ namespace Melvidex.Mobile.ViewModels
 
         private async void SetTypingIndicatorString()
         {
-
-            var typingIndicatorText = string.Empty;
-            if (isTyping)
+            var targetString = typingIndicatorString;
+            try
             {
-
-                if (typingUserIdList != null)
+                var typingIndicatorText = string.Empty;
+                if (isTyping)
                 {
-                    typingIndicatorText = await GetTypingUserText();
+
+                    if (typingUserIdList != null)
+                    {
+                        typingIndicatorText = await GetTypingUserText();
+                    }
+
+
+                    targetString.Spans.Add(new Span
+                    {
+                        Text = typingIndicatorText + IsTypingText,
+                        FontSize = Resources.FontResources.PatientConvoHeaderLocation.FontSize,
+                        FontFamily = Resources.FontResources.PatientConvoHeaderLocation.FontFamily,
+                        ForegroundColor = Resources.ColorResources.LighterGreyText
+                    });
                 }
-
-
-                typingIndicatorString.Spans.Add(new Span
-                {
-                    Text = typingIndicatorText + IsTypingText,
-                    FontSize = Resources.FontResources.PatientConvoHeaderLocation.FontSize,
-                    FontFamily = Resources.FontResources.PatientConvoHeaderLocation.FontFamily,
-                    ForegroundColor = Resources.ColorResources.LighterGreyText
-                });
+            }
+            catch (Exception ex)
+            {
+                _logger.LogFatal("SetTypingIndicatorString() failed", ex);
             }
         }
 
         private async Task<string> GetTypingUserText()
         {
+            var typingUserIdList = this.typingUserIdList.ToList();
             var listCount = typingUserIdList.Count;
             var typingMemberName = string.Empty;
             var typingUserText = string.Empty;
@@ -401,7 +409,7 @@ namespace Melvidex.Mobile.ViewModels
 
         private void HandlerNewMessage(DirectMessage message)
         {
-            if (message.ConversationId != ConversationId)
+            if (message.ConversationId != ConversationId || ConversationMembers == null)
             {
                 return;
             }
@@ -418,6 +426,10 @@ namespace Melvidex.Mobile.ViewModels
         // When a conversation event notification occurs, the conversation list is refreshed with DND info
         private void HandleNewEvent(ConversationEvent conversationEvent)
         {
+            if (ConversationMembers == null)
+            {
+                return;
+            }
             // Updates the member status when DND is changed by a user
             if (conversationEvent.ConversationEventType == ConversationEventType.UserDND
                 || conversationEvent.ConversationEventType == ConversationEventType.ParticipantAddedByDelegation
@@ -502,7 +514,7 @@ namespace Melvidex.Mobile.ViewModels
 
         private void HandleConversationMessageReceived(ConversationMessageReceived messageReceived)
         {
-            var lastMessage = Messages.Last(a => a is DirectMessage) as DirectMessage;
+            var lastMessage = Messages.LastOrDefault(a => a is DirectMessage) as DirectMessage;
 
             if (lastMessage != null && lastMessage.ReceivedBy.All(a => a.Id != messageReceived.UserId))
             {
