@@ -125,7 +125,7 @@ namespace Melvidex.Mobile.Pages.Wizard
             AbsoluteLayout.SetLayoutFlags(this._bottomSection, AbsoluteLayoutFlags.None);
             AbsoluteLayout.SetLayoutBounds(this._bottomSection, new Rectangle(0, yPositionOfBottomSection, width, bottomSecCustomHeight));
 
-            var contentHeight = Math.Ceiling(height - headerHeight - statusBarHeight - bottomSecCustomHeight);
+            var contentHeight = Math.Ceiling(height - this._rootAbsoluteLayout.Padding.Bottom - headerHeight - statusBarHeight - bottomSecCustomHeight);
             _contentSection.HeightRequest = contentHeight;
             _contentSection.WidthRequest = width;
 
