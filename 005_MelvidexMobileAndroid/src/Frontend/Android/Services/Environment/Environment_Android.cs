@@ -23,7 +23,7 @@ namespace Melvidex.Mobile.Android.Services
                     case UiMode.NightYes:
                         return Theme.Dark;
                     default:
-                        throw new NotSupportedException($"UiMode {currentMode} not supported");
+                        return Theme.Light;
                 }
             }
             return Theme.Light;
