@@ -45,7 +45,7 @@ namespace Melvidex.Mobile.Android.Services
         {
             get
             {
-                return DependencyService.Get<IContainer>();
+                return Forms.IsInitialized ? DependencyService.Get<IContainer>() : null;
             }
         }
 
