@@ -92,7 +92,7 @@ namespace Melvidex.Mobile.Android.Helpers
 
         private global::Android.Graphics.Drawables.Drawable hackDrawable(global::Android.Graphics.Drawables.Drawable background)
         {
-            return new HackLayerDrawable(new global::Android.Graphics.Drawables.Drawable[] { background });
+            return background == null ? null : new HackLayerDrawable(new global::Android.Graphics.Drawables.Drawable[] { background });
         }
     }
 
