@@ -158,6 +158,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.Messages
             lp.SetMargins(0, 0, 0, 0);
             RootLayout.LayoutParameters = lp;
             _open = false;
+            _totalX = 0;
         }
 
         private void SlideLeft()
