@@ -260,7 +260,15 @@ namespace Android.App
 		public Context Context { get; }
 		public bool IsShowing { get; private set; }
 		public virtual void Show () { IsShowing = true; DeviceHost.ShowDialog (this); }
-		public virtual void Dismiss () { IsShowing = false; DeviceHost.DismissDialog (this); }
+		public virtual void Dismiss ()
+		{
+			var wasShowing = IsShowing;
+			IsShowing = false;
+			DeviceHost.DismissDialog (this);
+			if (wasShowing)
+				DismissEvent?.Invoke (this, EventArgs.Empty);
+		}
+		public event EventHandler DismissEvent;
 		public void Cancel () => Dismiss ();
 		public void SetCancelable (bool flag) { }
 		public void SetContentView (View view) { }
@@ -279,14 +287,14 @@ namespace Android.App
 		internal readonly List<(string text, EventHandler<DialogClickEventArgs> handler)> Buttons = new List<(string, EventHandler<DialogClickEventArgs>)> ();
 		AlertDialog (Context context) : base (context) { }
 
-		// Presses the button with this text, as the user would.
+		// Presses the button with this text, as the user would: its handler runs, then the dialog is dismissed.
 		public bool Press (string text)
 		{
 			var i = Buttons.FindIndex (b => string.Equals (b.text, text, StringComparison.OrdinalIgnoreCase));
 			if (i < 0)
 				return false;
-			Dismiss ();
 			Buttons [i].handler?.Invoke (this, new DialogClickEventArgs (-1 - i));
+			Dismiss ();
 			return true;
 		}
 

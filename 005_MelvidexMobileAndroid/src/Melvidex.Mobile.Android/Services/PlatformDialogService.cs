@@ -38,7 +38,7 @@ namespace Melvidex.Mobile.Android.Services
 					Closed(sender);
 					callback?.Invoke();
 					result.TrySetResult(true);
-				}));
+				}), () => { if (result.TrySetResult(true)) callback?.Invoke(); });
 			return result.Task;
 		}
 
@@ -60,15 +60,16 @@ namespace Melvidex.Mobile.Android.Services
 					Closed(sender);
 					callback?.Invoke(false);
 					result.TrySetResult(false);
-				}));
+				}), () => { if (result.TrySetResult(false)) callback?.Invoke(false); });
 			return result.Task;
 		}
 
-		void Show(AlertDialog.Builder builder)
+		void Show(AlertDialog.Builder builder, Action dismissed)
 		{
 			CrossCurrentActivity.Current.Activity.RunOnUiThread(() =>
 			{
 				var dialog = builder.Create();
+				dialog.DismissEvent += (s, e) => dismissed();
 				lock (_openDialogs)
 				{
 					_openDialogs.Add(dialog);
