@@ -125,6 +125,16 @@ namespace Android.Graphics
 		public bool PreScale (float sx, float sy) { Pre (sx, 0, 0, sy, 0, 0); return true; }
 		public bool PostScale (float sx, float sy) { Post (sx, 0, 0, sy, 0, 0); return true; }
 		public bool PostScale (float sx, float sy, float px, float py) { Post (sx, 0, 0, sy, px - sx * px, py - sy * py); return true; }
+		public bool PostTranslate (float dx, float dy) { Post (1, 0, 0, 1, dx, dy); return true; }
+		public bool Invert (Matrix inverse)
+		{
+			var det = a * d - b * c;
+			if (det == 0)
+				return false;
+			inverse.a = d / det; inverse.b = -b / det; inverse.c = -c / det; inverse.d = a / det;
+			inverse.tx = (c * ty - d * tx) / det; inverse.ty = (b * tx - a * ty) / det;
+			return true;
+		}
 		public void MapPoints (float [] pts)
 		{
 			for (int i = 0; i + 1 < pts.Length; i += 2) {

@@ -285,7 +285,13 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 			int top = Clamp((int)y - areaSize / 2, 0, this.Height - areaSize);
 
 			RectF rectF = new RectF(left, top, left + areaSize, top + areaSize);
-			Matrix.MapRect(rectF);
+			var driverToView = new global::Android.Graphics.Matrix();
+			driverToView.PostRotate(_displayOrientation);
+			driverToView.PostScale(this.Width / 2000f, this.Height / 2000f);
+			driverToView.PostTranslate(this.Width / 2f, this.Height / 2f);
+			var viewToDriver = new global::Android.Graphics.Matrix();
+			driverToView.Invert(viewToDriver);
+			viewToDriver.MapRect(rectF);
 
 			return new Rect((int)Math.Round(rectF.Left), (int)Math.Round(rectF.Top), (int)Math.Round(rectF.Right), (int)Math.Round(rectF.Bottom));
 		}
