@@ -23,6 +23,11 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 		{
 			base.OnElementChanged(e);
 
+			if (e.OldElement != null)
+			{
+				UnsubscribeElement(e.OldElement);
+			}
+
 			if (e.NewElement != null)
 			{
 				SetupNativeControl();
@@ -35,6 +40,22 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 				Element.ListChanged += HandleListChanged;
 				Element.RendererUnselectAllItems += RendererUnselectAllItems;
 			}
+		}
+
+		private void UnsubscribeElement(TListView element)
+		{
+			element.CollectionChanged -= HandleCollectionChanged;
+			element.ListChanged -= HandleListChanged;
+			element.RendererUnselectAllItems -= RendererUnselectAllItems;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && Element != null)
+			{
+				UnsubscribeElement(Element);
+			}
+			base.Dispose(disposing);
 		}
 
 		protected abstract void SetupNativeControl();
@@ -170,9 +191,12 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 		{
 			Device.BeginInvokeOnMainThread(() =>
 			{
-				var currentListViewAdapter = (BaseListViewAdapter<TItem>)Control.Adapter;
-				currentListViewAdapter.RemoveItem(e.OldStartingIndex);
-				currentListViewAdapter.NotifyDataSetChanged();
+				if (Control != null && Control.Adapter != null)
+				{
+					var currentListViewAdapter = (BaseListViewAdapter<TItem>)Control.Adapter;
+					currentListViewAdapter.RemoveItem(e.OldStartingIndex);
+					currentListViewAdapter.NotifyDataSetChanged();
+				}
 			});
 		}
 
