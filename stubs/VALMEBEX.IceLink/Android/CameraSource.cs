@@ -1,5 +1,5 @@
 // Stands in for the IceLink SDK's Android camera source. The device has no camera: each input (back, front) gives blank
-// (black) I420 pictures of the configured size at the configured rate, on the source's own thread.
+// (black) I420 pictures of the configured size at the configured rate, on the source's own thread; its preview view shows nothing.
 using System;
 using System.Threading;
 
@@ -11,7 +11,7 @@ namespace VALMEBEX.IceLink.Android
 		Thread _Thread;
 		volatile bool _Running;
 
-		public CameraSource(VideoConfig config)
+		public CameraSource(global::Android.Views.SurfaceView preview, VideoConfig config)
 		{
 			_Config = config;
 			Input = GetInputs()[0];

@@ -26,7 +26,7 @@ namespace Melvidex.Infrastructure.WebRTC
 
         protected override VideoSource CreateVideoSource()
         {
-            return new CameraSource(new VideoConfig(640, 480, 15));
+            return new CameraSource((SurfaceView)View, new VideoConfig(640, 480, 15));
         }
 
         protected override VideoEncoder CreateH264Encoder()
