@@ -131,6 +131,8 @@ namespace Android.Hardware
 	{
 		internal Sensor (SensorType type) { Type = type; }
 		public SensorType Type { get; }
+		// The largest reading: a proximity sensor reads it when nothing is near (5 cm), less when something is.
+		public float MaximumRange { get; } = 5f;
 	}
 
 	public class SensorEvent : Java.Lang.Object

@@ -279,7 +279,7 @@ namespace Melvidex.Mobile.Android
 
 		public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
 		{
-			if (requestCode == 1)
+			if (requestCode == 1 && grantResults.Length > 0)
 			{
 				var cameraPermission = grantResults[0];
 			}
@@ -693,7 +693,7 @@ namespace Melvidex.Mobile.Android
 			if (e.Sensor.Type == SensorType.Proximity)
 			{
 				if (e.Values.Count > 0) {
-					bool isNear = Math.Abs (e.Values [0] - 1f) < float.Epsilon;
+					bool isNear = e.Values [0] < e.Sensor.MaximumRange;
 					ProximitySensorState = isNear;
 					InvokeProximitySensorValueChanged (isNear);
 				}
