@@ -45,7 +45,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
             }
         }
 
-        private void MakeDrawables(ImageSource source, bool hover, int left, int top)
+        private async void MakeDrawables(ImageSource source, bool hover, int left, int top)
         {
             if (source == null)
             {
@@ -69,14 +69,18 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 
                 if (hover)
                 {
-                    using (Bitmap bitmap = handler.LoadImageAsync(source, global::Android.App.Application.Context).Result)
+                    using (Bitmap bitmap = await handler.LoadImageAsync(source, global::Android.App.Application.Context))
                         _hoverDrawable = new InsetDrawable(new BitmapDrawable(Resources, bitmap), left, top, 0, 0);
                 }
                 else
                 {
-                    using (Bitmap bitmap = handler.LoadImageAsync(source, global::Android.App.Application.Context).Result)
+                    using (Bitmap bitmap = await handler.LoadImageAsync(source, global::Android.App.Application.Context))
                         _drawable = new InsetDrawable(new BitmapDrawable(Resources, bitmap), left, top, 0, 0);
                 }
+            }
+            if (Element == null || Control == null)
+            {
+                return;
             }
             global::Android.Graphics.Color? hilight = _hoverDrawable != null ? (global::Android.Graphics.Color?)null : Element.BackgroundColorPressed.ToAndroid();
             UpdateImageViewDrawables(Control, _drawable, _hoverDrawable, hilight);
