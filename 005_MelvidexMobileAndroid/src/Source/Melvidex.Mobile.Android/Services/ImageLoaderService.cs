@@ -109,6 +109,7 @@ namespace Melvidex.Mobile.Android.Services
 			{
                 try
                 {
+                    imageView.ShouldCancelImageLoadGuid = Guid.NewGuid();
                     var bitmap = BitmapFactory.DecodeByteArray(cachedImage, 0, cachedImage.Length);
 
                     Device.BeginInvokeOnMainThread(() =>
