@@ -43,6 +43,11 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 
             Bitmap bm = RendererHelpers.GetImageSourceHandler(imageSource).LoadImageAsync(imageSource, global::Android.App.Application.Context).Result;
 
+            if (bm == null)
+            {
+                return null;
+            }
+
             try
             {
                 var topInset = AndroidConverters.ConvertDPToPixels((int)edgeInset.Top);
