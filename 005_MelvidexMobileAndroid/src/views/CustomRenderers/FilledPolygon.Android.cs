@@ -41,10 +41,10 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 	        PointF[] points =
 	        {
 	            new PointF(0, AndroidConverters.ConvertDPToPixels(40)),
-	            new PointF(AndroidConverters.ConvertDPToPixels(@canvas.Width), 0),
-	            new PointF(AndroidConverters.ConvertDPToPixels(@canvas.Width),
-	                AndroidConverters.ConvertDPToPixels(@canvas.Height)),
-	            new PointF(0, AndroidConverters.ConvertDPToPixels(@canvas.Height)),
+	            new PointF(@canvas.Width, 0),
+	            new PointF(@canvas.Width,
+	                @canvas.Height),
+	            new PointF(0, @canvas.Height),
 	            new PointF(0, AndroidConverters.ConvertDPToPixels(40)),
 	        };
 
