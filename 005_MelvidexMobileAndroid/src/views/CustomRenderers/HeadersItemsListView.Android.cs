@@ -287,6 +287,8 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.GeneralListView
 
                 	// Replace
 					case NotifyCollectionChangedAction.Replace:
+                        ((HeadersItemsListViewAdapter)Control.Adapter).RemoveItem(e.OldStartingIndex);
+                        ((HeadersItemsListViewAdapter)Control.Adapter).InsertItem(e.NewStartingIndex, (HeadersItemsListViewCellViewModel)e.NewItems[0]);
                         ((BaseAdapter)Control.Adapter).NotifyDataSetChanged();
 						break;
 
