@@ -141,6 +141,7 @@ namespace Android.Runtime
 		public static bool CallBooleanMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => false;
 		public static bool CallNonvirtualBooleanMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, params JValue [] args) => false;
 		public static int CallIntMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => 0;
+		public static int CallNonvirtualIntMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, params JValue [] args) => 0;
 		public static float CallFloatMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => 0;
 		public static float CallNonvirtualFloatMethod (IntPtr instance, IntPtr jclass, IntPtr methodId, params JValue [] args) => 0;
 		public static IntPtr CallObjectMethod (IntPtr instance, IntPtr methodId, params JValue [] args) => IntPtr.Zero;

@@ -87,7 +87,10 @@ namespace TokenAutoComplete
 			if (id_draw_Landroid_graphics_Canvas_Ljava_lang_CharSequence_IIFIIILandroid_graphics_Paint_ == IntPtr.Zero)
 				id_draw_Landroid_graphics_Canvas_Ljava_lang_CharSequence_IIFIIILandroid_graphics_Paint_ = JNIEnv.GetMethodID (class_ref, "draw", "(Landroid/graphics/Canvas;Ljava/lang/CharSequence;IIFIIILandroid/graphics/Paint;)V");
 			try {
-				JNIEnv.CallVoidMethod (Handle, id_draw_Landroid_graphics_Canvas_Ljava_lang_CharSequence_IIFIIILandroid_graphics_Paint_, new JValue (canvas), new JValue (text), new JValue (start), new JValue (end), new JValue (x), new JValue (top), new JValue (y), new JValue (bottom), new JValue (paint));
+				if (GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (Handle, id_draw_Landroid_graphics_Canvas_Ljava_lang_CharSequence_IIFIIILandroid_graphics_Paint_, new JValue (canvas), new JValue (text), new JValue (start), new JValue (end), new JValue (x), new JValue (top), new JValue (y), new JValue (bottom), new JValue (paint));
+				else
+					JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, id_draw_Landroid_graphics_Canvas_Ljava_lang_CharSequence_IIFIIILandroid_graphics_Paint_, new JValue (canvas), new JValue (text), new JValue (start), new JValue (end), new JValue (x), new JValue (top), new JValue (y), new JValue (bottom), new JValue (paint));
 			} finally {
 			}
 		}
@@ -100,7 +103,10 @@ namespace TokenAutoComplete
 			if (id_getSize_Landroid_graphics_Paint_Ljava_lang_CharSequence_IILandroid_graphics_Paint_FontMetricsInt_ == IntPtr.Zero)
 				id_getSize_Landroid_graphics_Paint_Ljava_lang_CharSequence_IILandroid_graphics_Paint_FontMetricsInt_ = JNIEnv.GetMethodID (class_ref, "getSize", "(Landroid/graphics/Paint;Ljava/lang/CharSequence;IILandroid/graphics/Paint$FontMetricsInt;)I");
 			try {
-				return JNIEnv.CallIntMethod (Handle, id_getSize_Landroid_graphics_Paint_Ljava_lang_CharSequence_IILandroid_graphics_Paint_FontMetricsInt_, new JValue (paint), new JValue (text), new JValue (start), new JValue (end), new JValue (fm));
+				if (GetType () == ThresholdType)
+					return JNIEnv.CallIntMethod (Handle, id_getSize_Landroid_graphics_Paint_Ljava_lang_CharSequence_IILandroid_graphics_Paint_FontMetricsInt_, new JValue (paint), new JValue (text), new JValue (start), new JValue (end), new JValue (fm));
+				else
+					return JNIEnv.CallNonvirtualIntMethod (Handle, ThresholdClass, id_getSize_Landroid_graphics_Paint_Ljava_lang_CharSequence_IILandroid_graphics_Paint_FontMetricsInt_, new JValue (paint), new JValue (text), new JValue (start), new JValue (end), new JValue (fm));
 			} finally {
 			}
 		}
