@@ -41,6 +41,7 @@ namespace VALMEBEX.IceLink.CallStats.Data.Fabric.SetupFailed
 
 		protected override void DeserializeProperties(string key, string valueJson)
 		{
+			base.DeserializeProperties(key, valueJson);
 			switch (key)
 			{
 				case "msg":

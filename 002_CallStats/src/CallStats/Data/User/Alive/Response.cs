@@ -70,6 +70,7 @@ namespace VALMEBEX.IceLink.CallStats.Data.User.Alive
 		/// <param name="valueJson">The JSON property value.</param>
 		protected override void DeserializeProperties(string key, string valueJson)
 		{
+			base.DeserializeProperties (key, valueJson);
 			if (key == "msg")
 			{
 				Message = JsonSerializer.DeserializeString (valueJson);

@@ -43,6 +43,7 @@ namespace VALMEBEX.IceLink.CallStats.Data.Fabric.Action
 
         protected override void DeserializeProperties(string key, string valueJson)
         {
+            base.DeserializeProperties(key, valueJson);
             if (key == "msg")
             {
                 Message = JsonSerializer.DeserializeString(valueJson);

@@ -42,6 +42,7 @@ namespace VALMEBEX.IceLink.CallStats.Data.Fabric.Terminated
 
         protected override void DeserializeProperties(string key, string valueJson)
         {
+            base.DeserializeProperties(key, valueJson);
             if (key == "msg")
             {
                 Message = JsonSerializer.DeserializeString(valueJson);
