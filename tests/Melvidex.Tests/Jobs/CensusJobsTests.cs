@@ -3,7 +3,7 @@ using static Melvidex.Tests.Jobs.Session;
 
 namespace Melvidex.Tests.Jobs
 {
-	// J13: the patient census, reached through its tab.
+	// The patient census, reached through its tab.
 	[Collection("Device")]
 	public class CensusJobsTests
 	{

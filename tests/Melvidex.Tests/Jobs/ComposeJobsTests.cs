@@ -3,7 +3,7 @@ using static Melvidex.Tests.Jobs.Session;
 
 namespace Melvidex.Tests.Jobs
 {
-	// J6 compose: recipients typed into the "To" field (TokenField through TokenAutoComplete's view) become tokens.
+	// Compose: recipients typed into the "To" field (TokenField through TokenAutoComplete's view) become tokens.
 	[Collection("Device")]
 	public class ComposeJobsTests
 	{

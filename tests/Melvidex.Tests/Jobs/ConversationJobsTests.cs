@@ -8,8 +8,8 @@ using static Melvidex.Tests.Jobs.Session;
 
 namespace Melvidex.Tests.Jobs
 {
-	// J7, J9, J10 read a conversation (its messages are rows the Android list renderers draw); J19 takes a photo on the
-	// camera page and sends it; J18 opens the photo Carol sent (seeded).
+	// Reading a conversation (its messages are rows the Android list renderers draw); taking a photo on the
+	// camera page and sending it; opening the photo Carol sent (seeded).
 	[Collection("Device")]
 	public class ConversationJobsTests
 	{
@@ -47,7 +47,7 @@ namespace Melvidex.Tests.Jobs
 			Shows(device, " | I will take it.");
 		}
 
-		// J7 live: alice has "Chest pain follow-up" open while carol, on her own phone, types in and adds Bob to "Discharge planning",
+		// Live: alice has "Chest pain follow-up" open while carol, on her own phone, types in and adds Bob to "Discharge planning",
 		// which alice is also in: none of it shows on alice's page; what carol does in the conversation they share does, an On It as
 		// its message and then its event.
 		[Fact]

@@ -3,7 +3,7 @@ using static Melvidex.Tests.Jobs.Session;
 
 namespace Melvidex.Tests.Jobs
 {
-	// J12: the staff directory, reached through its tab.
+	// The staff directory, reached through its tab.
 	[Collection("Device")]
 	public class DirectoryJobsTests
 	{

@@ -3,7 +3,7 @@ using static Melvidex.Tests.Jobs.Session;
 
 namespace Melvidex.Tests.Jobs
 {
-	// J14: alice opens John Doe's profile from her census: its header, then each tab; carol opens it too.
+	// Alice opens John Doe's profile from her census: its header, then each tab; carol opens it too.
 	[Collection("Device")]
 	public class PatientProfileJobTests
 	{

@@ -3,7 +3,7 @@ using static Melvidex.Tests.Jobs.Session;
 
 namespace Melvidex.Tests.Jobs
 {
-	// J17: the preferences, reached through their tab.
+	// The preferences, reached through their tab.
 	[Collection("Device")]
 	public class PreferencesJobsTests
 	{

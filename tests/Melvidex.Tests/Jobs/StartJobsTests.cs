@@ -28,7 +28,7 @@ namespace Melvidex.Tests.Jobs
 	[CollectionDefinition("Device", DisableParallelization = true)]
 	public class DeviceCollection : ICollectionFixture<ServerFixture> { }
 
-	// J1 organisation, J2 log in, J3 PIN: each starts the app from SplashActivity on a fresh device.
+	// Organisation, log in, PIN: each starts the app from SplashActivity on a fresh device.
 	[Collection("Device")]
 	public class StartJobsTests
 	{

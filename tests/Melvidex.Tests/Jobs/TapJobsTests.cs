@@ -8,7 +8,7 @@ using static Melvidex.Tests.Jobs.Session;
 namespace Melvidex.Tests.Jobs
 {
 	// Jobs reached by a tap on a label over a blank button, a long press on a row and its context action, and a cleared
-	// field: J2 switch organisation, J5 filter/sort/search/undo, J6 compose with a patient, issue and recipients, J8 remove / leave.
+	// field: switch organisation, filter/sort/search/undo, compose with a patient, issue and recipients, remove / leave.
 	[Collection("Device")]
 	public class TapJobsTests
 	{

@@ -6,7 +6,7 @@ using static Melvidex.Tests.Jobs.Session;
 
 namespace Melvidex.Tests.Jobs
 {
-	// J15 edit sub-team and J16 join role, from alice's census. Each changes the teams that other jobs read (census, care
+	// Edit sub-team and join role, from alice's census. Each changes the teams that other jobs read (census, care
 	// team), so each runs on a server of its own, and logs out at the end, which lets the app's HTTP clients to it go.
 	[Collection("Device")]
 	public class TeamAssignmentJobsTests

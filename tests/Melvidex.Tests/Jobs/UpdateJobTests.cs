@@ -6,7 +6,7 @@ using static Melvidex.Tests.Jobs.Session;
 
 namespace Melvidex.Tests.Jobs
 {
-	// J23: an organisation whose server requires a newer API version than the app's: a server of its own, seeded so.
+	// An organisation whose server requires a newer API version than the app's: a server of its own, seeded so.
 	[Collection("Device")]
 	public class UpdateJobTests
 	{

@@ -8,7 +8,7 @@ using static Melvidex.Tests.Jobs.Session;
 
 namespace Melvidex.Tests.Jobs
 {
-	// J4: the first-run wizard, for carol marked for it on a server of its own (the wizard changes her roles, tags and contact info).
+	// The first-run wizard, for carol marked for it on a server of its own (the wizard changes her roles, tags and contact info).
 	[Collection("Device")]
 	public class WizardJobTests
 	{
