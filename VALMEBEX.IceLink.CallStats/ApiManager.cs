@@ -341,11 +341,11 @@ namespace VALMEBEX.IceLink.CallStats
             Dictionary<string, string> remoteAttributes = SpecialSSRSDPAttributes (connection, true);
 
             ConnectionStats connStat = connection.GetStats().WaitForResult();
-            foreach (MediaStreamStats inboundStmStat in connStat.MediaStreams)
+            foreach (MediaStreamStats mediaStreamStat in connStat.MediaStreams)
             {
-                string streamType = VALMEBEX.IceLink.Sdp.MediaType.FromStreamType (inboundStmStat.Type).ToLower();
+                string streamType = VALMEBEX.IceLink.Sdp.MediaType.FromStreamType (mediaStreamStat.Type).ToLower();
 
-                if (inboundStmStat.Receiver != null)
+                if (mediaStreamStat.Receiver != null)
                 {
                     ssrcData.Add (new VALMEBEX.IceLink.CallStats.Data.Special.SsrcData ()
                         {
@@ -358,12 +358,12 @@ namespace VALMEBEX.IceLink.CallStats
                             MSid = GetOptionalAttribute (remoteAttributes, streamType + "-msid"),
                             MSlabel = GetOptionalAttribute (remoteAttributes, streamType + "-mslabel"),
                             Label = GetOptionalAttribute (remoteAttributes, streamType + "-label"),
-                            LocalStartTime = inboundStmStat.Timestamp
+                            LocalStartTime = mediaStreamStat.Timestamp
                         }
                     );
                 }
 
-                if (inboundStmStat.Sender != null)
+                if (mediaStreamStat.Sender != null)
                 {
                     ssrcData.Add (new VALMEBEX.IceLink.CallStats.Data.Special.SsrcData ()
                         {
@@ -376,7 +376,7 @@ namespace VALMEBEX.IceLink.CallStats
                             MSid = GetOptionalAttribute (localAttributes, streamType + "-msid"),
                             MSlabel = GetOptionalAttribute (localAttributes, streamType + "-mslabel"),
                             Label = GetOptionalAttribute (localAttributes, streamType + "-label"),
-                            LocalStartTime = inboundStmStat.Timestamp
+                            LocalStartTime = mediaStreamStat.Timestamp
                         }
                     );
                 }
