@@ -37,7 +37,7 @@ namespace Melvidex.Tests.Jobs
 			Assert.DoesNotContain("Do Not Disturb is on", device.Settle());
 		}
 
-		// J17c: carol moves SMS above Email in her second call order with the chevrons; the order stays when she comes back.
+		// Carol moves SMS above Email in her second call order with the chevrons; the order stays when she comes back.
 		[Fact]
 		public void SecondCallOrderByChevrons()
 		{
