@@ -137,7 +137,7 @@ namespace Melvidex.Mobile.ViewModels
             _editMessageClickedCommand = new Command(OnEditMessageClicked);
 
             var priority = PatientMessagePriorityHelper.ConvertPriority(_currentUser.DefaultMessagePriority);
-            priority = priority == 0 ? MessagePriority.FYI : priority;
+            priority = priority == MessagePriority.NoPriority ? MessagePriority.FYI : priority;
             OnPrioritySelected(priority);
 
             _recipients.CollectionChanged += (sender, e) =>
@@ -381,7 +381,7 @@ namespace Melvidex.Mobile.ViewModels
                 if (this.MessageType == MessageType.Patient)
                 {
                     var priority = PatientMessagePriorityHelper.ConvertPriority(_currentUser.DefaultMessagePriority);
-                    priority = priority == 0 ? MessagePriority.FYI : priority;
+                    priority = priority == MessagePriority.NoPriority ? MessagePriority.FYI : priority;
                     SelectedPriority = value == null ? priority : value.DefaultPriority;
                     this.SetMandatoryRecipient();
                 }
@@ -1017,8 +1017,8 @@ namespace Melvidex.Mobile.ViewModels
             string key;
             if (this.MessageType == MessageType.Patient)
             {
-                var loggedInOrg = _patientInfo.Id;
-                key =  loggedInOrg.ToString() + enteredText.ToLower();
+                var patientId = _patientInfo.Id;
+                key =  patientId.ToString() + enteredText.ToLower();
                 if (!PatientRecipientSuggestionsFilterResults.ContainsKey(key))
                 {
                     IsLoading = true;
@@ -1320,7 +1320,7 @@ namespace Melvidex.Mobile.ViewModels
         }
         #endregion
 
-        public (bool IsParticipantLimitReached, int maxAllowedRecipientCount) IsParticipantLimitReached()
+        public (bool IsParticipantLimitReached, int totalRecipientCount) IsParticipantLimitReached()
         {
             AllRecipients = GetAllRecipientsAsList();
             var totalRecipientCount = new List<string>(AllRecipients.Distinct()) { _currentUser.StaffId }.Count();

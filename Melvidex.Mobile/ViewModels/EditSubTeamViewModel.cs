@@ -143,11 +143,11 @@ namespace Melvidex.Mobile.ViewModels
 			{
 				if (_patients.Count == _addPatientIdToRoutingTemplateIDDict.Count)
 				{
-					foreach (var student in _patients)
+					foreach (var patientCell in _patients)
 					{
-						var key = student.Patient.PatientId;
+						var key = patientCell.Patient.PatientId;
 						if (!_addPatientIdToRoutingTemplateIDDict.ContainsKey(key) ||
-							_addPatientIdToRoutingTemplateIDDict[key] != GetPatientSelectedRoutingTemplateId(student.Patient))
+							_addPatientIdToRoutingTemplateIDDict[key] != GetPatientSelectedRoutingTemplateId(patientCell.Patient))
 						{
 							return true;
 						}
@@ -445,9 +445,9 @@ namespace Melvidex.Mobile.ViewModels
 
 		private async Task<List<RoleUser>> UpdateRoleUserSuggestionsCore(Guid roleId, string enteredText)
 		{
-			var patientsResult = await _subTeamService.FindTeamMembersForRole(SubTeamId, roleId, enteredText);
+			var teamMembersResult = await _subTeamService.FindTeamMembersForRole(SubTeamId, roleId, enteredText);
 
-			var itemsList = patientsResult.Select(SubTeamProfile.Map).ToList();
+			var itemsList = teamMembersResult.Select(SubTeamProfile.Map).ToList();
 			return itemsList;
 		}
 

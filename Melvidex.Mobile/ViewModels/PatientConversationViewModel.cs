@@ -188,9 +188,9 @@ namespace Melvidex.Mobile.ViewModels
                     typingUserText = firstTypingUserName + " and " + secondTypingUserText + " are";
                     break;
                 case 3:
-                    string typingUserText3 = await GetNameFromUserId(typingUserIdList[1]);
-                    string tupingUserText4 = await GetNameFromUserId(typingUserIdList[2]);
-                    typingUserText = firstTypingUserName + ", " + typingUserText3 + " and " + tupingUserText4 + " are";
+                    string secondTypingUserName = await GetNameFromUserId(typingUserIdList[1]);
+                    string thirdTypingUserName = await GetNameFromUserId(typingUserIdList[2]);
+                    typingUserText = firstTypingUserName + ", " + secondTypingUserName + " and " + thirdTypingUserName + " are";
                     break;
                 default:
                     typingUserText = firstTypingUserName + " and others are";
@@ -462,8 +462,8 @@ namespace Melvidex.Mobile.ViewModels
                 // server has all data from this point
                 return;
             }
-            var measrument1 = Messages.Where(x => x.GetType() != typeof(ReadStateMessage)).Min(a => a.TimestampUTC);
-            _oldestTimestamp = _oldestTimestamp < measrument1 ? _oldestTimestamp : measrument1;
+            var minTimestamp = Messages.Where(x => x.GetType() != typeof(ReadStateMessage)).Min(a => a.TimestampUTC);
+            _oldestTimestamp = _oldestTimestamp < minTimestamp ? _oldestTimestamp : minTimestamp;
         }
 
         public async Task GetMoreData()

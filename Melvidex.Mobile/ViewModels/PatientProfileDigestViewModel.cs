@@ -89,7 +89,7 @@ namespace Melvidex.Mobile.ViewModels
             var allDigestItems = new ObservableCollection<DigestCellViewModel>();
 
             //Match the messages with the right conversation
-            var maggedMessages = messages.GroupBy(msg => msg.ConversationId, msg => msg);
+            var messagesByConversation = messages.GroupBy(msg => msg.ConversationId, msg => msg);
             foreach (var digestConvo in digestInfo.Conversations)
             {
                 var digestHeaderCell = new HeaderDigestCellViewModel()
@@ -97,7 +97,7 @@ namespace Melvidex.Mobile.ViewModels
                    Conversation = digestConvo
                 };
 
-                var matchingMessageGroup = maggedMessages.FirstOrDefault(a => a.Key == digestConvo.ConversationId);
+                var matchingMessageGroup = messagesByConversation.FirstOrDefault(a => a.Key == digestConvo.ConversationId);
 
                 if (matchingMessageGroup != null)
                 {

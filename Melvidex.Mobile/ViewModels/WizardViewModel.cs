@@ -883,11 +883,10 @@ namespace Melvidex.Mobile.ViewModels
             var wizardData = new WizardData();
 
             //copy over the selected contact methods
-            var allContactMethods = this;
-            wizardData.Email = allContactMethods.ContactMethods.First(a => a.Type == ContactMethod.ContactMethodType.Email).Value;
-            wizardData.OfficePhone = allContactMethods.ContactMethods.First(a => a.Type == ContactMethod.ContactMethodType.OfficePhone).Value;
-            wizardData.Pager = allContactMethods.ContactMethods.First(a => a.Type == ContactMethod.ContactMethodType.Pager).Value;
-            wizardData.Phone = allContactMethods.ContactMethods.First(a => a.Type == ContactMethod.ContactMethodType.Phone).Value;
+            wizardData.Email = ContactMethods.First(a => a.Type == ContactMethod.ContactMethodType.Email).Value;
+            wizardData.OfficePhone = ContactMethods.First(a => a.Type == ContactMethod.ContactMethodType.OfficePhone).Value;
+            wizardData.Pager = ContactMethods.First(a => a.Type == ContactMethod.ContactMethodType.Pager).Value;
+            wizardData.Phone = ContactMethods.First(a => a.Type == ContactMethod.ContactMethodType.Phone).Value;
 
             //copy over the selected roles
             wizardData.Roles = Roles.Select(a => a.RoleItemReadModel.Id).ToList();
