@@ -43,7 +43,7 @@ namespace Melvidex.Mobile.Android
 	[Activity (MainLauncher = false, Icon = "@drawable/MELVIDEX_app_icon_android", Label = "MELVIDEX", ScreenOrientation = ScreenOrientation.Portrait, ConfigurationChanges = ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.ScreenSize, ExcludeFromRecents = false)]
 	public class MainActivity : Xamarin.Forms.Platform.Android.FormsApplicationActivity, ICameraService, ISensorEventListener
 	{
-		private int _isBackgroundedCount;
+		private int _startedCount;
 		private Timer _isMelvidexServerReachableTimer = new Timer(15000); //15 seconds
         private Timer _signalRConnectionTimer = new Timer(5000);
 		private MelvidexOrientationListener _orientationListener;
@@ -65,7 +65,7 @@ namespace Melvidex.Mobile.Android
 
 		public bool IsBackgrounded
 		{
-			get { return _isBackgroundedCount == 0; }
+			get { return _startedCount == 0; }
 		}
 
 		#region resolved services
@@ -212,7 +212,7 @@ namespace Melvidex.Mobile.Android
 				SetFirebaseToken();
 			});
 
-			if ((int)Build.VERSION.SdkInt >= 23)
+			if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.M)
 			{
 				var permissions = new List<string>();
 
@@ -346,15 +346,15 @@ namespace Melvidex.Mobile.Android
             var httpException = await Melvidex.Mobile.Services.ReachabilityService.HeartbeatMelvidex(UrlService);
 			if (httpException != null)
 			{
-                var globalExceptionThatMelvidexIsntHappyWith = await Melvidex.Mobile.Services.ReachabilityService.HeartbeatGoogle();
-                if (globalExceptionThatMelvidexIsntHappyWith == null)
+                var googleHeartbeatException = await Melvidex.Mobile.Services.ReachabilityService.HeartbeatGoogle();
+                if (googleHeartbeatException == null)
 				{
                     Logger.LogNetworkIssue(true, httpException);
 					ShowNoConnectionPage(false);
 				}
 				else
 				{
-                    Logger.LogNetworkIssue(false, globalExceptionThatMelvidexIsntHappyWith);
+                    Logger.LogNetworkIssue(false, googleHeartbeatException);
 					ShowNoConnectionPage(true);
 				}
 			}
@@ -443,7 +443,7 @@ namespace Melvidex.Mobile.Android
 		{
 			//Android 5.0 (Lollipop - API 21) introduced the interactive state. Fragment and activity called are called while both app and the service are killed when the screen (phone) is locked. This is a smart battery/memory optimization. 
 			//As a result, this gets called the next time the app is opened, right after OnCreate() is called.
-			_isBackgroundedCount++;
+			_startedCount++;
 			base.OnStart();
 			await StartApp();
 			this.Logger.LogInfo("OnStart() called, App is active.");		
@@ -481,7 +481,7 @@ namespace Melvidex.Mobile.Android
 		{
 			//Android 5.0 (Lollipop - API 21) introduced the interactive state. Fragment and activity called are called while both app and the service are killed when locked. This is smart battery/memory optimization. 
 			//As a result, these are not called when the screen (phone) is locked.
-			_isBackgroundedCount--;
+			_startedCount--;
 			base.OnStop();
 
             if (_isMelvidexServerReachableTimer != null)
@@ -591,7 +591,7 @@ namespace Melvidex.Mobile.Android
 					Logger.LogInfo("HandleNotificationIntent() voiceOnly from GetStringExtra(): {" + voiceOnly + "}");
 					Logger.LogInfo("HandleNotificationIntent() connectionId from GetStringExtra(): {" + connectionId + "}");
 
-					var userCall = new UserInCall(Guid.Parse(callerId.ToString()), connectionId, callerName, true, !bool.Parse(voiceOnly.ToString()));
+					var userCall = new UserInCall(callerId, connectionId, callerName, true, !voiceOnly);
 
 					currentUser.IsCallComingFromPushNotification = true;
 
@@ -601,7 +601,7 @@ namespace Melvidex.Mobile.Android
 						{
 							if (WebRTCCallViewModel.IsCallIncomingStillInProgress)
 							{
-								_navigationService.ShowWebRTCCallIncoming(userCall, bool.Parse(voiceOnly.ToString()));
+								_navigationService.ShowWebRTCCallIncoming(userCall, voiceOnly);
 							}
 						}
 						catch { }
@@ -609,7 +609,7 @@ namespace Melvidex.Mobile.Android
 					else if (UrlService.MessagingApiVersion < 3)
 					{
 						currentUser.UserCallFromPushNotification = userCall;
-						currentUser.VoiceOnlyFromPushNotification = bool.Parse(voiceOnly.ToString());
+						currentUser.VoiceOnlyFromPushNotification = voiceOnly;
 					}
 					break;
 			}

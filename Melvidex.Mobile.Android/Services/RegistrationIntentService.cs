@@ -77,17 +77,17 @@ namespace Melvidex.Mobile.Android.Services
             _eventPublisher = eventPublisher;
         }
 
-        public static void HandleNotification(Context context, RemoteMessage intent, ILogService logger, bool isForeground, INavigationService navigationService)
+        public static void HandleNotification(Context context, RemoteMessage message, ILogService logger, bool isForeground, INavigationService navigationService)
         {
-            HandleNotificationAsync(context, intent, logger, isForeground, navigationService);
+            HandleNotificationAsync(context, message, logger, isForeground, navigationService);
         }
 
-        private static async Task HandleNotificationAsync(Context context, RemoteMessage intent, ILogService logger, bool isForeground, INavigationService navigationService)
+        private static async Task HandleNotificationAsync(Context context, RemoteMessage message, ILogService logger, bool isForeground, INavigationService navigationService)
         {
             try
             {
                 logger.LogInfo($"GCM Message Received");
-                logger.LogDebug($"GCM Message Received! {intent}");
+                logger.LogDebug($"GCM Message Received! {message}");
                 Log.Warn("MELVIDEX-NOTIFICATIONS", $"isForeground {isForeground}");
 
                 string notificationChannelId = "default";
@@ -107,13 +107,13 @@ namespace Melvidex.Mobile.Android.Services
                 uiIntent.AddFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop | ActivityFlags.IncludeStoppedPackages);
 
                 var notificationManager = context.GetSystemService(Context.NotificationService) as NotificationManager;
-                string notificationTypeString = intent.Data["type"];
-                string msg = intent.Data["msg"];
-                string contentText = msg != null ? msg.ToString() : "Melvidex";
+                string notificationTypeString = message.Data["type"];
+                string msg = message.Data["msg"];
+                string contentText = msg ?? "Melvidex";
 
                 if (string.IsNullOrEmpty(notificationTypeString))
                 {
-                    logger.LogError($"ReceivedRemoteNotification() notificationTypeString IsNullOrEmpty {ErrorPrintIntent(intent.Data)}");
+                    logger.LogError($"ReceivedRemoteNotification() notificationTypeString IsNullOrEmpty {ErrorPrintIntent(message.Data)}");
                     return;
                 }
 
@@ -146,7 +146,7 @@ namespace Melvidex.Mobile.Android.Services
                     bool _isShowAlertSuccess = false; ;
                     var conversationId = string.Empty;
 
-                    priority = intent.Data["priority"];
+                    priority = message.Data["priority"];
                     if (string.IsNullOrEmpty(priority))
                     {
                         priority = "";
@@ -161,10 +161,10 @@ namespace Melvidex.Mobile.Android.Services
                     {
                         try
                         {
-                            var tone = intent.Data["tone"];
-                            var msgAdd = intent.Data["msg"];
+                            var tone = message.Data["tone"];
+                            var msgAdd = message.Data["msg"];
 
-                            conversationId = intent.Data["conversationId"];
+                            conversationId = message.Data["conversationId"];
                             var convId = Guid.Parse(conversationId);
                             await navigationService.ShowAddUserNotification(msgAdd, convId, tone, priority);
                             _isShowAlertSuccess = true;
@@ -182,7 +182,7 @@ namespace Melvidex.Mobile.Android.Services
 
                     if (!_isShowAlertSuccess)
                     {
-                        conversationId = intent.Data["conversationId"];
+                        conversationId = message.Data["conversationId"];
                         uiIntent.PutExtra("conversationId", conversationId);
 
                         builder.SetLights((int)global::Android.Graphics.Color.LightBlue, 200, 1800);
@@ -198,7 +198,7 @@ namespace Melvidex.Mobile.Android.Services
                         builder.SetColor(unchecked((int)0xFF16B0F9));
                         SetupSound(context, builder, "", priority);
 
-                        if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
+                        if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)global::Android.OS.BuildVersionCodes.O)
                         {
                             notificationChannelId = "default";
                             var channel = CreateChannel(context, notificationChannelId, -1);
@@ -220,10 +220,10 @@ namespace Melvidex.Mobile.Android.Services
                 }
                 else if (notificationType == NotificationType.DirectMessage || notificationType == NotificationType.PatientMessage || notificationType == NotificationType.MessageAnyoneMessage)
                 {
-                    var conversationId = intent.Data["conversationId"];
+                    var conversationId = message.Data["conversationId"];
                     if (string.IsNullOrEmpty(conversationId))
                     {
-                        logger.LogInfo($"Received an {notificationType} push notification without a conversationId. {ErrorPrintIntent(intent.Data)}");
+                        logger.LogInfo($"Received an {notificationType} push notification without a conversationId. {ErrorPrintIntent(message.Data)}");
                         return;
                     }
 
@@ -231,24 +231,24 @@ namespace Melvidex.Mobile.Android.Services
 
                     int notificationID;
 
-                    if (_message.ContainsKey(convId))
+                    if (_notificationIdByConversation.ContainsKey(convId))
                     {
-                        notificationID = _message[convId];
+                        notificationID = _notificationIdByConversation[convId];
                     }
                     else
                     {
                         notificationID = NotificationCounterUniqueID++;
-                        _message.Add(convId, notificationID);
+                        _notificationIdByConversation.Add(convId, notificationID);
                     }
 
-                    priority = intent.Data["priority"];
+                    priority = message.Data["priority"];
                     
                     if (string.IsNullOrEmpty(priority))
                     {
                         priority = "";
                     }
 
-                    var tone = intent.Data["tone"];
+                    var tone = message.Data["tone"];
 
                     logger.LogInfo($"ReceivedRemoteNotification {notificationType} conversationId {convId} priority {priority} tone {tone}");
 
@@ -315,7 +315,7 @@ namespace Melvidex.Mobile.Android.Services
                                 SetupSound(context, builder, tone, priority);
                                 builder.SetVibrate(new long[] { 0, 300, 200, 300, 200, 300, 200, 300 });
 
-                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
+                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)global::Android.OS.BuildVersionCodes.O)
                                 {
                                     notificationChannelId = "stat";
                                     var channel = CreateChannel(context, notificationChannelId, Resource.Raw.priority_stat);
@@ -336,7 +336,7 @@ namespace Melvidex.Mobile.Android.Services
                                 SetupSound(context, builder, tone, priority);
                                 builder.SetVibrate(new long[] { 0, 300, 200, 300, 200, 300 });
 
-                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
+                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)global::Android.OS.BuildVersionCodes.O)
                                 {
                                     notificationChannelId = "asap";
                                     var channel = CreateChannel(context, notificationChannelId, -1);
@@ -357,7 +357,7 @@ namespace Melvidex.Mobile.Android.Services
                                 SetupSound(context, builder, tone, priority);
                                 builder.SetVibrate(new long[] { 0, 300, 200, 300 });
 
-                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
+                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)global::Android.OS.BuildVersionCodes.O)
                                 {
                                     notificationChannelId = "ayc";
                                     var channel = CreateChannel(context, notificationChannelId, -1);
@@ -378,7 +378,7 @@ namespace Melvidex.Mobile.Android.Services
                                 SetupSound(context, builder, tone, priority);
                                 builder.SetVibrate(new long[] { 0, 300, 200, 300 });
 
-                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
+                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)global::Android.OS.BuildVersionCodes.O)
                                 {
                                     notificationChannelId = "fyi";
                                     var channel = CreateChannel(context, notificationChannelId, -1);
@@ -399,7 +399,7 @@ namespace Melvidex.Mobile.Android.Services
                                 SetupSound(context, builder, tone, priority);
                                 builder.SetVibrate(new long[] { 0, 300 });
 
-                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
+                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)global::Android.OS.BuildVersionCodes.O)
                                 {
                                     notificationChannelId = "default";
                                     var channel = CreateChannel(context, notificationChannelId, -1);
@@ -420,7 +420,7 @@ namespace Melvidex.Mobile.Android.Services
                                 SetupSound(context, builder, tone, priority);
                                 builder.SetVibrate(new long[] { 0, 300 });
 
-                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
+                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)global::Android.OS.BuildVersionCodes.O)
                                 {
                                     notificationChannelId = "default";
                                     var channel = CreateChannel(context, notificationChannelId, -1);
@@ -446,7 +446,7 @@ namespace Melvidex.Mobile.Android.Services
                                 builder.SetSmallIcon(Resource.Drawable.melvidex_512x512_no_shadow);
                                 builder.SetColor(unchecked((int)0xFF16B0F9));
 
-                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
+                                if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)global::Android.OS.BuildVersionCodes.O)
                                 {
                                     notificationChannelId = "default";
                                     var channel = CreateChannel(context, notificationChannelId, -1);
@@ -466,15 +466,15 @@ namespace Melvidex.Mobile.Android.Services
                 }
                 else if (notificationType == NotificationType.Alert)
                 {
-                    var massNotificationId = intent.Data["massNotificationId"];
+                    var massNotificationId = message.Data["massNotificationId"];
 
                     if (string.IsNullOrEmpty(massNotificationId))
                     {
-                        logger.LogInfo($"Received an Alert push notification without a massNotificationId. {ErrorPrintIntent(intent.Data)}");
+                        logger.LogInfo($"Received an Alert push notification without a massNotificationId. {ErrorPrintIntent(message.Data)}");
                         return;
                     }
                     
-                    logger.LogInfo($"ReceivedRemoteNotification MassNotification alertId {massNotificationId} {ErrorPrintIntent(intent.Data)}");
+                    logger.LogInfo($"ReceivedRemoteNotification MassNotification alertId {massNotificationId} {ErrorPrintIntent(message.Data)}");
 
                     Guid id = Guid.Parse(massNotificationId);
 
@@ -515,7 +515,7 @@ namespace Melvidex.Mobile.Android.Services
                         builder.SetVibrate(new long[] { 0, 300 });
                         builder.SetSound(GetSoundUri(context, Resource.Raw.mass_notification));
 
-                        if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
+                        if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)global::Android.OS.BuildVersionCodes.O)
                         {
                             notificationChannelId = "massnotification";
 
@@ -537,19 +537,19 @@ namespace Melvidex.Mobile.Android.Services
                 }
                 else if (notificationType == NotificationType.Call)
                 {
-                    string callerId = intent.Data["callerId"];
-                    string callerName = intent.Data["callerName"];
-                    string voiceOnly = intent.Data["voiceOnly"];
-                    string connectionId = intent.Data["connectionId"];
+                    string callerId = message.Data["callerId"];
+                    string callerName = message.Data["callerName"];
+                    string voiceOnly = message.Data["voiceOnly"];
+                    string connectionId = message.Data["connectionId"];
 
                     if (string.IsNullOrEmpty(callerId))
                     {
-                        logger.LogInfo($"Received a Call push notification without a callerId. {ErrorPrintIntent(intent.Data)}");
+                        logger.LogInfo($"Received a Call push notification without a callerId. {ErrorPrintIntent(message.Data)}");
                         return;
                     }
 
                     
-                    logger.LogInfo($"ReceivedRemoteNotification Call callerId {callerId} {ErrorPrintIntent(intent.Data)}");
+                    logger.LogInfo($"ReceivedRemoteNotification Call callerId {callerId} {ErrorPrintIntent(message.Data)}");
                     Guid convId = Guid.Parse(callerId);
 
                     if (!isForeground
@@ -575,7 +575,7 @@ namespace Melvidex.Mobile.Android.Services
                         builder.SetSound(GetSoundUri(context, Resource.Raw.call_ringtone));
                         builder.SetColor(unchecked((int)0xFF16B0F9));
 
-                        if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
+                        if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)global::Android.OS.BuildVersionCodes.O)
                         {
                             notificationChannelId = "call";
 
@@ -610,9 +610,9 @@ namespace Melvidex.Mobile.Android.Services
                 }
                 else if (notificationType == NotificationType.NoMoreEscalationMessage)
                 {
-                    priority = intent.Data["priority"];
-                    var sound = intent.Data["tone"];
-                    string conversationId = intent.Data["conversationId"];
+                    priority = message.Data["priority"];
+                    var sound = message.Data["tone"];
+                    string conversationId = message.Data["conversationId"];
                     bool _isShowAlertSuccess = false;
 
                     if (navigationService != null
@@ -649,7 +649,7 @@ namespace Melvidex.Mobile.Android.Services
                         builder.SetVibrate(new long[] { 0, 300 });
                         builder.SetColor(unchecked((int)0xFF16B0F9));
 
-                        if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
+                        if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)global::Android.OS.BuildVersionCodes.O)
                         {
                             notificationChannelId = "nomoreescalationmessage";
                             var channel = CreateChannel(context, notificationChannelId, -1);
@@ -678,7 +678,7 @@ namespace Melvidex.Mobile.Android.Services
                     builder.SetVibrate(new long[] { 0, 300 });
                     builder.SetColor(unchecked((int)0xFF16B0F9));
 
-                    if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
+                    if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)global::Android.OS.BuildVersionCodes.O)
                     {
                         notificationChannelId = "default";
                         var channel = CreateChannel(context, notificationChannelId, -1);
@@ -694,7 +694,7 @@ namespace Melvidex.Mobile.Android.Services
                 }
                 else
                 {
-                    logger.LogError($"ReceivedRemoteNotification notificationType = None {ErrorPrintIntent(intent.Data)}");
+                    logger.LogError($"ReceivedRemoteNotification notificationType = None {ErrorPrintIntent(message.Data)}");
                 }
             }
             catch (Exception err)
@@ -953,7 +953,7 @@ namespace Melvidex.Mobile.Android.Services
         }
 
         static object locker = new object();
-        static Dictionary<Guid, int> _message = new Dictionary<Guid, int>();
+        static Dictionary<Guid, int> _notificationIdByConversation = new Dictionary<Guid, int>();
         static int NotificationCounterUniqueID = 1000;
         static int requestID = 10;
     }

@@ -187,7 +187,7 @@ namespace Melvidex.Infrastructure.WebRTC
                 _logger.LogDebug($"WebRTCPlatformService.RecieveWebRTCSignal() peerId={peerId} isOffer={isOffer} sdp={sdpJSON} ");
 
                 var sd = VALMEBEX.IceLink.SessionDescription.FromJson(sdpJSON);
-                sd.Type = (bool)isOffer ? VALMEBEX.IceLink.SessionDescriptionType.Offer : VALMEBEX.IceLink.SessionDescriptionType.Answer;
+                sd.Type = isOffer ? VALMEBEX.IceLink.SessionDescriptionType.Offer : VALMEBEX.IceLink.SessionDescriptionType.Answer;
                 sd.TieBreaker = peerId;
 
                 if (_connection != null)

@@ -81,7 +81,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
                 return;
             }
 
-            if (!((Entry)(BaseEntry)Element).IsPassword)
+            if (!Element.IsPassword)
             {
                 Control.InputType = InputTypes.TextVariationVisiblePassword;
             }

@@ -114,15 +114,15 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
                 writer.Write(bottom);
 
                 // regions
-                writer.Write(1);
-                writer.Write(1);
-                writer.Write(1);
-                writer.Write(1);
-                writer.Write(1);
-                writer.Write(1);
-                writer.Write(1);
-                writer.Write(1);
-                writer.Write(1);
+                writer.Write(NO_COLOR);
+                writer.Write(NO_COLOR);
+                writer.Write(NO_COLOR);
+                writer.Write(NO_COLOR);
+                writer.Write(NO_COLOR);
+                writer.Write(NO_COLOR);
+                writer.Write(NO_COLOR);
+                writer.Write(NO_COLOR);
+                writer.Write(NO_COLOR);
 
                 return stream.ToArray();
             }

@@ -39,7 +39,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 
 	            try {
 	                var nonPrefixText = Text.Substring(PrefixLength);
-	                var lastDelimiterIndex = nonPrefixText.LastIndexOf('§');
+	                var lastDelimiterIndex = nonPrefixText.LastIndexOf(TokenFieldRenderer.MySplitChar);
 	                
 	                if (lastDelimiterIndex < 0) {
 	                    return nonPrefixText;

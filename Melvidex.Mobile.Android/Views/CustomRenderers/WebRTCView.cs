@@ -17,8 +17,8 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 
 			if (e.NewElement != null)
 			{
-				var glSurfaceView = new global::Android.Widget.RelativeLayout(Context);
-				SetNativeControl (glSurfaceView);
+				var container = new global::Android.Widget.RelativeLayout(Context);
+				SetNativeControl (container);
 				e.NewElement.NativeControl = Control;
 			}
 		}

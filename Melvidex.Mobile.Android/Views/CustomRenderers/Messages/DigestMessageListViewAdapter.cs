@@ -46,10 +46,10 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.Messages
         }
         protected override bool IsTopToBottom => true;
 
-        private int ItemViewTypeToResourceId(int position)
+        private int ItemViewTypeToResourceId(int viewType)
         {
             // This is based off of the values provided by GetItemViewType(). 0 is a header row, 1 is a message row, anything else is a spacer.
-            switch (position)
+            switch (viewType)
             {
                 case 0:
                     return Resource.Layout.DigestHeaderRow;
@@ -159,8 +159,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.Messages
                 SetTextSize(holder.NameTimeTextView, FontResources.MessageTitle);
 				if (message != null)
 				{
-					var professionalMessage = (DigestMessage)message;
-					holder.NameTimeTextView.Text = "" + professionalMessage.SenderName + " - " + message.FormattedTimestamp;
+					holder.NameTimeTextView.Text = "" + message.SenderName + " - " + message.FormattedTimestamp;
 				}
 				else
 				{

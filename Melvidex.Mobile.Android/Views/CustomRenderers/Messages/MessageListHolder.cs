@@ -69,9 +69,9 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.Messages
 			return 2;
 		}
 
-		private int ItemViewTypeToResourceId (int position)
+		private int ItemViewTypeToResourceId (int viewType)
 		{
-			switch (position) {
+			switch (viewType) {
 			case 0:
 				return Resource.Layout.list_item_message_load_more;
 			case 1:
@@ -85,12 +85,12 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.Messages
 
 		public override global::Android.Views.View GetView (int position, global::Android.Views.View convertView, ViewGroup parent)
 		{
-			var viewType = ItemViewTypeToResourceId (GetItemViewType (position));
+			var resourceId = ItemViewTypeToResourceId (GetItemViewType (position));
 
 			if (TableItems [position] == null) {
 				var v = convertView;
 				if (v == null) {
-					v = Context.LayoutInflater.Inflate (viewType, null);
+					v = Context.LayoutInflater.Inflate (resourceId, null);
 				}
 				NotifyElementLoadMore (position, TableItems.Count ());
 				return v;
@@ -99,7 +99,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.Messages
 				var message = (ReadStateMessage)TableItems [position];
 				var v = convertView;
 				if (v == null) {
-					v = Context.LayoutInflater.Inflate (viewType, null);
+					v = Context.LayoutInflater.Inflate (resourceId, null);
 				}
 				var layout = v.FindViewById<LinearLayout>(Resource.Id.read_state_layout);
 				while ( layout.ChildCount > 0) {
@@ -137,7 +137,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.Messages
 				ConversationEventListViewHolder holder = null;
 				var v = convertView;
 				if (v == null) {
-					v = Context.LayoutInflater.Inflate (viewType, null);
+					v = Context.LayoutInflater.Inflate (resourceId, null);
 					holder = new ConversationEventListViewHolder {
 						RootLayout = v.FindViewById<global::Android.Widget.RelativeLayout>(Resource.Id.conversation_event_root_layout),
 						EventMessageTextView = v.FindViewById<TextView> (Resource.Id.conversation_event_message_text_view)
@@ -161,7 +161,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.Messages
 			var textMessage = TableItems [position] as Message;
 			var vTextMessage = convertView;
 			if (vTextMessage == null) {
-				vTextMessage = Context.LayoutInflater.Inflate (viewType, null);
+				vTextMessage = Context.LayoutInflater.Inflate (resourceId, null);
 				messageListViewHolder = new MessageListViewHolder { 
 					RootLayout = vTextMessage.FindViewById<global::Android.Widget.RelativeLayout>(Resource.Id.message_root_layout),
 					NameTimeTextView = vTextMessage.FindViewById<TextView> (Resource.Id.name_and_time_text_view),

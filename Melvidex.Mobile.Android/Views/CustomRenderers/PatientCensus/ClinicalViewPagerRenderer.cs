@@ -42,7 +42,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.PatientCensus
                 SetNativeControl(linearLayout);
 
                 _dotsView = new ClinicalPageDotsView(Context, this);
-                var layoutParams = new LinearLayout.LayoutParams((int)ClinicalSummaryView.ExpandedDotSectionWidth * Element.Pages.Count, ClinicalSummaryView.ExpandedDotsViewHeight);
+                var layoutParams = new LinearLayout.LayoutParams(ClinicalSummaryView.ExpandedDotSectionWidth * Element.Pages.Count, ClinicalSummaryView.ExpandedDotsViewHeight);
                 layoutParams.Gravity = GravityFlags.Center;
                 _dotsView.LayoutParameters = layoutParams;
                 _dotsView.SetCurrentDot(Element.InitialPage);

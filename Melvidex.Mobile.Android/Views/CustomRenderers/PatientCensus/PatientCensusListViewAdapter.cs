@@ -69,9 +69,9 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.PatientCensus
             return 1;
         }
     
-        private int ItemViewTypeToResourceId(int position)
+        private int ItemViewTypeToResourceId(int viewType)
         {
-            if(position == 0)
+            if(viewType == 0)
             {
                 return Resource.Layout.SubteamTableCell;
             }

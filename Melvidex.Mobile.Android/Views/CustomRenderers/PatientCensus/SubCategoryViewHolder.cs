@@ -145,8 +145,8 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.PatientCensus
 
                 x = currentColumn * ClinicalSummaryView.ClinicalSummaryColumnWidth(_isSummary) + currentColumn * ClinicalSummaryView.ClinicalSummaryColumnInnerMargin;
 
-                var rowSpan = innerCell.ColumnSpan == -1 ? ClinicalSummaryView.ClinicalSummaryColumnCount(_isSummary) : innerCell.ColumnSpan;
-                AbsoluteLayout.LayoutParams layoutParams = new AbsoluteLayout.LayoutParams(rowSpan * ClinicalSummaryView.ClinicalSummaryColumnWidth(_isSummary) + (rowSpan - 1) * ClinicalSummaryView.ClinicalSummaryColumnInnerMargin, cell.Height, x, y);
+                var columnSpan = innerCell.ColumnSpan == -1 ? ClinicalSummaryView.ClinicalSummaryColumnCount(_isSummary) : innerCell.ColumnSpan;
+                AbsoluteLayout.LayoutParams layoutParams = new AbsoluteLayout.LayoutParams(columnSpan * ClinicalSummaryView.ClinicalSummaryColumnWidth(_isSummary) + (columnSpan - 1) * ClinicalSummaryView.ClinicalSummaryColumnInnerMargin, cell.Height, x, y);
                 cell.LayoutParameters = layoutParams;
 
                 rowHeights[currentRow] = Math.Max(cell.Height + ClinicalSummaryView.ClinicalSummaryColumnInnerMargin, rowHeights[currentRow]);

@@ -32,12 +32,12 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.PatientCensus.ClinicalCe
             _headerLabel.Id = View.GenerateViewId();
             AddView(_headerLabel);
 
-            var boxMargin = (width - Model.ColumnSpan * MarginBetweenBoxes) / 4;
-            var borderLeftMargin = (width - 4 * boxMargin - 3 * MarginBetweenBoxes) / 2;
+            var boxSize = (width - Model.ColumnSpan * MarginBetweenBoxes) / 4;
+            var borderLeftMargin = (width - 4 * boxSize - 3 * MarginBetweenBoxes) / 2;
             for (var i = 0; i < _boxes.Length; i++)
             {
                 _boxes[i] = new RelativeLayout(context);
-                var boxLayoutParms = new RelativeLayout.LayoutParams(boxMargin, boxMargin) { TopMargin = InnerMargin };
+                var boxLayoutParms = new RelativeLayout.LayoutParams(boxSize, boxSize) { TopMargin = InnerMargin };
                 boxLayoutParms.AddRule(LayoutRules.Below, _headerLabel.Id);
                 if (i == 0)
                     boxLayoutParms.LeftMargin = borderLeftMargin;
@@ -74,7 +74,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.PatientCensus.ClinicalCe
 
                 _textLabels[i] = CreateSubtitleView(context);
                 _textLabels[i].Text = Model.Text[i];
-                var textLayoutParms = new RelativeLayout.LayoutParams(boxMargin, ViewGroup.LayoutParams.WrapContent) { TopMargin = InnerMargin };
+                var textLayoutParms = new RelativeLayout.LayoutParams(boxSize, ViewGroup.LayoutParams.WrapContent) { TopMargin = InnerMargin };
                 textLayoutParms.AddRule(LayoutRules.Below, _boxes[i].Id);
                 textLayoutParms.AddRule(LayoutRules.AlignLeft, _boxes[i].Id);
                 _textLabels[i].LayoutParameters = textLayoutParms;
