@@ -278,11 +278,11 @@ namespace Melvidex.Mobile.Pages
             base.LayoutChildren(x, y, width, height);
 
             var editEntryXPos = _editLabel.GetSizeRequest(double.PositiveInfinity,
-                double.PositiveInfinity).Request.Width + 5;
+                double.PositiveInfinity).Request.Width + EntryLeftRightMargin;
             AbsoluteLayout.SetLayoutFlags(_editEntry,AbsoluteLayoutFlags.None);
             AbsoluteLayout.SetLayoutBounds(_editEntry,
-                new Rectangle(editEntryXPos, 4, _editEntry.ParentView.Width - editEntryXPos - 5,
-                    CommonRowHeight - 8));
+                new Rectangle(editEntryXPos, EntryTopBottomMargin, _editEntry.ParentView.Width - editEntryXPos - EntryLeftRightMargin,
+                    CommonRowHeight - 2 * EntryTopBottomMargin));
 
             double recipientFieldHeight = _recipientEditTokenField.GetSizeRequest(double.PositiveInfinity, double.PositiveInfinity).Request.Height;
             recipientFieldHeight = Math.Max(recipientFieldHeight, CommonRowHeight);

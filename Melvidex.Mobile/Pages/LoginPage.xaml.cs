@@ -43,7 +43,7 @@ namespace Melvidex.Mobile.Pages
 			UpdateLoginButton();
 		}
 
-		void HandleTextChangedhanged(object sender, TextChangedEventArgs e)
+		void HandleTextChanged(object sender, TextChangedEventArgs e)
 		{
 			if (e.OldTextValue == null && e.NewTextValue == "")
 				return;

@@ -50,7 +50,7 @@ namespace Melvidex.Mobile.Pages
             UpdateConnectButton();
         }
 
-        private void HandleTextChangedhanged(object sender, TextChangedEventArgs e)
+        private void HandleTextChanged(object sender, TextChangedEventArgs e)
         {
             if (e.OldTextValue == null && e.NewTextValue == "")
             {

@@ -10,7 +10,7 @@ namespace Melvidex.Mobile.Pages.PatientCensus
 {
     public partial class EditSubTeamPage : MelvidexContentPage, IOverrideBackBarButton, IChangeBackBarButtonIcon
     {
-        private DataTemplate CreateTeamMemberCellTemplate()
+        private DataTemplate CreateAddPatientCellTemplate()
         {
             return new DataTemplate(() =>
             {

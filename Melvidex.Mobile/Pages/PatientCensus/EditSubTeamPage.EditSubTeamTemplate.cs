@@ -130,14 +130,14 @@ namespace Melvidex.Mobile.Pages.PatientCensus
 				starImage.SetBinding(IsVisibleProperty, "IsVIP");
 				stackLayout.Children.Add(starImage);
 
-				var confidentialImage = new Label
+				var confidentialLabel = new Label
 				{
 					Text = "C",
 					Font = FontResources.PatientCensusNameQOSpecialFont,
 					TextColor = ColorResources.StandardBlueText
 				};
-				confidentialImage.SetBinding(IsVisibleProperty, "IsConfidential");
-				stackLayout.Children.Add(confidentialImage);
+				confidentialLabel.SetBinding(IsVisibleProperty, "IsConfidential");
+				stackLayout.Children.Add(confidentialLabel);
 
 				var memberNameContentView = new ContentView()
 				{

@@ -51,13 +51,13 @@ namespace Melvidex.Mobile.Pages.PatientCensus
                     };
                     headerLabel.SetBinding(Label.TextProperty, "Content");
 
-                    var header1 = new ContentView
+                    var headerView = new ContentView
                     {
                         Padding = new Thickness(15, 10, 10, 10),
                         IsClippedToBounds = true,
                         Content = headerLabel
                     };
-                    header1.SetBinding(VisualElement.IsVisibleProperty, "IsHeader");
+                    headerView.SetBinding(VisualElement.IsVisibleProperty, "IsHeader");
 
                     var cellLabel = new Label
                     {
@@ -70,13 +70,13 @@ namespace Melvidex.Mobile.Pages.PatientCensus
                     };
                     cellLabel.SetBinding(Label.TextProperty, "Content");
 
-                    var header2 = new ContentView
+                    var cellView = new ContentView
                     {
                         Padding = new Thickness(15, 5, 10, 5),
                         IsClippedToBounds = true,
                         Content = cellLabel
                     };
-                    header2.SetBinding(VisualElement.IsVisibleProperty, "IsCell");
+                    cellView.SetBinding(VisualElement.IsVisibleProperty, "IsCell");
 
                     var subCellLabel = new Label
                     {
@@ -89,13 +89,13 @@ namespace Melvidex.Mobile.Pages.PatientCensus
                     };
                     subCellLabel.SetBinding(Label.TextProperty, "Content");
 
-                    var header3 = new ContentView
+                    var subCellView = new ContentView
                     {
                         Padding = new Thickness(25, 0, 10, 5),
                         IsClippedToBounds = true,
                         Content = subCellLabel
                     };
-                    header3.SetBinding(VisualElement.IsVisibleProperty, "IsSubCell");
+                    subCellView.SetBinding(VisualElement.IsVisibleProperty, "IsSubCell");
 
                     var grid = new Grid
                     {
@@ -107,9 +107,9 @@ namespace Melvidex.Mobile.Pages.PatientCensus
                         Children =
                         {
                             divider,
-                            header1,
-                            header2,
-                            header3
+                            headerView,
+                            cellView,
+                            subCellView
                         }
                     };
 

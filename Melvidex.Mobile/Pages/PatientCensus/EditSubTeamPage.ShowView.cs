@@ -239,7 +239,7 @@ namespace Melvidex.Mobile.Pages.PatientCensus
                         _addPatientListView.Effects.Add(Effect.Resolve("Melvidex.NoDividerListViewEffect"));
                         _addPatientListView.ItemSelected += HandleItemSelected;
 
-                        _addPatientListView.ItemTemplate = CreateTeamMemberCellTemplate();
+                        _addPatientListView.ItemTemplate = CreateAddPatientCellTemplate();
 
                         _addPatientListView.HasUnevenRows = true;
                     }

@@ -158,14 +158,14 @@ namespace Melvidex.Mobile.Pages.PatientCensus
             AbsoluteLayout.SetLayoutFlags (_searchButton, AbsoluteLayoutFlags.None);
 
             AbsoluteLayout.SetLayoutBounds (_sortButton, 
-                            new Rectangle ((double)searchEntryWidth + SearchLRPadding, //Fills remaining space 
+                            new Rectangle (searchEntryWidth + SearchLRPadding, //Fills remaining space 
                                             (double)0, 
                                             (double)FilterButtonWidth, 
                                             (double) SearchBarHeight));
             AbsoluteLayout.SetLayoutFlags (_sortButton, AbsoluteLayoutFlags.None); 
 
             AbsoluteLayout.SetLayoutBounds (_sortArrowImage, 
-                new Rectangle ((double)searchEntryWidth + SearchLRPadding + FilterButtonWidth - SortArrowOffset, //belongs within filter button
+                new Rectangle (searchEntryWidth + SearchLRPadding + FilterButtonWidth - SortArrowOffset, //belongs within filter button
                     (double)0, 
                     (double)SortArrowWidth,
                     (double) SearchBarHeight));

@@ -108,14 +108,14 @@ namespace Melvidex.Mobile.Pages.Wizard
             // Set properties for desired layout for this example
             var statusBarHeight = 30;
             var headerHeight = 60;
-            var footerHeight = 15;
+            var titleLeftMargin = 15;
 
             // Configure each "row" of the layout
             AbsoluteLayout.SetLayoutFlags(this._titleHeader, AbsoluteLayoutFlags.None);
             AbsoluteLayout.SetLayoutBounds(this._titleHeader, new Rectangle(0, statusBarHeight, width, headerHeight));
 
             AbsoluteLayout.SetLayoutFlags(this._headerContent, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(this._headerContent, new Rectangle(footerHeight, 0, width - footerHeight, headerHeight));
+            AbsoluteLayout.SetLayoutBounds(this._headerContent, new Rectangle(titleLeftMargin, 0, width - titleLeftMargin, headerHeight));
 
             var bottomSecCustomHeight = 50;
 

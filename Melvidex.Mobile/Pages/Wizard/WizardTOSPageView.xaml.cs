@@ -32,11 +32,11 @@ namespace Melvidex.Mobile.Pages.Wizard
             AbsoluteLayout.SetLayoutBounds(_headerLogoContent, new Rectangle(0, 0, width, headerLogoControlHeight));
             //Header Title                                    
             int _titleHeaderControlHeight = 60;
-            int _header    = 15;
+            int titleLeftMargin = 15;
             AbsoluteLayout.SetLayoutFlags(_titleHeader, AbsoluteLayoutFlags.None);
             AbsoluteLayout.SetLayoutBounds(_titleHeader, new Rectangle(0, headerLogoControlHeight, width, _titleHeaderControlHeight));
             AbsoluteLayout.SetLayoutFlags(_headerContent, AbsoluteLayoutFlags.None);
-            AbsoluteLayout.SetLayoutBounds(_headerContent, new Rectangle(_header, 0, width - _header, _titleHeaderControlHeight));
+            AbsoluteLayout.SetLayoutBounds(_headerContent, new Rectangle(titleLeftMargin, 0, width - titleLeftMargin, _titleHeaderControlHeight));
 
             //--------------- Footer Data ---------------
             
