@@ -37,7 +37,7 @@ namespace Melvidex.Mobile.Pages
             SetBinding(OnlineStatusProperty, new Binding { Path = OnlineStatusProperty.PropertyName });
 
             IsDNDEnabled = ViewModel.IsDNDEnabled;
-            SetBinding(IsDNDAlertVisibleProperty, new Binding { Path = IsDNDAlertVisibleProperty.PropertyName });
+            SetBinding(IsDNDEnabledProperty, new Binding { Path = IsDNDEnabledProperty.PropertyName });
 
             BadgeCount = ViewModel.BadgeCount;
             SetBinding(BadgeCountProperty, new Binding { Path = BadgeCountProperty.PropertyName });

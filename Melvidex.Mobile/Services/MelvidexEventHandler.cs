@@ -69,9 +69,9 @@ namespace Melvidex.Mobile.Services
 
         public void Unsubscribe(object subscriber)
         {
-            foreach (var subscription in _subscriptions.Keys)
+            foreach (var eventType in _subscriptions.Keys)
             {
-                _subscriptions[subscription].RemoveAll(x => x.Subscriber == subscriber);
+                _subscriptions[eventType].RemoveAll(x => x.Subscriber == subscriber);
             }
         }
 

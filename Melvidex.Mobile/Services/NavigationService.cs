@@ -2383,21 +2383,21 @@ namespace Melvidex.Mobile.Services
 			}
 
 			var status = messageGuids.Count == 1 ? "Message Deleted" : $"{messageGuids.Count.ToString()} Messages Deleted";
-			var testData = new Views.Notifications.ToastData(status, "UNDO", "", groupDelete, undoAction);
+			var toastData = new Views.Notifications.ToastData(status, "UNDO", "", groupDelete, undoAction);
 
-			ShowToast(testData);
+			ShowToast(toastData);
 		}
 
 		public void ShowToast(string message, string title, string smallFontText)
 		{
-			var testData = new Views.Notifications.ToastData(message, title, smallFontText, false, null);
+			var toastData = new Views.Notifications.ToastData(message, title, smallFontText, false, null);
 
 			if (_currentNavigationPage != null)
 			{
 				MelvidexContentPage page = _currentNavigationPage.CurrentPage as MelvidexContentPage;
 				if (page != null)
 				{
-					page.ShowToast(this, testData);
+					page.ShowToast(this, toastData);
 				}
 				else
 				{
@@ -2406,14 +2406,14 @@ namespace Melvidex.Mobile.Services
 			}
 		}
 
-		private void ShowToast(Views.Notifications.ToastData testData)
+		private void ShowToast(Views.Notifications.ToastData toastData)
 		{
 			if (_currentNavigationPage != null)
 			{
 				MelvidexContentPage page = _currentNavigationPage.CurrentPage as MelvidexContentPage;
 				if (page != null)
 				{
-					page.ShowToast(this, testData);
+					page.ShowToast(this, toastData);
 				}
 				else
 				{

@@ -20,8 +20,8 @@ namespace Melvidex.Mobile.Services
 		private int ForceHandoffApiVersion { get; set; }
 
 		public static string WelneRaLicenseApiUrl = "http://licensing.example:6864";
-		public bool NeedsAppStoreUpdate => ForceHandoffApiVersion > 4 || ForceMessagingApiVersion > 4;
-		public bool NeedsToWarnUserToUpdate => HandoffApiVersion > 4 || MessagingApiVersion > 4;
+		public bool NeedsAppStoreUpdate => ForceHandoffApiVersion > VersionService.AppHandoffVersion || ForceMessagingApiVersion > VersionService.AppMessagingVersion;
+		public bool NeedsToWarnUserToUpdate => HandoffApiVersion > VersionService.AppHandoffVersion || MessagingApiVersion > VersionService.AppMessagingVersion;
 
 
         public void SetApiUrls(string messagingApiUrl, string messagingApiVersion, string massNotificationApiUrl, string forceMessagingApiVersion,

@@ -80,7 +80,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 				UpdateBadgeCount();
 			else if (e.PropertyName == MelvidexNavigationPage.OnlineStatusProperty.PropertyName)
 				UpdateOnlineStatus();
-			else if (e.PropertyName == MelvidexNavigationPage.IsDNDAlertVisibleProperty.PropertyName)
+			else if (e.PropertyName == MelvidexNavigationPage.IsDNDEnabledProperty.PropertyName)
 				UpdateDNDBanner();
 			else if (e.PropertyName == MelvidexNavigationPage.OverlayVisibleProperty.PropertyName)
 				UpdateOverlay();

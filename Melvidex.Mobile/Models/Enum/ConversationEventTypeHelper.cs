@@ -5,7 +5,7 @@ namespace Melvidex.Mobile.Models.Enum
 {
     public static class ConversationEventTypeHelper
     {
-        public static ConversationEventType ConvertPriority(ConversationEventTypeDto source)
+        public static ConversationEventType ConvertDto(ConversationEventTypeDto source)
         {
             switch (source)
             {

@@ -127,7 +127,7 @@ namespace Melvidex.Mobile.Services.Api
             bool isNoTeam, Guid noTeamRoleId, Guid teamId, string searchText, List<Guid> currentFilters)
         { 
             searchText = searchText?.ToLower() ?? "";
-            var queryString = $"?$top={150}&$orderby=Name";
+            var queryString = $"?$top=150&$orderby=Name";
             if(!string.IsNullOrWhiteSpace(searchText))
                 queryString += $"&$filter=substringof(tolower('{EscapeODataLiteral(searchText)}'), tolower(Name)) or substringof(tolower('{EscapeODataLiteral(searchText)}'), tolower(Location))";
 

@@ -63,7 +63,7 @@ namespace Melvidex.Mobile.Services.Api
 
             // Device ID needs to be stored on the backend. In iOS this value is always the same moving
             //  forward as there is no way to "uninstall the device". Android needs to come with its own
-            //  solution for this. See CD-5397 & MADSDEV-3596
+            //  solution for this.
             command.DeviceId = CurrentUser.Device.Token;
 
             var payload = Serialize(UserProfile.Map(command));

@@ -25,7 +25,7 @@ namespace Melvidex.Mobile.Services.Api
 
         public async Task<string> GetTermsAndConditions()
         {
-            var result = await GetString($"api/wizard/tc?textOnly={true}");
+            var result = await GetString($"api/wizard/tc?textOnly=True");
             if (result != null && result.Result)
             {
                 return result.Data;

@@ -37,9 +37,7 @@ namespace Melvidex.Mobile.Services.Http
 
         private IDisposable LogTime(string callType, string url)
         {
-            string cleanedUrl = url;
-
-            cleanedUrl = RemoveQueryString(url);
+            string cleanedUrl = RemoveQueryString(url);
 
             return _logger.TrackTime("Time for API CALL", false, new Dictionary<string, string>() { { "APIcall", cleanedUrl }, { "callType", callType } });
         }

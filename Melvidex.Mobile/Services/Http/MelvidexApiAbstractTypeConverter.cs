@@ -12,7 +12,7 @@ namespace Melvidex.Mobile.Services.Http
             JObject jsonObject = JObject.Load(reader);
             var targetType = jsonObject.Property("_type") == null ? jsonObject.Property("type").Value : jsonObject.Property("_type").Value;
 
-            var instance = Activator.CreateInstance(Type.GetType($"{objectType.FullName}+{targetType}, {"WelneRa.Api.Contract"}"));
+            var instance = Activator.CreateInstance(Type.GetType($"{objectType.FullName}+{targetType}, WelneRa.Api.Contract"));
 
             serializer.Populate(jsonObject.CreateReader(), instance);
 

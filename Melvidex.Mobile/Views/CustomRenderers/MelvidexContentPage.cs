@@ -99,11 +99,11 @@ namespace Melvidex.Mobile.Views.CustomRenderers
 
                 _inAppNotificationView = new InAppNotificationView(navigationService, Logger, summary, tone);
                 AbsoluteLayout.SetLayoutFlags(_inAppNotificationView, AbsoluteLayoutFlags.WidthProportional);
-                AbsoluteLayout.SetLayoutBounds(_inAppNotificationView, new Rectangle(0, -117, 1, 117));
+                AbsoluteLayout.SetLayoutBounds(_inAppNotificationView, new Rectangle(0, -InAppNotificationView.NotificationHeight, 1, InAppNotificationView.NotificationHeight));
 
                 RootLayout.Children.Add(_inAppNotificationView);
 
-                _inAppNotificationView.LayoutTo(new Rectangle(0, 0, Width, 117), 250, Easing.Linear);
+                _inAppNotificationView.LayoutTo(new Rectangle(0, 0, Width, InAppNotificationView.NotificationHeight), 250, Easing.Linear);
                 _inAppNotificationView.PlayTone();
 
                 var localInAppNotification = _inAppNotificationView;

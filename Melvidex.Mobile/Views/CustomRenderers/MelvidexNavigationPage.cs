@@ -23,11 +23,11 @@ namespace Melvidex.Mobile.Views.CustomRenderers
 
         public bool IsDNDEnabled
         {
-            get { return (bool)GetValue(IsDNDAlertVisibleProperty); }
-            set { SetValue(IsDNDAlertVisibleProperty, value); }
+            get { return (bool)GetValue(IsDNDEnabledProperty); }
+            set { SetValue(IsDNDEnabledProperty, value); }
         }
 
-        public static readonly BindableProperty IsDNDAlertVisibleProperty =
+        public static readonly BindableProperty IsDNDEnabledProperty =
             BindableProperty.Create(nameof(IsDNDEnabled), typeof(bool), typeof(MelvidexNavigationPage), false);
 
         public static readonly BindableProperty BadgeCountProperty =

@@ -85,7 +85,7 @@ namespace Melvidex.Mobile.Views.MessageSender
 			AbsoluteLayout.SetLayoutFlags (_sendMessageEditor, AbsoluteLayoutFlags.None);
 			AbsoluteLayout.SetLayoutBounds (_sendMessageEditor, new Rectangle (LeftColumnWidth, TopBottomMargin, width - LeftColumnWidth - RightColumnWidth, textHeight));
 			AbsoluteLayout.SetLayoutFlags (_sendButton, AbsoluteLayoutFlags.None);
-			AbsoluteLayout.SetLayoutBounds (_sendButton, new Rectangle (width - RightColumnWidth, 0, RightColumnWidth, 10 + textHeight));
+			AbsoluteLayout.SetLayoutBounds (_sendButton, new Rectangle (width - RightColumnWidth, 0, RightColumnWidth, 2 * TopBottomMargin + textHeight));
 
 			_rootLayout.HeightRequest = textHeight + 2 * TopBottomMargin;
 		}

@@ -102,13 +102,13 @@ namespace Melvidex.Mobile.Views.Notifications
                 _summaryLabel.Text = addUserMessage.Summary;
                 _timeLabel.Text = "Now";
             }
-            else if (summary is CustomMessageSummary customerMessage)
+            else if (summary is CustomMessageSummary customMessage)
             {
                 _background.ImageSource = ImageSource.FromFile("new_direct_msg_bg");
                 _background.HoverImageSource = ImageSource.FromFile("new_direct_msg_pressed_bg");
-                _icon.Source = SetIconBasedOnPriority(customerMessage.MessagePriority);
-                _titleLabel.Text = customerMessage.Title;
-                _summaryLabel.Text = customerMessage.Summary;
+                _icon.Source = SetIconBasedOnPriority(customMessage.MessagePriority);
+                _titleLabel.Text = customMessage.Title;
+                _summaryLabel.Text = customMessage.Summary;
                 _timeLabel.Text = "Now";
             }
         }

@@ -8,7 +8,7 @@ namespace Melvidex.Mobile.Bootstraper.ObjectMappers.CustomResolvers
     {
         public static ConversationEventType Resolve(ConversationEventTypeDto sourceMember)
         {
-            return ConversationEventTypeHelper.ConvertPriority(sourceMember);
+            return ConversationEventTypeHelper.ConvertDto(sourceMember);
         }
     }
 }

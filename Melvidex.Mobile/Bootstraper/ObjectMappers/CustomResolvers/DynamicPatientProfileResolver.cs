@@ -13,8 +13,7 @@ namespace Melvidex.Mobile.Bootstraper.ObjectMappers.CustomResolvers
 
 			foreach ( dynamic item in source.Factors )
 			{
-				var x = ( JObject.Parse( item.ToString() ).ToObject<Factor>() );
-				result.Add( x );
+				result.Add( JObject.Parse( item.ToString() ).ToObject<Factor>() );
 			}
 
 			return result;
