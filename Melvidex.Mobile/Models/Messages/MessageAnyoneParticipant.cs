@@ -3,11 +3,14 @@ using Melvidex.Mobile.Models.Enum;
 
 namespace Melvidex.Mobile.Models.Messages
 {
-    public class MessageAnyoneConversationParticipant
+    public class MessageAnyoneParticipant
     {
-        public Guid ConversationId { get; set; }
-        public string Name { get; set; }
         public Guid ParticipantId { get; set; }
         public ParticipantType ParticipantType { get; set; }
+
+        public override string ToString()
+        {
+            return string.Format("{0}:{1}", ParticipantId, ParticipantType);
+        }
     }
 }
