@@ -31,8 +31,7 @@ namespace Melvidex.Mobile.Android.Views
             var uiElement =  RendererFactory.CreateRenderer(new CustomDialogView(fontIcon));
 
             LayoutParameters = new LP(LP.WrapContent, LP.WrapContent);
-            var stuff = uiElement.View;
-            SetContentView(stuff);
+            SetContentView(uiElement.View);
             uiElement.Tracker.UpdateLayout();
 #pragma warning restore CS0618 // Type or member is obsolete
         }
@@ -47,8 +46,7 @@ namespace Melvidex.Mobile.Android.Views
             v.SetBackgroundColor(background.ToAndroid());
 
             LayoutParameters = new LP(LP.WrapContent, LP.WrapContent);
-            var stuff = v;
-            SetContentView(stuff);
+            SetContentView(v);
 #pragma warning restore CS0618 // Type or member is obsolete
         }
 
@@ -62,8 +60,7 @@ namespace Melvidex.Mobile.Android.Views
             v.SetBackgroundColor(background.ToAndroid());
 
             LayoutParameters = new LP(LP.WrapContent, LP.WrapContent);
-            var stuff = v;
-            SetContentView(stuff);
+            SetContentView(v);
 #pragma warning restore CS0618 // Type or member is obsolete
         }
     }

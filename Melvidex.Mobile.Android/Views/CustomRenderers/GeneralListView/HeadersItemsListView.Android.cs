@@ -42,9 +42,9 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.GeneralListView
             }
 		}
 
-        public void InsertItem(int index, HeadersItemsListViewCellViewModel message)
+        public void InsertItem(int index, HeadersItemsListViewCellViewModel item)
 		{
-            _tableItems.Insert(index, message);
+            _tableItems.Insert(index, item);
 		}
 
         public void Reload()

@@ -189,12 +189,12 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.PatientCensus
         {
             if(_currentPageUsesScroller)
             {
-                var viewModel = _scrollBarViews[CurrentPage];
+                var scrollBarViews = _scrollBarViews[CurrentPage];
 
-                var dotView = (View)viewModel.CurrentDotScrollViewDot;
+                var dotView = (View)scrollBarViews.CurrentDotScrollViewDot;
                 var layoutParams = (LayoutParams)dotView.LayoutParameters;
 
-                layoutParams.Y = (int)(viewModel.ScrollMinY + (viewModel.ScrollMaxY - viewModel.ScrollMinY) * percentage);
+                layoutParams.Y = (int)(scrollBarViews.ScrollMinY + (scrollBarViews.ScrollMaxY - scrollBarViews.ScrollMinY) * percentage);
                 dotView.LayoutParameters = layoutParams;
             }
         }
@@ -203,8 +203,8 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.PatientCensus
         {
             if (disposing)
             {
-                foreach (var scrollBarViewModel in _scrollBarViews)
-                    scrollBarViewModel.Dispose();
+                foreach (var scrollBarViews in _scrollBarViews)
+                    scrollBarViews.Dispose();
                 _scrollBarViews.Clear();
             }
 

@@ -252,9 +252,9 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers.PatientCensus
             textView.SetTextSize(ComplexUnitType.Dip, font.ToScaledPixel());
         }
     
-        public void InsertItem(int index, PatientCensusListItemViewModel message)
+        public void InsertItem(int index, PatientCensusListItemViewModel item)
         {
-            _tableItems.Insert(index, message);
+            _tableItems.Insert(index, item);
         }
     
         public void RemoveItem(int index)
