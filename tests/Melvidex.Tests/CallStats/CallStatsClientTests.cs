@@ -139,6 +139,15 @@ namespace Melvidex.Tests.CallStats
 		}
 
 		[Fact]
+		public void FabricDroppedKeepsItsDelayInTheJson()
+		{
+			var json = new VALMEBEX.IceLink.CallStats.Data.Fabric.Dropped.Request { ConnectionId = "connection-1", delay = 250 }.ToJson();
+
+			Assert.Equal(250, JsonDocument.Parse(json).RootElement.GetProperty("delay").GetInt64());
+			Assert.Equal(250, VALMEBEX.IceLink.CallStats.Data.Fabric.Dropped.Request.FromJson(json).delay);
+		}
+
+		[Fact]
 		public void RefusedAuthenticationComesBackAsAFailedResult()
 		{
 			using (var server = new FakeCallStats(path => (401, "{\"error\":\"invalid_grant\"}")))

@@ -66,6 +66,7 @@ namespace VALMEBEX.IceLink.CallStats.Data.Fabric.Dropped
             {
                 jsonObject["prevIceConnectionState"] = JsonSerializer.SerializeString(PreviousIceConnectionState);
             }
+            jsonObject["delay"] = JsonSerializer.SerializeLong(delay);
         }
 
         protected override void DeserializeProperties(string key, string valueJson)
@@ -95,6 +96,10 @@ namespace VALMEBEX.IceLink.CallStats.Data.Fabric.Dropped
             else if (key == "prevIceConnectionState")
             {
                 PreviousIceConnectionState = JsonSerializer.DeserializeString(valueJson);
+            }
+            else if (key == "delay")
+            {
+                delay = JsonSerializer.DeserializeLong(valueJson).Value;
             }
         }
 
