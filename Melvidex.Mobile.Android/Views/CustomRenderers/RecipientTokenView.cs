@@ -126,7 +126,7 @@ namespace Melvidex.Mobile.Android.Views.CustomRenderers
 	    void RecipientTokenView_Click(object sender, EventArgs e)
 	    {
 	        SelectedTokenTitle = (sender as TextView).Text;
-	        TokenFieldRenderer.CurrentTokenField.PerformClick();
+	        PerformClick();
 	    }
 	}
 
