@@ -98,6 +98,7 @@ namespace Melvidex.Mobile.Android
                     StartActivity(typeof(MainActivity));
                     return;
                 }
+                StartActivity(typeof(MainActivity));
             }
             else
             {

@@ -35,8 +35,9 @@ namespace Melvidex.Tests.Android
 
 		public void Dispose()
 		{
+			// The device's folder stays, as the device stand-in's do: an app that a test started may still be writing its device
+			// id and push token into it (MainActivity's SetFirebaseToken runs on its own), and deleting it under that write fails.
 			DeviceHost.Shutdown();
-			Directory.Delete(_dataDir, true);
 		}
 
 		[Fact]
@@ -58,6 +59,20 @@ namespace Melvidex.Tests.Android
 			var currentUser = DependencyService.Get<IContainer>().Resolve<ICurrentUser>();
 			Assert.Equal(conversationId, currentUser.ConversationIdFromPushNotification);
 			Assert.Equal(MessageType.Direct, currentUser.MessageTypeFromPushNotification);
+		}
+
+		[Fact]
+		public void A_push_the_splash_does_not_pass_through_still_opens_the_app_when_tapped()
+		{
+			Firebase.Messaging.FirebaseMessaging.Deliver(new Dictionary<string, string>
+			{
+				["type"] = "addusernotification", ["msg"] = "You were added to a conversation", ["conversationId"] = Guid.NewGuid().ToString(), ["priority"] = "normal", ["tone"] = ""
+			});
+			System.Threading.SpinWait.SpinUntil(() => DeviceHost.Notifications.Active.Count > 0, TimeSpan.FromSeconds(10));
+
+			DeviceHost.Notifications.Active.Values.Single().ContentIntent.Send();
+
+			Assert.Equal("MainActivity", DeviceHost.CurrentActivity.GetType().Name);
 		}
 
 		[Fact]
