@@ -329,13 +329,13 @@ namespace Melvidex.Infrastructure.WebRTC
                             _logger.LogDebug($"WebRTCPlatformService.SendOfferAnswer() sdp={sdp} peerId={_currentPeerId}, isOffer={offer.IsOffer}");
                             FireSendOfferEvent(sdp.ToString(), _connection.ExternalId, offer.IsOffer);
                         });
-
-                    _connection.OnLocalCandidate += (c, candidate) =>
-                    {
-                        _logger.LogDebug($"WebRTCPlatformService.SendCandidate() SdpCandidateAttribute={candidate.SdpCandidateAttribute.ToString()} SdpMediaIndex={candidate.SdpMediaIndex} peerId={c.ExternalId}");
-                        FireOnSendCandidateEvent(candidate.SdpCandidateAttribute.ToString(), candidate.SdpMediaIndex, c.ExternalId);
-                    };
                 }
+
+                _connection.OnLocalCandidate += (c, candidate) =>
+                {
+                    _logger.LogDebug($"WebRTCPlatformService.SendCandidate() SdpCandidateAttribute={candidate.SdpCandidateAttribute.ToString()} SdpMediaIndex={candidate.SdpMediaIndex} peerId={c.ExternalId}");
+                    FireOnSendCandidateEvent(candidate.SdpCandidateAttribute.ToString(), candidate.SdpMediaIndex, c.ExternalId);
+                };
 
                 _connection.OnStateChange += ConnectionOnStateChange;
                 Connections.Add(_connection);
@@ -381,7 +381,6 @@ namespace Melvidex.Infrastructure.WebRTC
                     }
                     return false;
                 });
-                DependencyService.Get<IContainer>().Resolve<IWebRTCHub>().HangUp();
             }
         }
 
