@@ -4,6 +4,8 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
+using Android.OS;
+using Android.Support.V4.Content;
 using Melvidex.Mobile.Contracts;
 
 namespace Melvidex.Mobile.Android.Services
@@ -44,8 +46,14 @@ namespace Melvidex.Mobile.Android.Services
 				}
 			}
 
-			var install = new Intent(Intent.ActionView, global::Android.Net.Uri.Parse("file://" + path));
-			install.AddFlags(ActivityFlags.NewTask);
+			// From Android 7 a file:// URI may not leave the app: the installer gets a content URI from the FileProvider (AndroidManifest.xml).
+			var file = new Java.IO.File(path);
+			var uri = Build.VERSION.SdkInt >= BuildVersionCodes.N
+				? FileProvider.GetUriForFile(context, context.PackageName + ".fileprovider", file)
+				: global::Android.Net.Uri.FromFile(file);
+			var install = new Intent(Intent.ActionView);
+			install.SetDataAndType(uri, "application/vnd.android.package-archive");
+			install.AddFlags(ActivityFlags.NewTask | ActivityFlags.GrantReadUriPermission);
 			context.StartActivity(install);
 		}
 	}

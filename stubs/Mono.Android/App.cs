@@ -74,7 +74,7 @@ namespace Android.Content
 	}
 
 	[Flags]
-	public enum ActivityFlags { NewTask = 0x10000000, ClearTop = 0x04000000, SingleTop = 0x20000000, ClearTask = 0x00008000, NoHistory = 0x40000000, ReorderToFront = 0x00020000, IncludeStoppedPackages = 0x20 }
+	public enum ActivityFlags { NewTask = 0x10000000, ClearTop = 0x04000000, SingleTop = 0x20000000, ClearTask = 0x00008000, NoHistory = 0x40000000, ReorderToFront = 0x00020000, IncludeStoppedPackages = 0x20, GrantReadUriPermission = 0x1 }
 
 	public class Intent : Java.Lang.Object, Java.IO.ISerializable
 	{
@@ -95,6 +95,8 @@ namespace Android.Content
 		public ComponentName Component { get; set; }
 		public ActivityFlags Flags { get; set; }
 		public Android.Net.Uri Data { get; set; }
+		public string Type { get; set; }
+		public Intent SetDataAndType (Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
 
 		public Intent AddFlags (ActivityFlags flags) { Flags |= flags; return this; }
 		public Intent SetFlags (ActivityFlags flags) { Flags = flags; return this; }
@@ -194,6 +196,7 @@ namespace Android.Net
 		readonly string text;
 		Uri (string text) { this.text = text; }
 		public static Uri Parse (string uriString) => new Uri (uriString);
+		public static Uri FromFile (Java.IO.File file) => new Uri ("file://" + file.AbsolutePath);
 		public override string ToString () => text;
 	}
 

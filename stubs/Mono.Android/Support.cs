@@ -59,6 +59,11 @@ namespace Android.Support.V4.App
 
 namespace Android.Support.V4.Content
 {
+	public class FileProvider : Java.Lang.Object
+	{
+		// Names the file by a content URI under the provider's authority.
+		public static Android.Net.Uri GetUriForFile (Context context, string authority, Java.IO.File file) => Android.Net.Uri.Parse ("content://" + authority + file.AbsolutePath);
+	}
 }
 
 namespace Android.Support.V4.Content.Res
